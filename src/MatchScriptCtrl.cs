@@ -1,0 +1,214 @@
+using UnityEngine;
+using NetSocket.Request;
+
+public class MatchScriptCtrl : MonoBehaviour {
+
+    public UISprite TitleSprite;
+    public UILabel TimeLab;
+    public UILabel Tips;
+    public GameObject SelfInfo;
+    public UILabel SelfInfoLab;
+    public UISprite SelfLvl;
+    public UILabel SelfScoreLab;
+    public UISprite[] SelfWinTimes;
+    public GameObject OtherInfo;
+    public UILabel OtherInfoLab;
+    public UISprite OtherLvl;
+    public UILabel OtherScoreLab;
+    public UISprite[] OtherWinTimes;
+
+    public UIButton CancelBtn;
+    public GameObject MatchEffect;
+    float CountTime;
+    int WaitTime = 10;
+    float CurrentTime;
+    bool isMatching;
+    int waifMatchTime = 0;
+
+    bool isSucc = false;
+    int llid = 0;
+	/// <summary>
+	/// Starts the matching view: hides the hall and title, and resets the wait counter that Update
+	/// advances once a second.
+	/// </summary>
+	public void ShowMatch () {
+        this.gameObject.SetActive(true);
+        GUIManager.crossServiceHall.Parent.SetActive(false);
+        GUIManager.Instance.titleShow.ShowTitle(false);
+        OtherInfo.SetActive(false);
+        MatchEffect.SetActive(true);
+        SetTitleValue(SystemManager.database.GetLanguagePark("newpanel", "findGame"));
+        isSucc = false;
+        isMatching = true;
+        CurrentTime = Time.time;
+        waifMatchTime = 0;
+        CancelBtn.isEnabled = true;
+	}
+
+    public void SetSelfInfo(Cross.Variant info)
+    {
+        string str = (string)info["name"] + "\n\n";
+        str += (string)info["plycnt"] + "\n";
+        str += (string)info["winrate"];
+        SelfInfoLab.text = str;
+        SelfLvl.spriteName = info["dw"]._str;
+        SelfScoreLab.text = info["pt"]._str;
+        string Cwin = info["cwin"]._str;
+        for (int i = 0; i < SelfWinTimes.Length; i++)
+        {
+            SelfWinTimes[i].spriteName = "0";
+        }
+        // Win streaks above 99 show as 99. A single digit goes in the second sprite, and the first
+        // sprite is made nearly see-through.
+        if (Cwin.Length > 2)
+        {
+            SelfWinTimes[0].alpha = 1;
+            SelfWinTimes[0].spriteName = "9";
+            SelfWinTimes[1].spriteName = "9";
+        }
+        else if (Cwin.Length == 2)
+        {
+            SelfWinTimes[0].alpha = 1;
+            SelfWinTimes[0].spriteName = Cwin[0].ToString();
+            SelfWinTimes[1].spriteName = Cwin[1].ToString();
+        }
+        else
+        {
+            SelfWinTimes[0].spriteName = "0"; 
+            SelfWinTimes[0].alpha = 0.01f;
+            SelfWinTimes[1].spriteName = Cwin[0].ToString();
+        }
+    }
+
+    public void setEnemyInfo(s2c_check_in_lvl_res data)
+    {
+        llid= data.llid;
+        m_ply othreData = data.m_ply;
+        isMatching = false;
+        SetTitleValue(SystemManager.database.GetLanguagePark("newpanel", "matchOK"));
+        CancelBtn.isEnabled = false;
+        isSucc = true;
+        WaitTime = 10;
+        TimeLab.text = WaitTime.ToString();
+        CountTime = Time.time;
+        CurrentTime = Time.time;
+        OtherInfo.SetActive(true);
+        MatchEffect.SetActive(false);
+        string str = othreData.name + "\n\n";
+        str += othreData.fcnt + "\n";
+        if (othreData.fcnt == 0)
+        {
+            str += "0%";
+        }
+        else
+        {
+            // Win rate as a percentage with one decimal, so 3 wins in 8 fights shows 37.5%; zero
+            // fights is handled above to avoid dividing by zero.
+            str += (100f*othreData.win/othreData.fcnt).ToString("f1") + "%";
+        }
+        OtherInfoLab.text = str;
+        // The opponent's rank sprite comes from the config entry found for their points.
+        Cross.Variant CrossAwData = LoadConfigManager.clientGeneralConfig.GetCrossWarAchieve(othreData.pt);
+        OtherLvl.spriteName = (string)CrossAwData["lvl"];
+        OtherScoreLab.text = othreData.pt.ToString();
+
+        string Cwin = othreData.cwin.ToString();
+        for (int i = 0; i < OtherWinTimes.Length; i++)
+        {
+            OtherWinTimes[i].spriteName = "0";
+        }
+        if (Cwin.Length > 2)
+        {
+            OtherWinTimes[0].alpha = 1;
+            OtherWinTimes[0].spriteName = "9";
+            OtherWinTimes[1].spriteName = "9";
+        }
+        else if (Cwin.Length == 2)
+        {
+            OtherWinTimes[0].alpha = 1;
+            OtherWinTimes[0].spriteName = Cwin[0].ToString();
+            OtherWinTimes[1].spriteName = Cwin[1].ToString();
+        }
+        else
+        {
+            OtherWinTimes[0].spriteName = "0"; 
+            OtherWinTimes[0].alpha = 0.01f;
+            OtherWinTimes[1].spriteName = Cwin[0].ToString();
+        }
+    }
+
+    void SetTitleValue(string name)
+    {
+        TitleSprite.spriteName = name;
+        TitleSprite.MakePixelPerfect();
+        TimeLab.text = string.Empty;
+    }
+
+    void Update()
+    {
+        // While matching, the elapsed time goes up once a second and the match is cancelled at 300
+        // seconds.
+        if (isMatching)
+        {
+            if ((Time.time - CurrentTime) >= 1f)
+            {
+                CurrentTime = Time.time;
+                TimeLab.text = TimerManager.get_time_hms((uint)waifMatchTime++, true);
+                if (waifMatchTime >= 300)
+                {
+                    CancelMatch();
+                }
+            }
+        }
+        if(isSucc)
+        {
+            // After a match, a countdown from 10 goes down once a second. The arena is entered at
+            // 9.5 seconds so it starts before the label can go below 1.
+            if ((Time.time - CountTime) >= 9.5f)
+            {
+                isSucc = false;
+                CloseMatchAndCrossHall();
+            }
+            else if ((Time.time - CurrentTime) >= 1f)
+            {
+                CurrentTime = Time.time;
+                TimeLab.text = (--WaitTime).ToString();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Disabling this view for any reason stops matching and shows the hall parent again.
+    /// </summary>
+    void OnDisable()
+    {
+        isMatching = false;
+        GUIManager.crossServiceHall.Parent.SetActive(true);
+    }
+
+    /// <summary>
+    /// The hall is closed before the arena is entered, using the llid saved from the match result.
+    /// </summary>
+    void CloseMatchAndCrossHall()
+    {
+        this.gameObject.SetActive(false);
+        GUIManager.Instance.titleShow.ShowTitle(true);
+        GUIManager.crossServiceHall.Close();
+        // 进入副本
+        Cross.Variant para = APP.createGroup("arenaid", GUIManager.crossServiceHall._curArenaConf["id"]._uint, "llid",llid);
+        GameDataManager.levelData.EnterArenaLvl(para);
+    }
+    public void CancelMatch()
+    {
+        isMatching = false;
+        this.gameObject.SetActive(false);
+        GUIManager.Instance.titleShow.ShowTitle(true);
+        // The server is told only when the hall match state is 0 and an arena config exists;
+        // setting the state to -1 first stops a second cancel from sending again.
+        if (GUIManager.crossServiceHall._metchState == 0 && GUIManager.crossServiceHall._curArenaConf != null)
+        {
+            GUIManager.crossServiceHall._metchState = -1;
+            GameDataManager.levelData.check_in_arena(GUIManager.crossServiceHall._curArenaConf["id"]._uint, false, true);
+        }
+    }
+}

@@ -1,0 +1,54 @@
+using UnityEngine;
+
+/// <summary>
+/// Guild recruitment text entry: enforces a 60-second cooldown between recruitment posts.
+/// </summary>
+public class temptxt : MonoBehaviour
+{
+	public UILabel input;
+
+	public GameObject btn;
+
+	private long _limitSendClanMsgEndTm;
+
+	private void _sendClanMsg(string str)
+	{
+		// A send is blocked while _limitSendClanMsgEndTm is nonzero. It is reset to 0 only when
+		// _setSendClanBtn runs after the deadline.
+		if (!(str == string.Empty) && str != null && _limitSendClanMsgEndTm == 0)
+		{
+			uint clanid = PlayerManager.characterInfo.clanid;
+			string text = string.Empty;
+			clan_base_info clanBaseInfo = GameDataManager.clanData.GetClanBaseInfo();
+			uint direct_join = clanBaseInfo.direct_join;
+			// Appends a join link built from the guild id and its join setting.
+			text = "{clkpar=joinClanLink_" + clanid + "_" + direct_join + "}";
+			string str2 = str + text;
+			// cur_server_tm is in milliseconds, so 60000 gives 60 seconds.
+			_limitSendClanMsgEndTm = NetSocket.Connection.cur_server_tm + 60000;
+			_setSendClanBtn();
+		}
+	}
+
+	private void _setSendClanBtn()
+	{
+		long cur_server_tm = NetSocket.Connection.cur_server_tm;
+		string empty = string.Empty;
+		if (cur_server_tm < _limitSendClanMsgEndTm)
+		{
+			empty = SystemManager.database.GetLanguagePark("LGUIClanImpl", "sendMsgTm");
+			// The remaining time is shown in whole seconds, for example 59500 ms becomes 59.
+			empty = DebugTrace.Printf(empty, ((int)((_limitSendClanMsgEndTm - cur_server_tm) / 1000)).ToString());
+		}
+		else
+		{
+			empty = SystemManager.database.GetLanguagePark("LGUIClanImpl", "sendMsgTxt");
+			_limitSendClanMsgEndTm = 0L;
+		}
+	}
+
+	public void close()
+	{
+		gameObject.SetActive(false);
+	}
+}
