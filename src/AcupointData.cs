@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameResource;
 using Cross;
 
 /// <summary>

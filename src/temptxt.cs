@@ -9,24 +9,34 @@ public class temptxt : MonoBehaviour
 
 	public GameObject btn;
 
+	// The label on btn.
+	public UILabel btnLabel;
+
 	private long _limitSendClanMsgEndTm;
+
+	void Start()
+	{
+		UIEventListener.Get(btn).onClick = go => _sendClanMsg(input.text);
+	}
 
 	private void _sendClanMsg(string str)
 	{
-		// A send is blocked while _limitSendClanMsgEndTm is nonzero. It is reset to 0 only when
-		// _setSendClanBtn runs after the deadline.
+		// A send is blocked while _limitSendClanMsgEndTm is nonzero. It is reset to 0 when
+		// _setSendClanBtn, run each second, finds the deadline passed.
 		if (!(str == string.Empty) && str != null && _limitSendClanMsgEndTm == 0)
 		{
-			uint clanid = PlayerManager.characterInfo.clanid;
+			uint clanid = PlayerManager.characterInfo._clanid;
 			string text = string.Empty;
 			clan_base_info clanBaseInfo = GameDataManager.clanData.GetClanBaseInfo();
 			uint direct_join = clanBaseInfo.direct_join;
 			// Appends a join link built from the guild id and its join setting.
 			text = "{clkpar=joinClanLink_" + clanid + "_" + direct_join + "}";
 			string str2 = str + text;
+			GameDataManager.chatData.chat_msg(7, str2, 0, false, 0, null);
 			// cur_server_tm is in milliseconds, so 60000 gives 60 seconds.
 			_limitSendClanMsgEndTm = NetSocket.Connection.cur_server_tm + 60000;
 			_setSendClanBtn();
+			InvokeRepeating("_setSendClanBtn", 1f, 1f);
 		}
 	}
 
@@ -44,7 +54,9 @@ public class temptxt : MonoBehaviour
 		{
 			empty = SystemManager.database.GetLanguagePark("LGUIClanImpl", "sendMsgTxt");
 			_limitSendClanMsgEndTm = 0L;
+			CancelInvoke("_setSendClanBtn");
 		}
+		btnLabel.text = empty;
 	}
 
 	public void close()
