@@ -10,4 +10,9 @@ public static class ExtensionMethods
     {
         sprite.color = isGray ? Color.gray : Color.white;
     }
+
+    public static string[] split(this string str, string separator)
+    {
+        return str.Split(new string[] { separator }, System.StringSplitOptions.None);
+    }
 }

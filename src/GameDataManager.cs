@@ -5,4 +5,8 @@ public class GameDataManager
 {
     public static ChatData chatData;
     public static ClanData clanData;
+    public static TeamData teamData;
+    public static LevelData levelData;
+    public static PlayerEnterData playerEnterData;
+    public static SkillData skillData;
 }

@@ -10,12 +10,19 @@ public class GameManager : MonoBehaviour
     void Awake()
     {
         SystemManager.database = new DataBase();
+        LoadConfigManager.Load();
         gameObject.AddComponent<APP>();
         NetworkManager.Connect(new Server.GameServer());
         PlayerManager.characterInfo = new RoleInfo();
         GameDataManager.chatData = new ChatData();
         GameDataManager.clanData = new ClanData();
+        GameDataManager.teamData = new TeamData();
+        GameDataManager.levelData = new LevelData();
+        GameDataManager.playerEnterData = new PlayerEnterData();
+        GameDataManager.skillData = new SkillData();
         audioManager = new AudioManager();
+        Object.Instantiate(Resources.Load<GameObject>("GUIManager")).name = "GUIManager";
+        Object.Instantiate(Resources.Load<GameObject>("GuiBagItemTools")).name = "GuiBagItemTools";
         Object.Instantiate(Resources.Load<GameObject>("UIToolTipManager")).name = "UIToolTipManager";
     }
 }

@@ -25,6 +25,9 @@ public class NetworkManager
     {
         ClientHandle = new NetworkManager(server);
         ClientHandle.On<s2c_get_clan_info_res>(msg => GameDataManager.clanData.OnGetClanInfo(msg));
+        ClientHandle.On<s2c_team_join_reqs>(msg => GameDataManager.teamData.OnJoinReqs(msg));
+        ClientHandle.On<s2c_lvl_cnt_res>(msg => GameDataManager.playerEnterData.OnLvlCnt(msg));
+        ClientHandle.On<s2c_check_in_lvl_res>(msg => GUIManager.crossServiceHall.matchCtrl.setEnemyInfo(msg));
     }
 
     void On<T>(Action<T> handler)

@@ -13,4 +13,7 @@ public class RoleInfo
 {
     /// <summary>The guild id; 0xffffffff when the player has no guild.</summary>
     public uint _clanid = 0xffffffff;
+    public uint level;
+    /// <summary>The transfer (career) level.</summary>
+    public int carrlvl;
 }

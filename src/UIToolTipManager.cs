@@ -18,6 +18,7 @@ public class UIToolTipManager : MonoBehaviour
 
     public UILabel popTipLabel;
     public ToolDialogTip dialogTip;
+    public ToolApplyPanelTip ToolApplyPanelTip;
 
     void Awake()
     {
@@ -75,6 +76,35 @@ public class ToolDialogTip : MonoBehaviour
         if (action != null)
         {
             action();
+        }
+    }
+}
+
+/// <summary>
+/// The list of requests to join the player's team, one applyItem row each.
+/// </summary>
+public class ToolApplyPanelTip : MonoBehaviour
+{
+    public applyItem itemTemplate;
+    public GameObject itemParent;
+
+    void Awake()
+    {
+        itemTemplate.gameObject.SetActive(false);
+    }
+
+    /// <summary>Shows the join requests that the team data holds.</summary>
+    public void SetApplyData()
+    {
+        foreach (Transform row in itemParent.transform)
+        {
+            Destroy(row.gameObject);
+        }
+        foreach (team_join_reqs req in GameDataManager.teamData.join_reqs)
+        {
+            GameObject row = Instantiate(itemTemplate.gameObject, itemParent.transform);
+            row.SetActive(true);
+            row.GetComponent<applyItem>().SetData(req);
         }
     }
 }

@@ -134,7 +134,7 @@ public class template_clan_skill : MonoBehaviour
 		}
 		// When the guild is below the level the next upgrade needs, the effect text is replaced by
 		// the unlock notice and the button is disabled.
-		if (GameDataManager.clanData.getBaseInfo().lvl < (uint)_skillData["nxt"]["clan_lvl"])
+		if (GameDataManager.clanData.GetClanBaseInfo().lvl < (uint)_skillData["nxt"]["clan_lvl"])
 		{
 			state.text = "[ff3838]" + (string)_skillData["nxt"]["clan_lvl"] + "级军团解锁[-]";
 			btn_back.SetGray(true);

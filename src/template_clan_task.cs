@@ -4,6 +4,7 @@ using UnityEngine;
 /// Guild task tile: shows the stars for quality and the accepted, claimable or done state, and
 /// reports its selection to the task panel.
 /// </summary>
+[RequireComponent(typeof(UIToggle))]
 public class template_clan_task : MonoBehaviour
 {
 	public GameObject stars;

@@ -31,15 +31,15 @@ namespace Cross
         public static implicit operator Variant(bool v) { return new Variant { _kind = Kind.Bool, _l = v ? 1 : 0 }; }
         public static implicit operator Variant(string v) { return v == null ? null : new Variant { _kind = Kind.Str, _s = v }; }
 
-        // int, uint and bool are implicit because callers write `int x = v["k"]`, `uint id = v["id"]`,
-        // `if (v[k])` and `csv && ...`. A null reference gives 0 / "" / false.
+        // int, uint, bool and string are implicit because callers write `int x = v["k"]`, `uint id = v["id"]`,
+        // `if (v[k])`, `csv && ...` and `new string[] { s, v["yb"] }`. A null reference gives 0 / "" / false.
         public static implicit operator int(Variant v) { return ReferenceEquals(v, null) ? 0 : v._int; }
         public static implicit operator uint(Variant v) { return ReferenceEquals(v, null) ? 0u : v._uint; }
         public static implicit operator bool(Variant v) { return !ReferenceEquals(v, null) && v._bool; }
         public static explicit operator long(Variant v) { return ReferenceEquals(v, null) ? 0L : v.ToLong(); }
         public static explicit operator float(Variant v) { return ReferenceEquals(v, null) ? 0f : (float)v.ToDouble(); }
         public static explicit operator double(Variant v) { return ReferenceEquals(v, null) ? 0.0 : v.ToDouble(); }
-        public static explicit operator string(Variant v) { return ReferenceEquals(v, null) ? "" : v._str; }
+        public static implicit operator string(Variant v) { return ReferenceEquals(v, null) ? "" : v._str; }
 
         // Loose value equality: numbers (and numeric strings, bools as 1/0) compare by value, other
         // scalars by text, arrays/dictionaries/actions by reference.

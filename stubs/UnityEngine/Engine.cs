@@ -22,10 +22,15 @@ namespace UnityEngine
 
         class InvokeEntry { public MonoBehaviour target; public string method; public float at, repeat; }
 
-        /// <summary>Destroys every object and sets the clock back to zero: a new, empty scene.</summary>
+        /// <summary>Drops every object, without their callbacks, and sets the clock back to zero: a new, empty scene.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in roots.ToArray()) DestroyNow(go);
+            foreach (GameObject root in roots.ToArray())
+                foreach (GameObject go in Tree(root).ToList())
+                {
+                    foreach (Component c in go.components) c.destroyed = true;
+                    go.destroyed = true;
+                }
             behaviours.Clear(); roots.Clear(); prefabs.Clear(); invokes.Clear(); coroutines.Clear(); pendingDestroy.Clear();
             Time.time = 0f; Time.deltaTime = 0f; Time.frameCount = 0;
             PlayerPrefs.DeleteAll();
@@ -96,6 +101,8 @@ namespace UnityEngine
         {
             Component c = type == typeof(Transform) ? go.transform : (Component)Activator.CreateInstance(type, true);
             if (c == go.transform) return c;
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (go.GetComponent(r.type) == null) AddComponent(go, r.type, lifecycle);
             c.gameObject = go;
             c.name = go.name;
             go.components.Add(c);
@@ -431,6 +438,14 @@ namespace UnityEngine
             return type == typeof(GameObject) ? prefab : prefab.GetComponent(type);
         }
 
+    }
+
+    /// <summary>A component type that is added along with the one that carries this attribute.</summary>
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        internal readonly Type type;
+        public RequireComponent(Type type) { this.type = type; }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
