@@ -104,7 +104,6 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 if (go.GetComponent(r.type) == null) AddComponent(go, r.type, lifecycle);
             c.gameObject = go;
-            c.name = go.name;
             go.components.Add(c);
             if (c is MonoBehaviour mb)
             {

@@ -9,7 +9,7 @@ namespace UnityEngine
     {
         internal bool destroyed;
 
-        public string name { get; set; }
+        public virtual string name { get; set; }
 
         public static bool operator ==(Object a, Object b)
         {
@@ -148,6 +148,8 @@ namespace UnityEngine
     public class Component : Object
     {
         public GameObject gameObject { get; internal set; }
+
+        public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public Transform transform { get { return gameObject.transform; } }
 
