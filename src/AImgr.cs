@@ -3,11 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using WhiteCat;
-using AiUtil;
-using NetSocket.Respond;
 using NetSocket.Request;
-using GUIPlaneMgrSys;
 
 
 public class AImgr : MonoBehaviour

@@ -2,13 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 using Mogo.Util;
-using LuaInterface;
-using Mogo.Game;
-using Mogo.RPC;
-using Mogo.Utils;
-using Mogo.FSM;
 
 public class HeadsDisplay : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Cross;
 using NetSocket.Request;
 using UnityEngine;
-using LuaInterface;
 
 public class TeamScript : PadBase {
     /// <summary>
