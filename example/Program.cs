@@ -1,5 +1,5 @@
 // Unity's part and nothing more: creates the object that carries GameManager, runs a few seconds of frames
-// and prints what the screen shows (the text of the active labels).
+// and prints what the screen shows (the text of the active labels that have any).
 using System;
 using UnityEngine;
 
@@ -12,7 +12,10 @@ class Program
         Console.WriteLine("Screen after " + Time.time.ToString("0.0") + " s:");
         foreach (UILabel label in UnityEngine.Object.FindObjectsOfType<UILabel>())
         {
-            Console.WriteLine("  " + label.name + ": " + label.text);
+            if (label.text != "")
+            {
+                Console.WriteLine("  " + label.name + ": " + label.text);
+            }
         }
     }
 }

@@ -66,6 +66,7 @@ public class TimerHandler
     public int interval;
     public int next;
     public bool loop;
+    public bool realTime;
     public Action action;
 }
 
@@ -81,19 +82,25 @@ public class GameTimer
         return (int)(Time.time * 1000);
     }
 
+    int now(bool realTime)
+    {
+        return realTime ? (int)(Time.realtimeSinceStartup * 1000) : getTimer();
+    }
+
     public TimerHandler doLoop(int ms, Action action)
     {
         return _add(ms, action, true);
     }
 
-    public TimerHandler doOnce(int ms, Action action)
+    /// <summary>Runs the action once after ms; with realTime, on the real clock rather than game time.</summary>
+    public TimerHandler doOnce(int ms, Action action, bool realTime = false)
     {
-        return _add(ms, action, false);
+        return _add(ms, action, false, realTime);
     }
 
-    TimerHandler _add(int ms, Action action, bool loop)
+    TimerHandler _add(int ms, Action action, bool loop, bool realTime = false)
     {
-        TimerHandler handler = new TimerHandler { interval = ms, next = getTimer() + ms, loop = loop, action = action };
+        TimerHandler handler = new TimerHandler { interval = ms, next = now(realTime) + ms, loop = loop, realTime = realTime, action = action };
         _tasks.Add(handler);
         return handler;
     }
@@ -105,10 +112,9 @@ public class GameTimer
 
     public void Update()
     {
-        int now = getTimer();
         foreach (TimerHandler task in _tasks.ToArray())
         {
-            if (task.next > now || !_tasks.Contains(task))
+            if (task.next > now(task.realTime) || !_tasks.Contains(task))
             {
                 continue;
             }

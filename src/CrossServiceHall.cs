@@ -1,4 +1,5 @@
 using Cross;
+using NetSocket.Request;
 using UnityEngine;
 
 /// <summary>
@@ -27,17 +28,42 @@ public class CrossServiceHall : PadBase
 /// </summary>
 public class ClanPanel : PadBase
 {
+    public myClanpage _myClan;
     public ClanTaskPage _clanTask;
+
+    /// <summary>Writes the leader's id into the guild page's pcid.</summary>
+    public void getleaderpcid()
+    {
+        foreach (clan_plysC ply in GameDataManager.clanData.GetClanPlys())
+        {
+            if (ply.clanc == ClanData.LEADER)
+            {
+                _myClan.pcid = ply.cid;
+            }
+        }
+    }
 }
 
 /// <summary>
-/// The guild task page: shows the task picked in its list.
+/// The guild task page: shows the task picked in its list, and the number of guild tasks done today.
 /// </summary>
 public class ClanTaskPage : MonoBehaviour
 {
     public UILabel taskDesc;
 
     public Variant curTask;
+    public int hasFinishNum;
+
+    /// <summary>Asks for today's guild tasks; the reply gives the number done.</summary>
+    public void GetClanTask()
+    {
+        NetworkManager.ClientHandle.Send(new c2s_get_clan_task());
+    }
+
+    public void OnClanTask(s2c_get_clan_task_res msg)
+    {
+        hasFinishNum = msg.fincnt;
+    }
 
     public void OnClick(Variant task)
     {
@@ -54,5 +80,18 @@ public class TitleShow : MonoBehaviour
     public void ShowTitle(bool show)
     {
         gameObject.SetActive(show);
+    }
+}
+
+namespace NetSocket.Request
+{
+    public class c2s_get_clan_task : Iclient_requst
+    {
+    }
+
+    /// <summary>Today's guild tasks: the number done.</summary>
+    public class s2c_get_clan_task_res
+    {
+        public int fincnt;
     }
 }

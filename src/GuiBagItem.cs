@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 public enum BagItemType
@@ -7,21 +8,44 @@ public enum BagItemType
     Skill,
 }
 
+/// <summary>The direction in which GuiBagItemTools lays out slots.</summary>
+public enum BagItemDiret
+{
+    horizontal,
+    vertical,
+}
+
+/// <summary>The side a vertical slot column starts from.</summary>
+public enum BagItemStartingPoint
+{
+    up,
+    down,
+}
+
 /// <summary>
-/// An item slot: the item's icon and its count.
+/// An item slot: the item's icon and its count, with a background, a lock, a quality frame and an
+/// up/down arrow. A click calls ActionOnClick with the slot.
 /// </summary>
 public class GuiBagItem : MonoBehaviour
 {
     public UISprite icon;
     public UILabel num;
+    public UISprite background;
+    public UISprite lockSprite;
+    public UISprite upSprite;
+    public UISprite uiQual;
 
     public int tpid;
     public BagItemType type;
+    public BagItem bagItem;
+    public PositionType posType;
+    public Action<GuiBagItem> ActionOnClick;
 
     /// <summary>Makes the slot an empty one.</summary>
     public void Maincreat()
     {
         tpid = 0;
+        bagItem = null;
         SetIcon(string.Empty);
         num.text = string.Empty;
     }
@@ -39,14 +63,80 @@ public class GuiBagItem : MonoBehaviour
         SetIcon(tpid.ToString());
     }
 
-    public void SetItemNum(int cnt)
+    /// <summary>Shows a bag item with its count; null empties the slot.</summary>
+    public void SetValue(BagItem item)
     {
-        num.text = cnt.ToString();
+        if (item == null)
+        {
+            Maincreat();
+            return;
+        }
+        bagItem = item;
+        UpdateBagItemShow();
+    }
+
+    /// <summary>Redraws the slot from its bag item.</summary>
+    public void UpdateBagItemShow()
+    {
+        SetValue((int)bagItem.info.tpid, bagItem is EquipmentItem ? BagItemType.Equement : BagItemType.Generic);
+        num.text = bagItem.info.cnt > 1 ? bagItem.info.cnt.ToString() : string.Empty;
+    }
+
+    /// <summary>Shows a count; a count at or below hideAt shows nothing.</summary>
+    public void SetItemNum(int cnt, int hideAt = int.MinValue)
+    {
+        num.text = cnt > hideAt ? cnt.ToString() : string.Empty;
+    }
+
+    /// <summary>Shows a text (a range such as "1~3") in place of the count.</summary>
+    public void ShowSpecialNum(string text)
+    {
+        num.text = text;
+    }
+
+    /// <summary>Shows an award entry: its item (or its kind when it has no tpid) and its count.</summary>
+    public void ShowAwdInfo(Cross.Variant award, bool locked)
+    {
+        if (award.ContainsKey("tpid"))
+        {
+            SetValue(award["tpid"]._int);
+        }
+        else
+        {
+            tpid = 0;
+            SetIcon(award["tp"] != null ? award["tp"]._str : string.Empty);
+        }
+        SetItemNum(award["cnt"] != null ? award["cnt"]._int : 0, 0);
+        SetLock(locked);
+    }
+
+    public void SetLock(bool locked)
+    {
+        lockSprite.gameObject.SetActive(locked);
+    }
+
+    public void SetUpSpriteName(string name)
+    {
+        upSprite.spriteName = name;
+    }
+
+    public void SetBackground(string spriteName, UIAtlas atlas)
+    {
+        background.atlas = atlas;
+        background.spriteName = spriteName;
     }
 
     public void SetActive(bool active)
     {
         gameObject.SetActive(active);
+    }
+
+    void OnClick()
+    {
+        if (ActionOnClick != null)
+        {
+            ActionOnClick(this);
+        }
     }
 }
 
@@ -65,8 +155,8 @@ public class GuiBagItemTools : MonoBehaviour
         templateBg.gameObject.SetActive(false);
     }
 
-    /// <summary>Makes column slots under tf, width apart.</summary>
-    public GuiBagItem[] CreateGuiBagItems(Transform tf, int column, float width)
+    /// <summary>Makes count slots under tf, width apart, in a row or in a column going up or down.</summary>
+    public GuiBagItem[] CreateGuiBagItems(Transform tf, int column, float width, BagItemDiret dir = BagItemDiret.horizontal, BagItemStartingPoint start = BagItemStartingPoint.up)
     {
         GuiBagItem[] ret = new GuiBagItem[column];
         Vector3 pos = Vector3.zero;
@@ -74,7 +164,14 @@ public class GuiBagItemTools : MonoBehaviour
         {
             GameObject go = GameObject.Instantiate(templateBg.gameObject) as GameObject;
             go.transform.parent = tf;
-            pos.x = width * n;
+            if (dir == BagItemDiret.horizontal)
+            {
+                pos.x = width * n;
+            }
+            else
+            {
+                pos.y = start == BagItemStartingPoint.down ? -width * n : width * n;
+            }
             go.transform.localPosition = pos;
             go.transform.localScale = Vector3.one;
             go.SetActive(true);
@@ -86,22 +183,57 @@ public class GuiBagItemTools : MonoBehaviour
 }
 
 /// <summary>
-/// Shows a character's model in the interface.
+/// Shows a character's or a monster's model in the interface.
 /// </summary>
 public class GuiModelBag : MonoBehaviour
 {
     GameObject _model;
 
     /// <summary>Puts the model of an id under parent, replacing the one shown before.</summary>
-    public void SpawnNuiModel(Transform parent, int modelId, int scale, int rotation)
+    public void SpawnNuiModel(Transform parent, int modelId, float scale, float rotation, Action<GameObject> onLoaded = null, float posX = 0f, float posY = 0f, bool keepOld = false, bool hidden = false)
     {
-        if (_model != null)
+        Spawn(parent, "model_" + modelId, scale, rotation, onLoaded, posX, posY, keepOld, hidden);
+    }
+
+    /// <summary>Puts a player's model (class, sex, worn look and weapon) under parent.</summary>
+    public void SpawnGuiCharModel(Transform parent, int carr, int sex, int eqpId, int weaponId, float scale, bool isEdu, bool isWeapon, Action<GameObject> onLoaded, float rotation, bool keepOld, bool hidden)
+    {
+        Spawn(parent, "char_" + carr + "_" + sex, scale, rotation, null, 0f, 0f, keepOld, hidden);
+        if (isEdu)
+        {
+            new GameObject("eqp_" + eqpId).transform.parent = _model.transform;
+        }
+        if (isWeapon)
+        {
+            new GameObject("weapon_" + weaponId).transform.parent = _model.transform;
+        }
+        if (onLoaded != null)
+        {
+            onLoaded(_model);
+        }
+    }
+
+    /// <summary>Adds the forge-level aura of a camp to the model shown.</summary>
+    public void AddWuxunEffectToModel(int flvl, int camp)
+    {
+        new GameObject("wuxun_" + flvl + "_" + camp).transform.parent = _model.transform;
+    }
+
+    void Spawn(Transform parent, string name, float scale, float rotation, Action<GameObject> onLoaded, float posX, float posY, bool keepOld, bool hidden)
+    {
+        if (_model != null && !keepOld)
         {
             Destroy(_model);
         }
-        _model = new GameObject("model_" + modelId);
+        _model = new GameObject(name);
         _model.transform.parent = parent;
+        _model.transform.localPosition = new Vector3(posX, posY, 0f);
         _model.transform.localScale = Vector3.one * scale;
         _model.transform.localEulerAngles = new Vector3(0, rotation, 0);
+        _model.SetActive(!hidden);
+        if (onLoaded != null)
+        {
+            onLoaded(_model);
+        }
     }
 }

@@ -7,6 +7,14 @@ using UnityEngine;
 /// </summary>
 public class PadBase : MonoBehaviour
 {
+    /// <summary>The panel to return to, and what to run then, when the panel opened from it closes.</summary>
+    public static PadBase cachePb;
+    public static Action callback;
+    /// <summary>Set before opening a panel that should hand back to the one that opened it.</summary>
+    public static bool needCallBack;
+
+    protected bool isOne = true;
+
     public virtual void ShowPad(bool isShow)
     {
         gameObject.SetActive(isShow);

@@ -24,4 +24,20 @@ public class PlayerEnterData
         _cnts.TryGetValue(ltpid + "_" + diff, out cnt);
         return APP.createGroup("free_cnt", cnt == null ? 0 : cnt.free_cnt, "buy_cnt", cnt == null ? 0 : cnt.buy_cnt);
     }
+
+    /// <summary>free_cnt and buy_cnt of a dungeon, summed over its difficulties.</summary>
+    public Variant get_lvl_cnt_str(uint ltpid)
+    {
+        int free = 0;
+        int buy = 0;
+        foreach (msg_lvl_cnt cnt in _cnts.Values)
+        {
+            if (cnt.ltpid == ltpid)
+            {
+                free += cnt.free_cnt;
+                buy += cnt.buy_cnt;
+            }
+        }
+        return APP.createGroup("free_cnt", free, "buy_cnt", buy);
+    }
 }

@@ -1,9 +1,68 @@
+using System.Collections.Generic;
+using Cross;
+using NetSocket.Request;
+using UnityEngine;
+
 /// <summary>
-/// The player: the character's own data.
+/// The player: the character's own data, bag, quests and scene helpers.
 /// </summary>
 public class PlayerManager
 {
     public static RoleInfo characterInfo;
+    public static PlayerManager Instance;
+    public static BagPacks bagPacks;
+    public static AttChecks chks = new AttChecks();
+
+    public MissionManager mission = new MissionManager();
+    /// <summary>The characters that get a head label, by instance id.</summary>
+    public Dictionary<uint, BaseController> Recipients = new Dictionary<uint, BaseController>();
+    /// <summary>The forge-set effect worn on the player's weapon; empty when none.</summary>
+    public string forgeEffName = string.Empty;
+    public uint forgeEffLvl;
+    /// <summary>The selection marker under the selected character, and its kind (1 another player).</summary>
+    public GameObject selectRoot;
+    public int selectRootTp;
+
+    /// <summary>The camera that renders the scene.</summary>
+    public Camera cameraCurrent
+    {
+        get { return Camera.main; }
+    }
+
+    public string getPlayerName()
+    {
+        return characterInfo.name;
+    }
+
+    /// <summary>Puts on the forge-set effect of the lowest forge level of the worn set.</summary>
+    public void SetForgeEffName(PlayController pc, int flvl, int camp, uint nobshow)
+    {
+        if (pc == null)
+        {
+            return;
+        }
+        forgeEffLvl = (uint)flvl;
+        forgeEffName = "forge_" + camp + "_" + flvl + (nobshow > 0 ? "_nob" : string.Empty);
+    }
+
+    /// <summary>Takes off the forge-set effect put on for that level.</summary>
+    public void RemoveForgeParticle(PlayController pc, uint flvl, uint camp)
+    {
+        if (pc != null && forgeEffLvl == flvl && forgeEffName.StartsWith("forge_" + camp + "_"))
+        {
+            forgeEffName = string.Empty;
+            forgeEffLvl = 0;
+        }
+    }
+
+    public void RemoveSelectRoot(int tp)
+    {
+        if (selectRoot != null && selectRootTp == tp)
+        {
+            Object.Destroy(selectRoot);
+            selectRoot = null;
+        }
+    }
 }
 
 /// <summary>
@@ -11,9 +70,97 @@ public class PlayerManager
 /// </summary>
 public class RoleInfo
 {
+    public uint cid;
+    public string name = string.Empty;
     /// <summary>The guild id; 0xffffffff when the player has no guild.</summary>
     public uint _clanid = 0xffffffff;
     public uint level;
     /// <summary>The transfer (career) level.</summary>
     public int carrlvl;
+    public uint resetlvl;
+    public int carr;
+    public uint sex;
+    public uint camp;
+    public uint vip;
+    public uint worldlvl;
+    public uint map_id;
+    public int pk_state;
+    public uint noblv;
+    public uint nobpt;
+    public uint nobshow;
+    public uint pet_breeder_lvl;
+    public uint marryid;
+    public int clanawd;
+    public int cur_mission_id;
+    public int hp;
+    public int max_hp;
+    public int mp;
+    public int max_mp;
+    public int shield;
+    public int max_shield;
+    public int agry;
+    public uint exp;
+    public uint max_exp_;
+    public int combpt;
+    public int yb;
+    public int gold;
+    public uint fhpt;
+    public uint eqp_flvl_total_lvl;
+    public uint eqp_stone_total_lvl;
+    public uint eqp_fh_total_lvl;
+    public List<EquipInfo> eqp;
+    public List<RoleState> _selfStates = new List<RoleState>();
+    public List<RoleState> _blessStates = new List<RoleState>();
+
+    public int level_
+    {
+        get { return (int)level; }
+    }
+
+    public bool isVip
+    {
+        get { return vip > 0; }
+    }
+
+    public void add_gold(int val)
+    {
+        gold += val;
+    }
+
+    public void mode_fhpt(uint val)
+    {
+        fhpt = val;
+    }
+
+    /// <summary>Takes the worn equipment from the bag's equipment pack.</summary>
+    public void UpdateEqp()
+    {
+        eqp = new List<EquipInfo>();
+        foreach (EquipmentItem item in PlayerManager.bagPacks.EquipmentPackIndexs.Values)
+        {
+            eqp.Add(item.info);
+        }
+    }
+
+    public List<EquipInfo> GetEquipArr()
+    {
+        return eqp;
+    }
+
+    /// <summary>The values the config checks (attchk) read, by check name.</summary>
+    public Variant getChecksData()
+    {
+        return APP.createGroup("level", level, "carrlvl", carrlvl, "resetlvl", resetlvl, "carr", carr, "sex", sex,
+            "camp", camp, "vip", vip, "noblv", noblv, "worldlvl", worldlvl, "pet_breeder_lvl", pet_breeder_lvl);
+    }
+}
+
+/// <summary>
+/// A state (buff) on the player: its id, stack count and end time in seconds.
+/// </summary>
+public class RoleState
+{
+    public uint id;
+    public uint cnt;
+    public long end_tm;
 }

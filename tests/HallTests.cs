@@ -1,3 +1,4 @@
+using System.Linq;
 using Cross;
 using NetSocket.Request;
 using UnityEngine;
@@ -8,6 +9,7 @@ public class HallTests
     static MatchScriptCtrl StartMatching(Server.GameServer server)
     {
         CrossServiceHall hall = GUIManager.crossServiceHall;
+        hall.ShowPad(true);
         hall._curArenaConf = APP.createGroup("id", 7);
         hall._metchState = 0;
         hall.matchCtrl.ShowMatch();
@@ -82,7 +84,7 @@ public class HallTests
         Assert.Equal(7u, sent.arenaid);
         Assert.True(sent.cross);
         match.CancelMatch();
-        Assert.Single(server.Requests);
+        Assert.Single(server.Requests.OfType<c2s_check_in_arena>());
     }
 
     [Fact]

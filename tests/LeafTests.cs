@@ -1,3 +1,4 @@
+using System.Linq;
 using NetSocket.Request;
 using UnityEngine;
 using Xunit;
@@ -40,7 +41,7 @@ public class LeafTests
 
         entry.input.text = "";
         TestGame.Click(entry.btn);
-        Assert.Empty(server.Requests);
+        Assert.Empty(server.Requests.OfType<c2s_chat_msg>());
 
         entry.input.text = "join us";
         TestGame.Click(entry.btn);
@@ -52,11 +53,11 @@ public class LeafTests
         Engine.Tick(10f);
         Assert.Equal("50秒后可再次发送", entry.btnLabel.text);
         TestGame.Click(entry.btn);
-        Assert.Single(server.Requests);
+        Assert.Single(server.Requests.OfType<c2s_chat_msg>());
 
         Engine.Tick(51f);
         Assert.Equal("发送招募", entry.btnLabel.text);
         TestGame.Click(entry.btn);
-        Assert.Equal(2, server.Requests.Count);
+        Assert.Equal(2, server.Requests.OfType<c2s_chat_msg>().Count());
     }
 }

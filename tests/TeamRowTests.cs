@@ -75,7 +75,7 @@ public class TeamRowTests
         inviteItem row = TestGame.Load<inviteItem>();
         Engine.Tick(Engine.FrameTime);
         TestGame.Click(row.addBtn);
-        Assert.Empty(server.Requests);
+        Assert.Empty(server.Requests.OfType<c2s_invite_join_team>());
         row.SetData(Player(5));
         TestGame.Click(row.addBtn);
         Assert.Equal("已发送邀请", UIToolTipManager.Instance.popTipLabel.text);
@@ -88,7 +88,7 @@ public class TeamRowTests
         Server.GameServer server = TestGame.Start();
         nearplayerrefab row = TestGame.Load<nearplayerrefab>();
         row.inviteJoinTeam();
-        Assert.Empty(server.Requests);
+        Assert.Empty(server.Requests.OfType<c2s_invite_join_team>());
         row.SetData(Player(5, 3, 0, 1));
         Assert.Equal("枪客", row.playerCarr.text);
         Assert.Equal("40", row.playerLevel.text);
@@ -146,7 +146,7 @@ public class TeamRowTests
         PlayerManager.characterInfo.level = 20;
         TestGame.Click(row.addBtn);
         Assert.Equal("目标副本等级要求最小30", UIToolTipManager.Instance.popTipLabel.text);
-        Assert.Empty(server.Requests);
+        Assert.Empty(server.Requests.OfType<c2s_join_team_req>());
 
         PlayerManager.characterInfo.level = 40;
         TestGame.Click(row.addBtn);
@@ -155,9 +155,9 @@ public class TeamRowTests
 
         PlayerManager.characterInfo.level = 60;
         TestGame.Click(row.addBtn);
-        Assert.Single(server.Requests);
+        Assert.Single(server.Requests.OfType<c2s_join_team_req>());
         TestGame.Click(UIToolTipManager.Instance.dialogTip.okBtn);
-        Assert.Equal(2, server.Requests.Count);
+        Assert.Equal(2, server.Requests.OfType<c2s_join_team_req>().Count());
 
         row.SetData(Team(102));
         TestGame.Click(row.addBtn);
@@ -177,6 +177,6 @@ public class TeamRowTests
         PlayerManager.characterInfo.carrlvl = 5;
         TestGame.Click(row.addBtn);
         Assert.Equal("目标副本等级要求最小十二转", UIToolTipManager.Instance.popTipLabel.text);
-        Assert.Empty(server.Requests);
+        Assert.Empty(server.Requests.OfType<c2s_join_team_req>());
     }
 }

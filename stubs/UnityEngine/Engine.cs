@@ -224,16 +224,16 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner };
+            Coroutine c = new Coroutine { owner = owner, root = routine };
             c.stack.Push(routine);
             c.Step();
             if (!c.done) coroutines.Add(c);
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
+        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine = null)
         {
-            foreach (Coroutine c in coroutines) if (c.owner == owner) c.done = true;
+            foreach (Coroutine c in coroutines) if (c.owner == owner && (routine == null || c.root == routine)) c.done = true;
         }
 
         // ---- Instantiate: a deep copy whose references inside the copied hierarchy point at the copies ----
@@ -255,7 +255,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
         {
-            GameObject go = new GameObject(source.name) { tag = source.tag, layer = source.layer };
+            GameObject go = new GameObject(source.name) { tag = source.tag, layer = source.layer, isPart = source.isPart };
             if (!source.activeSelf) go.SetActive(false);
             map[source] = go;
             map[source.transform] = go.transform;
@@ -321,7 +321,7 @@ namespace UnityEngine
         // ---- The prefab rule of Resources.Load ----
 
         /// <summary>How many objects an inspector array gets: enough for every index the game uses.</summary>
-        public const int ArraySize = 12;
+        public const int ArraySize = 20;
         const int FillDepth = 3;
         static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 
@@ -373,7 +373,7 @@ namespace UnityEngine
 
         static Object NewPart(Component owner, Type t, string name, int depth)
         {
-            GameObject child = new GameObject(name);
+            GameObject child = new GameObject(name) { isPart = true };
             child.transform.SetParent(owner.transform);
             if (t == typeof(GameObject)) return child;
             Component c = AddComponent(child, t, false);
@@ -395,6 +395,7 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
+        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal int lastFrame = -1;

@@ -54,6 +54,8 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;
+        /// <summary>Made by the prefab rule for an inspector field: it gives the parts the code asks of it.</summary>
+        internal bool isPart;
         bool active = true;
 
         public GameObject() : this("New Game Object") { }
@@ -100,7 +102,14 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component GetComponent(Type type) { return components.Find(c => type.IsInstanceOfType(c) && !c.destroyed); }
+        /// <summary>The component of a type; on an object made by the prefab rule, one is added where it has none.</summary>
+        public Component GetComponent(Type type)
+        {
+            Component found = components.Find(c => type.IsInstanceOfType(c) && !c.destroyed);
+            if (found == null && isPart && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
+                found = Engine.AddComponent(this, type, true);
+            return found;
+        }
 
         public T[] GetComponents<T>() { return components.FindAll(c => c is T && !c.destroyed).ConvertAll(c => (T)(object)c).ToArray(); }
 
@@ -207,7 +216,13 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
 
-        public Transform GetChild(int index) { return children[index]; }
+        /// <summary>A child by index; an object made by the prefab rule gets the children asked of it.</summary>
+        public Transform GetChild(int index)
+        {
+            while (gameObject.isPart && children.Count <= index)
+                new GameObject("child" + children.Count) { isPart = true }.transform.SetParent(this);
+            return children[index];
+        }
 
         public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
 
@@ -248,6 +263,9 @@ namespace UnityEngine
             return t;
         }
 
+        /// <summary>The old name of Find.</summary>
+        public Transform FindChild(string path) { return Find(path); }
+
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
@@ -271,6 +289,9 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+
+        /// <summary>Stops the coroutine that runs this very enumerator, if any.</summary>
+        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
 
         public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 

@@ -164,6 +164,8 @@ namespace NetSocket.Request
     /// <summary>The arena ladder reply. A field at -9999999 (or a null optional) was not sent.</summary>
     public class s2c_olarena_ladder
     {
+        /// <summary>The request answered: an E_ListOption value.</summary>
+        public int tp;
         public List<msg_olarena_challenge> challenge = new List<msg_olarena_challenge>();
         public msg_olarena_self self;
         public List<msg_olarena_logs> logs = new List<msg_olarena_logs>();
@@ -177,6 +179,14 @@ namespace NetSocket.Request
     /// <summary>A player that can be challenged on the ladder.</summary>
     public class msg_olarena_challenge
     {
+        public bool ismon;
+        public uint id;
+        public string name;
+        public uint level;
+        public uint rank;
+        public uint combpt;
+        public uint carr;
+        public uint sex;
     }
 
     public class msg_olarena_self
@@ -186,6 +196,9 @@ namespace NetSocket.Request
 
     public class msg_olarena_logs
     {
+        public string name;
+        public bool win;
+        public uint rank;
     }
 
     public class s2c_award_res
@@ -249,6 +262,7 @@ namespace NetSocket.Request
     {
         public uint chapter;
         public uint idx;
+        public uint maxidx;
         public bool is_enter;
         public uint reset_cnt;
         public uint can_buy_reset_cnt;
@@ -285,6 +299,8 @@ namespace NetSocket.Request
 
     public class s2c_create_team_res
     {
+        /// <summary>The request answered: 1 the team's condition, 2 entering together, 3 the transport to a member.</summary>
+        public int tp;
         public bool res;
         public uint cid;
         public uint map_id;

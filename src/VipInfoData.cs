@@ -1,0 +1,15 @@
+/// <summary>
+/// The player's VIP level and state.
+/// </summary>
+public class VipInfoData
+{
+    public uint GetVIPlvl()
+    {
+        return PlayerManager.characterInfo.vip;
+    }
+
+    public bool isVip()
+    {
+        return PlayerManager.characterInfo.isVip;
+    }
+}

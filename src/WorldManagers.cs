@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using NetSocket.Request;
+using UnityEngine;
+
+public enum SpecialNameColorType
+{
+    none,
+    yellow,
+    blue
+}
+
+/// <summary>The monsters in the scene, by iid, and the monster flags of data/maps.xml.</summary>
+public class MonsterManager
+{
+    public static MonsterManager Instance = new MonsterManager();
+
+    public Dictionary<uint, MonsterController> MonsterControllers = new Dictionary<uint, MonsterController>();
+
+    /// <summary>A monster the server shows: a controller on its tile.</summary>
+    public MonsterController Spawn(uint iid, uint mid, float x, float z, bool collect = false)
+    {
+        MonsterController mon = new GameObject("monster " + iid).AddComponent<MonsterController>();
+        mon.ObType = ObjectType.Monster;
+        mon.IID = iid;
+        mon._info.iid = iid;
+        mon._info.mid = mid;
+        mon.IsCollect = collect;
+        mon.allianceType = AllianceType.EnemyMonster;
+        mon.Spawn(x, z);
+        MonsterControllers[iid] = mon;
+        return mon;
+    }
+
+    /// <summary>A monster leaves the scene; a killed one is reported to the player's AI.</summary>
+    public void Remove(uint iid, bool killed)
+    {
+        MonsterController mon;
+        if (!MonsterControllers.TryGetValue(iid, out mon))
+        {
+            return;
+        }
+        MonsterControllers.Remove(iid);
+        mon.ObState = ObjectState.Death;
+        UnityEngine.Object.Destroy(mon.gameObject);
+        if (killed && PlayController.Instance != null)
+        {
+            PlayController.Instance.components.aiMgr.onKillMon((int)mon._info.mid);
+        }
+    }
+
+    public bool IsDropDownBoss(uint mid)
+    {
+        return MapManager.Instance.WorldData("monster", "mid", mid.ToString(), "dropdownboss") == "1";
+    }
+
+    public SpecialNameColorType CheckMonNameColorSpecial(int mid)
+    {
+        string color = MapManager.Instance.WorldData("monster", "mid", mid.ToString(), "namecolor");
+        return color == null ? SpecialNameColorType.none : (SpecialNameColorType)Enum.Parse(typeof(SpecialNameColorType), color);
+    }
+}
+
+/// <summary>The NPCs of the current map, created on first use at their place in data/maps.xml.</summary>
+public class NpcManager
+{
+    public static NpcManager Instance = new NpcManager();
+
+    readonly Dictionary<uint, NPCController> _npcs = new Dictionary<uint, NPCController>();
+
+    /// <summary>The NPC of an id on the current map, or null.</summary>
+    public NPCController GetNpc(uint npcid)
+    {
+        NPCController npc;
+        if (_npcs.TryGetValue(npcid, out npc) && npc != null)
+        {
+            return npc;
+        }
+        Map_npcInfo info = MapManager.Instance.get_NPC((int)npcid);
+        if (info == null || info.mapid != MapManager.Instance.currentId)
+        {
+            return null;
+        }
+        npc = new GameObject("npc " + npcid).AddComponent<NPCController>();
+        npc.ObType = ObjectType.Npc;
+        npc.IID = npcid + 100000000u;
+        npc.Spawn(info.x, info.y);
+        _npcs[npcid] = npc;
+        return npc;
+    }
+}
+
+/// <summary>Another player near the local one.</summary>
+public class RemotePlayerInfo
+{
+    public uint cid;
+    public uint iid;
+    public string name;
+    public uint carr;
+    public uint sex;
+    public uint camp;
+    public uint level;
+    public int hp;
+    public int max_hp;
+    public BaseController controller;
+}
+
+/// <summary>
+/// The other players in the scene (by iid), the player queries sent to the server with their pending callbacks, and following.
+/// </summary>
+public class RemotePlayerManager
+{
+    public static RemotePlayerManager Instance = new RemotePlayerManager();
+
+    public Dictionary<uint, RemotePlayerInfo> RemotePlayerInfos = new Dictionary<uint, RemotePlayerInfo>();
+    public Dictionary<uint, Action<uint, s2c_query_ply_info_res>> backActlist = new Dictionary<uint, Action<uint, s2c_query_ply_info_res>>();
+    readonly Queue<uint> _pending = new Queue<uint>();
+    uint _followId;
+
+    /// <summary>A player comes into view: a controller at its tile.</summary>
+    public void AddPlayer(RemotePlayerInfo info, float x, float z)
+    {
+        info.controller = new GameObject("player " + info.cid).AddComponent<BaseController>();
+        info.controller.ObType = ObjectType.RemoteCharacter;
+        info.controller.IID = info.iid;
+        info.controller.Name = info.name;
+        info.controller.Spawn(x, z);
+        RemotePlayerInfos[info.iid] = info;
+    }
+
+    public void RemovePlayer(uint iid)
+    {
+        RemotePlayerInfo info;
+        if (RemotePlayerInfos.TryGetValue(iid, out info))
+        {
+            RemotePlayerInfos.Remove(iid);
+            UnityEngine.Object.Destroy(info.controller.gameObject);
+        }
+        if (_followId == iid)
+        {
+            _followId = 0;
+        }
+    }
+
+    /// <summary>Asks the server for a player's details; the answer goes to the callback kept in backActlist.</summary>
+    public void GetPlayerInfoByCid(uint cid, Action<uint, s2c_query_ply_info_res> callback, int tp, bool showTip = false, bool withEquip = false)
+    {
+        backActlist[cid] = callback;
+        _pending.Enqueue(cid);
+        NetworkManager.ClientHandle.Send(new c2s_query_ply_info { cid = cid, tp = tp, show_tip = showTip, with_equip = withEquip });
+    }
+
+    /// <summary>The server's answer to the oldest query still open.</summary>
+    public void OnQueryPlyInfoRes(s2c_query_ply_info_res res)
+    {
+        if (_pending.Count == 0)
+        {
+            return;
+        }
+        uint cid = _pending.Dequeue();
+        Action<uint, s2c_query_ply_info_res> callback;
+        if (backActlist.TryGetValue(cid, out callback))
+        {
+            callback(cid, res);
+        }
+    }
+
+    /// <summary>The iid of a player in view, or 0.</summary>
+    public uint get_iid_by_cid(uint cid)
+    {
+        foreach (KeyValuePair<uint, RemotePlayerInfo> pair in RemotePlayerInfos)
+        {
+            if (pair.Value.cid == cid)
+            {
+                return pair.Key;
+            }
+        }
+        return 0;
+    }
+
+    public uint GetFollowId()
+    {
+        return _followId;
+    }
+
+    /// <summary>Follows a player in view (0 stops following).</summary>
+    public void SetFollowTarget(uint iid)
+    {
+        _followId = iid;
+        if (iid == 0 && PlayController.Instance != null)
+        {
+            PlayController.Instance.components.locomotor.Stop();
+        }
+    }
+
+    public BaseController FollowTarget
+    {
+        get
+        {
+            RemotePlayerInfo info;
+            return _followId != 0 && RemotePlayerInfos.TryGetValue(_followId, out info) ? info.controller : null;
+        }
+    }
+}
+
+namespace NetSocket.Request
+{
+    public class c2s_query_ply_info : Iclient_requst
+    {
+        public uint cid;
+        public int tp;
+        public bool show_tip;
+        public bool with_equip;
+    }
+}
