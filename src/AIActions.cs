@@ -136,7 +136,6 @@ public class AIActCrossMapMove : BaseAI
             if (_crossing)
             {
                 _crossing = false;
-                Mgr.onMapChangeFin();
             }
             if (_reached || At(_param["x"]._int, _param["y"]._int))
             {
@@ -279,7 +278,7 @@ public class AIActAutoGame : BaseAI
 }
 
 /// <summary>
-/// Does one mission {misid}: walks to the NPC that gives it, then fights its goal monsters (goal.monid) or walks to the NPC
+/// Does one mission {misid}: walks to the NPC that gives it (accept.npcid), then fights its goal monsters (goal.kilmon) or walks to the NPC
 /// that takes it back (commit.npc, else the giver), opening the NPC's mission dialog; over when the mission is committed.
 /// </summary>
 public class AIActDoMission : BaseAI
@@ -303,20 +302,26 @@ public class AIActDoMission : BaseAI
             _done = true;
             return;
         }
-        if (_accepted && conf["goal"]["monid"] != null)
+        Variant kilmon = conf["goal"] == null ? null : conf["goal"]["kilmon"];
+        if (_accepted && kilmon != null && kilmon.Count > 0)
         {
-            _sub = new AIActKillTarget(APP.createGroup("mid", conf["goal"]["monid"]));
+            _sub = new AIActKillTarget(APP.createGroup("mid", kilmon[0]["monid"]));
             _sub.active();
             return;
         }
-        uint npcid = _accepted && conf["commit"]["npc"] != null ? conf["commit"]["npc"]._uint : conf["accept"]["npc"]._uint;
-        NPCController npc = NpcManager.Instance.GetNpc(npcid);
+        NPCController npc = NpcManager.Instance.GetNpc(_accepted ? CommitNpc(conf) : conf["accept"]["npcid"]._uint);
         if (npc == null)
         {
             _done = true;
             return;
         }
         Mgr.goto_npc(npc, MisId);
+    }
+
+    /// <summary>The NPC that takes the mission back: commit.npc, else the one that gives it.</summary>
+    static uint CommitNpc(Variant conf)
+    {
+        return conf["commit"] != null && conf["commit"]["npc"] != null ? conf["commit"]["npc"]._uint : conf["accept"]["npcid"]._uint;
     }
 
     public override void onAcceptMis(uint misid, bool suc)
@@ -350,7 +355,7 @@ public class AIActDoMission : BaseAI
         {
             _sub = null;
             Variant conf = LoadConfigManager.svrMissionConfig.get_mission_conf(MisId, PlayerManager.characterInfo.camp);
-            NPCController npc = NpcManager.Instance.GetNpc(conf["commit"]["npc"] != null ? conf["commit"]["npc"]._uint : conf["accept"]["npc"]._uint);
+            NPCController npc = NpcManager.Instance.GetNpc(CommitNpc(conf));
             if (npc != null)
             {
                 Mgr.goto_npc(npc, MisId);

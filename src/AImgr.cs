@@ -272,7 +272,7 @@ public class AImgr : MonoBehaviour
             _findMonArr.Clear();
             _curStop = null;
             this.inst.components.skillmgr.target = null;
-            if (!GUIManager.MainGUIPanel.isInCollect()) {
+            if (GUIManager.MainGUIPanel.isInCollect()) {
                 GUIManager.MainGUIPanel.StopCollect();
             }
             
@@ -1317,7 +1317,8 @@ public class AImgr : MonoBehaviour
                     // This must come after goto_map, because fast_to_map stores its own data in
                     // the same static field. The arrival data set here replaces it.
                     _fast_to_map_going_data = new Cross.Variant();
-                    _fast_to_map_going_data["npc"]._action = () =>
+                    _fast_to_map_going_data["fun"] = new Cross.Variant();
+                    _fast_to_map_going_data["fun"]._action = () =>
                     {
                         autoGame(change_line);
                     };
@@ -1763,10 +1764,10 @@ public class AImgr : MonoBehaviour
             if (mis == null)
             {
                 this.cleardata();
-                GUIManager.NpcPanel.OpenNPCFun(lgcha.IID);
+                GUIManager.NpcPanel.OpenNPCFun(lgcha.IID - 100000000u);
                 return;
             }
-            GUIManager.NpcPanel.OpenNpcFunOrMis(lgcha.IID, (uint)mis["id"]);
+            GUIManager.NpcPanel.OpenNpcFunOrMis(lgcha.IID - 100000000u, (uint)mis["id"]);
         }
         // The pending action is always cleared after handling, so a stale type never applies to
         // the next NPC.

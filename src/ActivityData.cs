@@ -93,8 +93,7 @@ public class ActivityData
 			_firstracttmt = msgData.firstracttm;
 		}
         // This runs on every reply once a positive opening time is known. UpdateFirstActTm
-        // overwrites the stored value with the raw one from this message before truncating it to
-        // midnight.
+        // truncates the stored value to midnight.
         if (_firstracttmt > 0)
         {
             UpdateFirstActTm(msgData);
@@ -527,11 +526,9 @@ public class ActivityData
 	{
 		if (_ybActInfo.ContainsKey(msg.ractid))
 		{
-			_ybActInfo[msg.ractid].gotawdValue = msg.gotawd;
-			// After a claim, states are recomputed with the rank-activity config and a reset fget,
-			// not with the lottery functions used on info.
-			_ybActInfo[msg.ractid].finAwdState = getFinAwdState(_ybActInfo[msg.ractid].ractid, _ybActInfo[msg.ractid].self_idx, (int)E_fget.FGET_NOGET);
-			_ybActInfo[msg.ractid].encAwdState = getEncourageAwdState(_ybActInfo[msg.ractid].ractid, _ybActInfo[msg.ractid].finAwdState, 0, (int)E_fget.FGET_NOGET);
+			_ybActInfo[msg.ractid].gotawd = msg.gotawd;
+			_ybActInfo[msg.ractid].finAwdState = getYbFinAwdState(_ybActInfo[msg.ractid].ractid, _ybActInfo[msg.ractid].self_idx, _ybActInfo[msg.ractid].gotawd);
+			_ybActInfo[msg.ractid].encAwdState = getYbEncourageAwdState(_ybActInfo[msg.ractid], _ybActInfo[msg.ractid].finAwdState);
 		}
 	}
 
@@ -678,8 +675,6 @@ public class ActivityData
 	
 	public void UpdateFirstActTm(NetSocket.Request.s2c_get_ract_res data)
 	{
-		_firstracttmt = data.firstracttm;
-
 		// The stored time is truncated to local midnight of its day. Config day offsets count from
 		// that midnight.
 		DateTime dt = APP.Instance.timer.ConvertIntDateTime(_firstracttmt);
@@ -728,7 +723,7 @@ public class ActivityData
 		if(!_isHaveGetFirstTm && _combracttm <= 0)
 		{
 			GameDataManager.newActivityData.GetKfactData();
-			_isHaveGetComFirstTm = true;
+			_isHaveGetFirstTm = true;
 		}
 	}
 

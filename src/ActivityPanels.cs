@@ -97,6 +97,13 @@ public class FestivalPanel : PadBase
 {
 }
 
+/// <summary>The treasure hunt; its red dot shows while a free hunt is left.</summary>
 public class GetTreasure : PadBase
 {
+    public GameObject redPoint;
+
+    public override bool CheckRedPoint()
+    {
+        return redPoint.activeSelf;
+    }
 }

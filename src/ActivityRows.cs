@@ -220,10 +220,10 @@ public class TemplateReward : MonoBehaviour
     public UILabel rankLab;
     public GuiBagItem[] items;
 
-    /// <summary>Shows a row {minidx, maxidx, itm: [{id, cnt}]}; slots past its items are hidden.</summary>
+    /// <summary>Shows a row {rnk_b, rnk_e, itm: [{id, cnt}]}; slots past its items are hidden.</summary>
     public void SetValue(Variant row)
     {
-        rankLab.text = string.Format(SystemManager.database.GetLanguagePark("newpanel", "ranklab"), row["minidx"]._str, row["maxidx"]._str);
+        rankLab.text = string.Format(SystemManager.database.GetLanguagePark("newpanel", "ranklab"), row["rnk_b"]._str, row["rnk_e"]._str);
         int count = row["itm"] != null ? row["itm"].Count : 0;
         for (int i = 0; i < items.Length; i++)
         {

@@ -321,7 +321,7 @@ public class BagPacks
     {      
 		if (msg.res == 1)
 		{
-			uint tempTp = BagItemPackIndexs[msg.id].info.tpid;
+			uint tempTp = BagItemPackIndexs.ContainsKey (msg.id) ? BagItemPackIndexs[msg.id].info.tpid : 0;
 			if (BagItemPackIndexs.ContainsKey (msg.id)) {
 				ChangeItemCount (BagItemPackIndexs [msg.id].info.tpid, - (int)BagItemPackIndexs [msg.id].info.cnt);
 				BagItemPackIndexs.Remove (msg.id);
@@ -1904,12 +1904,10 @@ public class BagPacks
             }, null, true, "確 定", "取 消");
     }
 
-    protected List<SisterNoticeItemData> _dataArr = new List<SisterNoticeItemData>();
+    public List<SisterNoticeItemData> _dataArr = new List<SisterNoticeItemData>();
 
     public void SetBatchData(SisterNoticeItemData data, int cnt)
     {
-        _dataArr = new List<SisterNoticeItemData>();
-
         for (int i = 0; i < _dataArr.Count; i++)
         {
             SisterNoticeItemData cData = _dataArr[i];
@@ -1976,7 +1974,7 @@ public class BagPacks
 			_tm_prompt_items.Add (tmPromt);
 			for(int i=0;i<_tm_prompt_items.Count;i++){
 				if(_tm_prompt_items[i].item.id == eqp.id){
-					_tm_prompt_items[i].pos  = ItemPos.body;
+					_tm_prompt_items[i].pos  = tmPromt.pos;
 				}
 			}
 			// One loop timer, every 5 seconds, serves every tracked item. CheckItem clears it once

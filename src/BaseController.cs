@@ -119,6 +119,23 @@ public class BaseController : MonoBehaviour
         }
     }
 
+    /// <summary>Gives the controller its head label (players: force id; monsters: mid for the name colour), placed every frame.</summary>
+    public void AddHeadLabel(uint forceid = 0, int mid = 0)
+    {
+        HeadsDisplay heads = GUIManager.headsDisplay;
+        mHeadInfoIndex = heads.AddHeadInfo(CoreModel, (int)ObType, Name, forceid);
+        heads.UpdateHeadDisplay(this, false, mid);
+        PlayerManager.Instance.Recipients[IID] = this;
+    }
+
+    /// <summary>The controller goes: its label is freed.</summary>
+    public void RemoveHeadLabel()
+    {
+        PlayerManager.Instance.Recipients.Remove(IID);
+        GUIManager.headsDisplay.RemoveHeadInfo(mHeadInfoIndex);
+        mHeadInfoIndex = -1;
+    }
+
     public bool IsValid()
     {
         return this != null && _model != null && ObState != ObjectState.Death;

@@ -69,6 +69,14 @@ public class ClanData
         return _plys;
     }
 
+    /// <summary>The player's own rank (clanc) in the guild, or 0 when not among the members.</summary>
+    public int GetSelfClanc()
+    {
+        uint cid = PlayerManager.characterInfo.cid;
+        clan_plysC self = _plys.Find(p => p.cid == cid);
+        return self == null ? 0 : (int)self.clanc;
+    }
+
     public bool selfIsClanLeader()
     {
         uint cid = PlayerManager.characterInfo.cid;

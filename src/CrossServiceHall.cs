@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Cross;
 using NetSocket.Request;
 using UnityEngine;
@@ -30,6 +31,49 @@ public class ClanPanel : PadBase
 {
     public myClanpage _myClan;
     public ClanTaskPage _clanTask;
+    public template_clan_shop[] shopTiles;
+
+    /// <summary>Shown, the panel fills the guild page from the guild data.</summary>
+    public override void ShowPad(bool isShow)
+    {
+        base.ShowPad(isShow);
+        if (isShow)
+        {
+            SetMyClan();
+        }
+    }
+
+    /// <summary>Fills the guild page from the guild as the server sent it; the honour list takes the ranked members.</summary>
+    public void SetMyClan()
+    {
+        ClanData clanData = GameDataManager.clanData;
+        List<clan_plysC> plys = clanData.GetClanPlys();
+        clan_base_info info = clanData.GetClanBaseInfo();
+        _myClan.SetMyClanActivity(true);
+        _myClan._SetSelfClanInfo(info);
+        if (info != null)
+        {
+            _myClan.SetMemberNum(info.max_mbr, (uint)plys.Count);
+        }
+        _myClan.SetSelfClanFunBtn(clanData.GetSelfClanc());
+        _myClan.setHonour(plys.FindAll(p => p.clanc >= ClanData.LEADER && p.clanc <= ClanData.HUFA));
+        _myClan.setCharacterName();
+        _myClan.SetImpeach();
+    }
+
+    /// <summary>Fills the guild shop: a tile for each good of the shop config, the other tiles hidden.</summary>
+    public void OpenShop()
+    {
+        List<Variant> goods = LoadConfigManager.svrGeneralConfig.GetClanShop();
+        for (int i = 0; i < shopTiles.Length; i++)
+        {
+            shopTiles[i].gameObject.SetActive(i < goods.Count);
+            if (i < goods.Count)
+            {
+                shopTiles[i].InitData(goods[i]);
+            }
+        }
+    }
 
     /// <summary>Writes the leader's id into the guild page's pcid.</summary>
     public void getleaderpcid()

@@ -17,6 +17,7 @@ public class GameManager : MonoBehaviour
         PlayerManager.characterInfo = new RoleInfo();
         PlayerManager.Instance = new PlayerManager();
         PlayerManager.bagPacks = new BagPacks();
+        RemotePlayerManager.Instance = new RemotePlayerManager();
         GameDataManager.chatData = new ChatData();
         GameDataManager.clanData = new ClanData();
         GameDataManager.teamData = new TeamData();
@@ -43,6 +44,18 @@ public class GameManager : MonoBehaviour
         Object.Instantiate(Resources.Load<GameObject>("GuiBagItemTools")).name = "GuiBagItemTools";
         Object.Instantiate(Resources.Load<GameObject>("UIToolTipManager")).name = "UIToolTipManager";
         new GameObject("Player").AddComponent<PlayController>();
+        if (Camera.main == null)
+        {
+            Camera.main = new GameObject("Main Camera").AddComponent<Camera>();
+        }
+        HeadsDisplay heads = GUIManager.headsDisplay;
+        heads.cloneBody = heads.cloneBodyName = heads.cloneBodyDelyvery = heads.cloneBodyGrave = Resources.Load<GameObject>("HeadTexInfo");
+        heads.cloneEffName = new GameObject("eff");
+        new GameObject("name").AddComponent<UILabel>().transform.SetParent(heads.cloneEffName.transform);
+        heads.cloneEffName.SetActive(false);
+        // The pet's speech label is made from cloneEffName on first use.
+        heads.EffSpeak = null;
+        heads.InitialHeadInfos();
         GUIManager.MainGUIPanel.ShowPad(true);
     }
 }

@@ -10,6 +10,8 @@ public class HeadTexInfo : MonoBehaviour
     const float IconWidth = 28f;
 
     public string SaveName;
+    /// <summary>The object the label follows; null while the slot is free (set at run time only).</summary>
+    [System.NonSerialized]
     public Transform mOwner;
     public string mName;
     public uint clanid;

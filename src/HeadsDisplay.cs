@@ -221,7 +221,6 @@ public class HeadsDisplay : MonoBehaviour
             return;
         }
         m_itemInfo[index].mLabelName.text = string.Empty;
-        m_itemInfo[index].mName = string.Empty;
         // Clearing the owner is what returns the slot to the pool.
         m_itemInfo[index].mOwner = null;
         m_itemInfo[index].Show(false);
@@ -241,6 +240,7 @@ public class HeadsDisplay : MonoBehaviour
             if (mTitleName.ContainsKey(m_itemInfo[index].mName))
                 mTitleName.Remove(m_itemInfo[index].mName);
         }
+        m_itemInfo[index].mName = string.Empty;
 
         // Removing an index that is not in the list is harmless because List.Remove returns false.
         m_list.Remove(index);
@@ -563,7 +563,7 @@ public class HeadsDisplay : MonoBehaviour
             mHeadInfos[index].mSchool = school;
             mHeadInfos[index].mLabelSchool.text = school;
         }
-        mHeadInfos[index].mLabelSchool.enabled = haveForce;
+        mHeadInfos[index].mLabelSchool.enabled = haveSchool;
 
         if (!string.IsNullOrEmpty(wuxun))
         {

@@ -14,15 +14,35 @@ public class ItemData
     readonly List<dropItem> _drops = new List<dropItem>();
     readonly Dictionary<int, long> _cdEnds = new Dictionary<int, long>();
 
+    readonly Dictionary<uint, KeyValuePair<GameObject, int>> _dropObjs = new Dictionary<uint, KeyValuePair<GameObject, int>>();
+
+    /// <summary>Drops on the ground, each shown with its name label.</summary>
     public void OnDropItems(s2c_drop_items msg)
     {
         _drops.AddRange(msg.items);
+        foreach (dropItem d in msg.items)
+        {
+            GameObject go = new GameObject("drop " + d.dpid);
+            go.transform.position = new Vector3(d.x, 0, d.y);
+            string name = d.gold != null ? d.gold.cnt + SystemManager.database.GetLanguagePark("drop", "gold") : SystemManager.database.GetLanguagePark("itemname", d.itm.id.ToString());
+            _dropObjs[d.dpid] = new KeyValuePair<GameObject, int>(go, GUIManager.headsDisplay.AddHeadInfo_item(go, name, null));
+        }
     }
 
     /// <summary>Drops picked up or gone.</summary>
     public void OnRmvDropItems(s2c_rmv_drop_items msg)
     {
         _drops.RemoveAll(d => msg.dpids.Contains(d.dpid));
+        foreach (uint dpid in msg.dpids)
+        {
+            KeyValuePair<GameObject, int> drop;
+            if (_dropObjs.TryGetValue(dpid, out drop))
+            {
+                _dropObjs.Remove(dpid);
+                GUIManager.headsDisplay.RemoveHeadInfo_item(drop.Value);
+                Object.Destroy(drop.Key);
+            }
+        }
     }
 
     public List<dropItem> get_drop_items()

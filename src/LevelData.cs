@@ -97,6 +97,17 @@ public class LevelData
         NetworkManager.ClientHandle.Send(req);
     }
 
+    /// <summary>A refused dungeon entry that names a team member: the dungeon panel tells whom (res picks the text).</summary>
+    public void OnCreateLvlRes(s2c_create_lvl_res msg)
+    {
+        if (msg.res == 0 || msg.cid == 0)
+        {
+            return;
+        }
+        GUIManager.pad_CopyMap.numErr = msg.res;
+        RemotePlayerManager.Instance.GetPlayerInfoByCid(msg.cid, (cid, data) => GUIManager.pad_CopyMap.OnGetPlyData(data), 1);
+    }
+
     /// <summary>Asks for the tower's first-pass records; returns those the server sent last.</summary>
     public List<Variant> GetRecord(int tp, int begin, int end)
     {
@@ -257,6 +268,13 @@ namespace NetSocket.Request
     {
         public uint tp;
         public msg_lvlshare share;
+    }
+
+    /// <summary>The reply to c2s_create_lvl: res 0 entered, else the error and the member (cid) it concerns.</summary>
+    public class s2c_create_lvl_res
+    {
+        public int res;
+        public uint cid;
     }
 
     public class c2s_get_lvl_record : Iclient_requst

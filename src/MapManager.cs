@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using Cross;
+using NetSocket.Request;
+using UnityEngine;
 
 /// <summary>A tile position on a map.</summary>
 public class Point
@@ -59,6 +61,7 @@ public class MapManager
     }
 
     readonly XElement _world = LoadConfigManager.LoadXml("maps.xml");
+    readonly Dictionary<GameObject, int> _portals = new Dictionary<GameObject, int>();
 
     /// <summary>The map the player is on.</summary>
     public uint currentId
@@ -160,10 +163,62 @@ public class MapManager
         return null;
     }
 
+    /// <summary>
+    /// The server puts the player on a map tile: the AI waits while the map loads, a new map brings its NPCs and its
+    /// labelled portals, the player appears there; then the AI goes on and the teleport's arrival work runs.
+    /// </summary>
+    public void OnMapChange(s2c_map_change msg)
+    {
+        PlayController player = PlayController.Instance;
+        AImgr ai = player.components.aiMgr;
+        ai.reqChangeMap();
+        if (currentId != msg.map_id)
+        {
+            PlayerManager.characterInfo.map_id = msg.map_id;
+            NpcManager.Instance.Clear();
+            foreach (KeyValuePair<GameObject, int> portal in _portals)
+            {
+                GUIManager.headsDisplay.RemoveHeadInfo_delivery(portal.Value);
+                Object.Destroy(portal.Key);
+            }
+            _portals.Clear();
+            foreach (XElement cross in CurrentMap.Elements("cross"))
+            {
+                GameObject portal = new GameObject("portal " + (string)cross.Attribute("id"));
+                portal.transform.position = new Vector3((int)cross.Attribute("x"), 0, (int)cross.Attribute("y"));
+                _portals[portal] = GUIManager.headsDisplay.AddHeadInfo_delivery(portal, SystemManager.database.GetLanguagePark("mapName", (string)cross.Attribute("to_map")), null);
+            }
+        }
+        player.components.locomotor.Stop();
+        if (player.CoreModel == null)
+        {
+            player.Name = PlayerManager.characterInfo.name;
+            player.Spawn(msg.x, msg.y);
+            player.AddHeadLabel(PlayerManager.characterInfo.camp);
+        }
+        else
+        {
+            player.CacheTrans.position = new Vector3(msg.x, 0, msg.y);
+        }
+        ai.onMapChangeFin();
+        ai._fast_to_map_arrive();
+    }
+
     /// <summary>An attribute of a data row (a monster's flags, the player's skills), or null.</summary>
     public string WorldData(string element, string key, string keyValue, string attribute)
     {
         XElement row = _world.Elements(element).FirstOrDefault(e => keyValue == null || (string)e.Attribute(key) == keyValue);
         return row == null ? null : (string)row.Attribute(attribute);
+    }
+}
+
+namespace NetSocket.Request
+{
+    /// <summary>The player is on a map tile (after entering, a teleport or a portal).</summary>
+    public class s2c_map_change
+    {
+        public uint map_id;
+        public uint x;
+        public uint y;
     }
 }

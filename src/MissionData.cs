@@ -26,6 +26,22 @@ public class MissionData
         {
             _lines[l.line] = l.proc;
         }
+        if (msg.fin.Count > 0)
+        {
+            GUIManager.MainGUIPanel.ShowMissionDoneEffect();
+        }
+    }
+
+    /// <summary>The server's answer to accepting a mission (res 0: accepted), told to the player's AI.</summary>
+    public void OnAcceptMisRes(s2c_accept_mis_res msg)
+    {
+        PlayController.Instance.components.aiMgr.onAcceptMis(msg.misid, msg.res == 0);
+    }
+
+    /// <summary>The server's answer to handing a mission in (res 0: done), told to the player's AI.</summary>
+    public void OnComitMisRes(s2c_comit_mis_res msg)
+    {
+        PlayController.Instance.components.aiMgr.onCommitMis(msg.misid, msg.res == 0);
     }
 
     /// <summary>The state of an accepted mission: 0 running, 1 goals met, 2 done (repeat missions); -1 not accepted.</summary>
@@ -55,11 +71,11 @@ public class MissionData
         return proc;
     }
 
-    /// <summary>The award fields of a mission's config, or null.</summary>
+    /// <summary>The award fields of a mission's config ({exp, gld, itm[]}), or null.</summary>
     public Variant get_mis_award(uint misid)
     {
         Variant conf = LoadConfigManager.svrMissionConfig.get_mission_conf(misid, PlayerManager.characterInfo.camp);
-        return conf == null ? null : conf["awards"];
+        return conf == null || conf["awards"] == null ? null : conf["awards"]["award"];
     }
 
     /// <summary>The player meets the accept checks of the mission (misid 0: no mission).</summary>
@@ -128,6 +144,18 @@ namespace NetSocket.Request
     {
         public int line;
         public int proc;
+    }
+
+    public class s2c_accept_mis_res
+    {
+        public uint misid;
+        public int res;
+    }
+
+    public class s2c_comit_mis_res
+    {
+        public uint misid;
+        public int res;
     }
 
     public class c2s_comit_mis : Iclient_requst

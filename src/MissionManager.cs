@@ -31,6 +31,7 @@ public class MissionManager
     {
         _mis.Clear();
         List<Variant> content = new List<Variant>();
+        List<Variant> track = new List<Variant>();
         foreach (msg_mis m in msg.mis)
         {
             _mis[m.id] = m;
@@ -51,8 +52,12 @@ public class MissionManager
                 line["rmistype"] = (int)m.rmistype;
             }
             content.Add(line);
+            // The HUD's tracker: the main line is type 2, the others branch stories (7), each linked to its auto-run.
+            track.Add(APP.createGroup("type", tp == MissionTrackType.mistype_main ? 2 : 7, "tp", (int)m.id,
+                "str", "[url=AutoMis_" + m.id + "]" + LoadConfigManager.svrMissionConfig.getMisName(m.id) + "[/url]"));
         }
         GUIManager.TaskPanel.SetTaskContent(content);
+        GUIManager.MainGUIPanel.SetTaskTrack(track);
     }
 
     /// <summary>Keeps the state of a daily quest and redraws it when the task panel shows that daily.</summary>
@@ -194,9 +199,11 @@ public class MissionManager
                 {
                     uint id = g.ContainsKey("monid") ? g["monid"]._uint : g.ContainsKey("tpid") ? g["tpid"]._uint : (uint)g["npcid"];
                     string table = kind == "kilmon" ? "monsterName" : g.ContainsKey("tpid") ? "itemname" : "npcName";
-                    uint done = complete ? g["cnt"]._uint : goal_cnt(misid, id, progress);
+                    // A goal without a count (a talk) is one thing to do.
+                    uint cnt = g.ContainsKey("cnt") ? g["cnt"]._uint : 1;
+                    uint done = complete ? cnt : goal_cnt(misid, id, progress);
                     string line = DebugTrace.Printf(SystemManager.database.GetLanguagePark("mission", "goal_" + kind),
-                        SystemManager.database.GetLanguagePark(table, id.ToString()), done.ToString(), g["cnt"]._str);
+                        SystemManager.database.GetLanguagePark(table, id.ToString()), done.ToString(), cnt.ToString());
                     text += (text.Length > 0 ? "\n" : string.Empty) + line;
                 }
             }

@@ -47,6 +47,7 @@ public class NetworkManager
             }
         });
         n.On<s2c_get_dbmkt_itm_res>(msg => PlayerManager.bagPacks.on_get_dbmkt_itm(msg));
+        n.On<s2c_buy_item_res>(msg => PlayerManager.bagPacks.S2CBuyItem(msg.itms));
         // Activities and the arena.
         n.On<s2c_get_ract_res>(msg => GameDataManager.activityData.GetActivityRes(msg));
         n.On<s2c_olarena_ladder>(msg => _onOlarenaLadder(msg));
@@ -77,12 +78,14 @@ public class NetworkManager
         n.On<s2c_get_lvlmis_res>(msg => GameDataManager.levelData.OnLvlmis(msg));
         n.On<s2c_lvlshare_res>(msg => GameDataManager.levelData.OnLvlShare(msg));
         n.On<s2c_lvl_record_res>(msg => GameDataManager.levelData.OnLvlRecord(msg));
+        n.On<s2c_create_lvl_res>(msg => GameDataManager.levelData.OnCreateLvlRes(msg));
         n.On<s2c_clanter_res>(msg => GameDataManager.levelData.OnClanterRes(msg));
         n.On<s2c_clter_office_awd_res>(msg => GameDataManager.levelData.OnClterOfficeAwd(msg));
         n.On<s2c_clanter_owner_res>(msg => GameDataManager.levelData.OnClanterOwners(msg));
         // The team.
         n.On<s2c_team_info>(msg => GameDataManager.teamData.OnTeamInfo(msg));
         n.On<s2c_leave_team>(msg => GameDataManager.teamData.OnLeaveTeam(msg));
+        n.On<s2c_add_teammate>(msg => GameDataManager.teamData.OnAddTeammate(msg));
         n.On<s2c_team_leader_change>(msg => GameDataManager.teamData.OnLeaderChange(msg));
         n.On<s2c_set_dir_join_res>(msg => GameDataManager.teamData.OnDirJoin(msg));
         n.On<s2c_team_invite>(msg => GameDataManager.teamData.OnInvite(msg));
@@ -91,13 +94,14 @@ public class NetworkManager
         n.On<s2c_member_att_change>(msg => GUIManager.MainGUIPanel.refresh_teamRemotePlayerData(msg));
         n.On<s2c_create_team_res>(msg =>
         {
+            // The team's condition (tp 1) asks every member to confirm; entering together (tp 2) answers that.
             if (msg.tp == 1)
             {
-                GUIManager.Teampanel.AskTeamBack(msg);
+                GUIManager.Teampanel.SetShowCentPly(msg);
             }
             else if (msg.tp == 2)
             {
-                GUIManager.Teampanel.SetShowCentPly(msg);
+                GUIManager.Teampanel.AskTeamBack(msg);
             }
             else
             {
@@ -114,12 +118,19 @@ public class NetworkManager
         n.On<s2c_mis_list>(msg => PlayerManager.Instance.mission.OnMisList(msg));
         n.On<s2c_rmis_info>(msg => PlayerManager.Instance.mission.OnRmisInfo(msg));
         n.On<s2c_mis_state_res>(msg => GameDataManager.missionData.OnMisState(msg));
+        n.On<s2c_accept_mis_res>(msg => GameDataManager.missionData.OnAcceptMisRes(msg));
+        n.On<s2c_comit_mis_res>(msg => GameDataManager.missionData.OnComitMisRes(msg));
+        n.On<s2c_map_change>(msg => MapManager.Instance.OnMapChange(msg));
         n.On<s2c_skills_res>(msg => GameDataManager.skillData.OnSkills(msg));
         n.On<s2c_chat_msg>(msg => GUIManager.MainGUIPanel.ShowTalkMsg(msg));
         n.On<s2c_drop_items>(msg => GameDataManager.itemData.OnDropItems(msg));
         n.On<s2c_rmv_drop_items>(msg => GameDataManager.itemData.OnRmvDropItems(msg));
         n.On<s2c_query_ply_info_res>(msg => RemotePlayerManager.Instance.OnQueryPlyInfoRes(msg));
         n.On<s2c_boss_hp>(msg => Nordarix.Health.OnBossHp(msg));
+        // The player's own values.
+        n.On<s2c_self_info>(msg => PlayerManager.Instance.OnSelfInfo(msg));
+        n.On<s2c_mp_change>(msg => PlayerManager.Instance.OnMpChange(msg));
+        n.On<s2c_exp_change>(msg => PlayerManager.Instance.OnExpChange(msg));
     }
 
     /// <summary>The arena ladder replies, by the request they answer.</summary>

@@ -132,9 +132,10 @@ public class NineContent : MonoBehaviour
         curFloor.text = cur + "/" + max;
     }
 
-    public void SetFirstPass(string name)
+    /// <summary>Shows the first player to pass the floor {name, tm}; tm is missing when none has.</summary>
+    public void SetFirstPass(Variant pass)
     {
-        firstPass.text = name;
+        firstPass.text = pass["tm"] == null ? pass["name"]._str : pass["name"]._str + "  " + pass["tm"]._str;
     }
 
     void OnClickFloor(GameObject go)

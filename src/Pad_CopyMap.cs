@@ -100,7 +100,6 @@ public partial class Pad_CopyMap : PadBase
 	private int[] needLevel = new int[6];
 	private bool isFirstOpen = true;
 	private List<int> ltpidsint;
-	private uint curlvl;
 	private uint _curCostTp;
 	private uint _npcid;
 	private uint _dblvl;
@@ -645,7 +644,7 @@ public partial class Pad_CopyMap : PadBase
 					}
 					else
 					{
-						teamexp = (uint)AwardInfo["exp"];
+						teamexp = (uint)entry["exp"];
 
 					}
 					int upgraded = 0;
@@ -1011,7 +1010,7 @@ public partial class Pad_CopyMap : PadBase
         }
         Variant lvlinfo1 = msgToVariant(GameDataManager.levelData.get_lvl_cnt((uint)_curltpid));
         Variant thediff = GetDiff(_lvlData, lvlinfo1);
-        _curlvl = (uint)thediff["lv"];
+        _curlvl = selectdif > 0 && _singleRadioIdx >= 2 ? selectdif : (uint)thediff["lv"];
 		singleCopyOpenCallBac();
         
 		if (_singleRadioIdx < 2)
@@ -1360,7 +1359,7 @@ public partial class Pad_CopyMap : PadBase
             }
             else if (diffLvl.ContainsKey("score_awd_km"))
             {
-                diffLvl["score_awd_km"]._dct.Sort(sortdiflvltm);
+                diffLvl["score_awd_km"]._dct.Sort((a, b) => ((int)a["cnt"]).CompareTo((int)b["cnt"]));
                 // Kill-count scoring takes the highest tier whose required count is not above
                 // kmcnt, so the score is that tier's 1-based position.
                 for (int i = diffLvl["score_awd_km"].Length; i > 0; --i)
@@ -1823,11 +1822,11 @@ public partial class Pad_CopyMap : PadBase
 
 			UIToolTipManager.Instance.ShowSystemTip(sweepStr, () =>
 			{
-                if (curlvl == uint.MinValue || curlvl > 3)//当前副本难度
+                if (_curlvl == uint.MinValue || _curlvl > 3)//当前副本难度
                 {
-                    Debug.Log("当前副本难度:" + curlvl);
+                    Debug.Log("当前副本难度:" + _curlvl);
                 }
-				GameDataManager.playerFunData.SweepSingleLvl((uint)_curltpid, curlvl, (uint)_singleSweepCnt, _curCostTp);
+				GameDataManager.playerFunData.SweepSingleLvl((uint)_curltpid, _curlvl, (uint)_singleSweepCnt, _curCostTp);
 			}, () =>
 			{
 				return;
@@ -1835,11 +1834,11 @@ public partial class Pad_CopyMap : PadBase
 		}
 		else
 		{
-            if (curlvl == uint.MinValue || curlvl > 3)//当前副本难度
+            if (_curlvl == uint.MinValue || _curlvl > 3)//当前副本难度
             {
-                Debug.Log("当前副本难度:" + curlvl);
+                Debug.Log("当前副本难度:" + _curlvl);
             }
-			GameDataManager.playerFunData.SweepSingleLvl((uint)_curltpid, curlvl, (uint)_singleSweepCnt, _curCostTp);
+			GameDataManager.playerFunData.SweepSingleLvl((uint)_curltpid, _curlvl, (uint)_singleSweepCnt, _curCostTp);
 		}
 	}
 	private bool buy_Sweep_lvl(int tpid, int freecnt=0, int buycnt=0, int diff=1)
@@ -2337,19 +2336,19 @@ public partial class Pad_CopyMap : PadBase
 	public void InitDownContent(bool isOpen,string text,int num)
 	{
 		starNum = num;
-		// curlvl is taken from the difficulty word in the card text. Anything other than the first
+		// _curlvl is taken from the difficulty word in the card text. Anything other than the first
 		// two words counts as difficulty 3.
 		if (text.Contains("普通"))
 		{
-			curlvl = 1;
+			_curlvl = 1;
 		}
 		else if (text.Contains("精英"))
 		{
-			curlvl = 2;
+			_curlvl = 2;
 		}
 		else
 		{
-			curlvl = 3;
+			_curlvl = 3;
 		}
 		if (_singleRadioIdx == 0 || _singleRadioIdx == 1)
 		{
@@ -2734,9 +2733,9 @@ public partial class Pad_CopyMap : PadBase
 
 			}
 			end = begin + 3;
-			if (end > totalLen)
+			if (end > totalLen - 1)
 			{
-				end = totalLen;
+				end = totalLen - 1;
 			}
 			while (begin <= end)
 			{
@@ -2781,12 +2780,12 @@ public partial class Pad_CopyMap : PadBase
 				break;
 			}
 		}
-		if (IsShow())
-		{
-			_NineContent.SetFirstPass(nameStr);
-		}
 		nameStr = LoadConfigManager.clientGeneralConfig.TransToSuperText(nameStr);
 		data["name"] = nameStr;
+		if (IsShow())
+		{
+			_NineContent.SetFirstPass(data);
+		}
 	}
 	protected void _setChapter()
 	{
@@ -2830,6 +2829,7 @@ public partial class Pad_CopyMap : PadBase
 				string str = UIUtility.GetHtmlText("multiLvlInfo", "freecnt");
 				_NineContent.SetResetCnt(DebugTrace.Printf(str, data.reset_cnt.ToString()));
 				str = UIUtility.GetHtmlText("multiLvlInfo", "canbuycnt");
+				_NineContent.SetRestBuyCnt(DebugTrace.Printf(str, data.can_buy_reset_cnt.ToString()));
 			}
 			if (data.can_buy_reset_cnt > 0)
 			{
@@ -2924,11 +2924,12 @@ public partial class Pad_CopyMap : PadBase
 			return null;
 		}
 
-		// Lists at least chapters 0..5. The loop runs from len down to 0 inclusive, so len + 1
-		// entries come out, newest first.
+		// Lists at least chapters 0..5, as far as the chapter config goes. The loop runs from len
+		// down to 0 inclusive, so len + 1 entries come out, newest first.
 		int len = _curChapterIdx >= 5 ? _curChapterIdx : 5;
 		Variant chaData = new Variant();
 		int maxLen = chaInfo.Count - 1;
+		len = Math.Min(len, maxLen);
 		List<Variant> retData = new List<Variant>();
 		for (; len >= 0; --len)
 		{
@@ -3085,18 +3086,18 @@ public partial class Pad_CopyMap : PadBase
 	public bool CheckRedPoint(int type)
 	{
 
-		_singleLvlConf = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(type);
+		Variant conf = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(type);
 
-		AssignLtpids();
+		AssignLtpids(conf);
 
 		for (int cccc = 0; cccc < 6; cccc++)
 		{
-			var lvlinfo = _singleLvlConf[cccc];
+			var lvlinfo = conf[cccc];
 			if (lvlinfo == null)
 			{
 				continue;
 			}
-			_curltpid = (int)lvlinfo["ltpid"];
+			int curltpid = (int)lvlinfo["ltpid"];
 			// ltpidsA is rebuilt on each call, and only configs with a non-empty ltpid are added.
 			if (ltpidsA[cccc] == null)
 			{
@@ -3107,27 +3108,27 @@ public partial class Pad_CopyMap : PadBase
 			}
 			if (ltpidsA[cccc] != null && ltpidsA[cccc].Length > 1)
 			{
-				_curltpid = getCurLtpid(ltpidsA[cccc]);
+				curltpid = getCurLtpid(ltpidsA[cccc]);
 			}
-			Variant lvlData = LoadConfigManager.svrLevelConfig.get_level_data((uint)_curltpid);
+			Variant lvlData = LoadConfigManager.svrLevelConfig.get_level_data((uint)curltpid);
 			if (lvlData == null)
 			{
 				continue;
 			}
-			Variant lvlinfo1 = msgToVariant(GameDataManager.levelData.get_lvl_cnt((uint)_curltpid));
+			Variant lvlinfo1 = msgToVariant(GameDataManager.levelData.get_lvl_cnt((uint)curltpid));
 			Variant thediff = GetDiff(lvlData, lvlinfo1);
 			int lv = (int)thediff["lv"];
 			// RedPoint[type + 1] holds this mode's dot. The loop stops at the first open dungeon
 			// with entries left that also passes its level and day limits.
 			RedPoint[type + 1].SetActive(false);
-			Variant lvlCnt = GameDataManager.playerEnterData.GetLevelCntInfo((uint)_curltpid, lv);
+			Variant lvlCnt = GameDataManager.playerEnterData.GetLevelCntInfo((uint)curltpid, lv);
 			if (lvlCnt["free_cnt"]._int > 0 || (lvlCnt["buy_cnt"]._int > 0))
 			{
-				if (_singleLvlConf[cccc]["attchk"][0]["min"]._int > 0 && (long)PlayerManager.characterInfo.level >= _singleLvlConf[cccc]["attchk"][0]["min"]._int)
+				if (conf[cccc]["attchk"][0]["min"]._int > 0 && (long)PlayerManager.characterInfo.level >= conf[cccc]["attchk"][0]["min"]._int)
 				{
-					if (_singleLvlConf[cccc].ContainsKey("optm"))
+					if (conf[cccc].ContainsKey("optm"))
 					{
-						if (SystemManager.database.GetServerDays() >= _singleLvlConf[cccc]["optm"]._int)
+						if (SystemManager.database.GetServerDays() >= conf[cccc]["optm"]._int)
 						{
 							RedPoint[type + 1].SetActive(true);
                             GUIManager.MainGUIPanel.RedBack(true, 6);
@@ -3152,14 +3153,14 @@ public partial class Pad_CopyMap : PadBase
 	}
 
 	List<string[]> ltpidsA = new List<string[]>();
-	private void AssignLtpids()
+	private void AssignLtpids(Variant conf)
 	{
 		ltpidsA.Clear();
 		if(ltpidsA.Count == 0)
 		{
 			for (int aaa = 0; aaa < 6; aaa++)
 			{
-				var lvlinfo = _singleLvlConf[aaa];
+				var lvlinfo = conf[aaa];
 				if (lvlinfo == null)
 				{
 					continue;

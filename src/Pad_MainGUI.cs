@@ -1369,13 +1369,13 @@ public class Pad_MainGUI : PadBase
             }
             if (collectTime <= 0)
             {
-                // The completion callback runs before StopCollect, which clears it. Setting
-                // collectTime to 0 afterwards ends the gather even when no callback was given.
+                // The completion callback runs before StopCollect, which clears it and hides the bar,
+                // with or without a callback.
                 if (colletDo != null)
                 {
                     colletDo();
-                    StopCollect();
                 }
+                StopCollect();
                 collectTime = 0;
             }
         }
@@ -2300,7 +2300,7 @@ public class Pad_MainGUI : PadBase
         MapInfoConfig _configData = SystemManager.database.GetMapInfo((int)PlayerManager.characterInfo.map_id);
         string msg = "[00ff00][url=gotomap_" + PlayerManager.characterInfo.map_id + "_" + (int)(PlayController.Instance.GetReadyBc().transform.position.x) + "_" + (int)(PlayController.Instance.GetReadyBc().transform.position.z) + "]<"
             + _configData.name
-            + "(" + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.x) + "," + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.z) + ")>[/u][-]"
+            + "(" + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.x) + "," + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.z) + ")>[/url][-]"
             + SystemManager.database.GetLanguagePark("newpanel", "iAmHere");
         GameDataManager.chatData.chat_msg(3, msg);
         arrBtnGo.SetActive(false);
@@ -2589,7 +2589,7 @@ public class Pad_MainGUI : PadBase
 
     void refreshPk()
     {
-        string color = "[FFFFFFF]";
+        string color = "[FFFFFFFF]";
         string str = string.Empty;
         switch (PlayerManager.characterInfo.pk_state)
         {

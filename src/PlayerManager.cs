@@ -55,6 +55,29 @@ public class PlayerManager
         }
     }
 
+    /// <summary>Keeps the player's own values and shows them on the HUD.</summary>
+    public void OnSelfInfo(s2c_self_info msg)
+    {
+        RoleInfo r = characterInfo;
+        r.level = msg.level; r.camp = msg.camp; r.sex = msg.sex; r.carr = msg.carr; r.carrlvl = msg.carrlvl;
+        r.hp = msg.hp; r.max_hp = msg.max_hp; r.mp = msg.mp; r.max_mp = msg.max_mp; r.shield = msg.shield; r.max_shield = msg.max_shield;
+        r.agry = msg.agry; r.combpt = msg.combpt; r.exp = msg.exp; r.max_exp_ = msg.max_exp_;
+        GUIManager.MainGUIPanel.SetCharacterInfo();
+        GUIManager.MainGUIPanel.ShowSheildSlider();
+    }
+
+    public void OnMpChange(s2c_mp_change msg)
+    {
+        characterInfo.mp = msg.mp;
+        GUIManager.MainGUIPanel.UpdateMp();
+    }
+
+    public void OnExpChange(s2c_exp_change msg)
+    {
+        characterInfo.exp = msg.exp;
+        GUIManager.MainGUIPanel.UpdateExp();
+    }
+
     public void RemoveSelectRoot(int tp)
     {
         if (selectRoot != null && selectRootTp == tp)
@@ -111,11 +134,6 @@ public class RoleInfo
     public List<EquipInfo> eqp;
     public List<RoleState> _selfStates = new List<RoleState>();
     public List<RoleState> _blessStates = new List<RoleState>();
-
-    public int level_
-    {
-        get { return (int)level; }
-    }
 
     public bool isVip
     {

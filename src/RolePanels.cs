@@ -1,15 +1,36 @@
 using UnityEngine;
 
+/// <summary>The skills panel; its red dot shows while a skill can be learned or raised.</summary>
 public class SkillPanel : PadBase
 {
+    public GameObject redPoint;
+
+    public override bool CheckRedPoint()
+    {
+        return redPoint.activeSelf;
+    }
 }
 
+/// <summary>The fashion panel; its red dot shows while a new piece can be worn.</summary>
 public class PadCloak : PadBase
 {
+    public GameObject redPoint;
+
+    public override bool CheckRedPoint()
+    {
+        return redPoint.activeSelf;
+    }
 }
 
+/// <summary>The beast tamer panel; its red dot shows while a beast can be raised.</summary>
 public class padXunshou : PadBase
 {
+    public GameObject redPoint;
+
+    public override bool CheckRedPoint()
+    {
+        return redPoint.activeSelf;
+    }
 }
 
 public class padSheild : PadBase
@@ -29,6 +50,12 @@ public class pad_GetStronger : PadBase
 /// </summary>
 public class TeamConfirm : PadBase
 {
+    public GameObject okBtn;
+
+    protected override void Awake()
+    {
+        UIEventListener.Get(okBtn).onClick = go => GUIManager.Teampanel.SetAskTeamCondition();
+    }
 }
 
 /// <summary>

@@ -39,6 +39,12 @@ public class SvrGeneralConfig
         return GetCurRank_awd()._arr.FirstOrDefault(r => r["rnk_b"]._uint <= rank + 1 && rank + 1 <= r["rnk_e"]._uint);
     }
 
+    /// <summary>The goods of the guild shop: {item_id, clang, daycanbuy, clanlvl}.</summary>
+    public List<Variant> GetClanShop()
+    {
+        return _conf["clan_shop"] == null ? new List<Variant>() : _conf["clan_shop"]._arr;
+    }
+
     /// <summary>A general setting by name, or null.</summary>
     public Variant get_game_general_object(string name)
     {

@@ -698,9 +698,7 @@ public class TaskPanel : PadBase
             {
 
 
-                // Appended with += to whatever misDesc already holds; ShowTab clears it before the
-                // list is rebuilt.
-                misDesc.text += "[u][5bff2f][url=AutoMis_" + mid + "]" + destNpc + "[/url][-][/u]";
+                misDesc.text = "[u][5bff2f][url=AutoMis_" + mid + "]" + destNpc + "[/url][-][/u]";
                 cacheString = misDesc.text;
             }
 

@@ -58,6 +58,7 @@ public class TeamData
             team_id = 0;
             team_leader = 0;
             teammates = new List<team_teammate>();
+            GUIManager.Teampanel.changeAllTeamMate();
         }
         else
         {
@@ -69,6 +70,14 @@ public class TeamData
         {
             GUIManager.MainGUIPanel.JoinTeam(false);
         }
+    }
+
+    /// <summary>A player joined the team; the panel shows the list it was given, which now holds the member.</summary>
+    public void OnAddTeammate(s2c_add_teammate msg)
+    {
+        teammates.Add(msg.ply);
+        GUIManager.Teampanel.add_teammate(msg.ply);
+        GUIManager.MainGUIPanel.set_Team_reqs(teammates);
     }
 
     public void OnLeaderChange(s2c_team_leader_change msg)
@@ -93,6 +102,8 @@ public class TeamData
     public void OnJoinReqs(s2c_team_join_reqs msg)
     {
         join_reqs = msg.reqs;
+        GUIManager.Teampanel.set_join_reqs(join_reqs);
+        GUIManager.Teampanel.setApplyRed(join_reqs.Count > 0);
     }
 
     /// <summary>Asks whether to accept the pending invitation and answers it.</summary>
@@ -326,6 +337,11 @@ namespace NetSocket.Request
         public uint ltpid;
         public bool dir_join;
         public List<team_teammate> plys = new List<team_teammate>();
+    }
+
+    public class s2c_add_teammate
+    {
+        public team_teammate ply;
     }
 
     /// <summary>The member cid left the team.</summary>

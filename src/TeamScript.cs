@@ -348,7 +348,7 @@ public class TeamScript : PadBase {
             }
         }
         else {
-            if (PlayerManager.characterInfo.level_ < min) {
+            if (PlayerManager.characterInfo.level < min) {
                 lableName1.text = "[FF0000](" + min + SystemManager.database.GetLanguagePark("lan_panel", "xunshou2") + ")[-]";
             }
             else {
@@ -366,7 +366,7 @@ public class TeamScript : PadBase {
             }
         }
         else {
-            if (PlayerManager.characterInfo.level_ < min1) {
+            if (PlayerManager.characterInfo.level < min1) {
                 lableName2.text = "[FF0000](" + min1 + SystemManager.database.GetLanguagePark("lan_panel", "xunshou2") + ")[-]";
             }
             else {
@@ -479,6 +479,7 @@ public class TeamScript : PadBase {
                 leastTime = 10;
                 timer.text = "[ff0000]" + leastTime + "S[-]";
                 timer.gameObject.SetActive(true);
+                APP.Instance.timer.clearTimer(_timerHandle);
                 _timerHandle = APP.Instance.timer.doLoop(1000, _updateTeampopTime) as TimerHandler;
             }
         }
@@ -946,7 +947,7 @@ public class TeamScript : PadBase {
                 Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(1);//经验本
                 Variant levelInfos2 = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(2);//宝石本
                 string[] svrInfoArr = ExtensionMethods.split(levelInfos[0]["ltpid"]._str, ",");
-                string[] svrInfoArr2 = ExtensionMethods.split(levelInfos[1]["ltpid"]._str, ",");
+                string[] svrInfoArr2 = ExtensionMethods.split(levelInfos2[1]["ltpid"]._str, ",");
                 // Both lists are checked without else. If the tpid appears in both, the
                 // gem-dungeon handler runs last and its settings win.
                 if (System.Array.Exists(svrInfoArr, (a) => { return a == NowServCopyTpid.ToString(); })) {
@@ -1048,7 +1049,7 @@ public class TeamScript : PadBase {
                 //不在离队中就提示【离队中】
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     uint k = pair.Key;
-                    if (k == temp.cid) {
+                    if (pair.Value.cid == temp.cid) {
                         break;
                     }
                     tempStr1 += offlineStr;
@@ -1305,7 +1306,7 @@ public class TeamScript : PadBase {
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     uint k = pair.Key;
                     RemotePlayerInfo info = pair.Value;
-                    if (_selfTeamMates[i].cid == k) {
+                    if (_selfTeamMates[i].cid == info.cid) {
                         _selfTeamMates[i].isFaraway = false;
                     }
                 }
@@ -1527,7 +1528,7 @@ public class TeamScript : PadBase {
     }
     float leastTime;
     public void _updateTeampopTime() {
-        // Stops counting once leastTime is below zero. The loop timer itself keeps calling.
+        // Stops counting once leastTime is below zero.
         if (leastTime < 0) {
             return;
         }
@@ -1537,6 +1538,7 @@ public class TeamScript : PadBase {
         }
         else {
             timer.gameObject.SetActive(false);
+            APP.Instance.timer.clearTimer(_timerHandle);
             enterCopyBtn.SetActive(true);
             enterCopyBtnGray.SetActive(false);
         }

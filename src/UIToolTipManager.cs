@@ -298,6 +298,13 @@ public class UIToolBatchUseTip : MonoBehaviour
         {
             gameObject.SetActive(false);
             PlayerManager.bagPacks.UseItem(_id, -9999999, _cnt);
+            // The next queued batch use, if any, is offered.
+            List<SisterNoticeItemData> queue = PlayerManager.bagPacks._dataArr;
+            queue.RemoveRange(0, Math.Min(1, queue.Count));
+            if (queue.Count > 0)
+            {
+                PlayerManager.bagPacks.BatchUse();
+            }
         };
     }
 

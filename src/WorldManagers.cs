@@ -16,6 +16,8 @@ public class MonsterManager
     public static MonsterManager Instance = new MonsterManager();
 
     public Dictionary<uint, MonsterController> MonsterControllers = new Dictionary<uint, MonsterController>();
+    /// <summary>The graves of killed bosses by mid, with their label slots.</summary>
+    readonly Dictionary<uint, KeyValuePair<GameObject, int>> _graves = new Dictionary<uint, KeyValuePair<GameObject, int>>();
 
     /// <summary>A monster the server shows: a controller on its tile.</summary>
     public MonsterController Spawn(uint iid, uint mid, float x, float z, bool collect = false)
@@ -27,8 +29,17 @@ public class MonsterManager
         mon._info.mid = mid;
         mon.IsCollect = collect;
         mon.allianceType = AllianceType.EnemyMonster;
+        mon.Name = SystemManager.database.GetLanguagePark("monsterName", mid.ToString());
         mon.Spawn(x, z);
+        mon.AddHeadLabel(0, (int)mid);
         MonsterControllers[iid] = mon;
+        KeyValuePair<GameObject, int> grave;
+        if (_graves.TryGetValue(mid, out grave))
+        {
+            _graves.Remove(mid);
+            GUIManager.headsDisplay.RemoveHeadInfo_bossgrave(grave.Value);
+            UnityEngine.Object.Destroy(grave.Key);
+        }
         return mon;
     }
 
@@ -42,6 +53,16 @@ public class MonsterManager
         }
         MonsterControllers.Remove(iid);
         mon.ObState = ObjectState.Death;
+        mon.RemoveHeadLabel();
+        if (killed && IsDropDownBoss(mon._info.mid) && !_graves.ContainsKey(mon._info.mid))
+        {
+            // A killed boss leaves its grave until it comes back.
+            GameObject grave = new GameObject("grave " + mon._info.mid);
+            grave.transform.position = mon.CacheTrans.position;
+            int index = GUIManager.headsDisplay.AddHeadInfo_bossgrave(grave, mon.Name, null);
+            _graves[mon._info.mid] = new KeyValuePair<GameObject, int>(grave, index);
+            GUIManager.headsDisplay.UpdateHeadinfoContent_bossgrave(index, SystemManager.database.GetLanguagePark("bossgrave", "killed"));
+        }
         UnityEngine.Object.Destroy(mon.gameObject);
         if (killed && PlayController.Instance != null)
         {
@@ -84,9 +105,25 @@ public class NpcManager
         npc = new GameObject("npc " + npcid).AddComponent<NPCController>();
         npc.ObType = ObjectType.Npc;
         npc.IID = npcid + 100000000u;
+        npc.Name = SystemManager.database.GetLanguagePark("npcName", npcid.ToString());
         npc.Spawn(info.x, info.y);
+        npc.AddHeadLabel();
         _npcs[npcid] = npc;
         return npc;
+    }
+
+    /// <summary>The map changes: the NPCs of the old one go.</summary>
+    public void Clear()
+    {
+        foreach (NPCController npc in _npcs.Values)
+        {
+            if (npc != null)
+            {
+                npc.RemoveHeadLabel();
+                UnityEngine.Object.Destroy(npc.gameObject);
+            }
+        }
+        _npcs.Clear();
     }
 }
 
@@ -125,6 +162,7 @@ public class RemotePlayerManager
         info.controller.IID = info.iid;
         info.controller.Name = info.name;
         info.controller.Spawn(x, z);
+        info.controller.AddHeadLabel(info.camp);
         RemotePlayerInfos[info.iid] = info;
     }
 
@@ -134,6 +172,7 @@ public class RemotePlayerManager
         if (RemotePlayerInfos.TryGetValue(iid, out info))
         {
             RemotePlayerInfos.Remove(iid);
+            info.controller.RemoveHeadLabel();
             UnityEngine.Object.Destroy(info.controller.gameObject);
         }
         if (_followId == iid)

@@ -122,6 +122,7 @@ public class pad_Wuxun : PadBase
 		// until SetBagItems is called again.
 		SetBagItems();
 		TaianSkillPage = SkillPage.transform.GetComponent<TaitanSkillPage>();
+		GetTaitanModels((uint)PlayerManager.characterInfo.carr);
 	}
 
 	public void OnClickBtnRemark()
@@ -766,9 +767,7 @@ public class pad_Wuxun : PadBase
 					num2 = atts["atk_in_add"];
 				}
 				double num3 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", atts["atk_max"]);
-				// The key "atk_mix" is passed as is. The conversion result depends on how
-				// ChangeThousandToHundred handles that key.
-				double num4 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_mix", atts["atk_min"]);
+				double num4 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_min", atts["atk_min"]);
 				int num5 = (int)num3 + num2;
 				string arg = num5.ToString();
 				string arg2 = ((int)num4 + num2).ToString();

@@ -20,7 +20,7 @@ public class teamprefab : MonoBehaviour
     {
         memberInfo.SetActive(member != null);
         cid = member != null ? member.cid : 0;
-        online = member != null;
+        online = member != null && member.online;
         if (member == null)
         {
             return;

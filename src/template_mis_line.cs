@@ -4,6 +4,7 @@ using UnityEngine;
 /// A quest line of the task panel (made by template_mis): shows its quest's name; turning its toggle on
 /// picks it, showing a daily group (rmistype 1 the role's, 2 the other) or the quest's goal and rewards.
 /// </summary>
+[RequireComponent(typeof(UIToggle))]
 public class template_mis_line : MonoBehaviour
 {
     public UILabel desc;

@@ -16,6 +16,7 @@ namespace Nordarix
             _last = msg;
             CurrentBossBloodGuid = msg.guid;
             UpdateBossBlood(msg.guid, msg.hp > 0);
+            GUIManager.MainGUIPanel.OnBossHpInfoCHanged(msg.mid, msg.hp <= 0);
         }
 
         /// <summary>Shows (or hides) the health bar of the boss with that guid.</summary>
@@ -35,6 +36,8 @@ namespace NetSocket.Request
     public class s2c_boss_hp
     {
         public uint guid;
+        /// <summary>The boss's monster id.</summary>
+        public uint mid;
         public string name;
         public string head;
         public int hp;

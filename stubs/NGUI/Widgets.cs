@@ -37,8 +37,8 @@ public class UIWidget : MonoBehaviour
         }
     }
 
-    /// <summary>Sizes the widget to its art; the stand-in has no art, so the size stays.</summary>
-    public void MakePixelPerfect() { }
+    /// <summary>Sizes the widget to its art; without art the size stays.</summary>
+    public virtual void MakePixelPerfect() { }
 
     /// <summary>Fits the object's box collider to the widget's rectangle.</summary>
     public void ResizeCollider()
@@ -102,6 +102,17 @@ public class UISprite : UIWidget
     public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
 
     public float fillAmount { get { return mFillAmount; } set { mFillAmount = Mathf.Clamp01(value); } }
+
+    /// <summary>Takes the size of the sprite's art in its atlas, when the atlas has it.</summary>
+    public override void MakePixelPerfect()
+    {
+        Vector2 size;
+        if (mAtlas != null && mAtlas.spriteSizes.TryGetValue(mSpriteName, out size))
+        {
+            width = (int)size.x;
+            height = (int)size.y;
+        }
+    }
 }
 
 public class UITexture : UIWidget
@@ -111,10 +122,12 @@ public class UITexture : UIWidget
     public Texture mainTexture { get { return mTexture; } set { mTexture = value; } }
 }
 
-/// <summary>A sprite sheet; the stand-in has no art, only the names of the sprites it holds.</summary>
+/// <summary>A sprite sheet; the stand-in has no art, only the names of the sprites it holds and the sizes of some.</summary>
 public class UIAtlas : MonoBehaviour
 {
     public List<string> spriteNames = new List<string>();
+
+    public Dictionary<string, Vector2> spriteSizes = new Dictionary<string, Vector2>();
 
     public List<string> GetListOfSprites() { return spriteNames; }
 }

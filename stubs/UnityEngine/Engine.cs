@@ -70,12 +70,15 @@ namespace UnityEngine
                 if (d.Key <= Time.time + 1e-4f) { pendingDestroy.Remove(d); DestroyNow(d.Value); }
         }
 
-        static MethodInfo FindMethod(Type t, string name, int args)
+        static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
+
+        static MethodInfo FindMethod(Type type, string name, int args)
         {
-            for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            if (methodCache.TryGetValue((type, name, args), out MethodInfo found)) return found;
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
                 foreach (MethodInfo m in t.GetMethods(AnyInstance))
-                    if (m.Name == name && m.GetParameters().Length == args) return m;
-            return null;
+                    if (m.Name == name && m.GetParameters().Length == args) { found = m; break; }
+            return methodCache[(type, name, args)] = found;
         }
 
         /// <summary>Calls the named method with no argument, or with the value where it takes one; false when there is none.</summary>
@@ -110,6 +113,15 @@ namespace UnityEngine
                 behaviours.Add(mb);
                 if (lifecycle && go.activeInHierarchy) Wake(mb);
             }
+            return c;
+        }
+
+        /// <summary>A component asked of a prefab-made object: its inspector fields filled as the prefab gives them, then woken.</summary>
+        internal static Component AddPart(GameObject go, Type type)
+        {
+            Component c = AddComponent(go, type, false);
+            Fill(c, 0);
+            if (c is MonoBehaviour mb && go.activeInHierarchy) Wake(mb);
             return c;
         }
 

@@ -107,7 +107,7 @@ namespace UnityEngine
         {
             Component found = components.Find(c => type.IsInstanceOfType(c) && !c.destroyed);
             if (found == null && isPart && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
-                found = Engine.AddComponent(this, type, true);
+                found = Engine.AddPart(this, type);
             return found;
         }
 

@@ -15,4 +15,6 @@ public class clan_base_info
     public string name;
     public string board;
     public uint direct_join;
+    /// <summary>The most members the guild can hold.</summary>
+    public uint max_mbr;
 }

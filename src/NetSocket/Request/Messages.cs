@@ -129,8 +129,7 @@ namespace NetSocket.Request
     }
 
     /// <summary>
-    /// The lottery activity state. ractid, finAwdState, encAwdState and gotawdValue are set on the
-    /// client.
+    /// The lottery activity state. ractid, finAwdState and encAwdState are set on the client.
     /// </summary>
     public class ybract
     {
@@ -138,7 +137,6 @@ namespace NetSocket.Request
         public uint self_idx;
         public int self_ybs;
         public bool gotawd;
-        public bool gotawdValue;
         public List<first_mode> finAwdState = new List<first_mode>();
         public List<first_mode> encAwdState = new List<first_mode>();
     }
@@ -503,6 +501,13 @@ namespace NetSocket.Request
     {
     }
 
+    /// <summary>The items a purchase brought.</summary>
+    public class s2c_buy_item_res
+    {
+        public int res;
+        public List<EquipInfo> itms = new List<EquipInfo>();
+    }
+
     /// <summary>A stack in the bag. expire is in seconds; 0 never expires.</summary>
     public class BaseItemInfo
     {
@@ -548,6 +553,7 @@ public class team_teammate
     public int idx;
     public uint level;
     public int carrlvl;
+    public bool online;
     public bool isFaraway;
     public NetSocket.Request.s2c_query_ply_info_res data;
 }

@@ -1,0 +1,559 @@
+using System.Collections.Generic;
+using System.Linq;
+using NetSocket.Request;
+using UnityEngine;
+using Xunit;
+
+public class AiHeadTests
+{
+    static AImgr Ai
+    {
+        get { return PlayController.Instance.components.aiMgr; }
+    }
+
+    static HeadsDisplay Heads
+    {
+        get { return GUIManager.headsDisplay; }
+    }
+
+    /// <summary>Starts the game with the player put by the server on a tile of a map (data/maps.xml).</summary>
+    static Server.GameServer Enter(uint map, uint x, uint y)
+    {
+        Server.GameServer server = TestGame.Start();
+        PlayerManager.characterInfo.name = "me";
+        PlayerManager.characterInfo.level = 10;
+        server.Push(new s2c_map_change { map_id = map, x = x, y = y });
+        Engine.Tick(Engine.FrameTime);
+        return server;
+    }
+
+    static Vector3 PlayerPos
+    {
+        get { return PlayController.Instance.CacheTrans.position; }
+    }
+
+    static HeadTexInfo Label(BaseController bc)
+    {
+        return Heads.mHeadInfos[bc.mHeadInfoIndex];
+    }
+
+    static void Run(float seconds)
+    {
+        for (float t = 0; t < seconds; t += 0.1f)
+        {
+            Engine.Tick(0.1f);
+        }
+    }
+
+    [Fact]
+    public void H1_the_bound_ai_picks_up_a_near_drop_while_idle()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        Assert.Same(Ai, PlayController.Instance.GetComponent<AImgr>());
+        server.Push(new s2c_drop_items { items = { new dropItem { dpid = 7, x = 3, y = 0, gold = new msg_itm { cnt = 50 } } } });
+        Engine.Tick(0.1f);
+        Assert.Equal(7u, server.Last<c2s_pick_drop_item>().dpid);
+    }
+
+    [Fact]
+    public void H2_queued_actions_run_newest_first_and_the_ai_stops_when_none_is_left()
+    {
+        Server.GameServer server = Enter(1, 0, 0);
+        Ai.doAct(new AIActMoveTo(APP.createGroup("x", 0, "y", 7)));
+        Ai.doAct(new AIActMoveTo(APP.createGroup("x", 4, "y", 0)));
+        Engine.Tick(0.1f);
+        Assert.Equal(400u, server.Last<c2s_move>().x);
+        Run(4.5f);
+        Assert.Equal(new Vector3(0, 0, 7), PlayerPos);
+        Assert.False(Ai.running);
+        Ai.doAct(new AIActMoveTo(APP.createGroup("x", 10, "y", 7)));
+        Run(0.5f);
+        Ai.stop();
+        Assert.False(Ai.running);
+        Assert.Null(Ai.curAct);
+        Assert.False(PlayController.Instance.components.locomotor.moving);
+    }
+
+    [Fact]
+    public void H2_stop_ends_a_gather_in_progress()
+    {
+        Enter(1, 0, 0);
+        GUIManager.MainGUIPanel.SetCollectBar(3f, () => { });
+        Ai.doAct(new AIActMoveTo(APP.createGroup("x", 4, "y", 0)));
+        Ai.stop();
+        Assert.False(GUIManager.MainGUIPanel.isInCollect());
+    }
+
+    [Fact]
+    public void H3_kill_target_mode_casts_the_next_ready_skill_on_the_target()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        Ai.isTargeKill = true;
+        PlayController.Instance.components.skillmgr.target = MonsterManager.Instance.Spawn(901, 2001, 3, 0);
+        Engine.Tick(0.2f);
+        c2s_cast_skill cast = server.Requests.OfType<c2s_cast_skill>().First();
+        Assert.Equal(new uint[] { 101, 901 }, new[] { cast.skid, cast.tar_iid });
+        Assert.True(cast.auto);
+        // Try: no skill is ready (id 0): nothing is cast.
+        PlayController.Instance.components.skillmgr.skills.Clear();
+        int casts = server.Requests.OfType<c2s_cast_skill>().Count();
+        Run(1f);
+        Assert.Equal(casts, server.Requests.OfType<c2s_cast_skill>().Count());
+    }
+
+    [Fact]
+    public void H4_auto_quest_starts_the_main_line_after_standing_idle()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        server.Push(new s2c_mis_state_res { lines = { new msg_mis_line { line = 1, proc = 1001 } } });
+        // Try: not standing by: the wait restarts and nothing starts.
+        PlayController.Instance.ObState = ObjectState.Run;
+        Ai.isAutoMission = true;
+        Run(0.5f);
+        Assert.False(Ai.running);
+        PlayController.Instance.ObState = ObjectState.Standby;
+        Run(0.3f);
+        Assert.True(Ai.running);
+        Assert.IsType<AIActDoMisLine>(Ai.curAct);
+    }
+
+    [Fact]
+    public void H5_the_target_is_the_nearest_valid_monster_in_range()
+    {
+        Enter(1, 2, 0);
+        MonsterManager.Instance.Spawn(901, 2001, 6, 0);
+        MonsterController near = MonsterManager.Instance.Spawn(902, 2001, 3, 1);
+        MonsterManager.Instance.Spawn(903, 2001, 19, 7);
+        Assert.Equal(902u, Ai.getTargetMonster(2001, new Point(2, 0), 10));
+        near.allianceType = AllianceType.FriendMonster;
+        Assert.Equal(901u, Ai.getTargetMonster(0, new Point(2, 0), 10));
+        Assert.Equal(0u, Ai.getTargetMonster(2002, new Point(2, 0), 10));
+        // Try: the player is dead: the AI stops and finds nothing.
+        Ai.doAct(new AIActMoveTo(APP.createGroup("x", 4, "y", 0)));
+        PlayController.Instance.ObState = ObjectState.Death;
+        Assert.Equal(0u, Ai.getTargetMonster(0, new Point(2, 0), 10));
+        Assert.False(Ai.running);
+    }
+
+    [Fact]
+    public void H6_loot_is_the_first_drop_within_five_and_picking_asks_the_server()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        PlayerManager.bagPacks.bagOpenCount = 40;
+        // Try: no drops: nothing.
+        Assert.Null(Ai.GetNearItemDrop());
+        GameDataManager.itemData.OnDropItems(new s2c_drop_items { items = { new dropItem { dpid = 2, x = 12, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } }, new dropItem { dpid = 1, x = 4, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } } } });
+        Assert.Equal(1u, Ai.GetNearItemDrop().dpid);
+        Ai.PickDropItm(1);
+        Assert.Equal(1u, server.Last<c2s_pick_drop_item>().dpid);
+        server.Push(new s2c_rmv_drop_items { dpids = { 1 } });
+        Assert.Null(Ai.GetNearItemDrop());
+        Assert.Equal(2u, Ai.GetNearItemDrop(20).dpid);
+        // A full bag keeps gold and items that stack only.
+        Ai.RemovItemDrop(2);
+        PlayerManager.bagPacks.bagOpenCount = 0;
+        GameDataManager.itemData.OnDropItems(new s2c_drop_items { items = { new dropItem { dpid = 3, x = 14, y = 0, gold = new msg_itm { cnt = 9 } } } });
+        Assert.Equal(3u, Ai.GetNearItemDrop(20).dpid);
+    }
+
+    [Fact]
+    public void H7_move_to_a_point_walks_a_path_round_the_walls()
+    {
+        Server.GameServer server = Enter(1, 3, 0);
+        // Try: attacking: no move.
+        PlayController.Instance.AnimState.attackEnd = Time.time + 0.5f;
+        Assert.False(Ai.MoveToPt(3, 3));
+        Engine.Tick(0.6f);
+        Assert.True(Ai.MoveToPt(3, 3));
+        Assert.Equal(new uint[] { 300, 300 }, new[] { server.Last<c2s_move>().x, server.Last<c2s_move>().y });
+        Run(3f);
+        Assert.Equal(new Vector3(3, 0, 3), PlayerPos);
+    }
+
+    [Fact]
+    public void H8_H13_a_cross_map_move_asks_for_the_portal_and_goes_on_after_the_map_change()
+    {
+        Server.GameServer server = Enter(1, 17, 4);
+        Ai.doAct(new AIActCrossMapMove(APP.createGroup("mpid", 2, "x", 5, "y", 4)));
+        Run(1f);
+        c2s_ply_msg cross = server.Last<c2s_ply_msg>();
+        Assert.Equal(new uint[] { 34, 1, 1, 100, 400 }, new uint[] { (uint)cross.tp, cross.subtp, cross.cross.cross_id, cross.cross.to_pos.x, cross.cross.to_pos.y });
+        Assert.True(Ai.onMapChanging);
+        int answers = server.Requests.OfType<c2s_answer_game>().Count();
+        server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
+        Assert.False(Ai.onMapChanging);
+        Assert.NotNull(server.Last<c2s_get_itmcards>());
+        Assert.NotNull(server.Last<c2s_get_week_info>());
+        Assert.NotNull(server.Last<c2s_get_uplvl_invest>());
+        Assert.NotNull(server.Last<c2s_get_edu>());
+        Assert.Equal(answers, server.Requests.OfType<c2s_answer_game>().Count());
+        Run(2f);
+        Assert.Equal(new Vector3(5, 0, 4), PlayerPos);
+    }
+
+    [Fact]
+    public void H13_queued_actions_wait_for_the_map_change_and_the_answer_game_is_asked_once()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        Assert.Equal(1u, server.Last<c2s_answer_game>().tp);
+        Ai.reqChangeMap();
+        Ai.doAct(new AIActMoveTo(APP.createGroup("x", 4, "y", 0)));
+        Run(0.5f);
+        Assert.Null(Ai.curAct);
+        server.Push(new s2c_map_change { map_id = 1, x = 2, y = 0 });
+        Engine.Tick(0.1f);
+        Assert.IsType<AIActMoveTo>(Ai.curAct);
+        Assert.Single(server.Requests.OfType<c2s_answer_game>());
+    }
+
+    [Fact]
+    public void H9_auto_game_fights_the_nearest_monster()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        MonsterManager.Instance.Spawn(905, 2001, 6, 0);
+        GUIManager.MainGUIPanel.OnClickAutoGame();
+        Assert.True(UIUtility.beginAutoGame);
+        Assert.True(GUIManager.MainGUIPanel.isAutoFight());
+        Run(2f);
+        Assert.Equal(905u, server.Last<c2s_cast_skill>().tar_iid);
+        // Try: not in a level: the auto game has no nodes to walk once no monster is left.
+        MonsterManager.Instance.Remove(905, true);
+        Vector3 at = PlayerPos;
+        Run(1f);
+        Assert.Equal(at, PlayerPos);
+        Assert.IsType<AIActAutoGame>(Ai.curAct);
+    }
+
+    [Fact]
+    public void H10_a_recommended_spot_is_walked_to_and_then_played()
+    {
+        Enter(1, 10, 1);
+        Ai.RecommendAuto(1);
+        Run(2f);
+        Assert.Equal(new Vector3(15, 0, 1), PlayerPos);
+        Assert.IsType<AIActAutoGame>(Ai.curAct);
+    }
+
+    [Fact]
+    public void H10_a_vip_teleports_to_the_spot_and_the_auto_game_starts_on_arrival()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        PlayerManager.characterInfo.vip = 1;
+        Ai.RecommendAuto(2);
+        c2s_goto_map go = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 1, 2, 10, 5 }, new[] { go.tp, go.map_id, go.x, go.y });
+        server.Push(new s2c_map_change { map_id = 2, x = 10, y = 5 });
+        Engine.Tick(0.1f);
+        Assert.IsType<AIActAutoGame>(Ai.curAct);
+        Assert.Null(AImgr._fast_to_map_going_data);
+        // Try: an "act" of fewer than 4 fields: nothing.
+        Ai.stop();
+        int sent = server.Requests.OfType<c2s_goto_map>().Count();
+        Ai.RecommendAuto(3);
+        Assert.Equal(sent, server.Requests.OfType<c2s_goto_map>().Count());
+        Assert.False(Ai.running);
+    }
+
+    [Fact]
+    public void H11_timed_flags_last_five_seconds_for_auto_buy_and_two_else()
+    {
+        Enter(1, 2, 0);
+        Ai.SetAiStateParam("autoBuy", 5002);
+        Ai.SetAiStateParam("other", 1);
+        Engine.Tick(3f);
+        Assert.True(Ai.GetAiStateParam("autoBuy"));
+        Assert.False(Ai.GetAiStateParam("other"));
+        Engine.Tick(2.1f);
+        Assert.False(Ai.GetAiStateParam("autoBuy"));
+        Ai.SetAiStateParam("autoBuy", 5002);
+        Ai.SetAiStateParam("autoBuy", 0);
+        Assert.False(Ai.GetAiStateParam("autoBuy"));
+        // Try: a flag never set.
+        Assert.False(Ai.GetAiStateParam("unknown"));
+    }
+
+    [Fact]
+    public void H12_a_main_line_commit_with_no_action_starts_the_mission_line()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        server.Push(new s2c_mis_state_res { lines = { new msg_mis_line { line = 1, proc = 1001 } } });
+        server.Push(new s2c_comit_mis_res { misid = 1001, res = 0 });
+        Assert.True(Ai.running);
+        Engine.Tick(0.1f);
+        Assert.IsType<AIActDoMisLine>(Ai.curAct);
+    }
+
+    [Fact]
+    public void H12_a_commit_ends_the_running_mission_and_is_ignored_otherwise()
+    {
+        Server.GameServer server = Enter(1, 3, 0);
+        PlayerManager.Instance.mission.AutoMis(1002);
+        Engine.Tick(0.1f);
+        Assert.Equal(1002u, Assert.IsType<AIActDoMission>(Ai.curAct).MisId);
+        server.Push(new s2c_comit_mis_res { misid = 1002, res = 0 });
+        Run(0.3f);
+        Assert.False(Ai.running);
+        // Try: the AI is not running: a commit off the main line starts nothing.
+        server.Push(new s2c_comit_mis_res { misid = 2001, res = 0 });
+        Assert.False(Ai.running);
+    }
+
+    [Fact]
+    public void H14_teleports_send_goto_map_and_refuse_in_a_level()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        PlayerManager.characterInfo.vip = 1;
+        UrlTrigger.Linkfun("gotomap_2_9_3");
+        c2s_goto_map go = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 1, 2, 9, 3, 0 }, new[] { go.tp, go.map_id, go.x, go.y, go.itmtpid });
+        AImgr.Transpos("kilmon", 6, 7, 1001);
+        go = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 3, 1001, 6, 7 }, new[] { go.tp, go.misid, go.x, go.y });
+        Assert.Equal("kilmon", go.goal);
+        // Not VIP, no teleport item: the dialog asks, and OK opens the quick shop for the item.
+        PlayerManager.characterInfo.vip = 0;
+        int sent = server.Requests.OfType<c2s_goto_map>().Count();
+        AImgr.goto_map(2, 9, 3);
+        ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
+        Assert.Contains("传送", dialog.text.text);
+        TestGame.Click(dialog.okBtn);
+        Assert.True(UIToolTipManager.Instance.shopSecondPad.gameObject.activeSelf);
+        Assert.Equal(sent, server.Requests.OfType<c2s_goto_map>().Count());
+        // Try: in a level: a tip, nothing sent.
+        GameDataManager.levelData.in_level = true;
+        AImgr.goto_map(2, 9, 3);
+        Assert.Equal("副本中不能传送", UIToolTipManager.Instance.popTipLabel.text);
+        Assert.Equal(sent, server.Requests.OfType<c2s_goto_map>().Count());
+    }
+
+    [Fact]
+    public void H15_arrival_walks_to_the_stored_npc_or_runs_the_stored_mission()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        PlayerManager.characterInfo.vip = 1;
+        UIUtility.TrantoNPC(1002, 1, 5, true, APP.createGroup("map", 2, "npc", 1002));
+        server.Push(new s2c_map_change { map_id = 2, x = 1, y = 5 });
+        Run(3f);
+        Assert.True(Vector3.Distance(PlayerPos, new Vector3(9, 0, 2)) <= LogicConstants.OPEN_NPC_DISTANCE);
+        Assert.Null(AImgr._fast_to_map_going_data);
+        // Try: arrival with no stored data: the player stays.
+        server.Push(new s2c_map_change { map_id = 2, x = 1, y = 5 });
+        Run(1f);
+        Assert.Equal(new Vector3(1, 0, 5), PlayerPos);
+        // A teleport for a mission runs the mission on arrival.
+        AImgr.Transpos("kilmon", 3, 3, 1002);
+        server.Push(new s2c_map_change { map_id = 1, x = 3, y = 3 });
+        Engine.Tick(0.1f);
+        Assert.Equal(1002u, Assert.IsType<AIActDoMission>(Ai.curAct).MisId);
+    }
+
+    [Fact]
+    public void H16_walking_to_an_npc_opens_its_mission_by_the_npc_id()
+    {
+        Enter(1, 9, 0);
+        UrlTrigger.Linkfun("fly_1001_1002");
+        Run(4f);
+        Assert.True(GUIManager.NpcPanel.IsShow());
+        Assert.Equal(new uint[] { 1001, 1002 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+    }
+
+    [Fact]
+    public void H17_the_pools_are_built_under_the_root_at_start()
+    {
+        TestGame.Start();
+        List<string> names = new List<string>();
+        foreach (Transform t in Heads.mRootObj.transform)
+        {
+            names.Add(t.name);
+        }
+        Assert.Equal(160, names.Count);
+        Assert.Contains("headtext 99", names);
+        Assert.Contains("itemtext 39", names);
+        Assert.Contains("delivery 9", names);
+        Assert.Contains("bossgrave 9", names);
+        // Try: no label prefab: nothing is built.
+        HeadsDisplay other = TestGame.Load<HeadsDisplay>();
+        other.cloneBody = null;
+        other.InitialHeadInfos();
+        Assert.Equal(0, other.mRootObj.transform.childCount);
+    }
+
+    [Fact]
+    public void H18_a_player_in_view_gets_a_label_and_loses_it_when_gone()
+    {
+        Enter(1, 2, 0);
+        RemotePlayerInfo info = new RemotePlayerInfo { cid = 77, iid = 7001, name = "bob", camp = 1 };
+        RemotePlayerManager.Instance.AddPlayer(info, 5, 5);
+        HeadTexInfo label = Label(info.controller);
+        Assert.Equal("[ffffff]bob[-]", label.mLabelName.text);
+        Assert.Equal("正", label.mForceIcon.spriteName);
+        Assert.True(label.mForceIcon.enabled);
+        Assert.Same(info.controller.CoreModel.transform, label.mOwner);
+        RemotePlayerManager.Instance.RemovePlayer(7001);
+        Assert.Null(label.mOwner);
+        Assert.Equal(string.Empty, label.mLabelName.text);
+        Assert.False(label.gameObject.activeSelf);
+        Assert.False(PlayerManager.Instance.Recipients.ContainsKey(7001));
+        // Try: no owner: no slot.
+        Assert.Equal(-1, Heads.AddHeadInfo(null, (int)ObjectType.RemoteCharacter, "x", 1u));
+    }
+
+    [Fact]
+    public void H19_names_are_coloured_by_kind_and_alliance()
+    {
+        Enter(1, 2, 0);
+        Assert.Equal("[ff0000]me[-]", Label(PlayController.Instance).mLabelName.text);
+        Assert.Equal("[E40E04FF]山贼[-]", Label(MonsterManager.Instance.Spawn(911, 2001, 4, 4)).mLabelName.text);
+        Assert.Equal("[E0FF56FF]野狼[-]", Label(MonsterManager.Instance.Spawn(912, 2002, 5, 4)).mLabelName.text);
+        NPCController npc = NpcManager.Instance.GetNpc(1001);
+        Assert.Equal("[ff0000]李老汉[-]", Label(npc).mLabelName.text);
+        RemotePlayerInfo mate = new RemotePlayerInfo { iid = 7002, name = "amy" };
+        RemotePlayerManager.Instance.AddPlayer(mate, 6, 6);
+        mate.controller.allianceType = AllianceType.TeammateCharacter;
+        Heads.UpdateHeadDisplay(mate.controller);
+        Assert.Equal("[00ff00]amy[-]", Label(mate.controller).mLabelName.text);
+        Heads.HeadInfoShowModeChange(mate.controller, true, "A");
+        Assert.Equal("[00ff00]A[-]", Label(mate.controller).mLabelName.text);
+        // Try: no slot: nothing changes.
+        int index = npc.mHeadInfoIndex;
+        npc.mHeadInfoIndex = -1;
+        Heads.UpdateName(npc, "x");
+        Assert.Equal("[ff0000]李老汉[-]", Heads.mHeadInfos[index].mLabelName.text);
+    }
+
+    [Fact]
+    public void H20_guild_vip_wuxun_and_title_parts()
+    {
+        Enter(1, 2, 0);
+        RemotePlayerInfo info = new RemotePlayerInfo { iid = 7003, name = "bob" };
+        RemotePlayerManager.Instance.AddPlayer(info, 5, 5);
+        BaseController bc = info.controller;
+        HeadTexInfo label = Label(bc);
+        PlayerManager.characterInfo._clanid = 5;
+        Heads.UpdateSchool(bc, "青龙", 5);
+        Assert.Equal("[00ff00]<青龙>[-]", label.mLabelSchool.text);
+        Assert.True(label.mLabelSchool.enabled);
+        PlayerManager.characterInfo.pk_state = 1;
+        Heads.UpdateSchool(bc, "白虎倪堂", 6);
+        Assert.Equal("[ff0000]<白虎>堂[-]", label.mLabelSchool.text);
+        // Try: clan id 0: hidden.
+        Heads.UpdateSchool(bc, "白虎", 0);
+        Assert.False(label.mLabelSchool.enabled);
+        Heads.UpdateForce(bc, 2);
+        Assert.Equal("邪", label.mForceIcon.spriteName);
+        Heads.UpdateVip(bc, true, 0);
+        Assert.False(label.mVipIcon.enabled);
+        Heads.UpdateVip(bc, true, 3);
+        Assert.True(label.mVipIcon.enabled);
+        Heads.UpdateWuxun(bc, "校尉");
+        Assert.True(label.mLabelWuxun.enabled);
+        Assert.Equal("校尉", label.mLabelWuxun.text);
+        Heads.UpdateTitles(bc, true, "title_7");
+        Assert.Equal("title_7", label.mTitleIcons[0].spriteName);
+        Assert.True(label.mTitleIcons[0].gameObject.activeSelf);
+        Heads.UpdateTitles(bc, false, "title_7");
+        Assert.False(label.mTitleIcons[0].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void H20_a_new_label_shows_its_guild_line_by_the_guild_not_the_force()
+    {
+        Enter(1, 2, 0);
+        GameObject owner = new GameObject("o");
+        HeadTexInfo label = Heads.mHeadInfos[Heads.AddHeadInfo(owner, (int)ObjectType.RemoteCharacter, "bob", 0u, false, -1, 0, "青龙")];
+        Assert.True(label.mLabelSchool.enabled);
+        label = Heads.mHeadInfos[Heads.AddHeadInfo(new GameObject("p"), (int)ObjectType.RemoteCharacter, "amy", 1u)];
+        Assert.False(label.mLabelSchool.enabled);
+    }
+
+    [Fact]
+    public void H21_labels_follow_their_owners_and_are_freed_with_them()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        MonsterController mon = MonsterManager.Instance.Spawn(921, 2001, 6, 3);
+        server.Push(new s2c_drop_items { items = { new dropItem { dpid = 31, x = 12, y = 6, itm = new msg_itm { id = 5010, cnt = 1 } } } });
+        Engine.Tick(0.1f);
+        HeadTexInfo label = Label(mon);
+        Assert.True(label.gameObject.activeSelf);
+        Assert.Equal(new Vector3(6, 2, 0), label.transform.localPosition);
+        HeadTexInfo item = Heads.m_itemInfo[Heads.m_list.Single()];
+        Assert.Equal("弹劾令", item.mLabelName.text);
+        Assert.Equal(12f, item.transform.localPosition.x);
+        mon.CoreModel.SetActive(false);
+        Engine.Tick(0.1f);
+        Assert.False(label.gameObject.activeSelf);
+        server.Push(new s2c_rmv_drop_items { dpids = { 31 } });
+        Run(0.3f);
+        Assert.Empty(Heads.m_list);
+        Assert.Null(item.mOwner);
+        // Try: no player manager: nothing moves.
+        mon.CoreModel.SetActive(true);
+        PlayerManager manager = PlayerManager.Instance;
+        PlayerManager.Instance = null;
+        Heads.SendMessage("LateUpdate");
+        PlayerManager.Instance = manager;
+        Assert.False(label.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void H22_portals_drops_and_boss_graves_get_their_labels()
+    {
+        Enter(1, 2, 0);
+        HeadTexInfo portal = Heads.m_deliveryheadinfo[Heads.m_deliveryList.Single()];
+        Assert.Equal("落霞谷", portal.mLabelName.text);
+        MonsterManager.Instance.Spawn(931, 2001, 8, 0);
+        MonsterManager.Instance.Remove(931, true);
+        HeadTexInfo grave = Heads.m_bossgraveheadinfo[Heads.m_bossgraveyList.Single()];
+        Assert.Equal("山贼", grave.mLabelName.text);
+        Assert.Equal("已被击杀", grave.mLabelWuxun.text);
+        MonsterManager.Instance.Spawn(932, 2001, 8, 0);
+        Run(0.3f);
+        Assert.Empty(Heads.m_bossgraveyList);
+        // Try: no owner.
+        Assert.Equal(-1, Heads.AddHeadInfo_bossgrave(null, "x", null));
+        Assert.Equal(-1, Heads.AddHeadInfo_item(null, "x", null));
+    }
+
+    [Fact]
+    public void H22_removing_an_item_label_clears_what_its_name_kept()
+    {
+        Enter(1, 2, 0);
+        int index = Heads.AddHeadInfo_item(new GameObject("d"), "弹劾令", null);
+        Heads.mTitleName["弹劾令"] = new List<int> { 1 };
+        Heads.RemoveHeadInfo_item(index);
+        Assert.False(Heads.mTitleName.ContainsKey("弹劾令"));
+    }
+
+    [Fact]
+    public void H23_the_pet_says_a_tip_of_the_player_level()
+    {
+        Enter(1, 2, 0);
+        NPCController pet = NpcManager.Instance.GetNpc(1001);
+        Heads.ElfSpeak(pet, true);
+        Assert.Contains(Heads.EffSpeak.text, new[] { "快去做任务吧", "记得领取每日福利" });
+        Assert.True(Heads.EffSpeak.gameObject.activeInHierarchy);
+        // Try: cannot speak: hidden.
+        Heads.ElfSpeak(pet, false);
+        Assert.False(Heads.EffSpeak.gameObject.activeInHierarchy);
+    }
+
+    [Fact]
+    public void H24_speech_bubbles_show_for_their_time_and_stop()
+    {
+        Enter(1, 2, 0);
+        NPCController npc = NpcManager.Instance.GetNpc(1001);
+        HeadTexInfo label = Label(npc);
+        // Try: an unknown key: nothing.
+        Heads.HeadSpeakByTalkConfig(npc, "nothing");
+        Assert.False(label.mLableSpeak.enabled);
+        Heads.HeadSpeakByTalkConfig(npc, "npc_hello");
+        Assert.Equal("欢迎来到这里", label.mLableSpeak.text);
+        Assert.True(label.mSpriteSpeak.enabled);
+        Run(3.2f);
+        Assert.False(label.mLableSpeak.enabled);
+        Heads.HeadSpeakByParam(npc, "hello", 5);
+        Assert.Equal("我们出发吧", label.mLableSpeak.text);
+        Heads.StopHeadSpeak(npc);
+        Assert.False(label.mLableSpeak.enabled);
+    }
+}

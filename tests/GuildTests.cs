@@ -1,0 +1,310 @@
+using System.Collections.Generic;
+using System.Linq;
+using NetSocket.Request;
+using UnityEngine;
+using Xunit;
+
+public class GuildTests
+{
+    const uint Me = 7, Boss = 9;
+
+    /// <summary>The player "me" (cid 7) in guild 3 with the given rank; boss (cid 9) leads unless the player does.</summary>
+    static Server.GameServer StartInGuild(int rank, uint bossOffSeconds = 4 * 86400)
+    {
+        Server.GameServer server = TestGame.Start();
+        PlayerManager.characterInfo.cid = Me;
+        PlayerManager.characterInfo.name = "me";
+        PlayerManager.characterInfo._clanid = 3;
+        server.Push(new s2c_get_clan_info_res { clanid = 3, info = new clan_base_info { lvl = 3, clname = "Wolves", name = "boss", board = "hold the pass", direct_join = 1, max_mbr = 30 } });
+        List<clan_plysC> plys = new List<clan_plysC>
+        {
+            new clan_plysC { cid = Me, name = "old name", clanc = (uint)rank },
+            new clan_plysC { cid = 11, name = "guard", clanc = ClanData.HUFA },
+        };
+        if (rank != ClanData.LEADER)
+        {
+            uint off = (uint)(NetSocket.Connection.cur_server_tm / 1000) - bossOffSeconds;
+            plys.Insert(0, new clan_plysC { cid = Boss, name = "boss", clanc = ClanData.LEADER, lastlogoff = off });
+        }
+        while (plys.Count < 12)
+        {
+            plys.Add(new clan_plysC { cid = (uint)(20 + plys.Count), name = "m" + plys.Count, clanc = 5 });
+        }
+        server.Push(new s2c_clan_plys_res { plys = plys });
+        server.Push(new s2c_self_clan_info_res { info = new self_clan_infoC { clana = 120, clang = 120 } });
+        // The honour slots of the page's layout: picture, job and name each.
+        Transform honour = GUIManager.ClanPanel._myClan.honourlist.transform;
+        for (int i = 0; i < 4; i++)
+        {
+            Transform slot = new GameObject("slot" + i).transform;
+            slot.SetParent(honour);
+            new GameObject("picture").AddComponent<UISprite>().transform.SetParent(slot);
+            new GameObject("job").AddComponent<UILabel>().transform.SetParent(slot);
+            new GameObject("name").AddComponent<UILabel>().transform.SetParent(slot);
+        }
+        return server;
+    }
+
+    /// <summary>Opens the guild panel as the HUD's guild icon does.</summary>
+    static myClanpage Open()
+    {
+        TestGame.Click(GUIManager.MainGUIPanel.IconAllBtn[9]);
+        return GUIManager.ClanPanel._myClan;
+    }
+
+    static string Tip()
+    {
+        return UIToolTipManager.Instance.popTipLabel.text;
+    }
+
+    static string Slot(int i, string part)
+    {
+        Transform slot = GUIManager.ClanPanel._myClan.honourlist.transform.GetChild(i);
+        return part == "picture" ? slot.Find(part).GetComponent<UISprite>().spriteName : slot.Find(part).GetComponent<UILabel>().text;
+    }
+
+    [Fact]
+    public void G1_guild_icon_opens_the_page_filled_from_the_guild()
+    {
+        StartInGuild(ClanData.PRESBYTER);
+        myClanpage page = Open();
+        Assert.True(GUIManager.ClanPanel.IsShow());
+        Assert.True(page.gameObject.activeSelf);
+        Assert.Equal(new[] { "3", "Wolves", "boss", "hold the pass", "12[-]/30" },
+            new[] { page.Clanlvl.text, page.ClanName.text, page.Leader.text, page.announcement.text, page.Member.text });
+        Assert.True(page.direciton.value);
+        Assert.True(page.btn_impeach.activeSelf);
+
+        page.Clanlvl.text = "kept";
+        page._SetSelfClanInfo(null);
+        Assert.Equal("kept", page.Clanlvl.text);
+    }
+
+    [Fact]
+    public void G2_rank_sets_the_buttons()
+    {
+        StartInGuild(ClanData.LEADER);
+        myClanpage page = Open();
+        Assert.Equal(new[] { true, true, true, true, false },
+            new[] { page.btn_Writebtn, page.btn_dissolution, page.ridiobutton, page.changeNameBtn, page.btn_quit }.Select(g => g.activeSelf));
+        Assert.False(page.btn_impeach.activeSelf);
+        Assert.Equal("me", page.Leader.text);
+
+        page.SetSelfClanFunBtn(ClanData.PRESBYTER);
+        Assert.Equal(new[] { true, false, true, false, true },
+            new[] { page.btn_Writebtn, page.btn_dissolution, page.ridiobutton, page.changeNameBtn, page.btn_quit }.Select(g => g.activeSelf));
+
+        page.SetSelfClanFunBtn(5);
+        Assert.Equal(new[] { false, false, false, false, true },
+            new[] { page.btn_Writebtn, page.btn_dissolution, page.ridiobutton, page.changeNameBtn, page.btn_quit }.Select(g => g.activeSelf));
+    }
+
+    [Fact]
+    public void G3_honour_list_shows_the_ranked_members()
+    {
+        StartInGuild(ClanData.PRESBYTER);
+        myClanpage page = Open();
+        Assert.Equal(new[] { "首领", "[ff3838]首领[-]", "boss" }, new[] { Slot(0, "picture"), Slot(0, "job"), Slot(0, "name") });
+        Assert.Equal(new[] { "副首领", "[ff8c00]副首领[-]", "me" }, new[] { Slot(1, "picture"), Slot(1, "job"), Slot(1, "name") });
+        Assert.Equal(new[] { "护法", "护法", "guard" }, new[] { Slot(2, "picture"), Slot(2, "job"), Slot(2, "name") });
+        Transform list = page.honourlist.transform;
+        Assert.False(list.GetChild(3).gameObject.activeSelf);
+
+        page.setHonour(new List<clan_plysC>());
+        Assert.DoesNotContain(Enumerable.Range(0, list.childCount), i => list.GetChild(i).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void G4_disband_asks_then_sends_and_is_refused_in_a_level()
+    {
+        Server.GameServer server = StartInGuild(ClanData.LEADER);
+        myClanpage page = Open();
+        ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
+        page._onDismissClan();
+        Assert.Equal("确定要解散军团吗？", dialog.text.text);
+        Assert.Empty(server.Requests.OfType<c2s_dismis_clan>());
+        TestGame.Click(dialog.okBtn);
+        Assert.Single(server.Requests.OfType<c2s_dismis_clan>());
+
+        GameDataManager.levelData.in_level = true;
+        page._onDismissClan();
+        Assert.Equal("副本中不能解散军团", Tip());
+        Assert.False(dialog.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void G5_leave_asks_then_sends_and_is_refused_in_a_level()
+    {
+        Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
+        myClanpage page = Open();
+        ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
+        page.quitClan();
+        Assert.Equal("确定要退出军团吗？", dialog.text.text);
+        TestGame.Click(dialog.okBtn);
+        Assert.Single(server.Requests.OfType<c2s_leave_clan>());
+
+        GameDataManager.levelData.in_level = true;
+        page.quitClan();
+        Assert.Equal("副本中不能退出军团", Tip());
+        Assert.False(dialog.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void G6_join_setting_follows_the_toggle()
+    {
+        Server.GameServer server = StartInGuild(ClanData.LEADER);
+        myClanpage page = Open();
+        page.direciton.value = false;
+        page._onDirectJoin();
+        Assert.Equal(0, server.Last<c2s_clan_direct_join>().direct_join);
+        page.direciton.value = true;
+        page._onDirectJoin();
+        Assert.Equal(1, server.Last<c2s_clan_direct_join>().direct_join);
+    }
+
+    [Fact]
+    public void G7_notice_is_saved_trimmed_or_refused_when_too_long()
+    {
+        Server.GameServer server = StartInGuild(ClanData.LEADER);
+        myClanpage page = Open();
+        page.OpenLeagueNotice();
+        Assert.True(page.WritePage.activeSelf);
+        page._write.text = new string('长', 61);
+        page.SaveNotice();
+        Assert.Equal("内容过长", Tip());
+        Assert.True(page.WritePage.activeSelf);
+        Assert.Empty(server.Requests.OfType<c2s_change_clan_info>());
+
+        page._write.text = "  meet at nine  ";
+        page.SaveNotice();
+        c2s_change_clan_info sent = server.Last<c2s_change_clan_info>();
+        Assert.Equal((2u, "meet at nine"), (sent.tp, sent.text));
+        Assert.False(page.WritePage.activeSelf);
+
+        page.OpenLeagueNotice();
+        page.CanelSave();
+        Assert.Equal("", page._write.text);
+        Assert.False(page.WritePage.activeSelf);
+    }
+
+    [Fact]
+    public void G8_impeach_uses_the_item_or_offers_to_buy_it_once_the_leader_is_away_three_days()
+    {
+        Server.GameServer server = StartInGuild(ClanData.PRESBYTER, 259200);
+        myClanpage page = Open();
+        page.OpenLeagueFire();
+        Assert.True(page.FireLeaderPage.activeSelf);
+        page._fireClanLeader();
+        Assert.Equal("无法弹劾军团长", Tip());
+        ToolShopSecondPad shop = UIToolTipManager.Instance.shopSecondPad;
+        Assert.False(shop.gameObject.activeSelf);
+
+        GameDataManager.clanData.GetClanPlys()[0].lastlogoff -= 10;
+        page._fireClanLeader();
+        Assert.True(shop.gameObject.activeSelf);
+        Assert.Empty(server.Requests.OfType<c2s_fire_clan_leader>());
+        TestGame.Click(shop.buyBtn);
+        c2s_buy_item buy = server.Last<c2s_buy_item>();
+        Assert.Equal((5010u, 1u, 1u), (buy.tpid, buy.cnt, buy.mktp));
+
+        server.Push(new s2c_item_change { add = { new BaseItemInfo { id = 100, tpid = 5010, cnt = 1 } } });
+        server.Push(new s2c_buy_item_res { res = 1, itms = { new EquipInfo { id = 100, tpid = 5010, cnt = 1 } } });
+        c2s_fire_clan_leader fire = server.Last<c2s_fire_clan_leader>();
+        Assert.Equal((Boss, 5010u), (fire.cid, fire.tpid));
+        page._fireClanLeader();
+        Assert.Equal(2, server.Requests.OfType<c2s_fire_clan_leader>().Count());
+        Assert.Single(server.Requests.OfType<c2s_buy_item>());
+        page.closeFireLeaderPage();
+        Assert.False(page.FireLeaderPage.activeSelf);
+    }
+
+    [Fact]
+    public void G9_chat_and_rename_open_their_panels()
+    {
+        StartInGuild(ClanData.LEADER);
+        myClanpage page = Open();
+        page.OnClikChangeName();
+        Assert.True(GUIManager.ChangeNamePanel.IsShow());
+        Assert.True(GUIManager.ChangeNamePanel.tabs[1].value);
+        page.GoToChatRoom();
+        Assert.True(GUIManager.chattingroomPanel.IsShow());
+        Assert.False(GUIManager.ClanPanel.IsShow());
+    }
+
+    [Fact]
+    public void G10_shop_tiles_show_price_stock_or_the_guild_level_needed()
+    {
+        StartInGuild(ClanData.PRESBYTER);
+        Open();
+        ClanPanel panel = GUIManager.ClanPanel;
+        panel.OpenShop();
+        template_clan_shop tile = panel.shopTiles[0];
+        Assert.Equal(new[] { "[00b4ff]弹劾令", "[00ff00]100", "[693719]剩余数量：[693719]3" }, new[] { tile.attrName.text, tile.cost.text, tile.state.text });
+        Assert.True(tile.btn_up.enabled);
+        Assert.Single(tile.itemParent.GetComponentsInChildren<GuiBagItem>());
+
+        template_clan_shop locked = panel.shopTiles[1];
+        Assert.Equal("[C7BA9C]4[693719]级军团解锁[-]", locked.state.text);
+        Assert.False(locked.btn_up.enabled);
+        Assert.False(panel.shopTiles[2].gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void G11_buy_sends_the_guild_shop_purchase_or_tips_when_too_poor()
+    {
+        Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
+        Open();
+        GUIManager.ClanPanel.OpenShop();
+        template_clan_shop tile = GUIManager.ClanPanel.shopTiles[0];
+        tile.OnClickbtn();
+        c2s_buy_item buy = server.Last<c2s_buy_item>();
+        Assert.Equal((0u, 5010u, 1u, 4u), (buy.npcid, buy.tpid, buy.cnt, buy.mktp));
+
+        server.Push(new s2c_self_clan_info_res { info = new self_clan_infoC { clana = 80, clang = 80 } });
+        tile.OnClickbtn();
+        Assert.Equal("军团贡献不足", Tip());
+        Assert.Single(server.Requests.OfType<c2s_buy_item>());
+    }
+
+    [Fact]
+    public void Guild_info_reads_board_and_join_setting_by_their_values()
+    {
+        StartInGuild(ClanData.LEADER);
+        myClanpage page = Open();
+        page._SetSelfClanInfo(new clan_base_info { lvl = 2, board = "", direct_join = 0 });
+        Assert.Equal("军团暂无公告", page.announcement.text);
+        Assert.False(page.direciton.value);
+        page._SetSelfClanInfo(new clan_base_info { lvl = 2, board = null, direct_join = 2 });
+        Assert.Equal("军团暂无公告", page.announcement.text);
+        Assert.False(page.direciton.value);
+    }
+
+    [Fact]
+    public void Shop_tile_with_no_stock_left_shows_a_red_zero_and_cannot_buy()
+    {
+        StartInGuild(ClanData.PRESBYTER);
+        Open();
+        template_clan_shop tile = GUIManager.ClanPanel.shopTiles[0];
+        tile.InitData(APP.createGroup("tpid", 5010, "clang", 100, "left_cnt", 0, "clanlvl", 1));
+        Assert.Equal("[693719]剩余数量：[F02B2B]0", tile.state.text);
+        Assert.False(tile.btn_up.enabled);
+        tile.InitData(APP.createGroup("tpid", 5010, "clang", 130, "left_cnt", 2, "clanlvl", 1));
+        Assert.Equal("[ff0000]130", tile.cost.text);
+        Assert.True(tile.btn_up.enabled);
+    }
+
+    [Fact]
+    public void Guild_info_of_another_guild_is_asked_once_and_answered_to_its_caller()
+    {
+        Server.GameServer server = StartInGuild(ClanData.LEADER);
+        List<string> got = new List<string>();
+        GameDataManager.clanData.get_claninfo_by_clanid(8, (id, info) => got.Add(id + info.clname));
+        Assert.Equal(8u, server.Last<c2s_get_clan_info>().clanid);
+        Assert.Empty(got);
+        server.Push(new s2c_get_clan_info_res { clanid = 8, info = new clan_base_info { clname = "Bears" } });
+        GameDataManager.clanData.get_claninfo_by_clanid(8, (id, info) => got.Add(id + info.clname));
+        Assert.Equal(new[] { "8Bears", "8Bears" }, got);
+        Assert.Single(server.Requests.OfType<c2s_get_clan_info>());
+        Assert.Equal("Wolves", GameDataManager.clanData.GetClanBaseInfo().clname);
+    }
+}

@@ -1,0 +1,808 @@
+using System.Collections.Generic;
+using System.Linq;
+using Cross;
+using NetSocket.Request;
+using Server;
+using UnityEngine;
+using Xunit;
+
+public class MainHudTests
+{
+    static RoleInfo Me { get { return PlayerManager.characterInfo; } }
+    static Pad_MainGUI Hud { get { return GUIManager.MainGUIPanel; } }
+    static string Lang(string t, string k) { return SystemManager.database.GetLanguagePark(t, k); }
+    static string PopTip { get { return UIToolTipManager.Instance.popTipLabel.text; } }
+
+    /// <summary>Starts the game with the player's login values set before the HUD's first frame.</summary>
+    static GameServer StartAs(uint cid, uint level, uint vip)
+    {
+        Engine.Reset();
+        new GameObject("GameManager").AddComponent<GameManager>();
+        Me.cid = cid;
+        Me.level = level;
+        Me.vip = vip;
+        return NetworkManager.ClientHandle.Server;
+    }
+
+    static team_teammate Mate(uint cid, string name) { return new team_teammate { cid = cid, name = name }; }
+
+    static template_main_team Slot(uint cid) { return Hud.hasTeamList.First(s => s.data != null && s.data.cid == cid); }
+
+    static void On(params GameObject[] gos) { Assert.All(gos, g => Assert.True(g.activeSelf, g.name)); }
+
+    static void Off(params GameObject[] gos) { Assert.All(gos, g => Assert.False(g.activeSelf, g.name)); }
+
+    static void Open(PadBase pad) { Assert.True(pad.IsShow(), pad.name); }
+
+    /// <summary>The tracker's quest lines as the prefab holds them: each with its text label.</summary>
+    static void TrackerLines()
+    {
+        foreach (GameObject line in new[] { Hud._taskList.transform.GetChild(0).gameObject, Hud._missionTemplate })
+        {
+            UILabel desc = new GameObject("desc").AddComponent<UILabel>();
+            desc.transform.parent = line.transform;
+            line.GetComponent<missionTemplate>().desc = desc;
+        }
+    }
+
+    static bool[] Shown(GameObject[] gos, int n) { return gos.Take(n).Select(g => g.activeSelf).ToArray(); }
+
+    [Fact]
+    public void M1_setup_pools_buffs_shows_vip_shield_tutorial_then_checks_dots()
+    {
+        GameServer server = StartAs(7, 110, 2);
+        Engine.Tick(Engine.FrameTime);
+        Assert.Equal(20, Hud.buffParent.childCount);
+        Assert.Equal(10, Hud.litBuffParent.childCount);
+        Assert.Equal(new[] { false, true }, Shown(Hud.vipSign, 2));
+        On(Hud.sheildSlider.gameObject);
+        Assert.Null(server.Last<c2s_olarena_ladder>());
+        Engine.Tick(3f);
+        Assert.Equal(4, server.Last<c2s_olarena_ladder>().tp);
+        Me.level = 44;
+        Hud.JudgeOpenStrongerFunc();
+        On(Hud.getStrongerObj);
+        Me.level = 1;
+        Hud.ShowPad(false);
+        Hud.ShowPad(true);
+        Open(GUIManager.TutorialPad);
+        Assert.Equal(1, GUIManager.TutorialPad.curGuideId);
+
+        TestGame.Start();
+        Assert.Equal(new[] { true, false }, Shown(Hud.vipSign, 2));
+        Off(Hud.sheildSlider.gameObject);
+    }
+
+    [Fact]
+    public void M2_own_values_fill_head_name_bars_and_power()
+    {
+        GameServer server = TestGame.Start();
+        server.Push(new s2c_self_info { level = 120, camp = 1, sex = 1, carr = 2, carrlvl = 3, hp = 500, max_hp = 400, mp = 50, max_mp = 200, shield = 30, max_shield = 60, agry = 500, combpt = 999, max_exp_ = 100 });
+        Assert.Equal(new[] { "head_2_1_1", "120级(三转) 正派", "400/400", "30/60", "999" },
+            new[] { Hud.Sprite_HeadIcon.spriteName, Hud.Lable_Name.text, Hud.Lable_HpShow.text, Hud.sheildLable.text, Hud.Lable_Power.text });
+        Assert.Equal(new[] { 1f, 0.25f, 0.5f, 0.5f }, new[] { Hud.HpSlider.value, Hud.MpSlider.value, Hud.sheildSlider.value, Hud.Sprite_Angry.fillAmount });
+        On(Hud.sheildSlider.gameObject);
+        Assert.Equal(new Vector3(-19, -19, 0), Hud.MpSlider.transform.localPosition);
+        server.Push(new s2c_mp_change { mp = 100 });
+        Assert.Equal(0.5f, Hud.MpSlider.value);
+    }
+
+    [Fact]
+    public void M3_exp_bar_grows_to_its_share_a_drop_jumps()
+    {
+        GameServer server = TestGame.Start();
+        Me.max_exp_ = 1200;
+        server.Push(new s2c_exp_change { exp = 600 });
+        On(Hud.Thumb);
+        Engine.Tick(6f);
+        Assert.Equal(568, Hud.Sprite_Exp.width);
+        Assert.Equal("50%", Hud.Lable_Exp.text);
+        Off(Hud.Thumb);
+        Hud.Lable_Exp.text = "-";
+        server.Push(new s2c_exp_change { exp = 600 });
+        Assert.Equal("-", Hud.Lable_Exp.text);
+        server.Push(new s2c_exp_change { exp = 300 });
+        Assert.Equal(284, Hud.Sprite_Exp.width);
+        Assert.Equal("25%", Hud.Lable_Exp.text);
+    }
+
+    [Fact]
+    public void M4_buffs_fill_own_then_blessings()
+    {
+        TestGame.Start();
+        Me._selfStates.Add(new RoleState { id = 11 });
+        Me._selfStates.Add(new RoleState { id = 12, cnt = 3 });
+        Me._blessStates.Add(new RoleState { id = 21 });
+        bool open = Hud.buffWindow.activeSelf;
+        Hud.OnClickBuff();
+        Assert.NotEqual(open, Hud.buffWindow.activeSelf);
+        template_main_buff[] slots = Enumerable.Range(0, 4).Select(i => Hud.buffParent.GetChild(i).GetComponent<template_main_buff>()).ToArray();
+        Assert.Equal(new[] { "11", "12", "21" }, slots.Take(3).Select(s => s.icon.spriteName));
+        Assert.Equal("3", slots[1].cnt.text);
+        Assert.Equal(new[] { false, false, true }, slots.Take(3).Select(s => s.blessMark.activeSelf));
+        Off(slots[3].gameObject);
+        On(Hud.litBuffParent.GetChild(2).gameObject);
+        Assert.Equal("X3", Hud.buffCount.text);
+
+        Me._selfStates.Clear();
+        Me._blessStates.Clear();
+        Hud.refreshStateTileInfo();
+        Assert.Equal("X0", Hud.buffCount.text);
+        Off(slots[0].gameObject);
+    }
+
+    [Fact]
+    public void M5_auto_fight_toggles_the_AI_and_team_bonus()
+    {
+        TestGame.Start();
+        AImgr ai = PlayController.Instance.components.aiMgr;
+        Hud.OnClickAutoGame();
+        Assert.True(ai.running);
+        Assert.True(Hud.isAutoFight());
+        Assert.Equal(0.01f, Hud.autoGame.alpha);
+        On(Hud.autoEffect);
+        Assert.Equal("组队有经验加成", Hud.autoffSprite.spriteName);
+        Hud.ShowFindEff(true);
+        Off(Hud.FindEff);
+        Hud.ChanegeAutoffSpriteWhenTidChanege(true);
+        Assert.Equal("组队经验加成中", Hud.autoffSprite.spriteName);
+
+        GameDataManager.teamData.team_id = 5;
+        Hud.OnClickAutoGame();
+        Assert.False(ai.running);
+        Assert.Equal(1f, Hud.autoGame.alpha);
+        Off(Hud.autoEffect);
+        Assert.Equal("组队经验加成中", Hud.autoffSprite.spriteName);
+        Hud.ShowFindEff(true);
+        On(Hud.FindEff);
+    }
+
+    [Fact]
+    public void M6_chat_shows_ten_newest_rows_for_30_s()
+    {
+        GameServer server = TestGame.Start();
+        Transform rows = Hud._talkTable.transform;
+        server.Push(new s2c_chat_msg { tp = 6, cid = 9, nm = "bob", msg = "boss", spec = new msg_chat_spec { tp = 25, par = 9001 } });
+        Assert.Equal(0, rows.childCount);
+        server.Push(new s2c_chat_msg { tp = 11, msg = "roll" });
+        Assert.Equal("roll", UIToolTipManager.Instance.rollTipLabel.text);
+        server.Push(new s2c_chat_msg { tp = 12, msg = "mid" });
+        Assert.Equal("mid", PopTip);
+
+        for (int i = 1; i <= 12; i++)
+        {
+            server.Push(new s2c_chat_msg { tp = 1, cid = 9, nm = "bob", msg = "m" + i });
+        }
+        Assert.Equal(10, rows.childCount);
+        Assert.Equal("bob：m3", rows.GetChild(9).GetComponent<template_main_chat>().content.text);
+        Assert.Equal("bob：m12", rows.GetChild(0).GetComponent<template_main_chat>().content.text);
+        On(Hud.talkList);
+        Engine.Tick(30.1f);
+        Off(Hud.talkList);
+
+        new GameObject("num").AddComponent<UILabel>().transform.parent = Hud.chatred.transform;
+        Hud.ShowChatIcon(3);
+        Assert.Equal("3", Hud.chatred.GetComponentInChildren<UILabel>().text);
+        Hud.OnClickOpenChat();
+        Open(GUIManager.chattingroomPanel);
+    }
+
+    [Fact]
+    public void M7_world_messages_scroll_in_the_horn_ticker()
+    {
+        GameServer server = TestGame.Start();
+        Me.cid = 7;
+        server.Push(new s2c_chat_msg { tp = 2, cid = 9, nm = "bob", msg = "hi" });
+        server.Push(new s2c_chat_msg { tp = 2, cid = 7, nm = "me", msg = "用外挂" });
+        Engine.Tick(6f);
+        On(Hud.hornBox);
+        Assert.StartsWith("[28e7f8][u][url=openui_checkTip_bob_9]bob[/url][/u]：[ffaf46]hi  ", Hud.hornLabel.text);
+        Assert.True(Hud.hornLabel.transform.localPosition.x < 159);
+        Engine.Tick(14f);
+        Assert.StartsWith("[28e7f8][u] 我[/u]：[ffaf46]用**  ", Hud.hornLabel.text);
+        Engine.Tick(15f);
+        Assert.Equal(160f, Hud.hornLabel.transform.localPosition.x);
+        Off(Hud.hornBox);
+    }
+
+    [Fact]
+    public void M8_gather_bar_fills_and_the_button_gathers()
+    {
+        TestGame.Start();
+        bool done = false;
+        Hud.SetCollectBar(5f, () => done = true);
+        Hud.SetCollectBar(1f, null);
+        On(Hud.collectBar.gameObject);
+        Engine.Tick(2f);
+        Assert.Equal(0.4f, Hud.collectBar.fillAmount, 2);
+        Assert.True(Hud.isInCollect());
+        Engine.Tick(3.1f);
+        Assert.True(done);
+        Assert.False(Hud.isInCollect());
+        Off(Hud.collectBar.gameObject);
+
+        Camera.main = new GameObject("Main Camera").AddComponent<Camera>();
+        new GameObject("UI Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
+        AImgr ai = PlayController.Instance.components.aiMgr;
+        Hud.OpenCollectAPP(new AIActCollectPickItem(new Variant()), true, new Vector3(30, 40, 0));
+        On(Hud.CollectIcon);
+        Assert.Equal(30f, Hud.CollectIcon.transform.position.x, 3);
+        Assert.False(ai.running);
+        TestGame.Click(Hud.CollectIcon.transform.GetChild(0).gameObject);
+        Assert.True(ai.running);
+        Hud.OpenCollectAPP(null, false, Vector3.zero);
+        Off(Hud.CollectIcon);
+        Camera.main = null;
+    }
+
+    [Fact]
+    public void M9_quest_list_fills_the_tracker()
+    {
+        GameServer server = TestGame.Start();
+        Me.level = 50;
+        Me._clanid = 3;
+        TrackerLines();
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 }, new msg_mis { id = 2001 } } });
+        Assert.Equal("[url=AutoMis_1001]初入江湖[/url]", Hud._taskList.transform.GetChild(0).GetComponent<missionTemplate>().desc.text);
+        On(Hud.mainLine);
+        Transform rows = Hud.BranchStoryList;
+        Assert.Equal(2, rows.childCount);
+        Assert.Equal("[url=AutoMis_2001]剿灭山贼[/url]", rows.GetChild(0).GetComponent<missionTemplate>().desc.text);
+        Assert.Equal("[url=openui_clantask]门派日常\n点击查看详情[/url]", rows.GetChild(1).GetComponent<missionTemplate>().desc.text);
+        Assert.NotNull(server.Last<c2s_get_clan_task>());
+        Engine.Tick(3.1f);
+        Off(Hud.mainLine);
+
+        Me.level = 10;
+        Hud.SetTaskTrack(new List<Variant> { APP.createGroup("type", 7, "wm", "0", "str", "hidden") });
+        Off(rows.GetChild(0).gameObject);
+
+        server.Push(new s2c_mis_state_res { fin = { 1001 } });
+        On(Hud.MissionDoneEffect.gameObject, Hud.MissionDoneEffect1.gameObject);
+        Engine.Tick(1.1f);
+        Off(Hud.MissionDoneEffect.gameObject);
+    }
+
+    [Fact]
+    public void M10_main_quest_click_follows_its_link()
+    {
+        GameServer server = TestGame.Start();
+        Me.level = 50;
+        Me.vip = 1;
+        Me.cur_mission_id = 1;
+        TrackerLines();
+        Hud.SetTaskTrack(new List<Variant> { APP.createGroup("type", 2, "tp", 1001, "str", "[url=gotomap_30_5_6]王陵[/url]") });
+        Hud.OnClickMain();
+        c2s_goto_map sent = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 30, 5, 6 }, new[] { sent.map_id, sent.x, sent.y });
+
+        Hud.SetTaskTrack(new List<Variant> { APP.createGroup("type", 2, "tp", 1001, "str", "王城") });
+        Hud.OnClickMain();
+        Assert.Single(server.Requests.OfType<c2s_goto_map>());
+    }
+
+    [Fact]
+    public void M11_quest_and_team_buttons()
+    {
+        TestGame.Start();
+        Hud.OnClickTaskIcon();
+        Open(GUIManager.TaskPanel);
+        GUIManager.TaskPanel.ShowPad(false);
+        Hud.OnClickTask();
+        Open(GUIManager.TaskPanel);
+
+        Pad_MainGUI.titleShow1 = 0;
+        GUIManager.Teampanel.ShowPad(true, 2);
+        Hud.OnClickTeam();
+        Assert.Equal(0, Pad_MainGUI.titleShow1);
+        GUIManager.Teampanel.ShowPad(false);
+        Hud.OnClickTeam();
+        Open(GUIManager.Teampanel);
+        Assert.Equal(1, Pad_MainGUI.titleShow1);
+        GUIManager.Teampanel.ShowPad(false);
+        Hud.OnClickQuickAddTeam();
+        Open(GUIManager.Teampanel);
+
+        Hud.OnClickTeamBtnWithoutLUA();
+        On(Hud.noTeam);
+        Off(Hud.hasTeam);
+        Hud.JoinTeam(true);
+        On(Hud.teamui);
+        Off(Hud.tasklistui);
+        Hud.JoinTeam(false);
+        On(Hud.tasklistui);
+        Off(Hud.teamui);
+    }
+
+    [Fact]
+    public void M12_team_tracker_and_member_buttons()
+    {
+        GameServer server = TestGame.Start();
+        Me.cid = 7;
+        server.Push(new s2c_team_info { tid = 1, leader = 8, plys = { Mate(7, "me"), Mate(8, "lead"), Mate(9, "bob") } });
+        Assert.Equal(new uint[] { 8, 7, 9 }, Hud.hasTeamList.Take(3).Select(s => s.data.cid));
+        On(Hud.hasTeamList[0].leaderMark);
+        Off(Hud.hasTeamList[3].gameObject);
+        On(Hud.QuickAddTeam);
+        Assert.Equal(new Vector3(0, -180, 0), Hud.QuickAddTeam.transform.localPosition);
+
+        TestGame.Click(Slot(9).gameObject);
+        On(Hud.arrBtnGo);
+        Assert.Equal(new[] { true, true, false, false, false, false, false }, Shown(Hud.ArrButton, 7));
+        TestGame.Click(Slot(9).gameObject);
+        Off(Hud.arrBtnGo);
+        TestGame.Click(Slot(7).gameObject);
+        Assert.Equal(new[] { false, false, false, false, true, true, false }, Shown(Hud.ArrButton, 7));
+
+        server.Push(new s2c_team_leader_change { cid = 7 });
+        Assert.Equal(7u, Hud.hasTeamList[0].data.cid);
+        TestGame.Click(Slot(9).gameObject);
+        Assert.Equal(new[] { true, true, true, true, false, false, false }, Shown(Hud.ArrButton, 7));
+
+        RemotePlayerManager.Instance.RemotePlayerInfos[50] = new RemotePlayerInfo { iid = 50, cid = 9, level = 33, hp = 50, max_hp = 100 };
+        server.Push(new s2c_member_att_change());
+        RemotePlayerManager.Instance.RemotePlayerInfos.Remove(50);
+        Assert.Equal("33", Slot(9).levelLab.text);
+        Assert.Equal(0.5f, Slot(9).hpBar.value);
+    }
+
+    [Fact]
+    public void M13_follow_and_transport()
+    {
+        GameServer server = TestGame.Start();
+        Me.cid = 7;
+        Me.camp = 1;
+        Me.level = 50;
+        Me.vip = 1;
+        server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(9, "bob") } });
+        server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
+        Assert.Null(server.Last<c2s_goto_map>());
+
+        RemotePlayerManager.Instance.RemotePlayerInfos[50] = new RemotePlayerInfo { iid = 50, cid = 9 };
+        TestGame.Click(Slot(9).gameObject);
+        Hud.OnClickArrbtnGensui();
+        Assert.Equal(50u, RemotePlayerManager.Instance.GetFollowId());
+        On(Slot(9).genSuiMark, Hud.genzhanzhong);
+        Hud.OnClickArrbtnQuxiao();
+        RemotePlayerManager.Instance.RemotePlayerInfos.Remove(50);
+        Assert.Equal(0u, RemotePlayerManager.Instance.GetFollowId());
+        Off(Hud.genzhanzhong);
+
+        TestGame.Click(Slot(9).gameObject);
+        TestGame.Click(Slot(9).gameObject);
+        Hud.OnClickArrbtnChuansong();
+        Assert.Equal(9u, server.Last<c2s_team_chuansong>().cid);
+        server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
+        c2s_goto_map sent = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 30, 12, 56 }, new[] { sent.map_id, sent.x, sent.y });
+
+        Me.camp = 2;
+        Hud.OnClickArrbtnChuansong();
+        server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
+        Assert.Equal(Lang("ServerErrorCode", "-1219"), PopTip);
+        Assert.Single(server.Requests.OfType<c2s_goto_map>());
+    }
+
+    [Fact]
+    public void M14_member_dialogs_and_position()
+    {
+        GameServer server = TestGame.Start();
+        Me.cid = 7;
+        Me.map_id = 10;
+        PlayController.Instance.transform.position = new Vector3(12.7f, 0, 34.2f);
+        server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(9, "bob") } });
+        ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
+        TestGame.Click(Slot(9).gameObject);
+        Hud.OnClickArrbtnYijiao();
+        Assert.Equal("确定把队长移交给[00ff00]bob[-]？", dialog.text.text);
+        TestGame.Click(dialog.cancelBtn);
+        Assert.Null(server.Last<c2s_change_team_leader>());
+        Hud.OnClickArrbtnYijiao();
+        TestGame.Click(dialog.okBtn);
+        Assert.Equal(9u, server.Last<c2s_change_team_leader>().cid);
+        Hud.OnClickArrbtnQingli();
+        Assert.Equal("确定把bob请出队伍？", dialog.text.text);
+        TestGame.Click(dialog.okBtn);
+        Assert.Equal(9u, server.Last<c2s_kick_team_member>().cid);
+
+        TestGame.Click(Slot(7).gameObject);
+        Hud.OnClickArrbtnLikai();
+        TestGame.Click(dialog.okBtn);
+        Assert.NotNull(server.Last<c2s_leave_team>());
+        Hud.OnClickArrbtnFasong();
+        c2s_chat_msg sent = server.Last<c2s_chat_msg>();
+        Assert.Equal(3, sent.tp);
+        Assert.Equal("[00ff00][url=gotomap_10_12_34]<新手村(12,34)>[/url][-]我在这里", sent.msg);
+        TestGame.Click(Slot(9).gameObject);
+        Hud.OnClickToggleTask();
+        Off(Hud.arrBtnGo);
+    }
+
+    [Fact]
+    public void M15_pk_mode()
+    {
+        GameServer server = TestGame.Start();
+        Me.level = 49;
+        Hud.OnClickPK();
+        Assert.Equal(Lang("newpanel", "changeMapErr"), PopTip);
+        Off(UIToolTipManager.Instance.pkTip);
+        Me.level = 50;
+        Hud.OnClickPK();
+        On(UIToolTipManager.Instance.pkTip);
+
+        UIPopupList popup = new GameObject("pk").AddComponent<UIPopupList>();
+        popup.items.AddRange(new[] { "和平", "全体", "组队" });
+        EventDelegate.Add(popup.onChange, Hud.OnChangePkState);
+        popup.value = "组队";
+        Assert.Equal(new[] { 2, 1 }, new[] { (int)server.Last<c2s_pk_state>().pk_state, server.Last<c2s_pk_state>().tp });
+
+        Me.pk_state = 3;
+        Hud.ChangePk(3);
+        Assert.Equal(new[] { "门派", "[3BCEFFFF]门派" }, new[] { Hud.pkstate.text, Hud.pkstateclone.text });
+    }
+
+    [Fact]
+    public void M16_ride_countdown()
+    {
+        StartAs(7, 20, 0);
+        PlayerPrefs.SetInt("7_320", 65);
+        Engine.Tick(Engine.FrameTime);
+        UILabel tip = UIToolTipManager.Instance.TipSprite2Label;
+        On(UIToolTipManager.Instance.TipSprite2.gameObject);
+        Assert.Equal(UIUtility.get_time(65), tip.text);
+        Engine.Tick(1f);
+        Assert.Equal(UIUtility.get_time(64), tip.text);
+        Engine.Tick(11f);
+        Assert.Equal(54, PlayerPrefs.GetInt("7_320"));
+
+        PlayerPrefs.SetInt("7_320", 5);
+        Hud.setRidertimer();
+        string old = tip.text;
+        while (tip.text == old)
+        {
+            Engine.Tick(Engine.FrameTime);
+        }
+        Assert.Equal(UIUtility.get_time(5), tip.text);
+
+        Me.level = 50;
+        Engine.Tick(0.1f);
+        Off(UIToolTipManager.Instance.TipSprite2.gameObject);
+    }
+
+    [Fact]
+    public void M17_red_dot_check_and_its_2_s_pause()
+    {
+        GameServer server = TestGame.Start();
+        Me.level = 35;
+        Me.nobpt = 100;
+        Me._clanid = 3;
+        GUIManager.FriendPanel.SetMailRed(true);
+        GUIManager.SkillPanel.redPoint.SetActive(true);
+        GUIManager.GetTreasure.redPoint.SetActive(true);
+        foreach (GameObject dot in new[] { GUIManager.PadCloak.redPoint, GUIManager.ComposePanel.redPoint, GUIManager.padXunshou.redPoint })
+        {
+            dot.SetActive(false);
+        }
+        Hud.CheckSelfRedPoint();
+        Assert.Equal(new[] { true, false, false, true, false, true, true }, Shown(Hud.SelfRedPoint, 7));
+        Assert.Equal(4, server.Last<c2s_olarena_ladder>().tp);
+        Assert.NotNull(server.Last<c2s_get_clan_reqs>());
+
+        Me.nobpt = 0;
+        Hud.CheckSelfRedPoint();
+        On(Hud.SelfRedPoint[3]);
+        Engine.Tick(2.1f);
+        Hud.CheckSelfRedPoint();
+        Off(Hud.SelfRedPoint[3]);
+        Assert.Single(server.Requests.OfType<c2s_olarena_ladder>());
+    }
+
+    [Fact]
+    public void M18_each_red_type_lights_its_dot()
+    {
+        TestGame.Start();
+        Me.level = 50;
+        int[] dot = { -1, 5, 6, 10, 0, 1, 2, 3, 4, 3, 7, 8, 9 };
+        for (int type = 1; type <= 12; type++)
+        {
+            Hud.RedBack(true, type);
+            Assert.True(Hud.MessageRedPoint[dot[type]].activeSelf, "type " + type);
+        }
+        Hud.RedBack(false, 7);
+        On(Hud.MessageRedPoint[3]);
+        bool[] before = Shown(Hud.MessageRedPoint, 20);
+        Hud.RedBack(false, 13);
+        Assert.Equal(before, Shown(Hud.MessageRedPoint, 20));
+
+        Hud.RedBack(false, 9);
+        GameDataManager.newActivityData.cntKfCanGets[0] = 0;
+        GameDataManager.newActivityData.cntKfCanGets[1] = 2;
+        Hud.ShowUIRemind();
+        On(GUIManager.NewServerActive.sevenDayRed[1], Hud.MessageRedPoint[3]);
+
+        GUIManager.FriendPanel.SetMailRed(true);
+        Hud.setBuddyRedPoint();
+        On(Hud.SelfRedPoint[6]);
+        Hud.SetSkillRedPoint();
+        On(Hud.SelfRedPoint[0], Hud.HeadRed);
+    }
+
+    [Fact]
+    public void M19_bottom_tips()
+    {
+        GameServer server = TestGame.Start();
+        Hud.ShowBottomTip(6, true);
+        On(Hud.BottomTips[6]);
+        Hud.BottomTips[9].SetActive(false);
+        Hud.ShowBottomTip(9, true);
+        Off(Hud.BottomTips[9]);
+        Hud.OnClickAttTeam();
+        Off(Hud.BottomTips[6]);
+        Assert.NotNull(server.Last<c2s_get_team_join_reqs>());
+
+        Hud.NeedShowMail();
+        On(Hud.BottomTips[0]);
+        Hud.OnClickMail();
+        Off(Hud.BottomTips[0]);
+        Open(GUIManager.MailPanel);
+        Hud.NeedShowMail();
+        Off(Hud.BottomTips[0]);
+        Hud.NeedShowMail(true);
+        On(Hud.BottomTips[0]);
+
+        Hud.OnClickMarryTip();
+        Open(GUIManager.MarryPanel);
+    }
+
+    [Fact]
+    public void M20_boss_health_until_it_dies()
+    {
+        GameServer server = TestGame.Start();
+        Me.level = 45;
+        server.Push(new s2c_boss_hp { guid = 5, mid = 2001, name = "狼王", head = "", hp = 123456, max_hp = 500000 });
+        On(Hud.BossHpContent);
+        Assert.Equal(new[] { "BOSS1", "狼王", "12萬/50萬", "LV: 30", Lang("target", "boss_drop_waring") },
+            new[] { Hud.BossHead.spriteName, Hud.BossName.text, Hud.BossHpNum.text, Hud.BossLevelLable.text, Hud.BossKillTipLable.text });
+        Assert.Equal(0.2469f, Hud.BossHpSpite.fillAmount, 3);
+        On(Hud.BossLevelGo, Hud.BossKillTipLable.gameObject);
+
+        Hud.ShowBossHp(6, false, null, null, 0, 0);
+        On(Hud.BossHpContent);
+        server.Push(new s2c_boss_hp { guid = 5, mid = 2001, hp = 0, max_hp = 500000 });
+        Off(Hud.BossHpContent, Hud.BossLevelGo);
+    }
+
+    [Fact]
+    public void M21_other_player_head()
+    {
+        TestGame.Start();
+        Hud.ShowOtherPlayerHead(true, new RemotePlayerInfo { carr = 2, sex = 1, camp = 2, name = "bob", hp = 50, max_hp = 80, level = 33 });
+        On(Hud.otherPlayerHead);
+        Assert.Equal(new[] { "head_2_1_2", "邪1", "bob", "50/80", "LV: 33" },
+            new[] { Hud.otherPlayerHeadSp.spriteName, Hud.otherCamp.spriteName, Hud.otherPlayerName.text, Hud.otherPlayerHp.text, Hud.otherLvl.text });
+        Hud.ShowOtherPlayerHead(true, new RemotePlayerInfo { carr = 2, sex = 1, camp = 0, name = "neutral" });
+        Assert.Equal(new[] { "head_1", "中立" }, new[] { Hud.otherPlayerHeadSp.spriteName, Hud.otherCamp.spriteName });
+
+        Hud.ShowOtherPlayerHead(false);
+        Hud.ShowOtherPlayerHead(true);
+        On(Hud.otherPlayerHead);
+        Assert.Equal("neutral", Hud.otherPlayerName.text);
+
+        Hud.OnClickOtherHead();
+        Open(GUIManager.TradPanel);
+        On(GUIManager.TradPanel.seeTip);
+        Off(GUIManager.TradPanel.tradePage);
+    }
+
+    [Fact]
+    public void M22_open_rows_unlock_icons_and_fill_the_ad()
+    {
+        GameServer server = TestGame.Start();
+        Me.level = 8;
+        server.Push(new s2c_get_ract_res());
+        Off(Hud.IconAllBtn[1]);
+        On(Hud.AdBg);
+        Assert.Equal("技能", Hud.AdSprite.spriteName);
+        Assert.Equal(new[] { "10级", "学习技能", "10级开启", "学习新技能" },
+            new[] { Hud.AdLevelLabel.text, Hud.AdContentLabel.text, Hud.AdTxtLabel.text, Hud.AdTxt1Label.text });
+
+        Me.level = 20;
+        Me.cur_mission_id = 1002;
+        server.Push(new s2c_get_ract_res());
+        On(Hud.IconAllBtn[1], Hud.FirstIcons[2]);
+        Assert.Equal("打宝", Hud.AdSprite.spriteName);
+        Assert.Equal(new[] { "打宝", "" }, new[] { Hud.AdLevelLabel.text, Hud.AdContentLabel.text });
+        Me.cur_mission_id = 1001;
+        server.Push(new s2c_get_ract_res());
+        Off(Hud.FirstIcons[2]);
+
+        Hud.SetFirstChargeClosed();
+        Off(Hud.FirstIcons[7]);
+    }
+
+    [Fact]
+    public void M23_head_click_and_top_icons()
+    {
+        TestGame.Start();
+        TestGame.Click(Hud.Sprite_HeadIcon.gameObject);
+        Off(Hud.InfoAndIcon);
+        On(Hud.Pk_StateObj, Hud.LevelFrame);
+        Engine.Tick(3f);
+        Assert.Equal(new Vector3(520, -92, 0), Hud.IconAll.transform.localPosition);
+        On(Hud.btn_Openapp);
+        TestGame.Click(Hud.Sprite_HeadIcon.gameObject);
+        On(Hud.InfoAndIcon);
+        Off(Hud.Pk_StateObj);
+
+        Me.level = 30;
+        Me.cur_mission_id = 1002;
+        Hud.CheckLevelOrMission();
+        GUIManager.pad_CopyMap.Cards = new Pad_CopyMap.CardContent[0];
+        PadBase[] panels = { GUIManager.GetTreasure, GUIManager.PadGiftBad, GUIManager.ActivityHallPanel, GUIManager.pad_CopyMap,
+            GUIManager.PlayerShopPanel, GUIManager.FestivalPanel, GUIManager.NewServerActive, GUIManager.NewServerActive, GUIManager.PadShop,
+            GUIManager.LotteryPanel, GUIManager.SevenDays, GUIManager.CbActPanel };
+        for (int i = 0; i < panels.Length; i++)
+        {
+            TestGame.Click(Hud.FirstIcons[i]);
+            Open(panels[i]);
+        }
+        Assert.Equal(3, GUIManager.NewServerActive.curType);
+        Assert.Equal(1, Pad_MainGUI.titleShow1);
+        Pad_MainGUI.titleShow1 = 5;
+        TestGame.Click(Hud.FirstIcons[12]);
+        Assert.Equal(5, Pad_MainGUI.titleShow1);
+    }
+
+    [Fact]
+    public void M24_side_icons_and_menu_buttons()
+    {
+        TestGame.Start();
+        Me.level = 30;
+        Me.carr = 3;
+        GUIManager.WuxunPanel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons = new UISprite[0];
+        Hud.CheckLevelOrMission();
+        TestGame.Click(Hud.IconAllBtn[8]);
+        Assert.False(GUIManager.BagPanel.IsShow());
+        PadBase[] panels = { GUIManager.BagPanel, GUIManager.SkillPanel, GUIManager.PadCloak, GUIManager.ForgePanel, GUIManager.ComposePanel,
+            GUIManager.WuxunPanel, GUIManager.padXunshou, GUIManager.MarryPanel, null, GUIManager.ClanPanel, GUIManager.MailPanel, GUIManager.PadRank,
+            null, GUIManager.CloakConvertPanel, GUIManager.SystemPanel, GUIManager.TranferPad };
+        for (int i = 0; i < panels.Length; i++)
+        {
+            if (panels[i] != null)
+            {
+                TestGame.Click(Hud.IconAllBtn[i]);
+                Open(panels[i]);
+            }
+        }
+        GUIManager.BagPanel.ShowPad(false);
+        Me.level = 120;
+        Me.carrlvl = 6;
+        Hud.CheckLevelOrMission();
+        TestGame.Click(Hud.IconAllBtn[16]);
+        Open(GUIManager.BagPanel);
+        TestGame.Click(Hud.IconAllBtn[18]);
+        Assert.Equal("http://example.com/share", PlatformSdkManager.Instance.LastSharedUrl);
+
+        GUIManager.BagPanel.ShowPad(false);
+        Hud.OnClickBag();
+        Open(GUIManager.BagPanel);
+        Hud.OnClickVip();
+        Open(GUIManager.PadShop);
+        Hud.OnClickFriend();
+        Open(GUIManager.padSheild);
+        Hud.OnClickFriendPanel();
+        Open(GUIManager.FriendPanel);
+        Hud.sevenPanel.SetActive(false);
+        Hud.OnClickSevenDays();
+        On(Hud.sevenPanel);
+    }
+
+    [Fact]
+    public void M25_layout_switches()
+    {
+        TestGame.Start();
+        Hud.HideMainUI();
+        Off(Hud._taskTrack, Hud.needHideUI[0], Hud.IconAll);
+        On(Hud.needShowUI[0]);
+        Hud.ShowMainUI();
+        On(Hud._taskTrack, Hud.FirstIcon, Hud.needHideUI[0], Hud.IconAll);
+        Hud.ShowMainTrackUI();
+        On(Hud.teamui);
+        Off(Hud.FirstIcon, Hud.IconAll);
+        Assert.False(Hud.tasktog.GetComponent<BoxCollider>().enabled);
+        Hud.HideMainUIPart(1, true);
+        Off(Hud.HidePart[0]);
+
+        Hud.ChangeAlpha(false);
+        Assert.Equal("Warning: can not get main ui panle", Debug.Messages.Last());
+        Hud.gameObject.AddComponent<UIPanel>();
+        Hud.ChangeAlpha(false);
+        Assert.Equal(0.01f, Hud.GetComponent<UIPanel>().alpha);
+        Hud.SetFsvJoyState(false);
+        Assert.Equal(-9999f, Hud.FsvJoy.transform.localPosition.x);
+        Hud.Arrowbline(false);
+        Off(Hud.Arrow1);
+        Hud.IconShake(2);
+        Assert.True(Hud.BagBg.enabled);
+
+        GUIManager.CopyEndPanel.expLevelExp = 300;
+        Hud.ShowFbExpInfo(true);
+        Assert.Equal("[00ff00]副本经验：300[-]", Hud.fbExpLable.text);
+        On(Hud.fbExpInfo);
+        Hud.OnClickCloseExpInfo();
+        Off(Hud.fbExpInfo);
+        Assert.Equal(0u, GUIManager.CopyEndPanel.expLevelExp);
+        bool was3D = Hud.lable3D.activeSelf;
+        Hud.OnClickView3D();
+        Assert.Equal(!was3D, Pad_MainGUI.choose3D);
+        Hud.OnClickView3D();
+    }
+
+    [Fact]
+    public void M26_mount_toggle()
+    {
+        TestGame.Start();
+        Me.level = 30;
+        Hud.OnClickRideUPorDown();
+        Assert.Equal(eReadyState.Mount, PlayController.Instance.readyState);
+        Off(UIToolTipManager.Instance.popTipLabel.gameObject);
+        Hud.OnClickRideUPorDown();
+        Assert.NotEqual(eReadyState.Mount, PlayController.Instance.readyState);
+        Me.level = 28;
+        Hud.OnClickRideUPorDown();
+        Assert.Equal(Lang("newpanel", "RiderOpen"), PopTip);
+    }
+
+    [Fact]
+    public void M27_debug_keys()
+    {
+        GameServer server = TestGame.Start();
+        Input.Press(KeyCode.RightAlt);
+        Input.Press(KeyCode.N);
+        Engine.Tick(Engine.FrameTime);
+        Assert.Equal(4, server.Last<c2s_olarena_ladder>().tp);
+        Hud.group = "chat";
+        Hud.key = "text_me";
+        Input.Press(KeyCode.Alpha0);
+        Engine.Tick(Engine.FrameTime);
+        Assert.Equal("Error: 我", Debug.Messages.Last());
+        Input.Press(KeyCode.R);
+        Engine.Tick(Engine.FrameTime);
+        Off(Hud.transform.GetChild(0).gameObject);
+        On(Hud.transform.GetChild(5).gameObject);
+        Off(UIToolTipManager.Instance.gameObject);
+        Input.Release(KeyCode.RightAlt);
+        Input.Press(KeyCode.LeftAlt);
+        Input.Press(KeyCode.Q);
+        Engine.Tick(Engine.FrameTime);
+        Open(GUIManager.crossServiceHall);
+    }
+
+    [Fact]
+    public void Gather_without_action_ends_and_unknown_pk_colour_is_valid()
+    {
+        TestGame.Start();
+        Hud.SetCollectBar(1f, null);
+        Engine.Tick(1.2f);
+        Assert.False(Hud.isInCollect());
+        Off(Hud.collectBar.gameObject);
+        Me.pk_state = 9;
+        Hud.ChangePk(9);
+        Assert.Equal("[FFFFFFFF]", Hud.pkstateclone.text);
+    }
+
+    [Fact]
+    public void Boss_drop_warning_needs_a_drop_boss_far_below()
+    {
+        TestGame.Start();
+        Me.level = 45;
+        Hud.OnBossHpInfoCHanged(2002, false);
+        Assert.Equal("LV: 40", Hud.BossLevelLable.text);
+        Off(Hud.BossKillTipLable.gameObject);
+        Me.level = 39;
+        Hud.OnBossHpInfoCHanged(2001, false);
+        Off(Hud.BossKillTipLable.gameObject);
+        Hud.OnBossHpInfoCHanged(9999, false);
+        Off(Hud.BossLevelGo);
+    }
+}
