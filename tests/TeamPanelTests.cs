@@ -169,6 +169,7 @@ public class TeamPanelTests
         server.Push(new s2c_get_pubed_team_res { teaminfo = {
             new team_info { tid = 9, ltpid = 101, lname = "lead", curcnt = 2 },
             new team_info { tid = 8, ltpid = 102, lname = "other", curcnt = 2 } } });
+        Engine.Tick(Engine.FrameTime);
         teamTeamItem[] rows = panel.teamTeamLis.GetComponentsInChildren<teamTeamItem>();
         Assert.Single(rows);
         Assert.Equal("lead 的队伍", rows[0].teamName.text);
