@@ -181,6 +181,7 @@ namespace UnityEngine
                 go.transform.SetParent(null);
                 roots.Remove(go);
                 go.destroyed = true;
+                go.transform.destroyed = true;
             }
             else if (o is Transform tr) DestroyNow(tr.gameObject);
             else if (o is Component c)
