@@ -94,8 +94,6 @@ namespace UnityEngine
             if (was != activeInHierarchy) Engine.ActivationChanged(this, !was);
         }
 
-        public bool CompareTag(string t) { return tag == t; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type) { return Engine.AddComponent(this, type, true); }
@@ -224,8 +222,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
             if (parentT == newParent) return;
@@ -266,8 +262,6 @@ namespace UnityEngine
         /// <summary>The old name of Find.</summary>
         public Transform FindChild(string path) { return Find(path); }
 
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
     }
@@ -292,9 +286,5 @@ namespace UnityEngine
 
         /// <summary>Stops the coroutine that runs this very enumerator, if any.</summary>
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, routine); }
-
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }
