@@ -88,15 +88,9 @@ public class UIDrawCall
     }
 }
 
-/// <summary>Lays the active children out in cells, row by row (or column by column), in their order under the grid.</summary>
-public class UIGrid : MonoBehaviour
+/// <summary>The common part of the grid and the table: a layout at Start, when re-enabled and when asked for.</summary>
+public abstract class UILayout : MonoBehaviour
 {
-    public enum Arrangement { Horizontal, Vertical }
-
-    public Arrangement arrangement = Arrangement.Horizontal;
-    public float cellWidth = 200f;
-    public float cellHeight = 200f;
-    public int maxPerLine;
     bool mReposition;
 
     /// <summary>Asks for a layout in the next frame.</summary>
@@ -112,9 +106,21 @@ public class UIGrid : MonoBehaviour
         enabled = false;
     }
 
-    public void Reposition()
+    public virtual void Reposition() { mReposition = false; }
+}
+
+/// <summary>Lays the active children out in cells, row by row (or column by column), in their order under the grid.</summary>
+public class UIGrid : UILayout
+{
+    public enum Arrangement { Horizontal, Vertical }
+
+    public Arrangement arrangement = Arrangement.Horizontal;
+    public float cellWidth = 200f;
+    public float cellHeight = 200f;
+    public int maxPerLine;
+    public override void Reposition()
     {
-        mReposition = false;
+        base.Reposition();
         int x = 0, y = 0;
         foreach (Transform t in transform)
         {
@@ -128,27 +134,13 @@ public class UIGrid : MonoBehaviour
 }
 
 /// <summary>Lays the active children out top-down (in columns, when set), each as large as the widgets it holds.</summary>
-public class UITable : MonoBehaviour
+public class UITable : UILayout
 {
     public int columns;
     public Vector2 padding = Vector2.zero;
-    bool mReposition;
-
-    public bool repositionNow { set { if (value) { mReposition = true; enabled = true; } } }
-
-    void OnEnable() { mReposition = true; }
-
-    void Start() { Reposition(); enabled = false; }
-
-    void Update()
+    public override void Reposition()
     {
-        if (mReposition) Reposition();
-        enabled = false;
-    }
-
-    public void Reposition()
-    {
-        mReposition = false;
+        base.Reposition();
         List<Transform> items = new List<Transform>();
         foreach (Transform t in transform) if (t.gameObject.activeSelf) items.Add(t);
         int cols = columns > 0 ? columns : 1, rows = (items.Count + cols - 1) / cols;
