@@ -56,6 +56,6 @@ public class GameManager : MonoBehaviour
         // The pet's speech label is made from cloneEffName on first use.
         heads.EffSpeak = null;
         heads.InitialHeadInfos();
-        GUIManager.MainGUIPanel.ShowPad(true);
+        // The main HUD opens on the server's first s2c_self_info, once the player is known.
     }
 }

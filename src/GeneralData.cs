@@ -13,6 +13,13 @@ public class GeneralData
         req.tp = tp;
         NetworkManager.ClientHandle.Send(req);
     }
+
+    /// <summary>The server's answer: the PK state in force, shown on the HUD.</summary>
+    public void OnPkState(s2c_pk_state_res msg)
+    {
+        PlayerManager.characterInfo.pk_state = msg.pk_state;
+        GUIManager.MainGUIPanel.ChangePk(msg.pk_state);
+    }
 }
 
 namespace NetSocket.Request

@@ -127,10 +127,18 @@ public class NetworkManager
         n.On<s2c_rmv_drop_items>(msg => GameDataManager.itemData.OnRmvDropItems(msg));
         n.On<s2c_query_ply_info_res>(msg => RemotePlayerManager.Instance.OnQueryPlyInfoRes(msg));
         n.On<s2c_boss_hp>(msg => Nordarix.Health.OnBossHp(msg));
+        n.On<s2c_mon_enter>(msg => MonsterManager.Instance.Spawn(msg.iid, msg.mid, msg.x, msg.z, msg.collect));
+        n.On<s2c_mon_leave>(msg => MonsterManager.Instance.Remove(msg.iid, msg.killed));
+        n.On<s2c_ply_enter>(msg => RemotePlayerManager.Instance.AddPlayer(new RemotePlayerInfo { cid = msg.cid, iid = msg.iid, name = msg.name, carr = msg.carr,
+            sex = msg.sex, camp = msg.camp, level = msg.level, hp = msg.hp, max_hp = msg.max_hp }, msg.x, msg.z));
+        n.On<s2c_ply_leave>(msg => RemotePlayerManager.Instance.RemovePlayer(msg.iid));
         // The player's own values.
         n.On<s2c_self_info>(msg => PlayerManager.Instance.OnSelfInfo(msg));
         n.On<s2c_mp_change>(msg => PlayerManager.Instance.OnMpChange(msg));
         n.On<s2c_exp_change>(msg => PlayerManager.Instance.OnExpChange(msg));
+        n.On<s2c_pk_state_res>(msg => GameDataManager.generalData.OnPkState(msg));
+        n.On<s2c_self_states>(msg => PlayerManager.Instance.OnSelfStates(msg));
+        n.On<s2c_pet_change>(msg => PlayerManager.Instance.OnPetChange(msg));
     }
 
     /// <summary>The arena ladder replies, by the request they answer.</summary>

@@ -55,15 +55,50 @@ public class PlayerManager
         }
     }
 
-    /// <summary>Keeps the player's own values and shows them on the HUD.</summary>
+    /// <summary>Keeps the player's own values and shows them on the HUD, which opens once the player is known.</summary>
     public void OnSelfInfo(s2c_self_info msg)
     {
         RoleInfo r = characterInfo;
+        r.cid = msg.cid; r.name = msg.name; r._clanid = msg.clanid; r.vip = msg.vip; r.yb = msg.yb; r.gold = msg.gold;
+        r.noblv = msg.noblv; r.nobpt = msg.nobpt; r.nobshow = msg.nobshow; r.resetlvl = msg.resetlvl;
+        r.pet_breeder_lvl = msg.pet_breeder_lvl; r.marryid = msg.marryid; r.clanawd = msg.clanawd;
+        r.eqp_flvl_total_lvl = msg.eqp_flvl_total_lvl; r.eqp_stone_total_lvl = msg.eqp_stone_total_lvl; r.eqp_fh_total_lvl = msg.eqp_fh_total_lvl;
         r.level = msg.level; r.camp = msg.camp; r.sex = msg.sex; r.carr = msg.carr; r.carrlvl = msg.carrlvl;
         r.hp = msg.hp; r.max_hp = msg.max_hp; r.mp = msg.mp; r.max_mp = msg.max_mp; r.shield = msg.shield; r.max_shield = msg.max_shield;
         r.agry = msg.agry; r.combpt = msg.combpt; r.exp = msg.exp; r.max_exp_ = msg.max_exp_;
+        if (!GUIManager.MainGUIPanel.IsShow())
+        {
+            GUIManager.MainGUIPanel.ShowPad(true);
+            return;
+        }
         GUIManager.MainGUIPanel.SetCharacterInfo();
         GUIManager.MainGUIPanel.ShowSheildSlider();
+        GUIManager.MainGUIPanel.ShowSign();
+    }
+
+    /// <summary>Keeps the states on the player and shows them on the HUD.</summary>
+    public void OnSelfStates(s2c_self_states msg)
+    {
+        characterInfo._selfStates = msg.states;
+        characterInfo._blessStates = msg.bless;
+        GUIManager.MainGUIPanel.refreshStateTileInfo();
+    }
+
+    /// <summary>The player's pet comes beside the player, or goes.</summary>
+    public void OnPetChange(s2c_pet_change msg)
+    {
+        PetMgr pets = PlayController.Instance.components.petMgr;
+        if (pets.baobaocontroller != null)
+        {
+            Object.Destroy(pets.baobaocontroller.gameObject);
+            pets.baobaocontroller = null;
+        }
+        if (msg.petid != 0)
+        {
+            pets.baobaocontroller = new GameObject("pet " + msg.petid).AddComponent<BaseController>();
+            pets.baobaocontroller.transform.SetParent(PlayController.Instance.transform);
+            pets.baobaocontroller.Spawn(PlayController.Instance.CacheTrans.position.x + 1, PlayController.Instance.CacheTrans.position.z);
+        }
     }
 
     public void OnMpChange(s2c_mp_change msg)
@@ -95,8 +130,8 @@ public class RoleInfo
 {
     public uint cid;
     public string name = string.Empty;
-    /// <summary>The guild id; 0xffffffff when the player has no guild.</summary>
-    public uint _clanid = 0xffffffff;
+    /// <summary>The guild id; 0 when the player has no guild.</summary>
+    public uint _clanid;
     public uint level;
     /// <summary>The transfer (career) level.</summary>
     public int carrlvl;

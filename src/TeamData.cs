@@ -104,6 +104,10 @@ public class TeamData
         join_reqs = msg.reqs;
         GUIManager.Teampanel.set_join_reqs(join_reqs);
         GUIManager.Teampanel.setApplyRed(join_reqs.Count > 0);
+        if (join_reqs.Count > 0)
+        {
+            GUIManager.MainGUIPanel.ShowBottomTip(6, true);
+        }
     }
 
     /// <summary>Asks whether to accept the pending invitation and answers it.</summary>

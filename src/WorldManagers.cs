@@ -244,6 +244,45 @@ public class RemotePlayerManager
 
 namespace NetSocket.Request
 {
+    /// <summary>A monster comes into the player's view, on a tile.</summary>
+    public class s2c_mon_enter
+    {
+        public uint iid;
+        public uint mid;
+        public float x;
+        public float z;
+        public bool collect;
+    }
+
+    /// <summary>A monster leaves the player's view; killed when it died.</summary>
+    public class s2c_mon_leave
+    {
+        public uint iid;
+        public bool killed;
+    }
+
+    /// <summary>Another player comes into the player's view, on a tile.</summary>
+    public class s2c_ply_enter
+    {
+        public uint cid;
+        public uint iid;
+        public string name;
+        public uint carr;
+        public uint sex;
+        public uint camp;
+        public uint level;
+        public int hp;
+        public int max_hp;
+        public float x;
+        public float z;
+    }
+
+    /// <summary>Another player leaves the player's view.</summary>
+    public class s2c_ply_leave
+    {
+        public uint iid;
+    }
+
     public class c2s_query_ply_info : Iclient_requst
     {
         public uint cid;

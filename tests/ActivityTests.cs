@@ -29,10 +29,8 @@ public class ActivityTests
 
     static ActivityHall OpenHall(int tab, uint camp = 1, uint worldlvl = 2)
     {
-        PlayerManager.characterInfo.camp = camp;
-        PlayerManager.characterInfo.level = 40;
-        PlayerManager.characterInfo.worldlvl = worldlvl;
-        PlayerManager.characterInfo.cid = 5;
+        TestGame.Self(m => { m.camp = camp; m.level = 40; m.cid = 5; });
+        NetworkManager.ClientHandle.Server.Push(new s2c_worldlvl_res { worldlvl = worldlvl });
         ActivityHall hall = Hall();
         hall.ShowPad(true, tab);
         Engine.Tick(4.1f);
@@ -57,12 +55,11 @@ public class ActivityTests
     [Fact]
     public void A1_A2_the_hall_opens_on_today_list_running_first_and_the_first_selected()
     {
-        TestGame.Start();
+        Server.GameServer server = TestGame.Start(m => m.camp = 1);
         ActivityHall hall = Hall();
         hall.AllToggle[0].name = "BtnOnline";
         hall.AllToggle[4].name = "Btnpvp";
-        PlayerManager.characterInfo.camp = 1;
-        PlayerManager.characterInfo.worldlvl = 2;
+        server.Push(new s2c_worldlvl_res { worldlvl = 2 });
         GUIManager.MainGUIPanel.FistIconClick(GUIManager.MainGUIPanel.FirstIcons[2]);
         Engine.Tick(4.1f);
         Assert.True(hall.gameObject.activeSelf);
@@ -151,12 +148,11 @@ public class ActivityTests
         hall.EnterLVL();
         c2s_create_lvl sent = server.Last<c2s_create_lvl>();
         Assert.Equal(new uint[] { 1, 1004 }, new[] { sent.ltpid, sent.npcid });
-        PlayerManager.characterInfo.level = 20;
+        TestGame.Self(m => m.level = 20);
         hall.EnterLVL();
         Assert.Equal("30级才能进入", PopTip());
         // Try: the clan activity without a clan.
-        PlayerManager.characterInfo.level = 40;
-        PlayerManager.characterInfo._clanid = 0xffffffff;
+        TestGame.Self(m => { m.level = 40; m.clanid = 0; });
         TestGame.Click(Button(hall, 2).gameObject);
         hall.EnterLVL();
         Assert.Equal(Lang("newpanel", "cannotJoinByClan"), PopTip());
@@ -194,7 +190,7 @@ public class ActivityTests
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(2);
-        PlayerManager.characterInfo._clanid = 9;
+        TestGame.Self(m => m.clanid = 9);
         hall.gotoClanWar();
         c2s_create_lvl sent = server.Last<c2s_create_lvl>();
         Assert.Equal(new uint[] { 401, 1001 }, new[] { sent.ltpid, sent.npcid });
@@ -206,7 +202,7 @@ public class ActivityTests
         server.Push(new s2c_clter_office_awd_res { cid = 5, state = 0 });
         Assert.False(hall.notGetClanAwd.activeSelf);
         // Try: without a clan the war is not entered.
-        PlayerManager.characterInfo._clanid = 0;
+        TestGame.Self(m => m.clanid = 0);
         hall.gotoClanWar();
         Assert.Equal(Lang("newpanel", "cannotJoinByClan"), PopTip());
         Assert.Single(server.Requests.OfType<c2s_create_lvl>());
@@ -286,8 +282,7 @@ public class ActivityTests
     [Fact]
     public void A11_the_arena_tab_shows_the_challengers_and_the_own_rank_attempts_and_power()
     {
-        Server.GameServer server = TestGame.Start();
-        PlayerManager.characterInfo.combpt = 1234;
+        Server.GameServer server = TestGame.Start(m => m.combpt = 1234);
         ActivityHall hall = OpenArena(server);
         Assert.Contains(server.Requests.OfType<c2s_olarena_ladder>(), r => r.tp == (int)E_ListOption.E_HighInfo);
         Assert.Contains(server.Requests.OfType<c2s_olarena_ladder>(), r => r.tp == (int)E_ListOption.E_OwnInfo);
@@ -460,8 +455,7 @@ public class ActivityTests
     [Fact]
     public void A17_A18_activity_replies_keep_rank_states_kill_targets_and_the_opening_day()
     {
-        Server.GameServer server = TestGame.Start();
-        PlayerManager.characterInfo.level = 40;
+        Server.GameServer server = TestGame.Start(m => m.level = 40);
         ActivityData data = GameDataManager.activityData;
         // Try: kill counts before any activity is built change nothing.
         server.Push(new s2c_ply_msg { awdact_killmon = { new km { monid = 2001, cnt = 0 } } });

@@ -19,12 +19,24 @@ public class AiHeadTests
     /// <summary>Starts the game with the player put by the server on a tile of a map (data/maps.xml).</summary>
     static Server.GameServer Enter(uint map, uint x, uint y)
     {
-        Server.GameServer server = TestGame.Start();
-        PlayerManager.characterInfo.name = "me";
-        PlayerManager.characterInfo.level = 10;
+        Server.GameServer server = TestGame.Start(m => m.level = 10);
         server.Push(new s2c_map_change { map_id = map, x = x, y = y });
         Engine.Tick(Engine.FrameTime);
         return server;
+    }
+
+    /// <summary>The server shows a monster on a tile.</summary>
+    static MonsterController Mon(uint iid, uint mid, float x, float z)
+    {
+        NetworkManager.ClientHandle.Server.Push(new s2c_mon_enter { iid = iid, mid = mid, x = x, z = z });
+        return MonsterManager.Instance.MonsterControllers[iid];
+    }
+
+    /// <summary>The server shows another player on a tile.</summary>
+    static BaseController Ply(uint iid, string name, uint camp = 0)
+    {
+        NetworkManager.ClientHandle.Server.Push(new s2c_ply_enter { cid = iid + 100, iid = iid, name = name, camp = camp, x = 5, z = 5 });
+        return RemotePlayerManager.Instance.RemotePlayerInfos[iid].controller;
     }
 
     static Vector3 PlayerPos
@@ -89,7 +101,7 @@ public class AiHeadTests
     {
         Server.GameServer server = Enter(1, 2, 0);
         Ai.isTargeKill = true;
-        PlayController.Instance.components.skillmgr.target = MonsterManager.Instance.Spawn(901, 2001, 3, 0);
+        PlayController.Instance.components.skillmgr.target = Mon(901, 2001, 3, 0);
         Engine.Tick(0.2f);
         c2s_cast_skill cast = server.Requests.OfType<c2s_cast_skill>().First();
         Assert.Equal(new uint[] { 101, 901 }, new[] { cast.skid, cast.tar_iid });
@@ -121,9 +133,9 @@ public class AiHeadTests
     public void H5_the_target_is_the_nearest_valid_monster_in_range()
     {
         Enter(1, 2, 0);
-        MonsterManager.Instance.Spawn(901, 2001, 6, 0);
-        MonsterController near = MonsterManager.Instance.Spawn(902, 2001, 3, 1);
-        MonsterManager.Instance.Spawn(903, 2001, 19, 7);
+        Mon(901, 2001, 6, 0);
+        MonsterController near = Mon(902, 2001, 3, 1);
+        Mon(903, 2001, 19, 7);
         Assert.Equal(902u, Ai.getTargetMonster(2001, new Point(2, 0), 10));
         near.allianceType = AllianceType.FriendMonster;
         Assert.Equal(901u, Ai.getTargetMonster(0, new Point(2, 0), 10));
@@ -210,14 +222,14 @@ public class AiHeadTests
     public void H9_auto_game_fights_the_nearest_monster()
     {
         Server.GameServer server = Enter(1, 2, 0);
-        MonsterManager.Instance.Spawn(905, 2001, 6, 0);
+        Mon(905, 2001, 6, 0);
         GUIManager.MainGUIPanel.OnClickAutoGame();
         Assert.True(UIUtility.beginAutoGame);
         Assert.True(GUIManager.MainGUIPanel.isAutoFight());
         Run(2f);
         Assert.Equal(905u, server.Last<c2s_cast_skill>().tar_iid);
         // Try: not in a level: the auto game has no nodes to walk once no monster is left.
-        MonsterManager.Instance.Remove(905, true);
+        server.Push(new s2c_mon_leave { iid = 905, killed = true });
         Vector3 at = PlayerPos;
         Run(1f);
         Assert.Equal(at, PlayerPos);
@@ -238,7 +250,7 @@ public class AiHeadTests
     public void H10_a_vip_teleports_to_the_spot_and_the_auto_game_starts_on_arrival()
     {
         Server.GameServer server = Enter(1, 2, 0);
-        PlayerManager.characterInfo.vip = 1;
+        TestGame.Self(m => m.vip = 1);
         Ai.RecommendAuto(2);
         c2s_goto_map go = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 1, 2, 10, 5 }, new[] { go.tp, go.map_id, go.x, go.y });
@@ -302,7 +314,7 @@ public class AiHeadTests
     public void H14_teleports_send_goto_map_and_refuse_in_a_level()
     {
         Server.GameServer server = Enter(1, 2, 0);
-        PlayerManager.characterInfo.vip = 1;
+        TestGame.Self(m => m.vip = 1);
         UrlTrigger.Linkfun("gotomap_2_9_3");
         c2s_goto_map go = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 1, 2, 9, 3, 0 }, new[] { go.tp, go.map_id, go.x, go.y, go.itmtpid });
@@ -311,7 +323,7 @@ public class AiHeadTests
         Assert.Equal(new uint[] { 3, 1001, 6, 7 }, new[] { go.tp, go.misid, go.x, go.y });
         Assert.Equal("kilmon", go.goal);
         // Not VIP, no teleport item: the dialog asks, and OK opens the quick shop for the item.
-        PlayerManager.characterInfo.vip = 0;
+        TestGame.Self(m => m.vip = 0);
         int sent = server.Requests.OfType<c2s_goto_map>().Count();
         AImgr.goto_map(2, 9, 3);
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
@@ -330,7 +342,7 @@ public class AiHeadTests
     public void H15_arrival_walks_to_the_stored_npc_or_runs_the_stored_mission()
     {
         Server.GameServer server = Enter(1, 2, 0);
-        PlayerManager.characterInfo.vip = 1;
+        TestGame.Self(m => m.vip = 1);
         UIUtility.TrantoNPC(1002, 1, 5, true, APP.createGroup("map", 2, "npc", 1002));
         server.Push(new s2c_map_change { map_id = 2, x = 1, y = 5 });
         Run(3f);
@@ -382,14 +394,13 @@ public class AiHeadTests
     public void H18_a_player_in_view_gets_a_label_and_loses_it_when_gone()
     {
         Enter(1, 2, 0);
-        RemotePlayerInfo info = new RemotePlayerInfo { cid = 77, iid = 7001, name = "bob", camp = 1 };
-        RemotePlayerManager.Instance.AddPlayer(info, 5, 5);
-        HeadTexInfo label = Label(info.controller);
+        BaseController bob = Ply(7001, "bob", 1);
+        HeadTexInfo label = Label(bob);
         Assert.Equal("[ffffff]bob[-]", label.mLabelName.text);
         Assert.Equal("正", label.mForceIcon.spriteName);
         Assert.True(label.mForceIcon.enabled);
-        Assert.Same(info.controller.CoreModel.transform, label.mOwner);
-        RemotePlayerManager.Instance.RemovePlayer(7001);
+        Assert.Same(bob.CoreModel.transform, label.mOwner);
+        NetworkManager.ClientHandle.Server.Push(new s2c_ply_leave { iid = 7001 });
         Assert.Null(label.mOwner);
         Assert.Equal(string.Empty, label.mLabelName.text);
         Assert.False(label.gameObject.activeSelf);
@@ -403,17 +414,16 @@ public class AiHeadTests
     {
         Enter(1, 2, 0);
         Assert.Equal("[ff0000]me[-]", Label(PlayController.Instance).mLabelName.text);
-        Assert.Equal("[E40E04FF]山贼[-]", Label(MonsterManager.Instance.Spawn(911, 2001, 4, 4)).mLabelName.text);
-        Assert.Equal("[E0FF56FF]野狼[-]", Label(MonsterManager.Instance.Spawn(912, 2002, 5, 4)).mLabelName.text);
+        Assert.Equal("[E40E04FF]山贼[-]", Label(Mon(911, 2001, 4, 4)).mLabelName.text);
+        Assert.Equal("[E0FF56FF]野狼[-]", Label(Mon(912, 2002, 5, 4)).mLabelName.text);
         NPCController npc = NpcManager.Instance.GetNpc(1001);
         Assert.Equal("[ff0000]李老汉[-]", Label(npc).mLabelName.text);
-        RemotePlayerInfo mate = new RemotePlayerInfo { iid = 7002, name = "amy" };
-        RemotePlayerManager.Instance.AddPlayer(mate, 6, 6);
-        mate.controller.allianceType = AllianceType.TeammateCharacter;
-        Heads.UpdateHeadDisplay(mate.controller);
-        Assert.Equal("[00ff00]amy[-]", Label(mate.controller).mLabelName.text);
-        Heads.HeadInfoShowModeChange(mate.controller, true, "A");
-        Assert.Equal("[00ff00]A[-]", Label(mate.controller).mLabelName.text);
+        BaseController mate = Ply(7002, "amy");
+        mate.allianceType = AllianceType.TeammateCharacter;
+        Heads.UpdateHeadDisplay(mate);
+        Assert.Equal("[00ff00]amy[-]", Label(mate).mLabelName.text);
+        Heads.HeadInfoShowModeChange(mate, true, "A");
+        Assert.Equal("[00ff00]A[-]", Label(mate).mLabelName.text);
         // Try: no slot: nothing changes.
         int index = npc.mHeadInfoIndex;
         npc.mHeadInfoIndex = -1;
@@ -424,16 +434,14 @@ public class AiHeadTests
     [Fact]
     public void H20_guild_vip_wuxun_and_title_parts()
     {
-        Enter(1, 2, 0);
-        RemotePlayerInfo info = new RemotePlayerInfo { iid = 7003, name = "bob" };
-        RemotePlayerManager.Instance.AddPlayer(info, 5, 5);
-        BaseController bc = info.controller;
+        Server.GameServer server = Enter(1, 2, 0);
+        BaseController bc = Ply(7003, "bob");
         HeadTexInfo label = Label(bc);
-        PlayerManager.characterInfo._clanid = 5;
+        TestGame.Self(m => m.clanid = 5);
         Heads.UpdateSchool(bc, "青龙", 5);
         Assert.Equal("[00ff00]<青龙>[-]", label.mLabelSchool.text);
         Assert.True(label.mLabelSchool.enabled);
-        PlayerManager.characterInfo.pk_state = 1;
+        server.Push(new s2c_pk_state_res { pk_state = 1 });
         Heads.UpdateSchool(bc, "白虎倪堂", 6);
         Assert.Equal("[ff0000]<白虎>堂[-]", label.mLabelSchool.text);
         // Try: clan id 0: hidden.
@@ -470,7 +478,7 @@ public class AiHeadTests
     public void H21_labels_follow_their_owners_and_are_freed_with_them()
     {
         Server.GameServer server = Enter(1, 2, 0);
-        MonsterController mon = MonsterManager.Instance.Spawn(921, 2001, 6, 3);
+        MonsterController mon = Mon(921, 2001, 6, 3);
         server.Push(new s2c_drop_items { items = { new dropItem { dpid = 31, x = 12, y = 6, itm = new msg_itm { id = 5010, cnt = 1 } } } });
         Engine.Tick(0.1f);
         HeadTexInfo label = Label(mon);
@@ -501,12 +509,12 @@ public class AiHeadTests
         Enter(1, 2, 0);
         HeadTexInfo portal = Heads.m_deliveryheadinfo[Heads.m_deliveryList.Single()];
         Assert.Equal("落霞谷", portal.mLabelName.text);
-        MonsterManager.Instance.Spawn(931, 2001, 8, 0);
-        MonsterManager.Instance.Remove(931, true);
+        Mon(931, 2001, 8, 0);
+        NetworkManager.ClientHandle.Server.Push(new s2c_mon_leave { iid = 931, killed = true });
         HeadTexInfo grave = Heads.m_bossgraveheadinfo[Heads.m_bossgraveyList.Single()];
         Assert.Equal("山贼", grave.mLabelName.text);
         Assert.Equal("已被击杀", grave.mLabelWuxun.text);
-        MonsterManager.Instance.Spawn(932, 2001, 8, 0);
+        Mon(932, 2001, 8, 0);
         Run(0.3f);
         Assert.Empty(Heads.m_bossgraveyList);
         // Try: no owner.
@@ -527,9 +535,10 @@ public class AiHeadTests
     [Fact]
     public void H23_the_pet_says_a_tip_of_the_player_level()
     {
-        Enter(1, 2, 0);
-        NPCController pet = NpcManager.Instance.GetNpc(1001);
+        Enter(1, 2, 0).Push(new s2c_pet_change { petid = 3 });
+        BaseController pet = PlayController.Instance.components.petMgr.baobaocontroller;
         Heads.ElfSpeak(pet, true);
+        Engine.Tick(0.1f);
         Assert.Contains(Heads.EffSpeak.text, new[] { "快去做任务吧", "记得领取每日福利" });
         Assert.True(Heads.EffSpeak.gameObject.activeInHierarchy);
         // Try: cannot speak: hidden.

@@ -209,7 +209,7 @@ public class BagTests
     public void B9_buying_sends_the_request_when_affordable_and_the_reply_calls_back_once()
     {
         Server.GameServer server = StartWithBag();
-        PlayerManager.characterInfo.yb = 30;
+        TestGame.Self(m => m.yb = 30);
         Assert.Equal(0, Bag.BuyItem(5004, 3, false));
         c2s_buy_item sent = server.Last<c2s_buy_item>();
         Assert.Equal(new uint[] { 5004, 3 }, new[] { sent.tpid, sent.cnt });
@@ -274,7 +274,7 @@ public class BagTests
         Bag.user_Item(new SisterNoticeItemData { data = Eqp(13, 7001), itemConf = LoadConfigManager.svrItemConfig.get_item_conf(7001) });
         Assert.Equal(13u, server.Last<c2s_use_uitem>().id);
 
-        PlayerManager.characterInfo.yb = 25;
+        TestGame.Self(m => m.yb = 25);
         Bag.user_Item(new SisterNoticeItemData { data = Eqp(61, 5006), itemConf = LoadConfigManager.svrItemConfig.get_item_conf(5006) });
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
         Assert.Equal("使用[00b4ff]经验丹需要花费20元宝，是否继续？", dialog.text.text);
@@ -314,9 +314,8 @@ public class BagTests
     [Fact]
     public void B13_the_rank_arrow_compares_with_the_worn_item()
     {
-        TestGame.Start();
+        TestGame.Start(m => m.camp = 1);
         RoleInfo role = PlayerManager.characterInfo;
-        role.camp = 1;
         Cross.Variant conf = LoadConfigManager.svrItemConfig.get_item_conf(3003)["conf"];
         EquipInfo item = Eqp(71, 3003);
         Assert.Equal(1, Bag.is_better_equip_BagPad(item, role, conf));
@@ -326,10 +325,10 @@ public class BagTests
         Assert.Equal(1, Bag.is_better_equip_BagPad(item, role, conf));
         role.eqp[0].flvl = 2;
         Assert.Equal(-1, Bag.is_better_equip_BagPad(item, role, conf));
-        role.camp = 2;
+        TestGame.Self(m => m.camp = 2);
         Assert.Equal(0, Bag.is_better_equip_BagPad(item, role, conf));
 
-        role.camp = 1;
+        TestGame.Self(m => m.camp = 1);
         role.eqp = null;
         item.expire = 1;
         Assert.Equal(-1, Bag.is_better_equip_BagPad(item, role, conf));
@@ -419,8 +418,7 @@ public class BagTests
 
     static BagLinkTips Chains(uint level)
     {
-        TestGame.Start();
-        PlayerManager.characterInfo.level = level;
+        TestGame.Start(m => m.level = level);
         BagLinkTips tips = TestGame.Load<BagLinkTips>();
         Cross.Variant tiles = new Cross.Variant();
         tiles.pushBack(APP.createGroup("id", 0, "name", "streng", "needlvl", 20, "tipswidth", 200, "icon", "streng_icon"));
@@ -444,14 +442,14 @@ public class BagTests
     public void B19_a_click_on_a_chain_shows_its_current_and_next_tier_or_why_it_is_locked()
     {
         BagLinkTips tips = Chains(30);
-        PlayerManager.characterInfo.eqp_flvl_total_lvl = 12;
+        TestGame.Self(m => m.eqp_flvl_total_lvl = 12);
         ToolBagLinkInfoTip tip = UIToolTipManager.Instance.bagLinkTip;
         TestGame.Click(tips.StrengthenTip);
         Assert.True(tip.gameObject.activeSelf);
         Assert.Equal("强化连锁", tip.title.text);
         Assert.Equal(new[] { "12", "生命+100\n", "30", "生命+300\n攻击+50\n" }, new[] { tip.curLevel.text, tip.curAtt.text, tip.nextLevel.text, tip.nextAtt.text });
 
-        PlayerManager.characterInfo.eqp_fh_total_lvl = 20;
+        TestGame.Self(m => m.eqp_fh_total_lvl = 20);
         tips.OnClickChainSoul();
         Assert.Equal(new[] { "20", "防御+60\n", "", "恭喜，附魂连锁已达最高级" }, new[] { tip.curLevel.text, tip.curAtt.text, tip.nextLevel.text, tip.nextAtt.text });
 

@@ -14,7 +14,7 @@ public class ClanTileTests
 
     static template_clan_skill StartWithGuildLevel(Server.GameServer server, uint lvl)
     {
-        PlayerManager.characterInfo._clanid = 3;
+        TestGame.Self(m => m.clanid = 3);
         server.Push(new s2c_get_clan_info_res { clanid = 3, info = new clan_base_info { lvl = lvl } });
         return TestGame.Load<template_clan_skill>();
     }

@@ -16,7 +16,7 @@ public class DungeonTests
     /// sweep-row templates, and the three tab toggles wired to LeftOptionValueChanged.</summary>
     static Pad_CopyMap Pad(uint level)
     {
-        PlayerManager.characterInfo.level = level;
+        TestGame.Self(m => m.level = level);
         Pad_CopyMap pad = GUIManager.pad_CopyMap;
         pad.Cards = Enumerable.Range(0, 6).Select(i => new Pad_CopyMap.CardContent
         {
@@ -91,7 +91,7 @@ public class DungeonTests
         Assert.True(pad.DownCotent.activeSelf);
         Assert.Equal("普通", pad.CurrentCardList[0].UpText.text);
         pad.ShowPad(false);
-        PlayerManager.characterInfo.level = 22;
+        TestGame.Self(m => m.level = 22);
         pad.ShowPad(true);
         Assert.True(pad.Nine.gameObject.activeSelf);
         Assert.False(pad.Person.gameObject.activeSelf);
@@ -252,7 +252,7 @@ public class DungeonTests
 
         server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 1, reset_cnt = 0, can_buy_reset_cnt = 1 });
         pad.OpenUI(0);
-        PlayerManager.characterInfo.yb = 100;
+        TestGame.Self(m => m.yb = 100);
         int before = server.Requests.OfType<c2s_ply_msg>().Count();
         pad.buycntAndSweep(1);
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
@@ -261,7 +261,7 @@ public class DungeonTests
         Engine.Tick(5.1f);
         Assert.Equal(new uint[] { 1, 3, 4 }, server.Requests.OfType<c2s_ply_msg>().Skip(before).Select(m => m.subtp));
 
-        PlayerManager.characterInfo.yb = 5;
+        TestGame.Self(m => m.yb = 5);
         pad.buycntAndSweep(1);
         Assert.Equal("元宝不足，前往充值？", dialog.text.text);
     }
@@ -307,7 +307,7 @@ public class DungeonTests
         Assert.True(pad.AddItemBtn.activeSelf);
         Assert.Equal(new[] { "普通", "精英", "噩梦" }, pad.CurrentCardList.Select(c => c.UpText.text));
 
-        PlayerManager.characterInfo.level = 30;
+        TestGame.Self(m => m.level = 30);
         pad.BackToFirstContent();
         pad.TextureClick(pad.CardsGo.transform.GetChild(3).gameObject);
         Assert.Equal("35级才能进入", Tip());
@@ -433,7 +433,7 @@ public class DungeonTests
         Pad_CopyMap pad = Pad(60);
         Assert.False(pad.CheckRedPoint(0));
         Assert.True(pad.RedPoint[1].activeSelf);
-        PlayerManager.characterInfo.level = 10;
+        TestGame.Self(m => m.level = 10);
         pad.CheckRedPoint(0);
         Assert.False(pad.RedPoint[1].activeSelf);
         pad.SetJHQYRedPoint(true);
@@ -501,7 +501,7 @@ public class DungeonTests
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
         SweepPrefab row = TestGame.Load<SweepPrefab>();
-        PlayerManager.characterInfo.sex = 1;
+        TestGame.Self(m => m.sex = 1);
         row.SetData(APP.createGroup("awdID_b", 7001, "awdID_g", 7002, "cahpter", 1, "pass", true, "cur", false, "maxfloor", 5, "floor", 6));
         Assert.Equal(7002, row.guibagitem.tpid);
         Assert.Equal("可扫荡5层", row.desc.text);

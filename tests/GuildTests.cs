@@ -11,10 +11,7 @@ public class GuildTests
     /// <summary>The player "me" (cid 7) in guild 3 with the given rank; boss (cid 9) leads unless the player does.</summary>
     static Server.GameServer StartInGuild(int rank, uint bossOffSeconds = 4 * 86400)
     {
-        Server.GameServer server = TestGame.Start();
-        PlayerManager.characterInfo.cid = Me;
-        PlayerManager.characterInfo.name = "me";
-        PlayerManager.characterInfo._clanid = 3;
+        Server.GameServer server = TestGame.Start(m => { m.cid = Me; m.clanid = 3; });
         server.Push(new s2c_get_clan_info_res { clanid = 3, info = new clan_base_info { lvl = 3, clname = "Wolves", name = "boss", board = "hold the pass", direct_join = 1, max_mbr = 30 } });
         List<clan_plysC> plys = new List<clan_plysC>
         {

@@ -33,8 +33,7 @@ public class LeafTests
     [Fact]
     public void L2b_post_sends_the_join_link_to_recruitment_chat_then_waits_60_seconds()
     {
-        Server.GameServer server = TestGame.Start();
-        PlayerManager.characterInfo._clanid = 12;
+        Server.GameServer server = TestGame.Start(m => m.clanid = 12);
         server.Push(new s2c_get_clan_info_res { clanid = 12, info = new clan_base_info { direct_join = 1 } });
         temptxt entry = TestGame.Load<temptxt>();
         Engine.Tick(Engine.FrameTime);

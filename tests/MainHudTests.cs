@@ -13,17 +13,6 @@ public class MainHudTests
     static string Lang(string t, string k) { return SystemManager.database.GetLanguagePark(t, k); }
     static string PopTip { get { return UIToolTipManager.Instance.popTipLabel.text; } }
 
-    /// <summary>Starts the game with the player's login values set before the HUD's first frame.</summary>
-    static GameServer StartAs(uint cid, uint level, uint vip)
-    {
-        Engine.Reset();
-        new GameObject("GameManager").AddComponent<GameManager>();
-        Me.cid = cid;
-        Me.level = level;
-        Me.vip = vip;
-        return NetworkManager.ClientHandle.Server;
-    }
-
     static team_teammate Mate(uint cid, string name) { return new team_teammate { cid = cid, name = name }; }
 
     static template_main_team Slot(uint cid) { return Hud.hasTeamList.First(s => s.data != null && s.data.cid == cid); }
@@ -48,10 +37,30 @@ public class MainHudTests
     static bool[] Shown(GameObject[] gos, int n) { return gos.Take(n).Select(g => g.activeSelf).ToArray(); }
 
     [Fact]
+    public void M0_the_hud_opens_on_login_with_the_players_values()
+    {
+        Engine.Reset();
+        new GameObject("GameManager").AddComponent<GameManager>();
+        Assert.False(Hud.IsShow());
+        GameServer server = NetworkManager.ClientHandle.Server;
+        server.Push(new s2c_self_info { cid = 7, name = "me", level = 1, sex = 1 });
+        Open(Hud);
+        Assert.Equal("head_1", Hud.Sprite_HeadIcon.spriteName);
+        Open(GUIManager.TutorialPad);
+        Engine.Tick(3.1f);
+        Assert.Equal(new[] { true, false }, Shown(Hud.vipSign, 2));
+        Assert.Null(server.Last<c2s_get_clan_reqs>());
+        server.Push(new s2c_self_info { cid = 7, name = "me", level = 1, sex = 1, vip = 1, clanid = 3 });
+        Assert.Equal(new[] { false, true }, Shown(Hud.vipSign, 2));
+        Engine.Tick(2f);
+        Hud.CheckSelfRedPoint();
+        Assert.NotNull(server.Last<c2s_get_clan_reqs>());
+    }
+
+    [Fact]
     public void M1_setup_pools_buffs_shows_vip_shield_tutorial_then_checks_dots()
     {
-        GameServer server = StartAs(7, 110, 2);
-        Engine.Tick(Engine.FrameTime);
+        GameServer server = TestGame.Start(m => { m.cid = 7; m.level = 110; m.vip = 2; });
         Assert.Equal(20, Hud.buffParent.childCount);
         Assert.Equal(10, Hud.litBuffParent.childCount);
         Assert.Equal(new[] { false, true }, Shown(Hud.vipSign, 2));
@@ -59,10 +68,10 @@ public class MainHudTests
         Assert.Null(server.Last<c2s_olarena_ladder>());
         Engine.Tick(3f);
         Assert.Equal(4, server.Last<c2s_olarena_ladder>().tp);
-        Me.level = 44;
+        TestGame.Self(m => m.level = 44);
         Hud.JudgeOpenStrongerFunc();
         On(Hud.getStrongerObj);
-        Me.level = 1;
+        TestGame.Self(m => m.level = 1);
         Hud.ShowPad(false);
         Hud.ShowPad(true);
         Open(GUIManager.TutorialPad);
@@ -90,8 +99,7 @@ public class MainHudTests
     [Fact]
     public void M3_exp_bar_grows_to_its_share_a_drop_jumps()
     {
-        GameServer server = TestGame.Start();
-        Me.max_exp_ = 1200;
+        GameServer server = TestGame.Start(m => m.max_exp_ = 1200);
         server.Push(new s2c_exp_change { exp = 600 });
         On(Hud.Thumb);
         Engine.Tick(6f);
@@ -109,13 +117,11 @@ public class MainHudTests
     [Fact]
     public void M4_buffs_fill_own_then_blessings()
     {
-        TestGame.Start();
-        Me._selfStates.Add(new RoleState { id = 11 });
-        Me._selfStates.Add(new RoleState { id = 12, cnt = 3 });
-        Me._blessStates.Add(new RoleState { id = 21 });
+        GameServer server = TestGame.Start();
         bool open = Hud.buffWindow.activeSelf;
         Hud.OnClickBuff();
         Assert.NotEqual(open, Hud.buffWindow.activeSelf);
+        server.Push(new s2c_self_states { states = { new RoleState { id = 11 }, new RoleState { id = 12, cnt = 3 } }, bless = { new RoleState { id = 21 } } });
         template_main_buff[] slots = Enumerable.Range(0, 4).Select(i => Hud.buffParent.GetChild(i).GetComponent<template_main_buff>()).ToArray();
         Assert.Equal(new[] { "11", "12", "21" }, slots.Take(3).Select(s => s.icon.spriteName));
         Assert.Equal("3", slots[1].cnt.text);
@@ -124,9 +130,7 @@ public class MainHudTests
         On(Hud.litBuffParent.GetChild(2).gameObject);
         Assert.Equal("X3", Hud.buffCount.text);
 
-        Me._selfStates.Clear();
-        Me._blessStates.Clear();
-        Hud.refreshStateTileInfo();
+        server.Push(new s2c_self_states());
         Assert.Equal("X0", Hud.buffCount.text);
         Off(slots[0].gameObject);
     }
@@ -190,8 +194,7 @@ public class MainHudTests
     [Fact]
     public void M7_world_messages_scroll_in_the_horn_ticker()
     {
-        GameServer server = TestGame.Start();
-        Me.cid = 7;
+        GameServer server = TestGame.Start(m => m.cid = 7);
         server.Push(new s2c_chat_msg { tp = 2, cid = 9, nm = "bob", msg = "hi" });
         server.Push(new s2c_chat_msg { tp = 2, cid = 7, nm = "me", msg = "用外挂" });
         Engine.Tick(6f);
@@ -238,9 +241,7 @@ public class MainHudTests
     [Fact]
     public void M9_quest_list_fills_the_tracker()
     {
-        GameServer server = TestGame.Start();
-        Me.level = 50;
-        Me._clanid = 3;
+        GameServer server = TestGame.Start(m => { m.level = 50; m.clanid = 3; });
         TrackerLines();
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 }, new msg_mis { id = 2001 } } });
         Assert.Equal("[url=AutoMis_1001]初入江湖[/url]", Hud._taskList.transform.GetChild(0).GetComponent<missionTemplate>().desc.text);
@@ -253,7 +254,7 @@ public class MainHudTests
         Engine.Tick(3.1f);
         Off(Hud.mainLine);
 
-        Me.level = 10;
+        TestGame.Self(m => m.level = 10);
         Hud.SetTaskTrack(new List<Variant> { APP.createGroup("type", 7, "wm", "0", "str", "hidden") });
         Off(rows.GetChild(0).gameObject);
 
@@ -266,10 +267,8 @@ public class MainHudTests
     [Fact]
     public void M10_main_quest_click_follows_its_link()
     {
-        GameServer server = TestGame.Start();
-        Me.level = 50;
-        Me.vip = 1;
-        Me.cur_mission_id = 1;
+        GameServer server = TestGame.Start(m => { m.level = 50; m.vip = 1; });
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 } } });
         TrackerLines();
         Hud.SetTaskTrack(new List<Variant> { APP.createGroup("type", 2, "tp", 1001, "str", "[url=gotomap_30_5_6]王陵[/url]") });
         Hud.OnClickMain();
@@ -317,8 +316,7 @@ public class MainHudTests
     [Fact]
     public void M12_team_tracker_and_member_buttons()
     {
-        GameServer server = TestGame.Start();
-        Me.cid = 7;
+        GameServer server = TestGame.Start(m => m.cid = 7);
         server.Push(new s2c_team_info { tid = 1, leader = 8, plys = { Mate(7, "me"), Mate(8, "lead"), Mate(9, "bob") } });
         Assert.Equal(new uint[] { 8, 7, 9 }, Hud.hasTeamList.Take(3).Select(s => s.data.cid));
         On(Hud.hasTeamList[0].leaderMark);
@@ -339,9 +337,8 @@ public class MainHudTests
         TestGame.Click(Slot(9).gameObject);
         Assert.Equal(new[] { true, true, true, true, false, false, false }, Shown(Hud.ArrButton, 7));
 
-        RemotePlayerManager.Instance.RemotePlayerInfos[50] = new RemotePlayerInfo { iid = 50, cid = 9, level = 33, hp = 50, max_hp = 100 };
+        server.Push(new s2c_ply_enter { iid = 50, cid = 9, name = "bob", level = 33, hp = 50, max_hp = 100 });
         server.Push(new s2c_member_att_change());
-        RemotePlayerManager.Instance.RemotePlayerInfos.Remove(50);
         Assert.Equal("33", Slot(9).levelLab.text);
         Assert.Equal(0.5f, Slot(9).hpBar.value);
     }
@@ -349,22 +346,17 @@ public class MainHudTests
     [Fact]
     public void M13_follow_and_transport()
     {
-        GameServer server = TestGame.Start();
-        Me.cid = 7;
-        Me.camp = 1;
-        Me.level = 50;
-        Me.vip = 1;
+        GameServer server = TestGame.Start(m => { m.cid = 7; m.camp = 1; m.level = 50; m.vip = 1; });
         server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(9, "bob") } });
         server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
         Assert.Null(server.Last<c2s_goto_map>());
 
-        RemotePlayerManager.Instance.RemotePlayerInfos[50] = new RemotePlayerInfo { iid = 50, cid = 9 };
+        server.Push(new s2c_ply_enter { iid = 50, cid = 9, name = "bob" });
         TestGame.Click(Slot(9).gameObject);
         Hud.OnClickArrbtnGensui();
         Assert.Equal(50u, RemotePlayerManager.Instance.GetFollowId());
         On(Slot(9).genSuiMark, Hud.genzhanzhong);
         Hud.OnClickArrbtnQuxiao();
-        RemotePlayerManager.Instance.RemotePlayerInfos.Remove(50);
         Assert.Equal(0u, RemotePlayerManager.Instance.GetFollowId());
         Off(Hud.genzhanzhong);
 
@@ -376,7 +368,7 @@ public class MainHudTests
         c2s_goto_map sent = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 30, 12, 56 }, new[] { sent.map_id, sent.x, sent.y });
 
-        Me.camp = 2;
+        TestGame.Self(m => m.camp = 2);
         Hud.OnClickArrbtnChuansong();
         server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
         Assert.Equal(Lang("ServerErrorCode", "-1219"), PopTip);
@@ -386,8 +378,7 @@ public class MainHudTests
     [Fact]
     public void M14_member_dialogs_and_position()
     {
-        GameServer server = TestGame.Start();
-        Me.cid = 7;
+        GameServer server = TestGame.Start(m => m.cid = 7);
         Me.map_id = 10;
         PlayController.Instance.transform.position = new Vector3(12.7f, 0, 34.2f);
         server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(9, "bob") } });
@@ -421,12 +412,11 @@ public class MainHudTests
     [Fact]
     public void M15_pk_mode()
     {
-        GameServer server = TestGame.Start();
-        Me.level = 49;
+        GameServer server = TestGame.Start(m => m.level = 49);
         Hud.OnClickPK();
         Assert.Equal(Lang("newpanel", "changeMapErr"), PopTip);
         Off(UIToolTipManager.Instance.pkTip);
-        Me.level = 50;
+        TestGame.Self(m => m.level = 50);
         Hud.OnClickPK();
         On(UIToolTipManager.Instance.pkTip);
 
@@ -436,17 +426,15 @@ public class MainHudTests
         popup.value = "组队";
         Assert.Equal(new[] { 2, 1 }, new[] { (int)server.Last<c2s_pk_state>().pk_state, server.Last<c2s_pk_state>().tp });
 
-        Me.pk_state = 3;
-        Hud.ChangePk(3);
+        server.Push(new s2c_pk_state_res { pk_state = 3 });
         Assert.Equal(new[] { "门派", "[3BCEFFFF]门派" }, new[] { Hud.pkstate.text, Hud.pkstateclone.text });
     }
 
     [Fact]
     public void M16_ride_countdown()
     {
-        StartAs(7, 20, 0);
-        PlayerPrefs.SetInt("7_320", 65);
-        Engine.Tick(Engine.FrameTime);
+        // The device keeps the time left from an earlier session.
+        TestGame.Start(m => { m.cid = 7; m.level = 20; PlayerPrefs.SetInt("7_320", 65); });
         UILabel tip = UIToolTipManager.Instance.TipSprite2Label;
         On(UIToolTipManager.Instance.TipSprite2.gameObject);
         Assert.Equal(UIUtility.get_time(65), tip.text);
@@ -464,7 +452,7 @@ public class MainHudTests
         }
         Assert.Equal(UIUtility.get_time(5), tip.text);
 
-        Me.level = 50;
+        TestGame.Self(m => m.level = 50);
         Engine.Tick(0.1f);
         Off(UIToolTipManager.Instance.TipSprite2.gameObject);
     }
@@ -472,10 +460,7 @@ public class MainHudTests
     [Fact]
     public void M17_red_dot_check_and_its_2_s_pause()
     {
-        GameServer server = TestGame.Start();
-        Me.level = 35;
-        Me.nobpt = 100;
-        Me._clanid = 3;
+        GameServer server = TestGame.Start(m => { m.level = 35; m.nobpt = 100; m.clanid = 3; });
         GUIManager.FriendPanel.SetMailRed(true);
         GUIManager.SkillPanel.redPoint.SetActive(true);
         GUIManager.GetTreasure.redPoint.SetActive(true);
@@ -488,7 +473,7 @@ public class MainHudTests
         Assert.Equal(4, server.Last<c2s_olarena_ladder>().tp);
         Assert.NotNull(server.Last<c2s_get_clan_reqs>());
 
-        Me.nobpt = 0;
+        TestGame.Self(m => m.nobpt = 0);
         Hud.CheckSelfRedPoint();
         On(Hud.SelfRedPoint[3]);
         Engine.Tick(2.1f);
@@ -500,8 +485,7 @@ public class MainHudTests
     [Fact]
     public void M18_each_red_type_lights_its_dot()
     {
-        TestGame.Start();
-        Me.level = 50;
+        TestGame.Start(m => m.level = 50);
         int[] dot = { -1, 5, 6, 10, 0, 1, 2, 3, 4, 3, 7, 8, 9 };
         for (int type = 1; type <= 12; type++)
         {
@@ -531,14 +515,16 @@ public class MainHudTests
     public void M19_bottom_tips()
     {
         GameServer server = TestGame.Start();
-        Hud.ShowBottomTip(6, true);
-        On(Hud.BottomTips[6]);
         Hud.BottomTips[9].SetActive(false);
         Hud.ShowBottomTip(9, true);
         Off(Hud.BottomTips[9]);
         Hud.OnClickAttTeam();
         Off(Hud.BottomTips[6]);
         Assert.NotNull(server.Last<c2s_get_team_join_reqs>());
+        server.Push(new s2c_team_join_reqs());
+        Off(Hud.BottomTips[6]);
+        server.Push(new s2c_team_join_reqs { reqs = { new team_join_reqs { cid = 3, name = "bob" } } });
+        On(Hud.BottomTips[6]);
 
         Hud.NeedShowMail();
         On(Hud.BottomTips[0]);
@@ -557,8 +543,7 @@ public class MainHudTests
     [Fact]
     public void M20_boss_health_until_it_dies()
     {
-        GameServer server = TestGame.Start();
-        Me.level = 45;
+        GameServer server = TestGame.Start(m => m.level = 45);
         server.Push(new s2c_boss_hp { guid = 5, mid = 2001, name = "狼王", head = "", hp = 123456, max_hp = 500000 });
         On(Hud.BossHpContent);
         Assert.Equal(new[] { "BOSS1", "狼王", "12萬/50萬", "LV: 30", Lang("target", "boss_drop_waring") },
@@ -597,8 +582,7 @@ public class MainHudTests
     [Fact]
     public void M22_open_rows_unlock_icons_and_fill_the_ad()
     {
-        GameServer server = TestGame.Start();
-        Me.level = 8;
+        GameServer server = TestGame.Start(m => m.level = 8);
         server.Push(new s2c_get_ract_res());
         Off(Hud.IconAllBtn[1]);
         On(Hud.AdBg);
@@ -606,13 +590,13 @@ public class MainHudTests
         Assert.Equal(new[] { "10级", "学习技能", "10级开启", "学习新技能" },
             new[] { Hud.AdLevelLabel.text, Hud.AdContentLabel.text, Hud.AdTxtLabel.text, Hud.AdTxt1Label.text });
 
-        Me.level = 20;
-        Me.cur_mission_id = 1002;
+        TestGame.Self(m => m.level = 20);
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
         server.Push(new s2c_get_ract_res());
         On(Hud.IconAllBtn[1], Hud.FirstIcons[2]);
         Assert.Equal("打宝", Hud.AdSprite.spriteName);
         Assert.Equal(new[] { "打宝", "" }, new[] { Hud.AdLevelLabel.text, Hud.AdContentLabel.text });
-        Me.cur_mission_id = 1001;
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 } } });
         server.Push(new s2c_get_ract_res());
         Off(Hud.FirstIcons[2]);
 
@@ -623,7 +607,7 @@ public class MainHudTests
     [Fact]
     public void M23_head_click_and_top_icons()
     {
-        TestGame.Start();
+        GameServer server = TestGame.Start();
         TestGame.Click(Hud.Sprite_HeadIcon.gameObject);
         Off(Hud.InfoAndIcon);
         On(Hud.Pk_StateObj, Hud.LevelFrame);
@@ -634,8 +618,8 @@ public class MainHudTests
         On(Hud.InfoAndIcon);
         Off(Hud.Pk_StateObj);
 
-        Me.level = 30;
-        Me.cur_mission_id = 1002;
+        TestGame.Self(m => m.level = 30);
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
         Hud.CheckLevelOrMission();
         GUIManager.pad_CopyMap.Cards = new Pad_CopyMap.CardContent[0];
         PadBase[] panels = { GUIManager.GetTreasure, GUIManager.PadGiftBad, GUIManager.ActivityHallPanel, GUIManager.pad_CopyMap,
@@ -656,9 +640,7 @@ public class MainHudTests
     [Fact]
     public void M24_side_icons_and_menu_buttons()
     {
-        TestGame.Start();
-        Me.level = 30;
-        Me.carr = 3;
+        TestGame.Start(m => { m.level = 30; m.carr = 3; });
         GUIManager.WuxunPanel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons = new UISprite[0];
         Hud.CheckLevelOrMission();
         TestGame.Click(Hud.IconAllBtn[8]);
@@ -675,8 +657,7 @@ public class MainHudTests
             }
         }
         GUIManager.BagPanel.ShowPad(false);
-        Me.level = 120;
-        Me.carrlvl = 6;
+        TestGame.Self(m => { m.level = 120; m.carrlvl = 6; });
         Hud.CheckLevelOrMission();
         TestGame.Click(Hud.IconAllBtn[16]);
         Open(GUIManager.BagPanel);
@@ -741,14 +722,13 @@ public class MainHudTests
     [Fact]
     public void M26_mount_toggle()
     {
-        TestGame.Start();
-        Me.level = 30;
+        TestGame.Start(m => m.level = 30);
         Hud.OnClickRideUPorDown();
         Assert.Equal(eReadyState.Mount, PlayController.Instance.readyState);
         Off(UIToolTipManager.Instance.popTipLabel.gameObject);
         Hud.OnClickRideUPorDown();
         Assert.NotEqual(eReadyState.Mount, PlayController.Instance.readyState);
-        Me.level = 28;
+        TestGame.Self(m => m.level = 28);
         Hud.OnClickRideUPorDown();
         Assert.Equal(Lang("newpanel", "RiderOpen"), PopTip);
     }
@@ -781,25 +761,23 @@ public class MainHudTests
     [Fact]
     public void Gather_without_action_ends_and_unknown_pk_colour_is_valid()
     {
-        TestGame.Start();
+        GameServer server = TestGame.Start();
         Hud.SetCollectBar(1f, null);
         Engine.Tick(1.2f);
         Assert.False(Hud.isInCollect());
         Off(Hud.collectBar.gameObject);
-        Me.pk_state = 9;
-        Hud.ChangePk(9);
+        server.Push(new s2c_pk_state_res { pk_state = 9 });
         Assert.Equal("[FFFFFFFF]", Hud.pkstateclone.text);
     }
 
     [Fact]
     public void Boss_drop_warning_needs_a_drop_boss_far_below()
     {
-        TestGame.Start();
-        Me.level = 45;
+        TestGame.Start(m => m.level = 45);
         Hud.OnBossHpInfoCHanged(2002, false);
         Assert.Equal("LV: 40", Hud.BossLevelLable.text);
         Off(Hud.BossKillTipLable.gameObject);
-        Me.level = 39;
+        TestGame.Self(m => m.level = 39);
         Hud.OnBossHpInfoCHanged(2001, false);
         Off(Hud.BossKillTipLable.gameObject);
         Hud.OnBossHpInfoCHanged(9999, false);

@@ -39,8 +39,7 @@ public class QuestTests
     /// <summary>The game started, the player of camp 1 and his quests as the server sends them: main 1001, extra 2001 and 2002, dailies 3001 (role) and 3002 (Rj).</summary>
     static Server.GameServer StartWithQuests()
     {
-        Server.GameServer server = TestGame.Start();
-        PlayerManager.characterInfo.camp = 1;
+        Server.GameServer server = TestGame.Start(m => m.camp = 1);
         server.Push(new s2c_mis_list { mis = { Mis(1001), Mis(2001), Mis(2002), Mis(3001, 1, 1), Mis(3002, 2) } });
         return server;
     }
@@ -196,7 +195,7 @@ public class QuestTests
         Assert.Equal(new uint[] { 1, 1 }, new[] { server.Last<c2s_refresh_rmis_qual>().rmis, server.Last<c2s_refresh_rmis_qual>().cost_tp });
         panel.onOpenRjRmis();
         server.Push(Rmis(2));
-        PlayerManager.characterInfo.gold = 100;
+        TestGame.Self(m => m.gold = 100);
         TestGame.Click(panel.btn_reFresh.gameObject);
         Assert.Equal(new uint[] { 2, 2 }, new[] { server.Last<c2s_refresh_rmis_qual>().rmis, server.Last<c2s_refresh_rmis_qual>().cost_tp });
         // Try: no daily open, nothing is asked.
@@ -219,7 +218,7 @@ public class QuestTests
         Assert.Equal(3001u, server.Last<c2s_comit_mis>().misid);
         server.Push(new s2c_mis_state_res { miss = { new msg_mis_state { misid = 3001, state = 0 } } });
         server.Push(Rmis(1, 3, true));
-        PlayerManager.characterInfo.vip = 1;
+        TestGame.Self(m => m.vip = 1);
         TestGame.Click(panel.btn_go);
         c2s_goto_map go = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 10, 20, 3001 }, new[] { go.x, go.y, go.misid });
@@ -292,13 +291,7 @@ public class QuestTests
     /// <summary>The rank panel with the parts its prefab holds (bag slots, preview tiers, skill icons, page toggles), for a player of class 3, camp 1.</summary>
     static pad_Wuxun Wuxun(uint noblv, uint level, uint nobpt)
     {
-        RoleInfo me = PlayerManager.characterInfo;
-        me.carr = 3;
-        me.camp = 1;
-        me.name = "阿武";
-        me.noblv = noblv;
-        me.level = level;
-        me.nobpt = nobpt;
+        TestGame.Self(m => { m.carr = 3; m.camp = 1; m.name = "阿武"; m.noblv = noblv; m.level = level; m.nobpt = nobpt; });
         pad_Wuxun panel = GUIManager.WuxunPanel;
         for (int i = 0; i < 6; i++)
         {
@@ -340,7 +333,7 @@ public class QuestTests
         panel.ShowPad(true);
         Assert.Equal("tt_5", panel.GetCurTaitanIcon());
         Assert.Equal("model_906", panel.modelParent.transform.GetChild(0).name);
-        PlayerManager.characterInfo.noblv = 15;
+        TestGame.Self(m => m.noblv = 15);
         Assert.Equal(string.Empty, panel.GetCurTaitanIcon());
     }
 
@@ -362,11 +355,11 @@ public class QuestTests
         Assert.Equal("tt_0", panel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons[0].spriteName);
         Assert.True(panel.EqpBtn.activeSelf);
         // A rank without a name of its own; then, hidden, nothing is redrawn.
-        PlayerManager.characterInfo.noblv = 2;
+        TestGame.Self(m => m.noblv = 2);
         panel.refrshpanel();
         Assert.Equal("无武勋", panel.lvlname.text);
         panel.ShowPad(false);
-        PlayerManager.characterInfo.noblv = 1;
+        TestGame.Self(m => m.noblv = 1);
         panel.refrshpanel();
         Assert.Equal("无武勋", panel.lvlname.text);
     }
@@ -383,22 +376,21 @@ public class QuestTests
         // Try: too few points, nothing is asked.
         panel.OnClick_btn();
         Assert.DoesNotContain(server.Requests.OfType<c2s_ply_msg>(), m => m.tp == 10);
-        PlayerManager.characterInfo.level = 45;
-        PlayerManager.characterInfo.nobpt = 300;
+        TestGame.Self(m => { m.level = 45; m.nobpt = 300; });
         panel.refrshpanel();
         Assert.Equal(new[] { "[00ff00]45/40", "[00ff00]300/300" }, new[] { panel.NeedLvl.text, panel.NeedNob.text });
         Assert.True(panel.btn_UpGrade.activeSelf);
         TestGame.Click(panel.btn_UpGrade);
         Assert.Single(server.Requests.OfType<c2s_ply_msg>(), m => m.tp == 10);
         Assert.Equal(new[] { "星星1", "星星1空" }, new[] { panel.StarList[0].spriteName, panel.StarList[1].spriteName });
-        PlayerManager.characterInfo.noblv = 7;
+        TestGame.Self(m => m.noblv = 7);
         panel.refrshpanel();
         Assert.Equal(2, panel.StarList.Count(st => st.spriteName == "星星1"));
-        PlayerManager.characterInfo.noblv = 10;
+        TestGame.Self(m => m.noblv = 10);
         panel.refrshpanel();
         Assert.All(panel.StarList, st => Assert.Equal("星星1", st.spriteName));
         // Try: the last rank.
-        PlayerManager.characterInfo.noblv = 12;
+        TestGame.Self(m => m.noblv = 12);
         panel.refrshpanel();
         Assert.Equal(new[] { "已满级", "300" }, new[] { panel.NeedLvl.text, panel.NeedNob.text });
         Assert.True(panel.btn_UpGradeGr.activeSelf);
@@ -492,7 +484,7 @@ public class QuestTests
         panel.ShowPad(true);
         // Try: below level 90 there are no slots.
         Assert.Empty(panel.EqpLisLeft.GetComponentsInChildren<GuiBagItem>());
-        PlayerManager.characterInfo.level = 90;
+        TestGame.Self(m => m.level = 90);
         panel.refrshpanel();
         GuiBagItem[] left = panel.EqpLisLeft.GetComponentsInChildren<GuiBagItem>();
         GuiBagItem[] right = panel.EqpListRight.GetComponentsInChildren<GuiBagItem>();
@@ -511,7 +503,7 @@ public class QuestTests
         pad_Wuxun panel = Wuxun(1, 45, 300);
         Assert.True(panel.CheckRedPoint());
         // Try: the level too low.
-        PlayerManager.characterInfo.level = 35;
+        TestGame.Self(m => m.level = 35);
         Assert.False(panel.CheckRedPoint());
     }
 

@@ -13,10 +13,7 @@ public class TeamPanelTests
     /// <summary>The player (cid 1) opens the team panel with the HUD's team button.</summary>
     static TeamScript Open(uint level = 40, int carrlvl = 0)
     {
-        PlayerManager.characterInfo.cid = 1;
-        PlayerManager.characterInfo.name = "me";
-        PlayerManager.characterInfo.level = level;
-        PlayerManager.characterInfo.carrlvl = carrlvl;
+        TestGame.Self(m => { m.cid = 1; m.level = level; m.carrlvl = carrlvl; });
         GUIManager.MainGUIPanel.OnClickTeam();
         return GUIManager.Teampanel;
     }
@@ -100,14 +97,14 @@ public class TeamPanelTests
         Assert.Equal("等级达到30级才能组队", Tip());
         Assert.Equal("无", panel.copyName.text);
 
-        PlayerManager.characterInfo.level = 60;
+        TestGame.Self(m => m.level = 60);
         panel.OnClickExpfb();
         Assert.Equal(new[] { "经验副本一", "3" }, new[] { panel.copyName.text, panel.copyNum.text });
         Assert.Equal(new[] { true, false, true }, Shown(panel.select1, panel.select2, panel.helpTips));
         panel.OnClickHelpTips();
         Assert.False(panel.helpTips.activeSelf);
 
-        PlayerManager.characterInfo.carrlvl = 12;
+        TestGame.Self(m => m.carrlvl = 12);
         panel.OnClickBaoShifb();
         Assert.Equal(new[] { "宝石副本二", "2" }, new[] { panel.copyName.text, panel.copyNum.text });
         Assert.Equal(new[] { false, true }, Shown(panel.select1, panel.select2));
@@ -192,16 +189,8 @@ public class TeamPanelTests
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
         Assert.False(panel._teamMemberArr[0].gameObject.activeSelf);
-        RemotePlayerInfo near = new RemotePlayerInfo { cid = 2, iid = 900, name = "p2" };
-        RemotePlayerManager.Instance.RemotePlayerInfos[near.iid] = near;
-        try
-        {
-            server.Push(new s2c_team_info { tid = 5, leader = 1, plys = { Mate(1), Mate(2), Mate(3), Mate(4, false) } });
-        }
-        finally
-        {
-            RemotePlayerManager.Instance.RemotePlayerInfos.Remove(near.iid);
-        }
+        server.Push(new s2c_ply_enter { cid = 2, iid = 900, name = "p2" });
+        server.Push(new s2c_team_info { tid = 5, leader = 1, plys = { Mate(1), Mate(2), Mate(3), Mate(4, false) } });
         teamprefab[] slots = panel._teamMemberArr;
         Assert.Equal(new[] { "p1", "p2", "p3", "p4" }, slots.Take(4).Select(s => s.nameLab.text));
         Assert.True(slots[0].button.isEnabled);
@@ -443,9 +432,7 @@ public class TeamPanelTests
     [Fact]
     public void T19_the_dungeon_map_opens_the_panel_on_its_tab()
     {
-        TestGame.Start();
-        PlayerManager.characterInfo.level = 40;
-        PlayerManager.characterInfo.carrlvl = 4;
+        TestGame.Start(m => { m.level = 40; m.carrlvl = 4; });
         GUIManager.pad_CopyMap.OnTeamBtnClick();
         TeamScript panel = GUIManager.Teampanel;
         Assert.True(panel.IsShow());

@@ -143,17 +143,17 @@ public class TeamRowTests
         row.SetData(Team(101));
         Engine.Tick(Engine.FrameTime);
 
-        PlayerManager.characterInfo.level = 20;
+        TestGame.Self(m => m.level = 20);
         TestGame.Click(row.addBtn);
         Assert.Equal("目标副本等级要求最小30", UIToolTipManager.Instance.popTipLabel.text);
         Assert.Empty(server.Requests.OfType<c2s_join_team_req>());
 
-        PlayerManager.characterInfo.level = 40;
+        TestGame.Self(m => m.level = 40);
         TestGame.Click(row.addBtn);
         Assert.Equal(9u, server.Last<c2s_join_team_req>().tid);
         Assert.Equal(0u, server.Last<c2s_join_team_req>().ltpid);
 
-        PlayerManager.characterInfo.level = 60;
+        TestGame.Self(m => m.level = 60);
         TestGame.Click(row.addBtn);
         Assert.Single(server.Requests.OfType<c2s_join_team_req>());
         TestGame.Click(UIToolTipManager.Instance.dialogTip.okBtn);
@@ -173,8 +173,7 @@ public class TeamRowTests
         Assert.Equal("lead 的队伍", row.teamName.text);
         Assert.Equal("yi", row.lableCarr.text);
         Engine.Tick(Engine.FrameTime);
-        PlayerManager.characterInfo.level = 90;
-        PlayerManager.characterInfo.carrlvl = 5;
+        TestGame.Self(m => { m.level = 90; m.carrlvl = 5; });
         TestGame.Click(row.addBtn);
         Assert.Equal("目标副本等级要求最小十二转", UIToolTipManager.Instance.popTipLabel.text);
         Assert.Empty(server.Requests.OfType<c2s_join_team_req>());
