@@ -60,7 +60,7 @@ public class ClientGeneralConfig
         return att.Contains("rate") ? value / 10.0 : value;
     }
 
-    /// <summary>When the AI takes up missions by itself: minlvl, maxlvl, misid, standTime (seconds standing).</summary>
+    /// <summary>When the AI takes up missions by itself: minlvl, maxlvl, misid, standTime (milliseconds standing).</summary>
     public Variant GetAutoMis()
     {
         return _conf["automis"] == null ? null : _conf["automis"][0];

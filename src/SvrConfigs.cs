@@ -117,10 +117,10 @@ public class SvrGeneralConfig
         return _conf["lvlmis_reset"] == null ? 0 : _conf["lvlmis_reset"].Count;
     }
 
-    /// <summary>The cost of the n-th bought tower reset (from 1): {cost_yb}, or null.</summary>
+    /// <summary>The cost of the next tower reset when n are already bought (tiers count from 1): {cost_yb}, or null.</summary>
     public Variant Get_buyLvlmis_reset_cnt(int n)
     {
-        return LoadConfigManager.Find(_conf["lvlmis_reset"], "cnt", n.ToString());
+        return LoadConfigManager.Find(_conf["lvlmis_reset"], "cnt", (n + 1).ToString());
     }
 }
 

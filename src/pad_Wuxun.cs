@@ -477,7 +477,7 @@ public class pad_Wuxun : PadBase
 			}
 			// The last rank has no next row, so its nextatts stays null. SetATT uses that null to
 			// blank the "next" column.
-			if (i < nobilityData.Count - 1)
+			if (i < nobilityData.Count)
 			{
 				variant2 = nobilityData[i + 1];
 			}

@@ -190,6 +190,19 @@ public class ActivityTests
     }
 
     [Fact]
+    public void A7_a_camp_2_player_sees_the_holders_of_his_camp_territory()
+    {
+        Server.GameServer server = TestGame.Start();
+        ActivityHall hall = OpenHall(2, 2);
+        Assert.Equal(4u, server.Last<c2s_clanter>().clteid);
+        server.Push(new s2c_clanter_owner_res { clters = { new msg_clanter_owner { clteid = 4, clanid = 9 } } });
+        server.Push(new s2c_clanter_res { show_ply_list = { new msg_clanter_show_ply { cid = 77, clanc = 2 } } });
+        server.Push(new s2c_query_ply_info_res { name = "holder", carr = 1, sex = 0, camp = 2 });
+        template_act_rank row = hall.clanWarParent.transform.GetChild(hall.clanWarParent.transform.childCount - 5).GetComponent<template_act_rank>();
+        Assert.Equal("holder", row.nameLab.text);
+    }
+
+    [Fact]
     public void A8_clan_war_buttons_enter_the_war_fetch_the_office_award_and_show_its_state()
     {
         Server.GameServer server = TestGame.Start();

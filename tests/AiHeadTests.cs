@@ -112,9 +112,27 @@ public class AiHeadTests
         Run(0.5f);
         Assert.False(Ai.running);
         PlayController.Instance.ObState = ObjectState.Standby;
-        Run(0.3f);
+        Run(4.5f);
+        Assert.False(Ai.running);
+        Run(0.7f);
         Assert.True(Ai.running);
         Assert.IsType<AIActDoMisLine>(Ai.curAct);
+    }
+
+    [Fact]
+    public void H4_a_new_player_of_either_camp_starts_the_main_line_at_his_camp_s_npc()
+    {
+        // Camp 1's NPC 1001 stands on map 1, camp 2's NPC 1002 on map 2.
+        foreach (uint camp in new uint[] { 1, 2 })
+        {
+            Enter(camp, camp == 1 ? 2u : 8u, camp == 1 ? 5u : 2u);
+            PlayerManager.characterInfo.camp = camp;
+            Ai.isAutoMission = true;
+            PlayController.Instance.ObState = ObjectState.Standby;
+            Run(5.2f);
+            Assert.True(GUIManager.NpcPanel.IsShow());
+            Assert.Equal(new[] { camp == 1 ? "李老汉" : "王掌柜", "初入江湖" }, new[] { GUIManager.NpcPanel.npcName.text, GUIManager.NpcPanel.misName.text });
+        }
     }
 
     [Fact]

@@ -206,6 +206,18 @@ public class DungeonTests
     }
 
     [Fact]
+    public void D6_the_first_floor_of_chapter_2_shows_its_drops()
+    {
+        Server.GameServer server = TestGame.Start();
+        server.Push(new s2c_get_lvlmis_res { chapter = 2, idx = 0 });
+        Pad_CopyMap pad = Pad(60);
+        pad.ShowPad(true);
+        pad.Nine.Set(true);
+        Assert.Equal("2", pad._NineContent.chapterLab.text);
+        Assert.Equal("3", pad._NineContent.dropItems[0].num.text);
+    }
+
+    [Fact]
     public void D7_entering_the_selected_floor_asks_for_it_and_a_passed_floor_tells_so()
     {
         Server.GameServer server = TestGame.Start();
@@ -250,7 +262,7 @@ public class DungeonTests
         Engine.Tick(5.1f);
         Assert.Equal(new uint[] { 4, 999 }, new[] { server.Last<c2s_ply_msg>().subtp, server.Last<c2s_ply_msg>().ltpid });
 
-        server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 1, reset_cnt = 0, can_buy_reset_cnt = 1 });
+        server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 1, reset_cnt = 0, can_buy_reset_cnt = 2 });
         pad.OpenUI(0);
         PlayerManager.characterInfo.yb = 100;
         int before = server.Requests.OfType<c2s_ply_msg>().Count();
@@ -260,6 +272,11 @@ public class DungeonTests
         TestGame.Click(dialog.okBtn);
         Engine.Tick(5.1f);
         Assert.Equal(new uint[] { 1, 3, 4 }, server.Requests.OfType<c2s_ply_msg>().Skip(before).Select(m => m.subtp));
+        // The second purchase of the day takes the second tier.
+        server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 1, reset_cnt = 0, can_buy_reset_cnt = 1 });
+        pad.OpenUI(0);
+        pad.buycntAndSweep(1);
+        Assert.Equal("花费50元宝购买一次重置？", dialog.text.text);
 
         PlayerManager.characterInfo.yb = 5;
         pad.buycntAndSweep(1);

@@ -621,9 +621,20 @@ public class MainHudTests
     }
 
     [Fact]
+    public void M22_the_sprint_and_welfare_rows_keep_their_level_and_day_rules()
+    {
+        GameServer server = TestGame.Start();
+        Me.level = 12;
+        server.Push(new s2c_get_ract_res());
+        Assert.Equal(new[] { "疾跑", "15级开启" }, new[] { Hud.AdSprite.spriteName, Hud.AdTxtLabel.text });
+        // The server opened today: the welfare icon waits for day 2.
+        Off(Hud.FirstIcons[1]);
+    }
+
+    [Fact]
     public void M23_head_click_and_top_icons()
     {
-        TestGame.Start();
+        GameServer server = TestGame.Start();
         TestGame.Click(Hud.Sprite_HeadIcon.gameObject);
         Off(Hud.InfoAndIcon);
         On(Hud.Pk_StateObj, Hud.LevelFrame);
@@ -636,7 +647,8 @@ public class MainHudTests
 
         Me.level = 30;
         Me.cur_mission_id = 1002;
-        Hud.CheckLevelOrMission();
+        // The server opened 3 days ago: the welfare icon is open.
+        server.Push(new s2c_get_ract_res { firstracttm = NetSocket.Connection.cur_server_tm / 1000 - 3 * 86400 });
         GUIManager.pad_CopyMap.Cards = new Pad_CopyMap.CardContent[0];
         PadBase[] panels = { GUIManager.GetTreasure, GUIManager.PadGiftBad, GUIManager.ActivityHallPanel, GUIManager.pad_CopyMap,
             GUIManager.PlayerShopPanel, GUIManager.FestivalPanel, GUIManager.NewServerActive, GUIManager.NewServerActive, GUIManager.PadShop,
@@ -651,6 +663,18 @@ public class MainHudTests
         Pad_MainGUI.titleShow1 = 5;
         TestGame.Click(Hud.FirstIcons[12]);
         Assert.Equal(5, Pad_MainGUI.titleShow1);
+    }
+
+    [Fact]
+    public void M14_the_position_sent_names_every_map_the_server_puts_the_player_on()
+    {
+        GameServer server = TestGame.Start();
+        server.Push(new s2c_map_change { map_id = 1, x = 2, y = 0 });
+        Hud.OnClickArrbtnFasong();
+        Assert.Equal("[00ff00][url=gotomap_1_2_0]<青石镇(2,0)>[/url][-]我在这里", server.Last<c2s_chat_msg>().msg);
+        server.Push(new s2c_map_change { map_id = 20, x = 3, y = 2 });
+        Hud.OnClickArrbtnFasong();
+        Assert.Equal("[00ff00][url=gotomap_20_3_2]<王城(3,2)>[/url][-]我在这里", server.Last<c2s_chat_msg>().msg);
     }
 
     [Fact]

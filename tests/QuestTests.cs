@@ -300,10 +300,13 @@ public class QuestTests
         me.level = level;
         me.nobpt = nobpt;
         pad_Wuxun panel = GUIManager.WuxunPanel;
+        for (int i = 0; i < 8; i++)
+        {
+            TestGame.Load<PreviewItem>().transform.parent = panel.PreviewList;
+        }
         for (int i = 0; i < 6; i++)
         {
             TestGame.Load<GuiBagItem>().transform.parent = panel.BagItemList;
-            TestGame.Load<PreviewItem>().transform.parent = panel.PreviewList;
         }
         panel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons = Enumerable.Range(0, 5).Select(i => new GameObject("sk" + i).AddComponent<UISprite>()).ToArray();
         panel.AttTog.name = "UpGradeBtn";
@@ -340,7 +343,7 @@ public class QuestTests
         panel.ShowPad(true);
         Assert.Equal("tt_5", panel.GetCurTaitanIcon());
         Assert.Equal("model_906", panel.modelParent.transform.GetChild(0).name);
-        PlayerManager.characterInfo.noblv = 15;
+        PlayerManager.characterInfo.noblv = 40;
         Assert.Equal(string.Empty, panel.GetCurTaitanIcon());
     }
 
@@ -398,7 +401,7 @@ public class QuestTests
         panel.refrshpanel();
         Assert.All(panel.StarList, st => Assert.Equal("星星1", st.spriteName));
         // Try: the last rank.
-        PlayerManager.characterInfo.noblv = 12;
+        PlayerManager.characterInfo.noblv = 40;
         panel.refrshpanel();
         Assert.Equal(new[] { "已满级", "300" }, new[] { panel.NeedLvl.text, panel.NeedNob.text });
         Assert.True(panel.btn_UpGradeGr.activeSelf);
@@ -419,7 +422,7 @@ public class QuestTests
         PreviewItem[] tiers = panel.PreviewList.GetComponentsInChildren<PreviewItem>(true);
         Assert.Equal(new[] { "tt_0", "tt_5", "tt_10" }, tiers.Take(3).Select(t => t.icon.spriteName));
         Assert.Equal("2", tiers[1].tierLab.text);
-        Assert.False(tiers[3].gameObject.activeSelf);
+        Assert.Equal("tt_35", tiers[7].icon.spriteName);
         panel.OnClickGoToUpGrade();
         Assert.True(panel.UpGradePage.activeSelf);
         Assert.True(panel.lvlname.gameObject.activeSelf);
@@ -513,6 +516,18 @@ public class QuestTests
         // Try: the level too low.
         PlayerManager.characterInfo.level = 35;
         Assert.False(panel.CheckRedPoint());
+    }
+
+    [Fact]
+    public void Q20_ranks_run_to_40_and_the_one_before_the_last_shows_its_next_gains()
+    {
+        TestGame.Start();
+        pad_Wuxun panel = Wuxun(12, 95, 2500);
+        GUIManager.MainGUIPanel.CheckSelfRedPoint();
+        Assert.True(GUIManager.MainGUIPanel.SelfRedPoint[3].activeSelf);
+        PlayerManager.characterInfo.noblv = 39;
+        panel.ShowPad(true);
+        Assert.Equal("[00ff00]（下级↑：100)", Row(panel, 0)[2]);
     }
 
     [Fact]

@@ -399,6 +399,17 @@ public class TeamPanelTests
     }
 
     [Fact]
+    public void T16_the_recruit_text_of_a_class_level_dungeon_names_its_class_levels()
+    {
+        Server.GameServer server = TestGame.Start();
+        TeamScript panel = Open(60, 12);
+        panel.OnClickBaoShifb();
+        PushTeam(server, 1, 203, 1, 2);
+        panel.openSendTeamMsg();
+        Assert.Equal("需要十二转至二十转宝石副本二，速来！", UIToolTipManager.Instance.writeTip.input.text);
+    }
+
+    [Fact]
     public void T17_settings_flip_auto_accept_and_ask_for_direct_join()
     {
         Server.GameServer server = TestGame.Start();
