@@ -379,8 +379,7 @@ public class MainHudTests
     public void M14_member_dialogs_and_position()
     {
         GameServer server = TestGame.Start(m => m.cid = 7);
-        Me.map_id = 10;
-        PlayController.Instance.transform.position = new Vector3(12.7f, 0, 34.2f);
+        server.Push(new s2c_map_change { map_id = 1, x = 2, y = 0 });
         server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(9, "bob") } });
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
         TestGame.Click(Slot(9).gameObject);
@@ -403,7 +402,10 @@ public class MainHudTests
         Hud.OnClickArrbtnFasong();
         c2s_chat_msg sent = server.Last<c2s_chat_msg>();
         Assert.Equal(3, sent.tp);
-        Assert.Equal("[00ff00][url=gotomap_10_12_34]<新手村(12,34)>[/url][-]我在这里", sent.msg);
+        Assert.Equal("[00ff00][url=gotomap_1_2_0]<青石镇(2,0)>[/url][-]我在这里", sent.msg);
+        server.Push(new s2c_map_change { map_id = 20, x = 3, y = 2 });
+        Hud.OnClickArrbtnFasong();
+        Assert.Equal("[00ff00][url=gotomap_20_3_2]<王城(3,2)>[/url][-]我在这里", server.Last<c2s_chat_msg>().msg);
         TestGame.Click(Slot(9).gameObject);
         Hud.OnClickToggleTask();
         Off(Hud.arrBtnGo);
@@ -605,6 +607,16 @@ public class MainHudTests
     }
 
     [Fact]
+    public void M22_the_sprint_and_welfare_rows_keep_their_level_and_day_rules()
+    {
+        GameServer server = TestGame.Start(m => m.level = 12);
+        server.Push(new s2c_get_ract_res());
+        Assert.Equal(new[] { "疾跑", "15级开启" }, new[] { Hud.AdSprite.spriteName, Hud.AdTxtLabel.text });
+        // The server opened today: the welfare icon waits for day 2.
+        Off(Hud.FirstIcons[1]);
+    }
+
+    [Fact]
     public void M23_head_click_and_top_icons()
     {
         GameServer server = TestGame.Start();
@@ -620,7 +632,8 @@ public class MainHudTests
 
         TestGame.Self(m => m.level = 30);
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
-        Hud.CheckLevelOrMission();
+        // The server opened 3 days ago: the welfare icon is open.
+        server.Push(new s2c_get_ract_res { firstracttm = NetSocket.Connection.cur_server_tm / 1000 - 3 * 86400 });
         GUIManager.pad_CopyMap.Cards = new Pad_CopyMap.CardContent[0];
         PadBase[] panels = { GUIManager.GetTreasure, GUIManager.PadGiftBad, GUIManager.ActivityHallPanel, GUIManager.pad_CopyMap,
             GUIManager.PlayerShopPanel, GUIManager.FestivalPanel, GUIManager.NewServerActive, GUIManager.NewServerActive, GUIManager.PadShop,
