@@ -129,8 +129,7 @@ public class NetworkManager
         n.On<s2c_boss_hp>(msg => Nordarix.Health.OnBossHp(msg));
         n.On<s2c_mon_enter>(msg => MonsterManager.Instance.Spawn(msg.iid, msg.mid, msg.x, msg.z, msg.collect));
         n.On<s2c_mon_leave>(msg => MonsterManager.Instance.Remove(msg.iid, msg.killed));
-        n.On<s2c_ply_enter>(msg => RemotePlayerManager.Instance.AddPlayer(new RemotePlayerInfo { cid = msg.cid, iid = msg.iid, name = msg.name, carr = msg.carr,
-            sex = msg.sex, camp = msg.camp, level = msg.level, hp = msg.hp, max_hp = msg.max_hp }, msg.x, msg.z));
+        n.On<s2c_ply_enter>(msg => RemotePlayerManager.Instance.AddPlayer(msg.info, msg.x, msg.z));
         n.On<s2c_ply_leave>(msg => RemotePlayerManager.Instance.RemovePlayer(msg.iid));
         // The player's own values.
         n.On<s2c_self_info>(msg => PlayerManager.Instance.OnSelfInfo(msg));

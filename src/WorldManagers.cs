@@ -264,15 +264,7 @@ namespace NetSocket.Request
     /// <summary>Another player comes into the player's view, on a tile.</summary>
     public class s2c_ply_enter
     {
-        public uint cid;
-        public uint iid;
-        public string name;
-        public uint carr;
-        public uint sex;
-        public uint camp;
-        public uint level;
-        public int hp;
-        public int max_hp;
+        public RemotePlayerInfo info;
         public float x;
         public float z;
     }

@@ -35,7 +35,7 @@ public class AiHeadTests
     /// <summary>The server shows another player on a tile.</summary>
     static BaseController Ply(uint iid, string name, uint camp = 0)
     {
-        NetworkManager.ClientHandle.Server.Push(new s2c_ply_enter { cid = iid + 100, iid = iid, name = name, camp = camp, x = 5, z = 5 });
+        NetworkManager.ClientHandle.Server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { cid = iid + 100, iid = iid, name = name, camp = camp }, x = 5, z = 5 });
         return RemotePlayerManager.Instance.RemotePlayerInfos[iid].controller;
     }
 

@@ -337,7 +337,7 @@ public class MainHudTests
         TestGame.Click(Slot(9).gameObject);
         Assert.Equal(new[] { true, true, true, true, false, false, false }, Shown(Hud.ArrButton, 7));
 
-        server.Push(new s2c_ply_enter { iid = 50, cid = 9, name = "bob", level = 33, hp = 50, max_hp = 100 });
+        server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { iid = 50, cid = 9, name = "bob", level = 33, hp = 50, max_hp = 100 } });
         server.Push(new s2c_member_att_change());
         Assert.Equal("33", Slot(9).levelLab.text);
         Assert.Equal(0.5f, Slot(9).hpBar.value);
@@ -351,7 +351,7 @@ public class MainHudTests
         server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
         Assert.Null(server.Last<c2s_goto_map>());
 
-        server.Push(new s2c_ply_enter { iid = 50, cid = 9, name = "bob" });
+        server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { iid = 50, cid = 9, name = "bob" } });
         TestGame.Click(Slot(9).gameObject);
         Hud.OnClickArrbtnGensui();
         Assert.Equal(50u, RemotePlayerManager.Instance.GetFollowId());

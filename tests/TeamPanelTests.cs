@@ -189,7 +189,7 @@ public class TeamPanelTests
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
         Assert.False(panel._teamMemberArr[0].gameObject.activeSelf);
-        server.Push(new s2c_ply_enter { cid = 2, iid = 900, name = "p2" });
+        server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { cid = 2, iid = 900, name = "p2" } });
         server.Push(new s2c_team_info { tid = 5, leader = 1, plys = { Mate(1), Mate(2), Mate(3), Mate(4, false) } });
         teamprefab[] slots = panel._teamMemberArr;
         Assert.Equal(new[] { "p1", "p2", "p3", "p4" }, slots.Take(4).Select(s => s.nameLab.text));
