@@ -64,8 +64,7 @@ public abstract class BaseAI
 
     protected static bool At(int x, int y)
     {
-        Point p = new Point(PlayerPos.x, PlayerPos.z);
-        return p.x == x && p.y == y;
+        return PlayerPos.x == x && PlayerPos.z == y;
     }
 
     public virtual void active()
@@ -278,7 +277,7 @@ public class AIActAutoGame : BaseAI
 }
 
 /// <summary>
-/// Does one mission {misid}: walks to the NPC that gives it (accept.npcid), then fights its goal monsters (goal.kilmon) or walks to the NPC
+/// Does one mission {misid}: walks to the NPC that gives it (accept.npcid; on another map, goes there first), then fights its goal monsters (goal.kilmon) or walks to the NPC
 /// that takes it back (commit.npc, else the giver), opening the NPC's mission dialog; over when the mission is committed.
 /// </summary>
 public class AIActDoMission : BaseAI
@@ -286,6 +285,8 @@ public class AIActDoMission : BaseAI
     public uint MisId;
     bool _accepted;
     bool _done;
+    /// <summary>The NPC to go to next; gone to from process(), as the teleport to another map stops the AI.</summary>
+    uint _npcid;
     BaseAI _sub;
 
     public AIActDoMission(Variant param) : base(param)
@@ -309,13 +310,7 @@ public class AIActDoMission : BaseAI
             _sub.active();
             return;
         }
-        NPCController npc = NpcManager.Instance.GetNpc(_accepted ? CommitNpc(conf) : conf["accept"]["npcid"]._uint);
-        if (npc == null)
-        {
-            _done = true;
-            return;
-        }
-        Mgr.goto_npc(npc, MisId);
+        _npcid = _accepted ? CommitNpc(conf) : conf["accept"]["npcid"]._uint;
     }
 
     /// <summary>The NPC that takes the mission back: commit.npc, else the one that gives it.</summary>
@@ -355,11 +350,12 @@ public class AIActDoMission : BaseAI
         {
             _sub = null;
             Variant conf = LoadConfigManager.svrMissionConfig.get_mission_conf(MisId, PlayerManager.characterInfo.camp);
-            NPCController npc = NpcManager.Instance.GetNpc(CommitNpc(conf));
-            if (npc != null)
-            {
-                Mgr.goto_npc(npc, MisId);
-            }
+            _npcid = CommitNpc(conf);
+        }
+        if (_npcid != 0)
+        {
+            _done = !UIUtility.GotoNpc(_npcid, MisId);
+            _npcid = 0;
         }
         return _done;
     }

@@ -178,6 +178,8 @@ public class BagPanel : BagSlotsPad
         {
             equipItems[i].SetValue(i < worn.Count ? worn[i] : null);
         }
+        PlayerManager.characterInfo.UpdateEqp();
+        CheckBagItemScore();
     }
 }
 

@@ -254,6 +254,12 @@ public class SvrLevelConfig
         return (uint)(get_levelmis_byChapter(floor["chapter"]._uint).IndexOf(floor) + 1);
     }
 
+    /// <summary>The cross-server arena: {id}.</summary>
+    public Variant get_arena()
+    {
+        return _conf["arena"][0];
+    }
+
     /// <summary>A guild territory: {id, warlvl{tmchk[{dtb, dte}]}}, or null.</summary>
     public Variant get_clan_territory(uint id)
     {

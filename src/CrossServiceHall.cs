@@ -22,6 +22,15 @@ public class CrossServiceHall : PadBase
     {
         ShowPad(false);
     }
+
+    /// <summary>The match button: checks in for the arena and shows the matching view.</summary>
+    public void OnClickMatch()
+    {
+        _curArenaConf = LoadConfigManager.svrLevelConfig.get_arena();
+        _metchState = 0;
+        GameDataManager.levelData.check_in_arena(_curArenaConf["id"]._uint, true, true);
+        matchCtrl.ShowMatch();
+    }
 }
 
 /// <summary>

@@ -12,6 +12,8 @@ public delegate bool OnPickupFilter(dropItem item);
 public class ItemData
 {
     readonly List<dropItem> _drops = new List<dropItem>();
+    /// <summary>The drops asked for, until they go.</summary>
+    readonly List<uint> _picking = new List<uint>();
     readonly Dictionary<int, long> _cdEnds = new Dictionary<int, long>();
 
     readonly Dictionary<uint, KeyValuePair<GameObject, int>> _dropObjs = new Dictionary<uint, KeyValuePair<GameObject, int>>();
@@ -33,6 +35,7 @@ public class ItemData
     public void OnRmvDropItems(s2c_rmv_drop_items msg)
     {
         _drops.RemoveAll(d => msg.dpids.Contains(d.dpid));
+        _picking.RemoveAll(msg.dpids.Contains);
         foreach (uint dpid in msg.dpids)
         {
             KeyValuePair<GameObject, int> drop;
@@ -50,11 +53,11 @@ public class ItemData
         return _drops;
     }
 
-    /// <summary>The drops within radius of the player, nearest first, that the filter takes (max 0: all of them).</summary>
+    /// <summary>The drops within radius of the player not yet asked for, nearest first, that the filter takes (max 0: all of them).</summary>
     public List<dropItem> FindNearDropItems(uint radius, int max, OnPickupFilter filter)
     {
         Vector3 pos = PlayController.Instance.GetReadyBc().CacheTrans.position;
-        List<dropItem> near = _drops.FindAll(d => _dist(d, pos) <= radius && (filter == null || filter(d)));
+        List<dropItem> near = _drops.FindAll(d => !_picking.Contains(d.dpid) && _dist(d, pos) <= radius && (filter == null || filter(d)));
         near.Sort((a, b) => _dist(a, pos).CompareTo(_dist(b, pos)));
         if (max > 0 && near.Count > max)
         {
@@ -72,6 +75,7 @@ public class ItemData
     {
         c2s_pick_drop_item req = new c2s_pick_drop_item();
         req.dpid = dpid;
+        _picking.Add(dpid);
         NetworkManager.ClientHandle.Send(req);
     }
 

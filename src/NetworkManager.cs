@@ -31,7 +31,7 @@ public class NetworkManager
         n.On<s2c_use_uitem_res>(msg => PlayerManager.bagPacks.WhenUseItemRes(msg));
         n.On<s2c_change_eqp_res>(msg => PlayerManager.bagPacks.WhenTryOnEquipmentRes(msg));
         n.On<s2c_sell_item_res>(msg => PlayerManager.bagPacks.WhenSellItemRes(msg));
-        n.On<s2c_player_detail_info>(msg => PlayerManager.bagPacks.SetEquipment(msg));
+        n.On<s2c_player_detail_info>(msg => { PlayerManager.bagPacks.SetEquipment(msg); PlayerManager.characterInfo.UpdateEqp(); });
         n.On<s2c_eqp_forge_res>(msg => PlayerManager.bagPacks.WhenEqpForgeRes(msg));
         n.On<s2c_embed_stone_res>(msg => PlayerManager.bagPacks.WhenEmbedStoneRes(msg));
         n.On<s2c_remove_stone_res>(msg => PlayerManager.bagPacks.WhenRemoveStoneRes(msg));

@@ -86,9 +86,10 @@ public class UIToolTipManager : MonoBehaviour
         bagLinkTip.gameObject.SetActive(false);
     }
 
-    /// <summary>Shows an item's tip, or hides it.</summary>
+    /// <summary>Shows an item's tip, or hides it; an empty slot has none.</summary>
     public void ShowPad(bool show, BagItem item)
     {
+        show = show && item != null;
         if (show)
         {
             itemTip.Show(item);

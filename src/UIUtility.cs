@@ -103,6 +103,22 @@ public static class UIUtility
         AImgr.goto_map(data["map"]._uint, x, y, ask, data);
     }
 
+    /// <summary>Walks the player to an NPC of this map for a mission; one of another map is reached as TrantoNPC does. False when the NPC is on no map.</summary>
+    public static bool GotoNpc(uint npcid, uint misid)
+    {
+        NPCController npc = NpcManager.Instance.GetNpc(npcid);
+        Map_npcInfo info = MapManager.Instance.get_NPC((int)npcid);
+        if (npc != null)
+        {
+            PlayController.Instance.components.aiMgr.goto_npc(npc, misid);
+        }
+        else if (info != null)
+        {
+            TrantoNPC(npcid, (uint)info.x, (uint)info.y, true, APP.createGroup("map", info.mapid, "npc", npcid, "misid", misid));
+        }
+        return info != null;
+    }
+
     /// <summary>The items worn in the equipment's slot.</summary>
     public static List<EquipInfo> GetCurrentEquip(Variant conf, RoleInfo info)
     {

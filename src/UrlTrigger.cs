@@ -18,7 +18,7 @@ public static class UrlTrigger
                 break;
             case "fly":
                 // fly_{npcid}_{misid}: go to the NPC of the quest.
-                PlayController.Instance.components.aiMgr.goto_npc(NpcManager.Instance.GetNpc(parts[1].ToUint()), parts[2].ToUint());
+                UIUtility.GotoNpc(parts[1].ToUint(), parts[2].ToUint());
                 break;
             case "ApplyTeam":
                 // ApplyTeam_{tid}_{direct join}_{members}_{difficulty}: ask to join the team.

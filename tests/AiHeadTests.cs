@@ -56,6 +56,17 @@ public class AiHeadTests
     }
 
     [Fact]
+    public void An_idle_pick_asks_once_for_each_drop()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        server.Push(new s2c_drop_items { items = { new dropItem { dpid = 7, x = 3, y = 0, gold = new msg_itm { cnt = 50 } } } });
+        Run(0.4f);
+        server.Push(new s2c_drop_items { items = { new dropItem { dpid = 8, x = 4, y = 0, gold = new msg_itm { cnt = 5 } } } });
+        Run(0.4f);
+        Assert.Equal(new uint[] { 7, 8 }, server.Requests.OfType<c2s_pick_drop_item>().Select(r => r.dpid));
+    }
+
+    [Fact]
     public void H2_queued_actions_run_newest_first_and_the_ai_stops_when_none_is_left()
     {
         Server.GameServer server = Enter(1, 0, 0);
@@ -192,6 +203,19 @@ public class AiHeadTests
     }
 
     [Fact]
+    public void A_walk_to_another_map_goes_on_to_its_spot_after_the_map_change()
+    {
+        Server.GameServer server = Enter(2, 3, 4);
+        UrlTrigger.Linkfun("gotomap_1_16_6");
+        TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
+        Run(1f);
+        Assert.Equal(34u, server.Last<c2s_ply_msg>().tp);
+        server.Push(new s2c_map_change { map_id = 1, x = 18, y = 4 });
+        Run(2f);
+        Assert.Equal(new Vector3(16, 0, 6), PlayerPos);
+    }
+
+    [Fact]
     public void H13_queued_actions_wait_for_the_map_change_and_the_answer_game_is_asked_once()
     {
         Server.GameServer server = Enter(1, 2, 0);
@@ -310,6 +334,7 @@ public class AiHeadTests
         go = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 3, 1001, 6, 7 }, new[] { go.tp, go.misid, go.x, go.y });
         Assert.Equal("kilmon", go.goal);
+        server.Push(new s2c_map_change { map_id = 1, x = 6, y = 7 });
         // Not VIP, no teleport item: the dialog asks, and OK opens the quick shop for the item.
         PlayerManager.characterInfo.vip = 0;
         int sent = server.Requests.OfType<c2s_goto_map>().Count();
@@ -355,6 +380,23 @@ public class AiHeadTests
         Run(4f);
         Assert.True(GUIManager.NpcPanel.IsShow());
         Assert.Equal(new uint[] { 1001, 1002 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+    }
+
+    [Fact]
+    public void A_link_or_a_quest_to_an_npc_on_another_map_goes_to_its_map_and_beside_it()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        PlayerManager.characterInfo.vip = 1;
+        PlayerManager.characterInfo.camp = 2;
+        // Mission 1001 of camp 2 is taken at NPC 1002, on map 2: the quest runner and the link go there.
+        PlayerManager.Instance.mission.AutoMis(1001);
+        Engine.Tick(0.1f);
+        UrlTrigger.Linkfun("fly_1002_1001");
+        Assert.Equal(2, server.Requests.OfType<c2s_goto_map>().Count(g => g.map_id == 2 && g.x == 9 && g.y == 2));
+        server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
+        Run(3f);
+        Assert.True(GUIManager.NpcPanel.IsShow());
+        Assert.Equal(new uint[] { 1002, 1001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
     }
 
     [Fact]

@@ -68,7 +68,7 @@ public class BagTests
         change.modcnts.Add(new msg_item_cnt { id = 12, cnt = 5 });
         change.modcnts.Add(new msg_item_cnt { id = 13, cnt = 0 });
         change.rmvids.AddRange(new uint[] { 21, 11, 99 });
-        change.pkgitmidx.AddRange(new uint[] { 31, 12 });
+        change.pkgitmidx = new List<uint> { 31, 12 };
         server.Push(change);
 
         Assert.Equal(31u, server.Last<c2s_use_uitem>().id);
@@ -83,6 +83,19 @@ public class BagTests
         server.Push(new s2c_item_change { add = { new BaseItemInfo { id = 32, tpid = 7001, cnt = 4 } } });
         Assert.Equal("获得了,7001,4", Tip);
         Assert.Equal(4, Bag.ItemCount[7001]);
+    }
+
+    [Fact]
+    public void A_change_without_an_order_keeps_the_order_and_an_item_without_attachment_takes_one()
+    {
+        Server.GameServer server = StartWithBag();
+        server.Push(new s2c_item_change { pkgitmidx = new List<uint> { 13, 11, 12 } });
+        server.Push(new s2c_item_change { modcnts = { new msg_item_cnt { id = 12, cnt = 2 } } });
+        Assert.Equal(new uint[] { 13, 11, 12 }, GUIManager.BagPanel.bagItems.Take(3).Select(s => s.bagItem.info.id));
+        server.Push(new s2c_item_change { add = { new EquipInfo { id = 14, tpid = 3001, cnt = 1 } } });
+        server.Push(new s2c_eqp_forge_res { tp = 9, id = 14, succ = new msg_forge_succ { addition_att = new msg_addition_att { att_id = 4, att_lvl = 2 } } });
+        Assert.Equal(2u, Bag.BagItemPackIndexs[14].info.addition_att.att_lvl);
+        Assert.Equal("附属成功", Effect);
     }
 
     [Fact]
@@ -129,6 +142,23 @@ public class BagTests
         Bag.ChangeEqp(false, 11);
         Assert.Equal("跨服战场中不能更换装备", Tip);
         Assert.Single(server.Requests.OfType<c2s_change_eqp>());
+    }
+
+    [Fact]
+    public void The_arrows_compare_with_the_worn_equipment_from_the_start_and_after_a_change()
+    {
+        Server.GameServer server = TestGame.Start();
+        server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 40, eqp = { Eqp(11, 3004) } } });
+        EquipInfo worn = Eqp(21, 3004);
+        worn.flvl = 5;
+        server.Push(new s2c_player_detail_info { pinfo = new msg_player_detail { equip = { worn } } });
+        GUIManager.BagPanel.ShowPad(true);
+        GuiBagItem[] slots = GUIManager.BagPanel.bagItems;
+        Assert.Equal("向下箭头", slots[0].upSprite.spriteName);
+        server.Push(new s2c_change_eqp_res { res = 1, rmv = { worn }, add = Eqp(11, 3004) });
+        Assert.Equal(21u, slots[1].bagItem.info.id);
+        Assert.Equal("向上箭头", slots[1].upSprite.spriteName);
+        Assert.True(slots[1].upSprite.gameObject.activeSelf);
     }
 
     [Fact]

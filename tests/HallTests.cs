@@ -10,10 +10,19 @@ public class HallTests
     {
         CrossServiceHall hall = GUIManager.crossServiceHall;
         hall.ShowPad(true);
-        hall._curArenaConf = APP.createGroup("id", 7);
-        hall._metchState = 0;
-        hall.matchCtrl.ShowMatch();
+        hall.OnClickMatch();
         return hall.matchCtrl;
+    }
+
+    [Fact]
+    public void The_match_button_checks_in_for_the_arena_and_shows_the_matching_view()
+    {
+        Server.GameServer server = TestGame.Start();
+        MatchScriptCtrl match = StartMatching(server);
+        c2s_check_in_arena sent = server.Last<c2s_check_in_arena>();
+        Assert.Equal(7u, sent.arenaid);
+        Assert.True(sent.check_in && sent.cross);
+        Assert.True(match.gameObject.activeSelf);
     }
 
     [Fact]
@@ -84,7 +93,7 @@ public class HallTests
         Assert.Equal(7u, sent.arenaid);
         Assert.True(sent.cross);
         match.CancelMatch();
-        Assert.Single(server.Requests.OfType<c2s_check_in_arena>());
+        Assert.Single(server.Requests.OfType<c2s_check_in_arena>(), r => !r.check_in);
     }
 
     [Fact]

@@ -484,6 +484,18 @@ public class QuestTests
     }
 
     [Fact]
+    public void An_open_empty_slot_of_the_equipment_bag_shows_no_tip()
+    {
+        Server.GameServer server = TestGame.Start();
+        server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 4 } });
+        pad_Wuxun panel = Wuxun(1, 95, 0);
+        panel.ShowPad(true);
+        WuxunTog(panel, "Btneqp").value = true;
+        TestGame.Click(panel.gbisBagItem[0].gameObject);
+        Assert.False(UIToolTipManager.Instance.itemTip.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void Q19_worn_rank_equipment_fills_its_slots_from_level_90()
     {
         Server.GameServer server = TestGame.Start();

@@ -13,6 +13,10 @@ namespace Nordarix
 
         public static void OnBossHp(s2c_boss_hp msg)
         {
+            if (msg.hp <= 0 && msg.guid != CurrentBossBloodGuid)
+            {
+                return;
+            }
             _last = msg;
             CurrentBossBloodGuid = msg.guid;
             UpdateBossBlood(msg.guid, msg.hp > 0);

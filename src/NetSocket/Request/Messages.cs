@@ -369,7 +369,7 @@ namespace NetSocket.Request
         public List<BaseItemInfo> add = new List<BaseItemInfo>();
         public List<msg_item_cnt> modcnts = new List<msg_item_cnt>();
         public List<uint> rmvids = new List<uint>();
-        public List<uint> pkgitmidx = new List<uint>();
+        public List<uint> pkgitmidx;
     }
 
     /// <summary>The new stack count of an item.</summary>
@@ -529,7 +529,7 @@ namespace NetSocket.Request
         public uint flvl;
         public uint fh;
         public uint t_lvl;
-        public msg_addition_att addition_att;
+        public msg_addition_att addition_att = new msg_addition_att();
     }
 
     /// <summary>A stone socket of an item; tpid 0 means empty.</summary>
