@@ -416,8 +416,7 @@ public class AiHeadTests
     public void A_link_or_a_quest_to_an_npc_on_another_map_goes_to_its_map_and_beside_it()
     {
         Server.GameServer server = Enter(1, 2, 0);
-        PlayerManager.characterInfo.vip = 1;
-        PlayerManager.characterInfo.camp = 2;
+        TestGame.Self(m => { m.vip = 1; m.camp = 2; });
         // Mission 1001 of camp 2 is taken at NPC 1002, on map 2: the quest runner and the link go there.
         PlayerManager.Instance.mission.AutoMis(1001);
         Engine.Tick(0.1f);

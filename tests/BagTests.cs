@@ -16,7 +16,7 @@ public class BagTests
 
     static EquipInfo Eqp(uint id, uint tpid, uint cnt = 1)
     {
-        return new EquipInfo { id = id, tpid = tpid, cnt = cnt, addition_att = new msg_addition_att() };
+        return new EquipInfo { id = id, tpid = tpid, cnt = cnt };
     }
 
     /// <summary>Starts the game with a bag of 40 slots: equipment 11 (3002), 12 (3 of 5003), 13 (2 of 7001); 21 (3002) worn.</summary>
@@ -344,24 +344,27 @@ public class BagTests
     [Fact]
     public void B13_the_rank_arrow_compares_with_the_worn_item()
     {
-        TestGame.Start(m => m.camp = 1);
+        Server.GameServer server = TestGame.Start(m => m.camp = 1);
         RoleInfo role = PlayerManager.characterInfo;
         Cross.Variant conf = LoadConfigManager.svrItemConfig.get_item_conf(3003)["conf"];
         EquipInfo item = Eqp(71, 3003);
         Assert.Equal(1, Bag.is_better_equip_BagPad(item, role, conf));
-        role.eqp = new List<EquipInfo> { Eqp(72, 3004) };
+        // Try: an expired item, nothing worn.
+        item.expire = 1;
+        Assert.Equal(-1, Bag.is_better_equip_BagPad(item, role, conf));
+        item.expire = 0;
+
+        EquipInfo worn = Eqp(72, 3004);
+        server.Push(new s2c_player_detail_info { pinfo = new msg_player_detail { equip = { worn } } });
         Assert.Equal(0, Bag.is_better_equip_BagPad(item, role, conf));
         item.flvl = 1;
         Assert.Equal(1, Bag.is_better_equip_BagPad(item, role, conf));
-        role.eqp[0].flvl = 2;
+        worn = Eqp(72, 3004);
+        worn.flvl = 2;
+        server.Push(new s2c_player_detail_info { pinfo = new msg_player_detail { equip = { worn } } });
         Assert.Equal(-1, Bag.is_better_equip_BagPad(item, role, conf));
         TestGame.Self(m => m.camp = 2);
         Assert.Equal(0, Bag.is_better_equip_BagPad(item, role, conf));
-
-        TestGame.Self(m => m.camp = 1);
-        role.eqp = null;
-        item.expire = 1;
-        Assert.Equal(-1, Bag.is_better_equip_BagPad(item, role, conf));
     }
 
     [Fact]

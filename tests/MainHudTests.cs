@@ -562,8 +562,7 @@ public class MainHudTests
     [Fact]
     public void Another_boss_dying_leaves_the_shown_boss_as_it_is()
     {
-        GameServer server = TestGame.Start();
-        Me.level = 45;
+        GameServer server = TestGame.Start(m => m.level = 45);
         server.Push(new s2c_boss_hp { guid = 5, mid = 2001, name = "狼王", head = "", hp = 123456, max_hp = 500000 });
         server.Push(new s2c_boss_hp { guid = 6, mid = 2002, hp = 0, max_hp = 1000 });
         On(Hud.BossHpContent, Hud.BossLevelGo, Hud.BossKillTipLable.gameObject);
