@@ -87,7 +87,8 @@ public class PlayerManager
     /// <summary>The player's pet comes beside the player, or goes.</summary>
     public void OnPetChange(s2c_pet_change msg)
     {
-        PetMgr pets = PlayController.Instance.components.petMgr;
+        PlayController player = PlayController.Instance;
+        PetMgr pets = player.components.petMgr;
         if (pets.baobaocontroller != null)
         {
             Object.Destroy(pets.baobaocontroller.gameObject);
@@ -96,8 +97,8 @@ public class PlayerManager
         if (msg.petid != 0)
         {
             pets.baobaocontroller = new GameObject("pet " + msg.petid).AddComponent<BaseController>();
-            pets.baobaocontroller.transform.SetParent(PlayController.Instance.transform);
-            pets.baobaocontroller.Spawn(PlayController.Instance.CacheTrans.position.x + 1, PlayController.Instance.CacheTrans.position.z);
+            pets.baobaocontroller.transform.SetParent(player.transform);
+            pets.baobaocontroller.Spawn(player.CacheTrans.position.x + 1, player.CacheTrans.position.z);
         }
     }
 
