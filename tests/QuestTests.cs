@@ -357,8 +357,8 @@ public class QuestTests
         Assert.Equal("model_900", panel.modelParent.transform.GetChild(0).name);
         Assert.Equal("tt_0", panel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons[0].spriteName);
         Assert.True(panel.EqpBtn.activeSelf);
-        // A rank without a name of its own; then, hidden, nothing is redrawn.
-        TestGame.Self(m => m.noblv = 2);
+        // No rank yet, no rank name; then, hidden, nothing is redrawn.
+        TestGame.Self(m => m.noblv = 0);
         panel.refrshpanel();
         Assert.Equal("无武勋", panel.lvlname.text);
         panel.ShowPad(false);
