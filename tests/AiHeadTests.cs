@@ -382,6 +382,16 @@ public class AiHeadTests
     }
 
     [Fact]
+    public void H14_a_vip_teleports_to_map_10()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        TestGame.Self(m => m.vip = 1);
+        UrlTrigger.Linkfun("gotomap_10_5_1");
+        c2s_goto_map go = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 1, 10, 5, 1 }, new[] { go.tp, go.map_id, go.x, go.y });
+    }
+
+    [Fact]
     public void H15_arrival_walks_to_the_stored_npc_or_runs_the_stored_mission()
     {
         Server.GameServer server = Enter(1, 2, 0);

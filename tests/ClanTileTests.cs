@@ -1,3 +1,4 @@
+using System.Linq;
 using Cross;
 using NetSocket.Request;
 using UnityEngine;
@@ -46,6 +47,16 @@ public class ClanTileTests
         Assert.Equal("0 / 10级", tile.attrValue.text);
         Assert.Equal("[ff3838]4级军团解锁[-]", tile.state.text);
         Assert.False(tile.btn_up.enabled);
+    }
+
+    [Fact]
+    public void L23_skill_tiles_7_to_13_show_their_next_effect()
+    {
+        template_clan_skill tile = StartWithGuildLevel(TestGame.Start(), 5);
+        string[] atts = { "miss_rate_in_add", "matk_rate_in_add", "mmiss_rate_in_add", "mdef_in_add", "matk_in_add", "def_in_add", "atk_in_add" };
+        string[] shown = atts.Select((a, i) => { tile.InitData(APP.createGroup("skid", 7 + i, "max", 10, "nxt", Level(1, a, 50, 100, 1))); return tile.state.text; }).ToArray();
+        Assert.Equal(new[] { "闪避+[00ff00]5[-]%", "法攻+[00ff00]5[-]%", "法闪+[00ff00]5[-]%", "法防+[00ff00]50[-]",
+            "法攻+[00ff00]50[-]", "防御+[00ff00]50[-]", "攻击+[00ff00]50[-]" }, shown);
     }
 
     [Fact]

@@ -492,6 +492,18 @@ public class DungeonTests
     }
 
     [Fact]
+    public void D20_a_level_card_names_its_place_and_the_levels_it_needs()
+    {
+        TestGame.Start();
+        Pad_CopyMap pad = Pad(60);
+        pad.Group = 2;
+        pad.ShowPad(true);
+        pad.TextureClick(pad.CardsGo.transform.GetChild(0).gameObject.With("01"));
+        Engine.Tick(0.2f);
+        Assert.Equal(new[] { "关卡:一", "20-100级" }, new[] { pad.CurrentCardList[0].UpText.text, pad.CurrentCardList[0].LevelText.text });
+    }
+
+    [Fact]
     public void D22_D23_sweep_rewards_show_and_closing_claims_the_next()
     {
         Server.GameServer server = TestGame.Start();

@@ -262,6 +262,17 @@ public class QuestTests
     }
 
     [Fact]
+    public void Q10_a_talk_goal_names_the_npc_to_see()
+    {
+        Server.GameServer server = TestGame.Start(m => m.camp = 1);
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
+        TaskPanel panel = Panel();
+        panel.ShowPad(true, 1);
+        Lines(panel).First(l => l.misData["misid"]._uint == 1002).GetComponent<UIToggle>().value = true;
+        Assert.Equal("[url=AutoMis_1002][c1472b]拜访李老汉 (0/1)[-][/url]", panel.misDesc.text);
+    }
+
+    [Fact]
     public void Q10_a_second_done_quest_replaces_the_first_link()
     {
         Server.GameServer server = StartWithQuests();
@@ -288,10 +299,10 @@ public class QuestTests
         Assert.DoesNotContain(panel.awardItems, a => a.gameObject.activeSelf);
     }
 
-    /// <summary>The rank panel with the parts its prefab holds (bag slots, preview tiers, skill icons, page toggles), for a player of class 3, camp 1.</summary>
-    static pad_Wuxun Wuxun(uint noblv, uint level, uint nobpt)
+    /// <summary>The rank panel with the parts its prefab holds (bag slots, preview tiers, skill icons, page toggles), for a player of class 3, camp 1 unless given.</summary>
+    static pad_Wuxun Wuxun(uint noblv, uint level, uint nobpt, int carr = 3, uint camp = 1)
     {
-        TestGame.Self(m => { m.carr = 3; m.camp = 1; m.name = "阿武"; m.noblv = noblv; m.level = level; m.nobpt = nobpt; });
+        TestGame.Self(m => { m.carr = carr; m.camp = camp; m.name = "阿武"; m.noblv = noblv; m.level = level; m.nobpt = nobpt; });
         pad_Wuxun panel = GUIManager.WuxunPanel;
         for (int i = 0; i < 8; i++)
         {
@@ -365,6 +376,19 @@ public class QuestTests
         TestGame.Self(m => m.noblv = 1);
         panel.refrshpanel();
         Assert.Equal("无武勋", panel.lvlname.text);
+    }
+
+    [Fact]
+    public void Q13_a_class_1_player_at_rank_7_sees_the_rank_name_in_its_colour_the_model_and_skills()
+    {
+        TestGame.Start();
+        pad_Wuxun panel = Wuxun(7, 95, 0, 1, 2);
+        GameObject icon = new GameObject("icon6");
+        icon.AddComponent<UIEventListener>().parameter = 6;
+        GUIManager.MainGUIPanel.IconAllClick(icon);
+        Assert.Equal("[00ff00]先锋", panel.lvlname.text);
+        Assert.Equal("model_106", panel.modelParent.transform.GetChild(0).name);
+        Assert.Equal("tt_5", panel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons[0].spriteName);
     }
 
     [Fact]

@@ -35,6 +35,18 @@ public class TeamPanelTests
     }
 
     [Fact]
+    public void An_invitation_asks_whether_to_join_the_inviters_team()
+    {
+        Server.GameServer server = TestGame.Start();
+        server.Push(new s2c_team_invite { tid = 7, cid = 3, name = "bob" });
+        GUIManager.MainGUIPanel.OnClickTipTeam();
+        Assert.Equal("bob邀请你加入队伍", UIToolTipManager.Instance.dialogTip.text.text);
+        TestGame.Click(UIToolTipManager.Instance.dialogTip.okBtn);
+        c2s_confirm_invite answer = server.Last<c2s_confirm_invite>();
+        Assert.True(answer.tid == 7 && answer.accept);
+    }
+
+    [Fact]
     public void T1_opening_from_the_hud_fills_the_panel()
     {
         Server.GameServer server = TestGame.Start();
