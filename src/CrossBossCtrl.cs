@@ -68,6 +68,7 @@ public class CrossBossCtrl : MonoBehaviour {
         }
         isSelect = true;
         UIFrame.SetActive(true);
+        GUIManager.crossServiceHall.ShowBossAwd(mid);
     }
 	
 }

@@ -12,6 +12,11 @@ public class CrossServiceHall : PadBase
     public GameObject Parent;
     public MatchScriptCtrl matchCtrl;
     public CrossBossCtrl[] crossBoss;
+    /// <summary>The reward board of the selected boss.</summary>
+    public BossAwdCtr bossAwd;
+
+    /// <summary>The bosses of the server's list, as the cards and the board read them.</summary>
+    readonly List<Variant> _bosses = new List<Variant>();
 
     /// <summary>The arena config being matched for.</summary>
     public Variant _curArenaConf;
@@ -30,6 +35,71 @@ public class CrossServiceHall : PadBase
         _metchState = 0;
         GameDataManager.levelData.check_in_arena(_curArenaConf["id"]._uint, true, true);
         matchCtrl.ShowMatch();
+    }
+
+    /// <summary>The answer to the check-in: the player's own arena record on the match view's card.</summary>
+    public void OnCheckInArena(s2c_check_in_arena_res msg)
+    {
+        m_ply me = msg.ply;
+        string winrate = me.fcnt == 0 ? "0%" : (100f * me.win / me.fcnt).ToString("f1") + "%";
+        matchCtrl.SetSelfInfo(APP.createGroup("name", me.name, "plycnt", me.fcnt, "winrate", winrate,
+            "dw", LoadConfigManager.clientGeneralConfig.GetCrossWarAchieve(me.pt)["lvl"], "pt", me.pt, "cwin", me.cwin));
+    }
+
+    /// <summary>The server's boss list: a card for each boss, the cards past the list hidden.</summary>
+    public void OnCrossBoss(s2c_cross_boss_res msg)
+    {
+        _bosses.Clear();
+        for (int i = 0; i < crossBoss.Length; i++)
+        {
+            crossBoss[i].thisObj.SetActive(false);
+            if (i < msg.bosses.Count)
+            {
+                _bosses.Add(_boss(msg.bosses[i]));
+                crossBoss[i].SetBossInfo(_bosses[i]);
+            }
+        }
+    }
+
+    /// <summary>Shows a boss's drops (awds[0]), last-hit reward (awds[1]) and rank rewards on the board.</summary>
+    public void ShowBossAwd(uint mid)
+    {
+        Variant boss = _bosses.Find(b => b["mid"]._uint == mid);
+        bossAwd.InitBossDrop(boss["awds"][0]);
+        bossAwd.InitLastHit(boss["awds"][1]);
+        bossAwd.InitRankItems(boss["rank"]);
+    }
+
+    static Variant _boss(msg_cross_boss b)
+    {
+        Variant awds = new Variant();
+        awds.pushBack(_items(b.drop));
+        awds.pushBack(_items(b.lasthit));
+        Variant rank = new Variant();
+        foreach (msg_boss_rank r in b.rank)
+        {
+            rank.pushBack(APP.createGroup("minidx", r.minidx, "maxidx", r.maxidx, "awd", _items(r.awd)));
+        }
+        Variant info = APP.createGroup("lvl", b.lvl, "mid", b.mid, "img", b.img, "awds", awds, "rank", rank);
+        if (b.hurt != null)
+        {
+            info["hurt"] = b.hurt;
+        }
+        if (b.kill != null)
+        {
+            info["kill"] = b.kill;
+        }
+        return info;
+    }
+
+    static Variant _items(List<msg_itm> items)
+    {
+        Variant list = new Variant();
+        foreach (msg_itm itm in items)
+        {
+            list.pushBack(APP.createGroup("tpid", itm.id, "cnt", itm.cnt));
+        }
+        return list;
     }
 }
 
@@ -146,5 +216,33 @@ namespace NetSocket.Request
     public class s2c_get_clan_task_res
     {
         public int fincnt;
+    }
+
+    /// <summary>The cross-server bosses, in the order of the hall's cards.</summary>
+    public class s2c_cross_boss_res
+    {
+        public List<msg_cross_boss> bosses = new List<msg_cross_boss>();
+    }
+
+    /// <summary>A cross-server boss: level, monster, model (img, 0 none), the players first in damage (hurt) and
+    /// who killed it (kill) when there are, its drops, last-hit reward and rank rewards.</summary>
+    public class msg_cross_boss
+    {
+        public uint lvl;
+        public uint mid;
+        public uint img;
+        public string hurt;
+        public string kill;
+        public List<msg_itm> drop = new List<msg_itm>();
+        public List<msg_itm> lasthit = new List<msg_itm>();
+        public List<msg_boss_rank> rank = new List<msg_boss_rank>();
+    }
+
+    /// <summary>The reward of the damage ranks minidx to maxidx.</summary>
+    public class msg_boss_rank
+    {
+        public uint minidx;
+        public uint maxidx;
+        public List<msg_itm> awd = new List<msg_itm>();
     }
 }

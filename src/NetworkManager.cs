@@ -53,6 +53,8 @@ public class NetworkManager
         n.On<s2c_olarena_ladder>(msg => _onOlarenaLadder(msg));
         n.On<s2c_award_res>(msg => GUIManager.ActivityHallPanel.UpdatePvpRank(msg));
         n.On<s2c_check_in_lvl_res>(msg => GUIManager.crossServiceHall.matchCtrl.setEnemyInfo(msg));
+        n.On<s2c_check_in_arena_res>(msg => GUIManager.crossServiceHall.OnCheckInArena(msg));
+        n.On<s2c_cross_boss_res>(msg => GUIManager.crossServiceHall.OnCrossBoss(msg));
         n.On<s2c_act_awd_items>(msg => GameDataManager.lguiNewKfActivityData.OnActAwdItems(msg));
         n.On<s2c_charge_back_res>(msg => GameDataManager.lguiNewKfActivityData.OnChargeBack(msg));
         n.On<s2c_answer_game_res>(msg => GameDataManager.playerFunData.OnAnswerGame(msg));

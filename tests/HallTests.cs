@@ -6,10 +6,20 @@ using Xunit;
 
 public class HallTests
 {
+    /// <summary>Opens the hall from the HUD (Left Alt+Q).</summary>
+    static CrossServiceHall OpenHall()
+    {
+        Input.Press(KeyCode.LeftAlt);
+        Input.Press(KeyCode.Q);
+        Engine.Tick(Engine.FrameTime);
+        Input.Release(KeyCode.LeftAlt);
+        Input.Release(KeyCode.Q);
+        return GUIManager.crossServiceHall;
+    }
+
     static MatchScriptCtrl StartMatching(Server.GameServer server)
     {
-        CrossServiceHall hall = GUIManager.crossServiceHall;
-        hall.ShowPad(true);
+        CrossServiceHall hall = OpenHall();
         hall.OnClickMatch();
         return hall.matchCtrl;
     }
@@ -43,17 +53,18 @@ public class HallTests
     }
 
     [Fact]
-    public void L17_own_card_shows_name_rank_points_and_win_streak()
+    public void L17_own_card_shows_the_record_the_check_in_answer_gives()
     {
-        TestGame.Start();
-        MatchScriptCtrl match = GUIManager.crossServiceHall.matchCtrl;
-        match.SetSelfInfo(APP.createGroup("name", "me", "plycnt", "12", "winrate", "50%", "dw", "dw_2", "pt", 1500, "cwin", 7));
-        Assert.Equal("me\n\n12\n50%", match.SelfInfoLab.text);
+        Server.GameServer server = TestGame.Start();
+        MatchScriptCtrl match = StartMatching(server);
+        server.Push(new s2c_check_in_arena_res { ply = new m_ply { name = "me", fcnt = 12, win = 6, pt = 1500, cwin = 7 } });
+        Assert.Equal("me\n\n12\n50.0%", match.SelfInfoLab.text);
         Assert.Equal("dw_2", match.SelfLvl.spriteName);
         Assert.Equal("1500", match.SelfScoreLab.text);
         Assert.Equal(new[] { "0", "7" }, new[] { match.SelfWinTimes[0].spriteName, match.SelfWinTimes[1].spriteName });
         Assert.Equal(0.01f, match.SelfWinTimes[0].alpha);
-        match.SetSelfInfo(APP.createGroup("name", "me", "plycnt", "12", "winrate", "50%", "dw", "dw_2", "pt", 1500, "cwin", 123));
+        server.Push(new s2c_check_in_arena_res { ply = new m_ply { name = "me", fcnt = 0, pt = 1500, cwin = 123 } });
+        Assert.Equal("me\n\n0\n0%", match.SelfInfoLab.text);
         Assert.Equal(new[] { "9", "9" }, new[] { match.SelfWinTimes[0].spriteName, match.SelfWinTimes[1].spriteName });
     }
 
@@ -96,15 +107,28 @@ public class HallTests
         Assert.Single(server.Requests.OfType<c2s_check_in_arena>(), r => !r.check_in);
     }
 
-    [Fact]
-    public void L20_L21_boss_card_shows_the_boss_and_one_card_is_selected()
+    /// <summary>The hall's reward board, with the one rank band its prefab holds.</summary>
+    static BossAwdCtr Board()
     {
-        TestGame.Start();
-        CrossBossCtrl[] bosses = GUIManager.crossServiceHall.crossBoss;
-        Variant awd = new Variant();
-        awd.pushBack(new Variant());
-        awd[0].pushBack(APP.createGroup("tpid", 1001, "cnt", 3));
-        bosses[0].SetBossInfo(APP.createGroup("lvl", 60, "mid", 5, "hurt", "me", "awds", awd, "img", 8));
+        BossAwdCtr board = GUIManager.crossServiceHall.bossAwd;
+        board.rankItems = new[] { new awdItemData { obj = new GameObject("band"), title = new GameObject("t").AddComponent<UILabel>(), items = new[] { TestGame.Load<GuiBagItem>() } } };
+        return board;
+    }
+
+    static msg_cross_boss Boss(uint mid, uint tpid)
+    {
+        return new msg_cross_boss { lvl = 60, mid = mid, img = 8, hurt = "me", drop = { new msg_itm { id = tpid, cnt = 3 } }, lasthit = { new msg_itm { id = tpid + 1 } },
+            rank = { new msg_boss_rank { minidx = 1, maxidx = 3, awd = { new msg_itm { id = tpid + 2, cnt = 2 } } } } };
+    }
+
+    [Fact]
+    public void L20_L21_the_server_boss_list_fills_the_cards_and_one_card_is_selected()
+    {
+        Server.GameServer server = TestGame.Start();
+        CrossServiceHall hall = OpenHall();
+        Board();
+        server.Push(new s2c_cross_boss_res { bosses = { Boss(5, 1001), Boss(6, 2001) } });
+        CrossBossCtrl[] bosses = hall.crossBoss;
         Assert.Equal("60", bosses[0].BossLevelLab.text);
         Assert.Equal("me\n  --", bosses[0].BossAnswerLab.text);
         Assert.Equal("1001", bosses[0].ItemAwd.icon.spriteName);
@@ -112,11 +136,28 @@ public class HallTests
         Assert.NotNull(bosses[0].modelBag.transform.Find("model_8"));
         bosses[0].isShowBossModel(false);
         Assert.False(bosses[0].modelBag.gameObject.activeSelf);
+        Assert.Equal("2001", bosses[1].ItemAwd.icon.spriteName);
+        Assert.False(bosses[2].thisObj.activeSelf);
 
         bosses[1].OnClickBg();
         bosses[0].OnClickBg();
         Assert.True(bosses[0].isSelect && bosses[0].UIFrame.activeSelf);
         Assert.False(bosses[1].isSelect || bosses[1].UIFrame.activeSelf);
+    }
+
+    [Fact]
+    public void Selecting_a_boss_card_shows_its_drops_last_hit_and_rank_rewards_on_the_board()
+    {
+        Server.GameServer server = TestGame.Start();
+        CrossServiceHall hall = OpenHall();
+        BossAwdCtr board = Board();
+        server.Push(new s2c_cross_boss_res { bosses = { Boss(5, 1001), Boss(6, 2001) } });
+        hall.crossBoss[1].OnClickBg();
+        Assert.Equal(new[] { "2001", "3" }, new[] { board.BossDrop[0].icon.spriteName, board.BossDrop[0].num.text });
+        Assert.False(board.BossDrop[1].gameObject.activeSelf);
+        Assert.Equal("2002", board.LastHitAwd[0].icon.spriteName);
+        Assert.Equal("第1-3名", board.rankItems[0].title.text);
+        Assert.Equal(new[] { "2003", "2" }, new[] { board.rankItems[0].items[0].icon.spriteName, board.rankItems[0].items[0].num.text });
     }
 
     [Fact]

@@ -26,6 +26,12 @@ namespace NetSocket.Request
         public bool cross;
     }
 
+    /// <summary>The answer to the arena check-in: the player's own arena record.</summary>
+    public class s2c_check_in_arena_res
+    {
+        public m_ply ply;
+    }
+
     public class c2s_enter_arena_lvl : Iclient_requst
     {
         public uint arenaid;
