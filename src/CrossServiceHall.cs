@@ -111,6 +111,7 @@ public class ClanPanel : PadBase
     public myClanpage _myClan;
     public ClanTaskPage _clanTask;
     public template_clan_shop[] shopTiles;
+    public template_clan_skill[] skillTiles;
 
     /// <summary>Shown, the panel fills the guild page from the guild data.</summary>
     public override void ShowPad(bool isShow)
@@ -154,6 +155,33 @@ public class ClanPanel : PadBase
         }
     }
 
+    /// <summary>Fills the guild skills: a tile for each skill of the config at the level the player learned
+    /// ({skid, max, cur, nxt}: the rows of that level and the next), the other tiles hidden.</summary>
+    public void OpenSkill()
+    {
+        List<Variant> skills = LoadConfigManager.svrGeneralConfig.GetClanSkills();
+        for (int i = 0; i < skillTiles.Length; i++)
+        {
+            skillTiles[i].gameObject.SetActive(i < skills.Count);
+            if (i < skills.Count)
+            {
+                skillsInfo learned = GameDataManager.skillData.GetSkillData(skills[i]["id"]._uint);
+                int lv = learned == null ? 0 : (int)learned.lvl;
+                Variant lvls = skills[i]["lvl"];
+                Variant data = APP.createGroup("skid", skills[i]["id"], "max", lvls.Count);
+                if (lv > 0)
+                {
+                    data["cur"] = lvls[lv - 1];
+                }
+                if (lv < lvls.Count)
+                {
+                    data["nxt"] = lvls[lv];
+                }
+                skillTiles[i].InitData(data);
+            }
+        }
+    }
+
     /// <summary>Writes the leader's id into the guild page's pcid.</summary>
     public void getleaderpcid()
     {
@@ -168,30 +196,45 @@ public class ClanPanel : PadBase
 }
 
 /// <summary>
-/// The guild task page: shows the task picked in its list, and the number of guild tasks done today.
+/// The guild task page: a tile for each of today's guild tasks, the task picked in its list, and the number
+/// of guild tasks done today.
 /// </summary>
 public class ClanTaskPage : MonoBehaviour
 {
     public UILabel taskDesc;
+    public template_clan_task[] taskTiles;
 
     public Variant curTask;
     public int hasFinishNum;
 
-    /// <summary>Asks for today's guild tasks; the reply gives the number done.</summary>
+    /// <summary>Asks for today's guild tasks; the reply gives them and the number done.</summary>
     public void GetClanTask()
     {
         NetworkManager.ClientHandle.Send(new c2s_get_clan_task());
     }
 
+    /// <summary>Fills a tile for each task ({misinfo{str}, playRmisInfo{appgoal{qual}}, accept, complete, commit}), the other tiles hidden.</summary>
     public void OnClanTask(s2c_get_clan_task_res msg)
     {
         hasFinishNum = msg.fincnt;
+        for (int i = 0; i < taskTiles.Length; i++)
+        {
+            taskTiles[i].gameObject.SetActive(i < msg.tasks.Count);
+            if (i < msg.tasks.Count)
+            {
+                msg_clan_task t = msg.tasks[i];
+                Variant appgoal = t.qual == 0 ? null : APP.createGroup("qual", t.qual);
+                taskTiles[i].InitData(APP.createGroup("misinfo", APP.createGroup("str", t.str), "playRmisInfo", APP.createGroup("appgoal", appgoal),
+                    "accept", t.accept, "complete", t.complete, "commit", t.commit));
+            }
+        }
     }
 
+    /// <summary>Shows the task picked; a tile picked before it has its task shows none.</summary>
     public void OnClick(Variant task)
     {
         curTask = task;
-        taskDesc.text = (string)task["misinfo"]["str"];
+        taskDesc.text = task == null ? string.Empty : (string)task["misinfo"]["str"];
     }
 }
 
@@ -212,10 +255,22 @@ namespace NetSocket.Request
     {
     }
 
-    /// <summary>Today's guild tasks: the number done.</summary>
+    /// <summary>Today's guild tasks: the number done, and the tasks.</summary>
     public class s2c_get_clan_task_res
     {
         public int fincnt;
+        public List<msg_clan_task> tasks = new List<msg_clan_task>();
+    }
+
+    /// <summary>A guild task of the day: its text, its star quality (0 not rolled), and whether it is accepted,
+    /// complete and handed in.</summary>
+    public class msg_clan_task
+    {
+        public string str;
+        public uint qual;
+        public bool accept;
+        public bool complete;
+        public bool commit;
     }
 
     /// <summary>The cross-server bosses, in the order of the hall's cards.</summary>

@@ -123,7 +123,15 @@ public class NetworkManager
         n.On<s2c_accept_mis_res>(msg => GameDataManager.missionData.OnAcceptMisRes(msg));
         n.On<s2c_comit_mis_res>(msg => GameDataManager.missionData.OnComitMisRes(msg));
         n.On<s2c_map_change>(msg => MapManager.Instance.OnMapChange(msg));
-        n.On<s2c_skills_res>(msg => GameDataManager.skillData.OnSkills(msg));
+        n.On<s2c_skills_res>(msg =>
+        {
+            GameDataManager.skillData.OnSkills(msg);
+            // The answer to an upgrade: the guild panel's skill tiles show the new levels.
+            if (GUIManager.ClanPanel.IsShow())
+            {
+                GUIManager.ClanPanel.OpenSkill();
+            }
+        });
         n.On<s2c_chat_msg>(msg => GUIManager.MainGUIPanel.ShowTalkMsg(msg));
         n.On<s2c_drop_items>(msg => GameDataManager.itemData.OnDropItems(msg));
         n.On<s2c_rmv_drop_items>(msg => GameDataManager.itemData.OnRmvDropItems(msg));

@@ -45,6 +45,12 @@ public class SvrGeneralConfig
         return _conf["clan_shop"] == null ? new List<Variant>() : _conf["clan_shop"]._arr;
     }
 
+    /// <summary>The guild skills: {id, lvl[{lv, clang, clan_lvl, att[{name: value}]}]}, a level a row from 1.</summary>
+    public List<Variant> GetClanSkills()
+    {
+        return _conf["clan_skill"] == null ? new List<Variant>() : _conf["clan_skill"]._arr;
+    }
+
     /// <summary>A general setting by name, or null.</summary>
     public Variant get_game_general_object(string name)
     {

@@ -264,6 +264,56 @@ public class GuildTests
     }
 
     [Fact]
+    public void Skill_tiles_show_the_config_skills_at_the_learned_levels_and_refresh_on_the_upgrade_answer()
+    {
+        Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
+        server.Push(new s2c_skills_res { skills = { new skillsInfo { skid = 5, lvl = 1 } } });
+        Open();
+        ClanPanel panel = GUIManager.ClanPanel;
+        panel.OpenSkill();
+        template_clan_skill tile = panel.skillTiles[0];
+        Assert.Equal(new[] { "生命", "1 / 2级", "200", "生命+[00ff00]150[-]" }, new[] { tile.attrName.text, tile.attrValue.text, tile.cost.text, tile.state.text });
+        Assert.Equal(new[] { "0 / 1级", "[ff3838]4级军团解锁[-]" }, new[] { panel.skillTiles[1].attrValue.text, panel.skillTiles[1].state.text });
+        Assert.False(panel.skillTiles[2].gameObject.activeSelf);
+
+        tile.OnClickbtn();
+        Assert.Equal(5u, server.Last<c2s_skill_up>().skid);
+        server.Push(new s2c_skills_res { skills = { new skillsInfo { skid = 5, lvl = 2 } } });
+        Assert.Equal(new[] { "2 / 2级", "已满级" }, new[] { tile.attrValue.text, tile.maxUp.text });
+    }
+
+    [Fact]
+    public void Task_tiles_show_the_days_guild_tasks_and_picking_one_shows_it()
+    {
+        Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
+        Open();
+        ClanTaskPage page = GUIManager.ClanPanel._clanTask;
+        page.GetClanTask();
+        Assert.NotNull(server.Last<c2s_get_clan_task>());
+        template_clan_task[] tiles = page.taskTiles;
+        foreach (template_clan_task tile in new[] { tiles[0], tiles[1] })
+        {
+            // What the tile's prefab holds: five star sprites, and its toggle reporting the pick.
+            for (int i = 0; i < 5; i++)
+            {
+                new GameObject("star" + i).AddComponent<UISprite>().transform.parent = tile.stars.transform;
+            }
+            EventDelegate.Add(tile.GetComponent<UIToggle>().onChange, tile.OnClickTask);
+        }
+        TestGame.Click(tiles[0].gameObject);
+        Assert.Equal("", page.taskDesc.text);
+
+        server.Push(new s2c_get_clan_task_res { fincnt = 1, tasks = { new msg_clan_task { str = "kill 5", qual = 3, accept = true, complete = true }, new msg_clan_task { str = "talk", qual = 2 } } });
+        Assert.Equal(new[] { "[5bff2f]kill 5", "可领取", "星星1空" }, new[] { tiles[0]._desc.text, tiles[0].state.spriteName, tiles[0].stars.GetComponentsInChildren<UISprite>()[3].spriteName });
+        Assert.Equal("[00ff00]talk", tiles[1]._desc.text);
+        Assert.False(tiles[1].state.gameObject.activeSelf);
+        Assert.False(tiles[2].gameObject.activeSelf);
+        Assert.Equal("kill 5", page.taskDesc.text);
+        TestGame.Click(tiles[1].gameObject);
+        Assert.Equal("talk", page.taskDesc.text);
+    }
+
+    [Fact]
     public void Guild_info_reads_board_and_join_setting_by_their_values()
     {
         StartInGuild(ClanData.LEADER);
