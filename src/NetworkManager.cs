@@ -53,6 +53,8 @@ public class NetworkManager
         n.On<s2c_olarena_ladder>(msg => _onOlarenaLadder(msg));
         n.On<s2c_award_res>(msg => GUIManager.ActivityHallPanel.UpdatePvpRank(msg));
         n.On<s2c_check_in_lvl_res>(msg => GUIManager.crossServiceHall.matchCtrl.setEnemyInfo(msg));
+        n.On<s2c_check_in_arena_res>(msg => GUIManager.crossServiceHall.OnCheckInArena(msg));
+        n.On<s2c_cross_boss_res>(msg => GUIManager.crossServiceHall.OnCrossBoss(msg));
         n.On<s2c_act_awd_items>(msg => GameDataManager.lguiNewKfActivityData.OnActAwdItems(msg));
         n.On<s2c_charge_back_res>(msg => GameDataManager.lguiNewKfActivityData.OnChargeBack(msg));
         n.On<s2c_answer_game_res>(msg => GameDataManager.playerFunData.OnAnswerGame(msg));
@@ -121,7 +123,15 @@ public class NetworkManager
         n.On<s2c_accept_mis_res>(msg => GameDataManager.missionData.OnAcceptMisRes(msg));
         n.On<s2c_comit_mis_res>(msg => GameDataManager.missionData.OnComitMisRes(msg));
         n.On<s2c_map_change>(msg => MapManager.Instance.OnMapChange(msg));
-        n.On<s2c_skills_res>(msg => GameDataManager.skillData.OnSkills(msg));
+        n.On<s2c_skills_res>(msg =>
+        {
+            GameDataManager.skillData.OnSkills(msg);
+            // The answer to an upgrade: the guild panel's skill tiles show the new levels.
+            if (GUIManager.ClanPanel.IsShow())
+            {
+                GUIManager.ClanPanel.OpenSkill();
+            }
+        });
         n.On<s2c_chat_msg>(msg => GUIManager.MainGUIPanel.ShowTalkMsg(msg));
         n.On<s2c_drop_items>(msg => GameDataManager.itemData.OnDropItems(msg));
         n.On<s2c_rmv_drop_items>(msg => GameDataManager.itemData.OnRmvDropItems(msg));
