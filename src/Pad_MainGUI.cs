@@ -1451,7 +1451,7 @@ public class Pad_MainGUI : PadBase
     {
         if (!GUIManager.TaskPanel.IsShow())
         {
-            GUIManager.TaskPanel.ShowPad(true);
+            GUIManager.TaskPanel.ShowPad(true, 1);
             GUIManager.TaskPanel.ShowTab(0);
             taskonclick = false;
         }

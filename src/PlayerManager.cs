@@ -74,6 +74,7 @@ public class PlayerManager
         GUIManager.MainGUIPanel.SetCharacterInfo();
         GUIManager.MainGUIPanel.ShowSheildSlider();
         GUIManager.MainGUIPanel.ShowSign();
+        GUIManager.WuxunPanel.refrshpanel();
     }
 
     /// <summary>Keeps the states on the player and shows them on the HUD.</summary>

@@ -74,7 +74,7 @@ public class SvrGeneralConfig
     {
         List<Variant> all = GetNobilitySkillListByCarr(carr)._arr;
         Variant page = new Variant();
-        foreach (Variant skill in all.Skip((int)(noblv / count * count)).Take((int)count))
+        foreach (Variant skill in all.Skip((int)((noblv - 1) / count * count)).Take((int)count))
         {
             page.pushBack(skill);
         }

@@ -86,6 +86,16 @@ public class QuestTests
     }
 
     [Fact]
+    public void Q1_the_hud_quest_button_opens_the_main_tab_with_its_lines()
+    {
+        StartWithQuests();
+        TaskPanel panel = Panel();
+        GUIManager.MainGUIPanel.OnClickTask();
+        Assert.True(Tab(panel, "1").value);
+        Assert.Equal(new[] { "初入江湖" }, Lines(panel).Select(l => l.desc.text));
+    }
+
+    [Fact]
     public void Q2_tabs_list_the_quests_of_their_group_and_reset_the_scroll()
     {
         StartWithQuests();
@@ -359,11 +369,9 @@ public class QuestTests
         Assert.True(panel.EqpBtn.activeSelf);
         // A rank without a name of its own; then, hidden, nothing is redrawn.
         TestGame.Self(m => m.noblv = 2);
-        panel.refrshpanel();
         Assert.Equal("无武勋", panel.lvlname.text);
         panel.ShowPad(false);
         TestGame.Self(m => m.noblv = 1);
-        panel.refrshpanel();
         Assert.Equal("无武勋", panel.lvlname.text);
     }
 
@@ -380,21 +388,17 @@ public class QuestTests
         panel.OnClick_btn();
         Assert.DoesNotContain(server.Requests.OfType<c2s_ply_msg>(), m => m.tp == 10);
         TestGame.Self(m => { m.level = 45; m.nobpt = 300; });
-        panel.refrshpanel();
         Assert.Equal(new[] { "[00ff00]45/40", "[00ff00]300/300" }, new[] { panel.NeedLvl.text, panel.NeedNob.text });
         Assert.True(panel.btn_UpGrade.activeSelf);
         TestGame.Click(panel.btn_UpGrade);
         Assert.Single(server.Requests.OfType<c2s_ply_msg>(), m => m.tp == 10);
         Assert.Equal(new[] { "星星1", "星星1空" }, new[] { panel.StarList[0].spriteName, panel.StarList[1].spriteName });
         TestGame.Self(m => m.noblv = 7);
-        panel.refrshpanel();
         Assert.Equal(2, panel.StarList.Count(st => st.spriteName == "星星1"));
         TestGame.Self(m => m.noblv = 10);
-        panel.refrshpanel();
         Assert.All(panel.StarList, st => Assert.Equal("星星1", st.spriteName));
         // Try: the last rank.
         TestGame.Self(m => m.noblv = 40);
-        panel.refrshpanel();
         Assert.Equal(new[] { "已满级", "300" }, new[] { panel.NeedLvl.text, panel.NeedNob.text });
         Assert.True(panel.btn_UpGradeGr.activeSelf);
     }
@@ -424,6 +428,19 @@ public class QuestTests
         // Try: a toggle turning off alone changes nothing.
         WuxunTog(panel, "Btneqp").value = false;
         Assert.True(panel.TaitanEqp.activeSelf);
+    }
+
+    [Fact]
+    public void Q16_the_skill_page_holds_the_rank_and_follows_the_servers_values()
+    {
+        TestGame.Start();
+        pad_Wuxun panel = Wuxun(5, 95, 0);
+        panel.ShowPad(true);
+        UISprite[] icons = panel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons;
+        Assert.Equal(new[] { "tt_0", "tt_4" }, new[] { icons[0].spriteName, icons[4].spriteName });
+        TestGame.Self(m => m.noblv = 40);
+        Assert.Equal(new[] { "tt_35", "tt_39" }, new[] { icons[0].spriteName, icons[4].spriteName });
+        Assert.True(icons[4].gameObject.activeSelf);
     }
 
     [Fact]
@@ -500,7 +517,6 @@ public class QuestTests
         // Try: below level 90 there are no slots.
         Assert.Empty(panel.EqpLisLeft.GetComponentsInChildren<GuiBagItem>());
         TestGame.Self(m => m.level = 90);
-        panel.refrshpanel();
         GuiBagItem[] left = panel.EqpLisLeft.GetComponentsInChildren<GuiBagItem>();
         GuiBagItem[] right = panel.EqpListRight.GetComponentsInChildren<GuiBagItem>();
         Assert.Equal(new[] { "3016", "", "3018", "3018", "" }, left.Select(g => g.icon.spriteName));
