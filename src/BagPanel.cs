@@ -38,7 +38,7 @@ public class BagSlotsPad : TabPad
         return Array.Find(bagItems, s => s.bagItem != null && s.bagItem.info.id == id);
     }
 
-    public void AddBagItemForBagItemPack(BagItem item)
+    public virtual void AddBagItemForBagItemPack(BagItem item)
     {
         GuiBagItem slot = Slot(item.info.id) ?? Array.Find(bagItems, s => s.bagItem == null);
         if (slot != null)
@@ -101,6 +101,13 @@ public class BagPanel : BagSlotsPad
             SetBagItems();
             _setEquipments();
         }
+    }
+
+    /// <summary>A new item in the bag is scored like the others.</summary>
+    public override void AddBagItemForBagItemPack(BagItem item)
+    {
+        base.AddBagItemForBagItemPack(item);
+        CheckBagItemScore();
     }
 
     public void RefreshCapCount()

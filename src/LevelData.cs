@@ -34,6 +34,8 @@ public class LevelData
     {
         in_level = false;
         _battleSrv = false;
+        GUIManager.CopyEndPanel.expLevelExp += msg.exp;
+        GUIManager.MainGUIPanel.ShowFbExpInfo(GUIManager.CopyEndPanel.expLevelExp > 0);
     }
 
     /// <summary>The player is in a level on the battle server, where the bag cannot be used.</summary>
@@ -253,8 +255,10 @@ namespace NetSocket.Request
         public bool battle_srv;
     }
 
+    /// <summary>The player left the level; exp: the experience the level gave.</summary>
     public class s2c_leave_lvl_res
     {
+        public uint exp;
     }
 
     public class s2c_lvl_info_res

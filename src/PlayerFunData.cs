@@ -45,6 +45,12 @@ public class PlayerFunData
         NetworkManager.ClientHandle.Send(req);
     }
 
+    /// <summary>The server's answer on the adventure: its red point follows whether it has something to do.</summary>
+    public void OnRichman(s2c_richman_res msg)
+    {
+        GUIManager.pad_CopyMap.SetJHQYRedPoint(msg.todo);
+    }
+
     public void GetWeekInfo()
     {
         NetworkManager.ClientHandle.Send(new c2s_get_week_info());
@@ -87,6 +93,12 @@ namespace NetSocket.Request
     {
         public int tp;
         public int subtp;
+    }
+
+    /// <summary>The adventure's state; todo: it has something to do.</summary>
+    public class s2c_richman_res
+    {
+        public bool todo;
     }
 
     public class c2s_get_week_info : Iclient_requst

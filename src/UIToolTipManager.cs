@@ -54,6 +54,12 @@ public class UIToolTipManager : MonoBehaviour
 
     public void ShowPopTipMessage(string msg, PopTipMsgType type, int delay = 0, bool isRich = false)
     {
+        // The "got an item" tip comes as "text,item id,count".
+        string[] got = msg.Split(',');
+        if (type == PopTipMsgType.SYSMSG_TYPE_MSGBOX && got.Length == 3)
+        {
+            msg = got[0] + SystemManager.database.GetLanguagePark("itemname", got[1]) + " x" + got[2];
+        }
         popTipLabel.text = msg;
         popTipLabel.gameObject.SetActive(true);
     }
@@ -330,7 +336,7 @@ public class ToolItemTip : MonoBehaviour
     public void Show(BagItem bagItem)
     {
         item.SetValue(bagItem);
-        nameLabel.text = (string)bagItem.GetBaseItemTempValue("name");
+        nameLabel.text = SystemManager.database.GetLanguagePark("itemname", bagItem.info.tpid.ToString());
     }
 }
 

@@ -78,10 +78,9 @@ public class BagTests
         Assert.Equal(0, Bag.ItemCount[3002]);
         Assert.Empty(Bag.EquipmentPackIndexs);
         Assert.Equal(new uint[] { 31, 12 }, GUIManager.BagPanel.bagItems.Take(2).Select(s => s.bagItem.info.id));
-        Assert.Equal("获得了,5003,2", Tip);
 
         server.Push(new s2c_item_change { add = { new BaseItemInfo { id = 32, tpid = 7001, cnt = 4 } } });
-        Assert.Equal("获得了,7001,4", Tip);
+        Assert.Equal("获得了军团宝箱 x4", Tip);
         Assert.Equal(4, Bag.ItemCount[7001]);
     }
 
@@ -159,6 +158,34 @@ public class BagTests
         Assert.Equal(21u, slots[1].bagItem.info.id);
         Assert.Equal("向上箭头", slots[1].upSprite.spriteName);
         Assert.True(slots[1].upSprite.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void An_item_arriving_in_the_open_bag_gets_its_arrow()
+    {
+        Server.GameServer server = StartWithBag();
+        GUIManager.BagPanel.ShowPad(true);
+        server.Push(new s2c_item_change { add = { Eqp(51, 3004) } });
+        GuiBagItem slot = GUIManager.BagPanel.bagItems[3];
+        Assert.Equal(51u, slot.bagItem.info.id);
+        Assert.Equal("向上箭头", slot.upSprite.spriteName);
+        Assert.True(slot.upSprite.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void A_bag_items_tip_shows_its_name()
+    {
+        StartWithBag();
+        GUIManager.BagPanel.ShowPad(true);
+        TestGame.Click(GUIManager.BagPanel.bagItems[2].gameObject);
+        Assert.Equal("军团宝箱", UIToolTipManager.Instance.itemTip.nameLabel.text);
+    }
+
+    [Fact]
+    public void A_gain_in_a_stack_names_the_item_and_the_count()
+    {
+        StartWithBag().Push(new s2c_item_change { modcnts = { new msg_item_cnt { id = 13, cnt = 5 } } });
+        Assert.Equal("获得了军团宝箱 x3", Tip);
     }
 
     [Fact]

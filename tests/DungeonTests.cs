@@ -528,6 +528,33 @@ public class DungeonTests
         row.SetData(APP.createGroup("awdID_b", 7001, "awdID_g", 7002, "cahpter", 2, "pass", false, "cur", true, "maxfloor", 5, "floor", 1));
         Assert.False(row.sweepBtn.activeSelf);
     }
+
+    [Fact]
+    public void D26_leaving_a_dungeon_shows_the_experience_it_gave_on_the_hud()
+    {
+        Server.GameServer server = TestGame.Start();
+        Pad_MainGUI hud = GUIManager.MainGUIPanel;
+        server.Push(new s2c_enter_lvl_res { ltpid = 702 });
+        server.Push(new s2c_leave_lvl_res { exp = 500 });
+        Assert.True(hud.fbExpInfo.activeSelf);
+        Assert.Equal("[00ff00]副本经验：500[-]", hud.fbExpLable.text);
+        hud.OnClickCloseExpInfo();
+        // Try: a level that gave nothing shows no box.
+        server.Push(new s2c_leave_lvl_res());
+        Assert.False(hud.fbExpInfo.activeSelf);
+    }
+
+    [Fact]
+    public void D27_the_adventure_red_point_follows_the_servers_answer()
+    {
+        Server.GameServer server = TestGame.Start();
+        Pad_CopyMap pad = Tower(server);
+        Assert.Equal(1, server.Last<c2s_richman>().tp);
+        server.Push(new s2c_richman_res { todo = true });
+        Assert.True(pad.RedPoint[3].activeSelf);
+        server.Push(new s2c_richman_res());
+        Assert.False(pad.RedPoint[3].activeSelf);
+    }
 }
 
 static class DungeonTestExtensions
