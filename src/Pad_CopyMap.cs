@@ -2828,7 +2828,7 @@ public partial class Pad_CopyMap : PadBase
 				_reset_cnt = (int)data.reset_cnt;
 				string str = UIUtility.GetHtmlText("multiLvlInfo", "freecnt");
 				_NineContent.SetResetCnt(DebugTrace.Printf(str, data.reset_cnt.ToString()));
-				str = UIUtility.GetHtmlText("multiLvlInfo", "canbuycnt");
+				str = UIUtility.GetHtmlText("multiLvlInfo", PlayerManager.characterInfo.isVip ? "vipcanbuycnt" : "canbuycnt");
 				_NineContent.SetRestBuyCnt(DebugTrace.Printf(str, data.can_buy_reset_cnt.ToString()));
 			}
 			if (data.can_buy_reset_cnt > 0)

@@ -555,6 +555,15 @@ public class DungeonTests
         server.Push(new s2c_richman_res());
         Assert.False(pad.RedPoint[3].activeSelf);
     }
+
+    [Fact]
+    public void D28_the_tower_reset_update_gives_a_vip_the_vip_buy_count()
+    {
+        Server.GameServer server = TestGame.Start(m => m.vip = 1);
+        Pad_CopyMap pad = Tower(server);
+        server.Push(new s2c_ply_msg { tp = 30, subtp = 1, reset_cnt = 3, can_buy_reset_cnt = 2 });
+        Assert.Equal("VIP可购买：2次", pad._NineContent.restBuyCnt.text);
+    }
 }
 
 static class DungeonTestExtensions
