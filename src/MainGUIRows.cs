@@ -92,20 +92,23 @@ public class template_main_team : MonoBehaviour
         genSuiMark.SetActive(following);
     }
 
-    /// <summary>Refreshes the member's level and health from the player in the scene.</summary>
+    /// <summary>Shows the member's new level and health; the member's player in the scene keeps them.</summary>
     public void _setRemotePlayerData(s2c_member_att_change change)
     {
-        if (data == null)
+        if (data == null || data.cid != change.cid)
         {
             return;
         }
+        data.level = change.level;
+        levelLab.text = change.level.ToString();
+        hpBar.value = change.max_hp > 0 ? (float)change.hp / change.max_hp : 0f;
         uint iid = RemotePlayerManager.Instance.get_iid_by_cid(data.cid);
         RemotePlayerInfo info;
         if (RemotePlayerManager.Instance.RemotePlayerInfos.TryGetValue(iid, out info))
         {
-            data.level = info.level;
-            levelLab.text = info.level.ToString();
-            hpBar.value = info.max_hp > 0 ? (float)info.hp / info.max_hp : 0f;
+            info.level = change.level;
+            info.hp = change.hp;
+            info.max_hp = change.max_hp;
         }
     }
 

@@ -154,9 +154,15 @@ public class RemotePlayerManager
     readonly Queue<uint> _pending = new Queue<uint>();
     uint _followId;
 
-    /// <summary>A player comes into view: a controller at its tile.</summary>
+    /// <summary>A player comes into view: a controller at its tile, in place of the one it had.</summary>
     public void AddPlayer(RemotePlayerInfo info, float x, float z)
     {
+        RemotePlayerInfo old;
+        if (RemotePlayerInfos.TryGetValue(info.iid, out old))
+        {
+            old.controller.RemoveHeadLabel();
+            UnityEngine.Object.Destroy(old.controller.gameObject);
+        }
         info.controller = new GameObject("player " + info.cid).AddComponent<BaseController>();
         info.controller.ObType = ObjectType.RemoteCharacter;
         info.controller.IID = info.iid;

@@ -336,11 +336,26 @@ public class MainHudTests
         Assert.Equal(7u, Hud.hasTeamList[0].data.cid);
         TestGame.Click(Slot(9).gameObject);
         Assert.Equal(new[] { true, true, true, true, false, false, false }, Shown(Hud.ArrButton, 7));
+    }
 
-        server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { iid = 50, cid = 9, name = "bob", level = 33, hp = 50, max_hp = 100 } });
-        server.Push(new s2c_member_att_change());
-        Assert.Equal("33", Slot(9).levelLab.text);
-        Assert.Equal(0.5f, Slot(9).hpBar.value);
+    [Fact]
+    public void A_members_change_shows_on_its_row_and_a_player_entering_again_replaces_the_old_one()
+    {
+        GameServer server = TestGame.Start(m => m.cid = 7);
+        server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(8, "amy"), Mate(9, "bob") } });
+        server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { iid = 50, cid = 9, name = "bob", level = 47, hp = 30, max_hp = 120 } });
+        BaseController old = RemotePlayerManager.Instance.RemotePlayerInfos[50].controller;
+        server.Push(new s2c_member_att_change { cid = 9, level = 48, hp = 90, max_hp = 120 });
+        Assert.Equal(new object[] { "48", 0.75f }, new object[] { Slot(9).levelLab.text, Slot(9).hpBar.value });
+        RemotePlayerInfo bob = RemotePlayerManager.Instance.RemotePlayerInfos[50];
+        Assert.Equal(new[] { 48, 90 }, new[] { (int)bob.level, bob.hp });
+        // A member out of view gets its values too.
+        server.Push(new s2c_member_att_change { cid = 8, level = 30, hp = 10, max_hp = 40 });
+        Assert.Equal(new object[] { "30", 0.25f }, new object[] { Slot(8).levelLab.text, Slot(8).hpBar.value });
+        server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { iid = 50, cid = 9, name = "bob" } });
+        Engine.Tick(Engine.FrameTime);
+        Assert.True(old == null);
+        Assert.Single(Object.FindObjectsOfType<BaseController>(), c => c.IID == 50);
     }
 
     [Fact]

@@ -311,9 +311,13 @@ namespace NetSocket.Request
         public List<team_info> teaminfo = new List<team_info>();
     }
 
-    /// <summary>A change of a team member's attributes.</summary>
+    /// <summary>A change of a team member's attributes: its new level and health.</summary>
     public class s2c_member_att_change
     {
+        public uint cid;
+        public uint level;
+        public int hp;
+        public int max_hp;
     }
 
     public class s2c_chat_msg
