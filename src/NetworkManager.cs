@@ -127,7 +127,7 @@ public class NetworkManager
         n.On<s2c_rmv_drop_items>(msg => GameDataManager.itemData.OnRmvDropItems(msg));
         n.On<s2c_query_ply_info_res>(msg => RemotePlayerManager.Instance.OnQueryPlyInfoRes(msg));
         n.On<s2c_boss_hp>(msg => Nordarix.Health.OnBossHp(msg));
-        n.On<s2c_mon_enter>(msg => MonsterManager.Instance.Spawn(msg.iid, msg.mid, msg.x, msg.z, msg.collect));
+        n.On<s2c_mon_enter>(msg => MonsterManager.Instance.Spawn(msg.iid, msg.mid, msg.x, msg.z, msg.collect, msg.friend));
         n.On<s2c_mon_leave>(msg => MonsterManager.Instance.Remove(msg.iid, msg.killed));
         n.On<s2c_ply_enter>(msg => RemotePlayerManager.Instance.AddPlayer(msg.info, msg.x, msg.z));
         n.On<s2c_ply_leave>(msg => RemotePlayerManager.Instance.RemovePlayer(msg.iid));

@@ -47,6 +47,7 @@ public class TeamData
         GUIManager.Teampanel.SetNowServCopyltpid((int)msg.ltpid);
         GUIManager.MainGUIPanel.set_Team_reqs(teammates);
         GUIManager.MainGUIPanel.JoinTeam(true);
+        RemotePlayerManager.Instance.UpdateAlliance();
     }
 
     /// <summary>A member left or was kicked; when it is the player, the team is gone.</summary>
@@ -66,6 +67,7 @@ public class TeamData
         }
         GUIManager.Teampanel.remove_teammate(msg.cid);
         GUIManager.MainGUIPanel.set_Team_reqs(teammates);
+        RemotePlayerManager.Instance.UpdateAlliance();
         if (self)
         {
             GUIManager.MainGUIPanel.JoinTeam(false);
@@ -78,6 +80,7 @@ public class TeamData
         teammates.Add(msg.ply);
         GUIManager.Teampanel.add_teammate(msg.ply);
         GUIManager.MainGUIPanel.set_Team_reqs(teammates);
+        RemotePlayerManager.Instance.UpdateAlliance();
     }
 
     public void OnLeaderChange(s2c_team_leader_change msg)

@@ -20,7 +20,7 @@ public class MonsterManager
     readonly Dictionary<uint, KeyValuePair<GameObject, int>> _graves = new Dictionary<uint, KeyValuePair<GameObject, int>>();
 
     /// <summary>A monster the server shows: a controller on its tile.</summary>
-    public MonsterController Spawn(uint iid, uint mid, float x, float z, bool collect = false)
+    public MonsterController Spawn(uint iid, uint mid, float x, float z, bool collect = false, bool friend = false)
     {
         MonsterController mon = new GameObject("monster " + iid).AddComponent<MonsterController>();
         mon.ObType = ObjectType.Monster;
@@ -28,7 +28,7 @@ public class MonsterManager
         mon._info.iid = iid;
         mon._info.mid = mid;
         mon.IsCollect = collect;
-        mon.allianceType = AllianceType.EnemyMonster;
+        mon.allianceType = friend ? AllianceType.FriendMonster : AllianceType.EnemyMonster;
         mon.Name = SystemManager.database.GetLanguagePark("monsterName", mid.ToString());
         mon.Spawn(x, z);
         mon.AddHeadLabel(0, (int)mid);
@@ -167,9 +167,31 @@ public class RemotePlayerManager
         info.controller.ObType = ObjectType.RemoteCharacter;
         info.controller.IID = info.iid;
         info.controller.Name = info.name;
+        info.controller.allianceType = AllianceOf(info);
         info.controller.Spawn(x, z);
         info.controller.AddHeadLabel(info.camp);
         RemotePlayerInfos[info.iid] = info;
+    }
+
+    /// <summary>A player of the player's team is a teammate, one of the other camp an enemy (camp 0 is none).</summary>
+    AllianceType AllianceOf(RemotePlayerInfo info)
+    {
+        if (GameDataManager.teamData.teammates.Exists(t => t.cid == info.cid))
+        {
+            return AllianceType.TeammateCharacter;
+        }
+        uint camp = PlayerManager.characterInfo.camp;
+        return camp != 0 && info.camp != 0 && info.camp != camp ? AllianceType.EnemyCharacter : AllianceType.None;
+    }
+
+    /// <summary>The team changed: the players in view are friend or foe anew, their names coloured so.</summary>
+    public void UpdateAlliance()
+    {
+        foreach (RemotePlayerInfo info in RemotePlayerInfos.Values)
+        {
+            info.controller.allianceType = AllianceOf(info);
+            GUIManager.headsDisplay.UpdateHeadDisplay(info.controller);
+        }
     }
 
     public void RemovePlayer(uint iid)
@@ -258,6 +280,7 @@ namespace NetSocket.Request
         public float x;
         public float z;
         public bool collect;
+        public bool friend;
     }
 
     /// <summary>A monster leaves the player's view; killed when it died.</summary>

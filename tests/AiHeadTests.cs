@@ -26,9 +26,9 @@ public class AiHeadTests
     }
 
     /// <summary>The server shows a monster on a tile.</summary>
-    static MonsterController Mon(uint iid, uint mid, float x, float z)
+    static MonsterController Mon(uint iid, uint mid, float x, float z, bool friend = false)
     {
-        NetworkManager.ClientHandle.Server.Push(new s2c_mon_enter { iid = iid, mid = mid, x = x, z = z });
+        NetworkManager.ClientHandle.Server.Push(new s2c_mon_enter { iid = iid, mid = mid, x = x, z = z, friend = friend });
         return MonsterManager.Instance.MonsterControllers[iid];
     }
 
@@ -163,10 +163,12 @@ public class AiHeadTests
     {
         Enter(1, 2, 0);
         Mon(901, 2001, 6, 0);
-        MonsterController near = Mon(902, 2001, 3, 1);
+        Mon(902, 2001, 3, 1);
         Mon(903, 2001, 19, 7);
         Assert.Equal(902u, Ai.getTargetMonster(2001, new Point(2, 0), 10));
-        near.allianceType = AllianceType.FriendMonster;
+        // A friendly monster is no target.
+        NetworkManager.ClientHandle.Server.Push(new s2c_mon_leave { iid = 902 });
+        Mon(904, 2001, 3, 1, true);
         Assert.Equal(901u, Ai.getTargetMonster(0, new Point(2, 0), 10));
         Assert.Equal(0u, Ai.getTargetMonster(2002, new Point(2, 0), 10));
         // Try: the player is dead: the AI stops and finds nothing.
@@ -478,8 +480,7 @@ public class AiHeadTests
         NPCController npc = NpcManager.Instance.GetNpc(1001);
         Assert.Equal("[ff0000]李老汉[-]", Label(npc).mLabelName.text);
         BaseController mate = Ply(7002, "amy");
-        mate.allianceType = AllianceType.TeammateCharacter;
-        Heads.UpdateHeadDisplay(mate);
+        NetworkManager.ClientHandle.Server.Push(new s2c_team_info { tid = 1, plys = { new team_teammate { cid = 7102, name = "amy" } } });
         Assert.Equal("[00ff00]amy[-]", Label(mate).mLabelName.text);
         Heads.HeadInfoShowModeChange(mate, true, "A");
         Assert.Equal("[00ff00]A[-]", Label(mate).mLabelName.text);
@@ -488,6 +489,21 @@ public class AiHeadTests
         npc.mHeadInfoIndex = -1;
         Heads.UpdateName(npc, "x");
         Assert.Equal("[ff0000]李老汉[-]", Heads.mHeadInfos[index].mLabelName.text);
+    }
+
+    [Fact]
+    public void Teammates_enemy_players_and_friendly_monsters_come_from_the_server()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        TestGame.Self(m => m.camp = 2);
+        server.Push(new s2c_team_info { tid = 1, plys = { new team_teammate { cid = 7104, name = "amy" } } });
+        BaseController mate = Ply(7004, "amy", 1);
+        BaseController foe = Ply(7005, "bob", 1);
+        Assert.Equal(new[] { "[00ff00]amy[-]", "[00b4ff]bob[-]" }, new[] { Label(mate).mLabelName.text, Label(foe).mLabelName.text });
+        server.Push(new s2c_leave_team { cid = 7104 });
+        Assert.Equal(AllianceType.EnemyCharacter, mate.allianceType);
+        Assert.Equal(AllianceType.None, Ply(7006, "cid").allianceType);
+        Assert.Equal(new[] { "[ff0000]山贼[-]", "[E40E04FF]山贼[-]" }, new[] { Label(Mon(911, 2001, 4, 4, true)).mLabelName.text, Label(Mon(912, 2001, 5, 4)).mLabelName.text });
     }
 
     [Fact]
