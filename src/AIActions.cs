@@ -258,7 +258,7 @@ public class AIActAutoGame : BaseAI
             Mgr.PickDropItm(drop.dpid);
             return false;
         }
-        uint iid = Mgr.getTargetMonster(0);
+        uint iid = Mgr.getTargetMonster(0, null, 0, true);
         if (iid != 0)
         {
             _sub = new AIActKillTarget(APP.createGroup("iid", iid));

@@ -48,6 +48,7 @@ public class GameManager : MonoBehaviour
         {
             Camera.main = new GameObject("Main Camera").AddComponent<Camera>();
         }
+        new GameObject("UI Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
         HeadsDisplay heads = GUIManager.headsDisplay;
         heads.cloneBody = heads.cloneBodyName = heads.cloneBodyDelyvery = heads.cloneBodyGrave = Resources.Load<GameObject>("HeadTexInfo");
         heads.cloneEffName = new GameObject("eff");

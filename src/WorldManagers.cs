@@ -19,7 +19,7 @@ public class MonsterManager
     /// <summary>The graves of killed bosses by mid, with their label slots.</summary>
     readonly Dictionary<uint, KeyValuePair<GameObject, int>> _graves = new Dictionary<uint, KeyValuePair<GameObject, int>>();
 
-    /// <summary>A monster the server shows: a controller on its tile.</summary>
+    /// <summary>A monster the server shows: a controller on its tile; a gathering point offers the HUD's collect icon.</summary>
     public MonsterController Spawn(uint iid, uint mid, float x, float z, bool collect = false, bool friend = false)
     {
         MonsterController mon = new GameObject("monster " + iid).AddComponent<MonsterController>();
@@ -33,6 +33,10 @@ public class MonsterManager
         mon.Spawn(x, z);
         mon.AddHeadLabel(0, (int)mid);
         MonsterControllers[iid] = mon;
+        if (collect)
+        {
+            GUIManager.MainGUIPanel.OpenCollectAPP(new AIActCollectPickItem(APP.createGroup("iid", iid)), true, mon.CacheTrans.position);
+        }
         KeyValuePair<GameObject, int> grave;
         if (_graves.TryGetValue(mid, out grave))
         {
@@ -54,6 +58,10 @@ public class MonsterManager
         MonsterControllers.Remove(iid);
         mon.ObState = ObjectState.Death;
         mon.RemoveHeadLabel();
+        if (mon.IsCollect)
+        {
+            GUIManager.MainGUIPanel.OpenCollectAPP(null, false, Vector3.zero);
+        }
         if (killed && IsDropDownBoss(mon._info.mid) && !_graves.ContainsKey(mon._info.mid))
         {
             // A killed boss leaves its grave until it comes back.

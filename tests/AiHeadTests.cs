@@ -267,6 +267,8 @@ public class AiHeadTests
     {
         Server.GameServer server = Enter(1, 2, 0);
         Mon(905, 2001, 6, 0);
+        // A gathering point is no target.
+        server.Push(new s2c_mon_enter { iid = 906, mid = 2001, x = 3, z = 0, collect = true });
         GUIManager.MainGUIPanel.OnClickAutoGame();
         Assert.True(UIUtility.beginAutoGame);
         Assert.True(GUIManager.MainGUIPanel.isAutoFight());
@@ -558,7 +560,7 @@ public class AiHeadTests
         Engine.Tick(0.1f);
         HeadTexInfo label = Label(mon);
         Assert.True(label.gameObject.activeSelf);
-        Assert.Equal(new Vector3(6, 2, 0), label.transform.localPosition);
+        Assert.Equal(new[] { 6f, 2.2f, 0f }, new[] { label.transform.localPosition.x, (float)System.Math.Round(label.transform.localPosition.y, 3), label.transform.localPosition.z });
         HeadTexInfo item = Heads.m_itemInfo[Heads.m_list.Single()];
         Assert.Equal("弹劾令", item.mLabelName.text);
         Assert.Equal(12f, item.transform.localPosition.x);

@@ -224,18 +224,24 @@ public class MainHudTests
         Assert.False(Hud.isInCollect());
         Off(Hud.collectBar.gameObject);
 
-        Camera.main = new GameObject("Main Camera").AddComponent<Camera>();
-        new GameObject("UI Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
-        AImgr ai = PlayController.Instance.components.aiMgr;
-        Hud.OpenCollectAPP(new AIActCollectPickItem(new Variant()), true, new Vector3(30, 40, 0));
+    }
+
+    [Fact]
+    public void A_gathering_point_in_view_offers_the_collect_icon_which_gathers_it()
+    {
+        GameServer server = TestGame.Start();
+        server.Push(new s2c_map_change { map_id = 1, x = 2, y = 0 });
+        server.Push(new s2c_mon_enter { iid = 940, mid = 2001, x = 6, z = 0, collect = true });
         On(Hud.CollectIcon);
-        Assert.Equal(30f, Hud.CollectIcon.transform.position.x, 3);
-        Assert.False(ai.running);
+        Assert.Equal(6f, Hud.CollectIcon.transform.position.x, 3);
         TestGame.Click(Hud.CollectIcon.transform.GetChild(0).gameObject);
-        Assert.True(ai.running);
-        Hud.OpenCollectAPP(null, false, Vector3.zero);
+        for (int i = 0; i < 40; i++)
+        {
+            Engine.Tick(0.1f);
+        }
+        Assert.Equal(940u, server.Last<c2s_collect>().iid);
+        server.Push(new s2c_mon_leave { iid = 940 });
         Off(Hud.CollectIcon);
-        Camera.main = null;
     }
 
     [Fact]
