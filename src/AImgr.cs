@@ -766,7 +766,7 @@ public class AImgr : MonoBehaviour
                         // Squared distances are compared without a square root. For example,
                         // current (0,0) and destination (30,40) give 2500. A portal exiting at
                         // (10,10) gives 400+900=1300, which is smaller, so the portal is kept as a
-                        // candidate.
+                        // candidate. A portal to another map never shortens a walk on this one.
                         int f = System.Math.Abs(curPos.x - destPos.x);
                         int f1 = System.Math.Abs(curPos.y - destPos.y);
                         int range = f * f + f1 * f1;
@@ -783,7 +783,7 @@ public class AImgr : MonoBehaviour
                         int f2 = System.Math.Abs(crossToX - destPos.x);
                         int f3 = System.Math.Abs(crossToY - destPos.y);
                         int range1 = f2 * f2 + f3 * f3;
-                        if (range < range1)
+                        if (range < range1 || _mapCrossPoint["to_map"]._uint != MapManager.Instance.currentId)
                         {
                             _curCrossPoint = null;
                         }
@@ -1460,11 +1460,12 @@ public class AImgr : MonoBehaviour
             return;
         }
         // Cancelling the dialog falls back to walking to the target map, but only when the request
-        // carries a map id.
+        // carries a map id; the arrival data then runs on entering that map.
         UIToolTipManager.Instance.ShowDialogTip(_string1, _confirmTransMap, () =>
         {
             if (info.ContainsKey("map_id"))
             {
+                _fast_to_map_going_data = data;
                 AIActCrossMapMove AiCross = new AIActCrossMapMove(APP.createGroup("mpid", info["map_id"]._int, "x", info["x"], "y", info["y"]));
                 PlayController.Instance.components.aiMgr.doAct(AiCross);
             }

@@ -103,7 +103,10 @@ public static class UIUtility
         AImgr.goto_map(data["map"]._uint, x, y, ask, data);
     }
 
-    /// <summary>Walks the player to an NPC of this map for a mission; one of another map is reached as TrantoNPC does. False when the NPC is on no map.</summary>
+    /// <summary>
+    /// Walks the player to an NPC of this map for a mission; one of another map is reached as TrantoNPC does, and the
+    /// mission goes on on arrival. False when the NPC is not on this map.
+    /// </summary>
     public static bool GotoNpc(uint npcid, uint misid)
     {
         NPCController npc = NpcManager.Instance.GetNpc(npcid);
@@ -114,9 +117,9 @@ public static class UIUtility
         }
         else if (info != null)
         {
-            TrantoNPC(npcid, (uint)info.x, (uint)info.y, true, APP.createGroup("map", info.mapid, "npc", npcid, "misid", misid));
+            TrantoNPC(npcid, (uint)info.x, (uint)info.y, true, APP.createGroup("map", info.mapid, "npc", npcid, "misid", misid, "automis", 1));
         }
-        return info != null;
+        return npc != null;
     }
 
     /// <summary>The items worn in the equipment's slot.</summary>

@@ -238,13 +238,13 @@ public class AiHeadTests
     public void A_walk_to_another_map_goes_on_to_its_spot_after_the_map_change()
     {
         Server.GameServer server = Enter(2, 3, 4);
-        UrlTrigger.Linkfun("gotomap_1_16_6");
+        UrlTrigger.Linkfun("gotomap_1_3_5");
         TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
         Run(1f);
         Assert.Equal(34u, server.Last<c2s_ply_msg>().tp);
         server.Push(new s2c_map_change { map_id = 1, x = 18, y = 4 });
-        Run(2f);
-        Assert.Equal(new Vector3(16, 0, 6), PlayerPos);
+        Run(5f);
+        Assert.Equal(new Vector3(3, 0, 5), PlayerPos);
     }
 
     [Fact]
@@ -430,6 +430,51 @@ public class AiHeadTests
         Run(3f);
         Assert.True(GUIManager.NpcPanel.IsShow());
         Assert.Equal(new uint[] { 1002, 1001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+    }
+
+    [Fact]
+    public void The_quest_runner_for_mission_2001_walks_to_npc_1003_and_opens_its_dialog()
+    {
+        Enter(2, 1, 4);
+        UrlTrigger.Linkfun("AutoMis_2001");
+        Run(3f);
+        Assert.Equal(new uint[] { 1003, 2001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Assert.True(Vector3.Distance(PlayerPos, new Vector3(10, 0, 5)) <= LogicConstants.OPEN_NPC_DISTANCE);
+    }
+
+    [Fact]
+    public void A_vip_s_quest_runner_teleports_to_the_npc_on_another_map_and_goes_on_with_the_mission()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        TestGame.Self(m => m.vip = 1);
+        UrlTrigger.Linkfun("AutoMis_2001");
+        Engine.Tick(0.1f);
+        c2s_goto_map go = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 2, 10, 5 }, new[] { go.map_id, go.x, go.y });
+        server.Push(new s2c_map_change { map_id = 2, x = 10, y = 5 });
+        Run(0.5f);
+        Assert.True(GUIManager.NpcPanel.IsShow());
+        Assert.Equal(new uint[] { 1003, 2001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Mon(951, 2002, 8, 5);
+        server.Push(new s2c_accept_mis_res { misid = 2001 });
+        Run(1f);
+        Assert.Equal(951u, server.Last<c2s_cast_skill>().tar_iid);
+    }
+
+    [Fact]
+    public void A_walking_quest_runner_crosses_to_the_npc_on_another_map_and_opens_its_dialog()
+    {
+        Server.GameServer server = Enter(1, 17, 4);
+        UrlTrigger.Linkfun("AutoMis_2001");
+        Engine.Tick(0.1f);
+        TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
+        Run(1f);
+        Assert.Equal(34u, server.Last<c2s_ply_msg>().tp);
+        server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
+        Run(3f);
+        Assert.Equal(new uint[] { 1003, 2001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Assert.True(Vector3.Distance(PlayerPos, new Vector3(10, 0, 5)) <= LogicConstants.OPEN_NPC_DISTANCE);
+        Assert.Equal(2001u, Assert.IsType<AIActDoMission>(Ai.curAct).MisId);
     }
 
     [Fact]
