@@ -766,7 +766,8 @@ public class AImgr : MonoBehaviour
                         // Squared distances are compared without a square root. For example,
                         // current (0,0) and destination (30,40) give 2500. A portal exiting at
                         // (10,10) gives 400+900=1300, which is smaller, so the portal is kept as a
-                        // candidate. A portal to another map never shortens a walk on this one.
+                        // candidate.
+                        // A portal to another map never shortens a walk on this one.
                         int f = System.Math.Abs(curPos.x - destPos.x);
                         int f1 = System.Math.Abs(curPos.y - destPos.y);
                         int range = f * f + f1 * f1;
@@ -1460,7 +1461,8 @@ public class AImgr : MonoBehaviour
             return;
         }
         // Cancelling the dialog falls back to walking to the target map, but only when the request
-        // carries a map id; the arrival data then runs on entering that map.
+        // carries a map id.
+        // The arrival data then runs on entering that map.
         UIToolTipManager.Instance.ShowDialogTip(_string1, _confirmTransMap, () =>
         {
             if (info.ContainsKey("map_id"))
