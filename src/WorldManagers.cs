@@ -19,8 +19,8 @@ public class MonsterManager
     /// <summary>The graves of killed bosses by mid, with their label slots.</summary>
     readonly Dictionary<uint, KeyValuePair<GameObject, int>> _graves = new Dictionary<uint, KeyValuePair<GameObject, int>>();
 
-    /// <summary>A monster the server shows: a controller on its tile.</summary>
-    public MonsterController Spawn(uint iid, uint mid, float x, float z, bool collect = false)
+    /// <summary>A monster the server shows: a controller on its tile; a gathering point offers the HUD's collect icon.</summary>
+    public MonsterController Spawn(uint iid, uint mid, float x, float z, bool collect = false, bool friend = false)
     {
         MonsterController mon = new GameObject("monster " + iid).AddComponent<MonsterController>();
         mon.ObType = ObjectType.Monster;
@@ -28,11 +28,15 @@ public class MonsterManager
         mon._info.iid = iid;
         mon._info.mid = mid;
         mon.IsCollect = collect;
-        mon.allianceType = AllianceType.EnemyMonster;
+        mon.allianceType = friend ? AllianceType.FriendMonster : AllianceType.EnemyMonster;
         mon.Name = SystemManager.database.GetLanguagePark("monsterName", mid.ToString());
         mon.Spawn(x, z);
         mon.AddHeadLabel(0, (int)mid);
         MonsterControllers[iid] = mon;
+        if (collect)
+        {
+            GUIManager.MainGUIPanel.OpenCollectAPP(new AIActCollectPickItem(APP.createGroup("iid", iid)), true, mon.CacheTrans.position);
+        }
         KeyValuePair<GameObject, int> grave;
         if (_graves.TryGetValue(mid, out grave))
         {
@@ -54,6 +58,10 @@ public class MonsterManager
         MonsterControllers.Remove(iid);
         mon.ObState = ObjectState.Death;
         mon.RemoveHeadLabel();
+        if (mon.IsCollect)
+        {
+            GUIManager.MainGUIPanel.OpenCollectAPP(null, false, Vector3.zero);
+        }
         if (killed && IsDropDownBoss(mon._info.mid) && !_graves.ContainsKey(mon._info.mid))
         {
             // A killed boss leaves its grave until it comes back.
@@ -154,16 +162,44 @@ public class RemotePlayerManager
     readonly Queue<uint> _pending = new Queue<uint>();
     uint _followId;
 
-    /// <summary>A player comes into view: a controller at its tile.</summary>
+    /// <summary>A player comes into view: a controller at its tile, in place of the one it had.</summary>
     public void AddPlayer(RemotePlayerInfo info, float x, float z)
     {
+        RemotePlayerInfo old;
+        if (RemotePlayerInfos.TryGetValue(info.iid, out old))
+        {
+            old.controller.RemoveHeadLabel();
+            UnityEngine.Object.Destroy(old.controller.gameObject);
+        }
         info.controller = new GameObject("player " + info.cid).AddComponent<BaseController>();
         info.controller.ObType = ObjectType.RemoteCharacter;
         info.controller.IID = info.iid;
         info.controller.Name = info.name;
+        info.controller.allianceType = AllianceOf(info);
         info.controller.Spawn(x, z);
         info.controller.AddHeadLabel(info.camp);
         RemotePlayerInfos[info.iid] = info;
+    }
+
+    /// <summary>A player of the player's team is a teammate, one of the other camp an enemy (camp 0 is none).</summary>
+    AllianceType AllianceOf(RemotePlayerInfo info)
+    {
+        if (GameDataManager.teamData.teammates.Exists(t => t.cid == info.cid))
+        {
+            return AllianceType.TeammateCharacter;
+        }
+        uint camp = PlayerManager.characterInfo.camp;
+        return camp != 0 && info.camp != 0 && info.camp != camp ? AllianceType.EnemyCharacter : AllianceType.None;
+    }
+
+    /// <summary>The team changed: the players in view are friend or foe anew, their names coloured so.</summary>
+    public void UpdateAlliance()
+    {
+        foreach (RemotePlayerInfo info in RemotePlayerInfos.Values)
+        {
+            info.controller.allianceType = AllianceOf(info);
+            GUIManager.headsDisplay.UpdateHeadDisplay(info.controller);
+        }
     }
 
     public void RemovePlayer(uint iid)
@@ -252,6 +288,7 @@ namespace NetSocket.Request
         public float x;
         public float z;
         public bool collect;
+        public bool friend;
     }
 
     /// <summary>A monster leaves the player's view; killed when it died.</summary>

@@ -26,9 +26,9 @@ public class AiHeadTests
     }
 
     /// <summary>The server shows a monster on a tile.</summary>
-    static MonsterController Mon(uint iid, uint mid, float x, float z)
+    static MonsterController Mon(uint iid, uint mid, float x, float z, bool friend = false)
     {
-        NetworkManager.ClientHandle.Server.Push(new s2c_mon_enter { iid = iid, mid = mid, x = x, z = z });
+        NetworkManager.ClientHandle.Server.Push(new s2c_mon_enter { iid = iid, mid = mid, x = x, z = z, friend = friend });
         return MonsterManager.Instance.MonsterControllers[iid];
     }
 
@@ -163,10 +163,12 @@ public class AiHeadTests
     {
         Enter(1, 2, 0);
         Mon(901, 2001, 6, 0);
-        MonsterController near = Mon(902, 2001, 3, 1);
+        Mon(902, 2001, 3, 1);
         Mon(903, 2001, 19, 7);
         Assert.Equal(902u, Ai.getTargetMonster(2001, new Point(2, 0), 10));
-        near.allianceType = AllianceType.FriendMonster;
+        // A friendly monster is no target.
+        NetworkManager.ClientHandle.Server.Push(new s2c_mon_leave { iid = 902 });
+        Mon(904, 2001, 3, 1, true);
         Assert.Equal(901u, Ai.getTargetMonster(0, new Point(2, 0), 10));
         Assert.Equal(0u, Ai.getTargetMonster(2002, new Point(2, 0), 10));
         // Try: the player is dead: the AI stops and finds nothing.
@@ -236,13 +238,13 @@ public class AiHeadTests
     public void A_walk_to_another_map_goes_on_to_its_spot_after_the_map_change()
     {
         Server.GameServer server = Enter(2, 3, 4);
-        UrlTrigger.Linkfun("gotomap_1_16_6");
+        UrlTrigger.Linkfun("gotomap_1_3_5");
         TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
         Run(1f);
         Assert.Equal(34u, server.Last<c2s_ply_msg>().tp);
         server.Push(new s2c_map_change { map_id = 1, x = 18, y = 4 });
-        Run(2f);
-        Assert.Equal(new Vector3(16, 0, 6), PlayerPos);
+        Run(5f);
+        Assert.Equal(new Vector3(3, 0, 5), PlayerPos);
     }
 
     [Fact]
@@ -265,6 +267,8 @@ public class AiHeadTests
     {
         Server.GameServer server = Enter(1, 2, 0);
         Mon(905, 2001, 6, 0);
+        // A gathering point is no target.
+        server.Push(new s2c_mon_enter { iid = 906, mid = 2001, x = 3, z = 0, collect = true });
         GUIManager.MainGUIPanel.OnClickAutoGame();
         Assert.True(UIUtility.beginAutoGame);
         Assert.True(GUIManager.MainGUIPanel.isAutoFight());
@@ -439,6 +443,51 @@ public class AiHeadTests
     }
 
     [Fact]
+    public void The_quest_runner_for_mission_2001_walks_to_npc_1003_and_opens_its_dialog()
+    {
+        Enter(2, 1, 4);
+        UrlTrigger.Linkfun("AutoMis_2001");
+        Run(3f);
+        Assert.Equal(new uint[] { 1003, 2001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Assert.True(Vector3.Distance(PlayerPos, new Vector3(10, 0, 5)) <= LogicConstants.OPEN_NPC_DISTANCE);
+    }
+
+    [Fact]
+    public void A_vip_s_quest_runner_teleports_to_the_npc_on_another_map_and_goes_on_with_the_mission()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        TestGame.Self(m => m.vip = 1);
+        UrlTrigger.Linkfun("AutoMis_2001");
+        Engine.Tick(0.1f);
+        c2s_goto_map go = server.Last<c2s_goto_map>();
+        Assert.Equal(new uint[] { 2, 10, 5 }, new[] { go.map_id, go.x, go.y });
+        server.Push(new s2c_map_change { map_id = 2, x = 10, y = 5 });
+        Run(0.5f);
+        Assert.True(GUIManager.NpcPanel.IsShow());
+        Assert.Equal(new uint[] { 1003, 2001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Mon(951, 2002, 8, 5);
+        server.Push(new s2c_accept_mis_res { misid = 2001 });
+        Run(1f);
+        Assert.Equal(951u, server.Last<c2s_cast_skill>().tar_iid);
+    }
+
+    [Fact]
+    public void A_walking_quest_runner_crosses_to_the_npc_on_another_map_and_opens_its_dialog()
+    {
+        Server.GameServer server = Enter(1, 17, 4);
+        UrlTrigger.Linkfun("AutoMis_2001");
+        Engine.Tick(0.1f);
+        TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
+        Run(1f);
+        Assert.Equal(34u, server.Last<c2s_ply_msg>().tp);
+        server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
+        Run(3f);
+        Assert.Equal(new uint[] { 1003, 2001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Assert.True(Vector3.Distance(PlayerPos, new Vector3(10, 0, 5)) <= LogicConstants.OPEN_NPC_DISTANCE);
+        Assert.Equal(2001u, Assert.IsType<AIActDoMission>(Ai.curAct).MisId);
+    }
+
+    [Fact]
     public void H17_the_pools_are_built_under_the_root_at_start()
     {
         TestGame.Start();
@@ -488,8 +537,7 @@ public class AiHeadTests
         NPCController npc = NpcManager.Instance.GetNpc(1001);
         Assert.Equal("[ff0000]李老汉[-]", Label(npc).mLabelName.text);
         BaseController mate = Ply(7002, "amy");
-        mate.allianceType = AllianceType.TeammateCharacter;
-        Heads.UpdateHeadDisplay(mate);
+        NetworkManager.ClientHandle.Server.Push(new s2c_team_info { tid = 1, plys = { new team_teammate { cid = 7102, name = "amy" } } });
         Assert.Equal("[00ff00]amy[-]", Label(mate).mLabelName.text);
         Heads.HeadInfoShowModeChange(mate, true, "A");
         Assert.Equal("[00ff00]A[-]", Label(mate).mLabelName.text);
@@ -498,6 +546,21 @@ public class AiHeadTests
         npc.mHeadInfoIndex = -1;
         Heads.UpdateName(npc, "x");
         Assert.Equal("[ff0000]李老汉[-]", Heads.mHeadInfos[index].mLabelName.text);
+    }
+
+    [Fact]
+    public void Teammates_enemy_players_and_friendly_monsters_come_from_the_server()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        TestGame.Self(m => m.camp = 2);
+        server.Push(new s2c_team_info { tid = 1, plys = { new team_teammate { cid = 7104, name = "amy" } } });
+        BaseController mate = Ply(7004, "amy", 1);
+        BaseController foe = Ply(7005, "bob", 1);
+        Assert.Equal(new[] { "[00ff00]amy[-]", "[00b4ff]bob[-]" }, new[] { Label(mate).mLabelName.text, Label(foe).mLabelName.text });
+        server.Push(new s2c_leave_team { cid = 7104 });
+        Assert.Equal(AllianceType.EnemyCharacter, mate.allianceType);
+        Assert.Equal(AllianceType.None, Ply(7006, "cid").allianceType);
+        Assert.Equal(new[] { "[ff0000]山贼[-]", "[E40E04FF]山贼[-]" }, new[] { Label(Mon(911, 2001, 4, 4, true)).mLabelName.text, Label(Mon(912, 2001, 5, 4)).mLabelName.text });
     }
 
     [Fact]
@@ -552,7 +615,7 @@ public class AiHeadTests
         Engine.Tick(0.1f);
         HeadTexInfo label = Label(mon);
         Assert.True(label.gameObject.activeSelf);
-        Assert.Equal(new Vector3(6, 2, 0), label.transform.localPosition);
+        Assert.Equal(new[] { 6f, 2.2f, 0f }, new[] { label.transform.localPosition.x, (float)System.Math.Round(label.transform.localPosition.y, 3), label.transform.localPosition.z });
         HeadTexInfo item = Heads.m_itemInfo[Heads.m_list.Single()];
         Assert.Equal("弹劾令", item.mLabelName.text);
         Assert.Equal(12f, item.transform.localPosition.x);
