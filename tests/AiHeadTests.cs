@@ -182,10 +182,10 @@ public class AiHeadTests
     public void H6_loot_is_the_first_drop_within_five_and_picking_asks_the_server()
     {
         Server.GameServer server = Enter(1, 2, 0);
-        PlayerManager.bagPacks.bagOpenCount = 40;
+        server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 40 } });
         // Try: no drops: nothing.
         Assert.Null(Ai.GetNearItemDrop());
-        GameDataManager.itemData.OnDropItems(new s2c_drop_items { items = { new dropItem { dpid = 2, x = 12, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } }, new dropItem { dpid = 1, x = 4, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } } } });
+        server.Push(new s2c_drop_items { items = { new dropItem { dpid = 2, x = 12, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } }, new dropItem { dpid = 1, x = 4, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } } } });
         Assert.Equal(1u, Ai.GetNearItemDrop().dpid);
         Ai.PickDropItm(1);
         Assert.Equal(1u, server.Last<c2s_pick_drop_item>().dpid);
@@ -194,8 +194,8 @@ public class AiHeadTests
         Assert.Equal(2u, Ai.GetNearItemDrop(20).dpid);
         // A full bag keeps gold and items that stack only.
         Ai.RemovItemDrop(2);
-        PlayerManager.bagPacks.bagOpenCount = 0;
-        GameDataManager.itemData.OnDropItems(new s2c_drop_items { items = { new dropItem { dpid = 3, x = 14, y = 0, gold = new msg_itm { cnt = 9 } } } });
+        server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 0 } });
+        server.Push(new s2c_drop_items { items = { new dropItem { dpid = 3, x = 14, y = 0, gold = new msg_itm { cnt = 9 } } } });
         Assert.Equal(3u, Ai.GetNearItemDrop(20).dpid);
     }
 
@@ -361,9 +361,9 @@ public class AiHeadTests
     {
         Server.GameServer server = Enter(1, 2, 0);
         TestGame.Self(m => m.vip = 1);
-        UrlTrigger.Linkfun("gotomap_2_9_3");
+        UrlTrigger.Linkfun("gotomap_10_5_1");
         c2s_goto_map go = server.Last<c2s_goto_map>();
-        Assert.Equal(new uint[] { 1, 2, 9, 3, 0 }, new[] { go.tp, go.map_id, go.x, go.y, go.itmtpid });
+        Assert.Equal(new uint[] { 1, 10, 5, 1, 0 }, new[] { go.tp, go.map_id, go.x, go.y, go.itmtpid });
         AImgr.Transpos("kilmon", 6, 7, 1001);
         go = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 3, 1001, 6, 7 }, new[] { go.tp, go.misid, go.x, go.y });
@@ -379,20 +379,10 @@ public class AiHeadTests
         Assert.True(UIToolTipManager.Instance.shopSecondPad.gameObject.activeSelf);
         Assert.Equal(sent, server.Requests.OfType<c2s_goto_map>().Count());
         // Try: in a level: a tip, nothing sent.
-        GameDataManager.levelData.in_level = true;
+        server.Push(new s2c_enter_lvl_res { ltpid = 702 });
         AImgr.goto_map(2, 9, 3);
         Assert.Equal("副本中不能传送", UIToolTipManager.Instance.popTipLabel.text);
         Assert.Equal(sent, server.Requests.OfType<c2s_goto_map>().Count());
-    }
-
-    [Fact]
-    public void H14_a_vip_teleports_to_map_10()
-    {
-        Server.GameServer server = Enter(1, 2, 0);
-        TestGame.Self(m => m.vip = 1);
-        UrlTrigger.Linkfun("gotomap_10_5_1");
-        c2s_goto_map go = server.Last<c2s_goto_map>();
-        Assert.Equal(new uint[] { 1, 10, 5, 1 }, new[] { go.tp, go.map_id, go.x, go.y });
     }
 
     [Fact]

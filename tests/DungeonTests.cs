@@ -551,6 +551,7 @@ public class DungeonTests
         Assert.True(hud.fbExpInfo.activeSelf);
         Assert.Equal("[00ff00]副本经验：500[-]", hud.fbExpLable.text);
         hud.OnClickCloseExpInfo();
+        Assert.False(hud.fbExpInfo.activeSelf);
         // Try: a level that gave nothing shows no box.
         server.Push(new s2c_leave_lvl_res());
         Assert.False(hud.fbExpInfo.activeSelf);

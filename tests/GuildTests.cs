@@ -123,7 +123,7 @@ public class GuildTests
         TestGame.Click(dialog.okBtn);
         Assert.Single(server.Requests.OfType<c2s_dismis_clan>());
 
-        GameDataManager.levelData.in_level = true;
+        server.Push(new s2c_enter_lvl_res { ltpid = 702 });
         page._onDismissClan();
         Assert.Equal("副本中不能解散军团", Tip());
         Assert.False(dialog.gameObject.activeSelf);
@@ -140,7 +140,7 @@ public class GuildTests
         TestGame.Click(dialog.okBtn);
         Assert.Single(server.Requests.OfType<c2s_leave_clan>());
 
-        GameDataManager.levelData.in_level = true;
+        server.Push(new s2c_enter_lvl_res { ltpid = 702 });
         page.quitClan();
         Assert.Equal("副本中不能退出军团", Tip());
         Assert.False(dialog.gameObject.activeSelf);

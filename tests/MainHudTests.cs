@@ -138,7 +138,7 @@ public class MainHudTests
     [Fact]
     public void M5_auto_fight_toggles_the_AI_and_team_bonus()
     {
-        TestGame.Start();
+        GameServer server = TestGame.Start();
         AImgr ai = PlayController.Instance.components.aiMgr;
         Hud.OnClickAutoGame();
         Assert.True(ai.running);
@@ -151,7 +151,7 @@ public class MainHudTests
         Hud.ChanegeAutoffSpriteWhenTidChanege(true);
         Assert.Equal("组队经验加成中", Hud.autoffSprite.spriteName);
 
-        GameDataManager.teamData.team_id = 5;
+        server.Push(new s2c_team_info { tid = 5 });
         Hud.OnClickAutoGame();
         Assert.False(ai.running);
         Assert.Equal(1f, Hud.autoGame.alpha);
@@ -750,13 +750,6 @@ public class MainHudTests
         Hud.IconShake(2);
         Assert.True(Hud.BagBg.enabled);
 
-        GUIManager.CopyEndPanel.expLevelExp = 300;
-        Hud.ShowFbExpInfo(true);
-        Assert.Equal("[00ff00]副本经验：300[-]", Hud.fbExpLable.text);
-        On(Hud.fbExpInfo);
-        Hud.OnClickCloseExpInfo();
-        Off(Hud.fbExpInfo);
-        Assert.Equal(0u, GUIManager.CopyEndPanel.expLevelExp);
         bool was3D = Hud.lable3D.activeSelf;
         Hud.OnClickView3D();
         Assert.Equal(!was3D, Pad_MainGUI.choose3D);
