@@ -87,7 +87,7 @@ public class HallTests
         Assert.Equal(new uint[] { 7, 44 }, new[] { sent.arenaid, sent.llid });
         Assert.False(GUIManager.crossServiceHall.gameObject.activeSelf);
 
-        match.setEnemyInfo(new s2c_check_in_lvl_res { m_ply = new m_ply { name = "new", fcnt = 0 } });
+        server.Push(new s2c_check_in_lvl_res { m_ply = new m_ply { name = "new", fcnt = 0 } });
         Assert.Equal("new\n\n0\n0%", match.OtherInfoLab.text);
     }
 
