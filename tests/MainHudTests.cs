@@ -223,7 +223,6 @@ public class MainHudTests
         Assert.True(done);
         Assert.False(Hud.isInCollect());
         Off(Hud.collectBar.gameObject);
-
     }
 
     [Fact]
