@@ -377,8 +377,7 @@ public class ToolShopSecondPad : MonoBehaviour
     {
         _data = data;
         item.SetValue((int)data.tpid);
-        Cross.Variant conf = LoadConfigManager.svrItemConfig.get_item_conf(data.tpid);
-        nameLabel.text = conf == null ? string.Empty : (string)conf["conf"]["name"];
+        nameLabel.text = SystemManager.database.GetLanguagePark("itemname", data.tpid.ToString());
         countLabel.text = data.cnt.ToString();
     }
 

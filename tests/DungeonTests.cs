@@ -418,6 +418,7 @@ public class DungeonTests
         ToolShopSecondPad shop = UIToolTipManager.Instance.shopSecondPad;
         Assert.True(shop.gameObject.activeSelf);
         Assert.Equal(7201, shop.item.tpid);
+        Assert.Equal("副本令", shop.nameLabel.text);
         TestGame.Click(shop.buyBtn);
         Assert.Equal(7201u, server.Last<c2s_buy_item>().tpid);
         server.Push(new s2c_lvl_cnt_res { lvls = { new msg_lvl_cnt { ltpid = 702, diff = 2, free_cnt = 5 } } });

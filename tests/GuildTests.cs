@@ -196,7 +196,8 @@ public class GuildTests
         ToolShopSecondPad shop = UIToolTipManager.Instance.shopSecondPad;
         Assert.False(shop.gameObject.activeSelf);
 
-        GameDataManager.clanData.GetClanPlys()[0].lastlogoff -= 10;
+        // Ten seconds on, the leader has been away more than three days.
+        Engine.Tick(10f);
         page._fireClanLeader();
         Assert.True(shop.gameObject.activeSelf);
         Assert.Empty(server.Requests.OfType<c2s_fire_clan_leader>());
