@@ -109,16 +109,16 @@ public class ActivityTests
     public void A4_the_selected_activity_shows_its_reward_items_and_clears_the_rest()
     {
         TestGame.Start();
-        ActivityHall hall = OpenHall(1);
+        // Try: no current activity yet changes nothing.
+        ActivityHall hall = Hall();
+        hall.gbisBagItem[0].SetValue(7001);
+        hall.ShowItems();
+        Assert.Equal("7001", hall.gbisBagItem[0].icon.spriteName);
+        hall = OpenHall(1);
         Assert.Equal(new[] { "7001", "5001", "" }, hall.gbisBagItem.Take(3).Select(g => g.icon.spriteName));
         TestGame.Click(Button(hall, 2).gameObject);
         Assert.Equal(502, (int)hall.currAct["id"]);
         Assert.Equal("", hall.gbisBagItem[0].icon.spriteName);
-        // Try: no current activity changes nothing.
-        hall.gbisBagItem[0].SetValue(7001);
-        hall.currAct = null;
-        hall.ShowItems();
-        Assert.Equal("7001", hall.gbisBagItem[0].icon.spriteName);
     }
 
     [Fact]

@@ -129,12 +129,11 @@ public class AiHeadTests
     {
         Server.GameServer server = Enter(1, 2, 0);
         server.Push(new s2c_mis_state_res { lines = { new msg_mis_line { line = 1, proc = 1001 } } });
-        // Try: not standing by: the wait restarts and nothing starts.
-        PlayController.Instance.ObState = ObjectState.Run;
+        // Try: not standing by (walking 2 tiles, 0.4 s): the wait restarts and nothing starts.
         Ai.isAutoMission = true;
+        Assert.True(Ai.MoveToPt(4, 0));
         Run(0.5f);
         Assert.False(Ai.running);
-        PlayController.Instance.ObState = ObjectState.Standby;
         Run(4.5f);
         Assert.False(Ai.running);
         Run(0.7f);
@@ -151,7 +150,6 @@ public class AiHeadTests
             Enter(camp, camp == 1 ? 2u : 8u, camp == 1 ? 5u : 2u);
             TestGame.Self(m => m.camp = camp);
             Ai.isAutoMission = true;
-            PlayController.Instance.ObState = ObjectState.Standby;
             Run(5.2f);
             Assert.True(GUIManager.NpcPanel.IsShow());
             Assert.Equal(new[] { camp == 1 ? "李老汉" : "王掌柜", "初入江湖" }, new[] { GUIManager.NpcPanel.npcName.text, GUIManager.NpcPanel.misName.text });
@@ -203,10 +201,13 @@ public class AiHeadTests
     public void H7_move_to_a_point_walks_a_path_round_the_walls()
     {
         Server.GameServer server = Enter(1, 3, 0);
-        // Try: attacking: no move.
-        PlayController.Instance.AnimState.attackEnd = Time.time + 0.5f;
+        // Try: attacking (a 0.5 s cast at a monster in reach): no move.
+        Mon(901, 2001, 4, 0);
+        Ai.doAct(new AIActKillTarget(APP.createGroup("iid", 901)));
+        Engine.Tick(0.1f);
+        Ai.stop();
         Assert.False(Ai.MoveToPt(3, 3));
-        Engine.Tick(0.6f);
+        Engine.Tick(0.5f);
         Assert.True(Ai.MoveToPt(3, 3));
         Assert.Equal(new uint[] { 300, 300 }, new[] { server.Last<c2s_move>().x, server.Last<c2s_move>().y });
         Run(3f);
@@ -531,11 +532,12 @@ public class AiHeadTests
         Assert.Equal("[00ff00]amy[-]", Label(mate).mLabelName.text);
         Heads.HeadInfoShowModeChange(mate, true, "A");
         Assert.Equal("[00ff00]A[-]", Label(mate).mLabelName.text);
-        // Try: no slot: nothing changes.
-        int index = npc.mHeadInfoIndex;
-        npc.mHeadInfoIndex = -1;
-        Heads.UpdateName(npc, "x");
-        Assert.Equal("[ff0000]李老汉[-]", Heads.mHeadInfos[index].mLabelName.text);
+        // Try: no slot (the monster left): nothing changes.
+        MonsterController gone = Mon(913, 2001, 6, 4);
+        int index = gone.mHeadInfoIndex;
+        NetworkManager.ClientHandle.Server.Push(new s2c_mon_leave { iid = 913 });
+        Heads.UpdateName(gone, "x");
+        Assert.Equal(string.Empty, Heads.mHeadInfos[index].mLabelName.text);
     }
 
     [Fact]

@@ -56,8 +56,8 @@ public class DungeonTests
         server.Push(new s2c_lvl_cnt_res { lvls = { new msg_lvl_cnt { ltpid = 702, diff = 1, free_cnt = free, buy_cnt = buy }, new msg_lvl_cnt { ltpid = 702, diff = 2, free_cnt = free, buy_cnt = buy } } });
         server.Push(new s2c_lvl_info_res { ltpid = 702, info = new msg_lvls_info { fin_diff = 1, diff_besttm = { new msg_diff_besttm { diff_lvl = 1, besttm = 50 } } } });
         Pad_CopyMap pad = Pad(60);
-        pad.Group = 2;
         pad.ShowPad(true);
+        pad.Person.Set(true);
         pad.TextureClick(pad.CardsGo.transform.GetChild(3).gameObject.With("04"));
         Engine.Tick(0.2f);
         return pad;
@@ -308,8 +308,8 @@ public class DungeonTests
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1 });
         Pad_CopyMap pad = Pad(38);
-        pad.Group = 2;
         pad.ShowPad(true);
+        pad.Person.Set(true);
         Assert.Equal("宝石副本", pad.Cards[1].NameLabel.text);
         Assert.Equal("[C7BA9C]宝石[-]  [ff0000]剩余次数：0", pad.Cards[1].DesLabel.text);
         Assert.Equal("copymap_zb", pad.Cards[1].Bgtex.mainTexture.name);
@@ -497,8 +497,8 @@ public class DungeonTests
     {
         TestGame.Start();
         Pad_CopyMap pad = Pad(60);
-        pad.Group = 2;
         pad.ShowPad(true);
+        pad.Person.Set(true);
         pad.TextureClick(pad.CardsGo.transform.GetChild(0).gameObject.With("01"));
         Engine.Tick(0.2f);
         Assert.Equal(new[] { "关卡:一", "20-100级" }, new[] { pad.CurrentCardList[0].UpText.text, pad.CurrentCardList[0].LevelText.text });

@@ -295,7 +295,7 @@ public class MainHudTests
         Hud.OnClickTask();
         Open(GUIManager.TaskPanel);
 
-        Pad_MainGUI.titleShow1 = 0;
+        TestGame.Click(Hud.FirstIcons[0]);
         GUIManager.Teampanel.ShowPad(true, 2);
         Hud.OnClickTeam();
         Assert.Equal(0, Pad_MainGUI.titleShow1);
@@ -675,9 +675,11 @@ public class MainHudTests
         }
         Assert.Equal(3, GUIManager.NewServerActive.curType);
         Assert.Equal(1, Pad_MainGUI.titleShow1);
-        Pad_MainGUI.titleShow1 = 5;
         TestGame.Click(Hud.FirstIcons[12]);
-        Assert.Equal(5, Pad_MainGUI.titleShow1);
+        Assert.Equal(1, Pad_MainGUI.titleShow1);
+        TestGame.Click(Hud.FirstIcons[0]);
+        TestGame.Click(Hud.FirstIcons[12]);
+        Assert.Equal(0, Pad_MainGUI.titleShow1);
     }
 
     [Fact]

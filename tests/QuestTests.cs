@@ -200,6 +200,9 @@ public class QuestTests
     public void Q8_refresh_star_asks_the_server_for_the_open_daily()
     {
         Server.GameServer server = StartWithQuests();
+        // Try: no daily open yet, nothing is asked.
+        GUIManager.TaskPanel.OnClickRfreshStar();
+        Assert.Empty(server.Requests.OfType<c2s_refresh_rmis_qual>());
         TaskPanel panel = RoleDaily(server, Rmis(1));
         TestGame.Click(panel.btn_reFresh.gameObject);
         Assert.Equal(new uint[] { 1, 1 }, new[] { server.Last<c2s_refresh_rmis_qual>().rmis, server.Last<c2s_refresh_rmis_qual>().cost_tp });
@@ -208,11 +211,6 @@ public class QuestTests
         TestGame.Self(m => m.gold = 100);
         TestGame.Click(panel.btn_reFresh.gameObject);
         Assert.Equal(new uint[] { 2, 2 }, new[] { server.Last<c2s_refresh_rmis_qual>().rmis, server.Last<c2s_refresh_rmis_qual>().cost_tp });
-        // Try: no daily open, nothing is asked.
-        panel.currType = 0;
-        int sent = server.Requests.OfType<c2s_refresh_rmis_qual>().Count();
-        TestGame.Click(panel.btn_reFresh.gameObject);
-        Assert.Equal(sent, server.Requests.OfType<c2s_refresh_rmis_qual>().Count());
     }
 
     [Fact]
