@@ -117,11 +117,11 @@ public class AiHeadTests
         c2s_cast_skill cast = server.Requests.OfType<c2s_cast_skill>().First();
         Assert.Equal(new uint[] { 101, 901 }, new[] { cast.skid, cast.tar_iid });
         Assert.True(cast.auto);
-        // Try: no skill is ready (id 0): nothing is cast.
-        PlayController.Instance.components.skillmgr.skills.Clear();
-        int casts = server.Requests.OfType<c2s_cast_skill>().Count();
-        Run(1f);
-        Assert.Equal(casts, server.Requests.OfType<c2s_cast_skill>().Count());
+        // Try: no skill is ready (id 0; both cool down for 1 s once cast): nothing is cast.
+        Run(0.2f);
+        Assert.Equal(2, server.Requests.OfType<c2s_cast_skill>().Count());
+        Run(0.6f);
+        Assert.Equal(2, server.Requests.OfType<c2s_cast_skill>().Count());
     }
 
     [Fact]

@@ -521,10 +521,10 @@ public class MainHudTests
         Assert.Equal(before, Shown(Hud.MessageRedPoint, 20));
 
         Hud.RedBack(false, 9);
-        GameDataManager.newActivityData.cntKfCanGets[0] = 0;
-        GameDataManager.newActivityData.cntKfCanGets[1] = 2;
-        Hud.ShowUIRemind();
-        On(GUIManager.NewServerActive.sevenDayRed[1], Hud.MessageRedPoint[3]);
+        // Not merged: the opening activity (31, data/svr_general.xml) is asked; its reply has 2 targets to claim.
+        NetworkManager.ClientHandle.Server.Push(new s2c_get_ract_res { combracttm = -1 });
+        NetworkManager.ClientHandle.Server.Push(new s2c_get_ract_res { ractid = 31, target_acts = { new awdacts { tar = { new tar { leftcnt = 1 }, new tar { leftcnt = 1 } } } } });
+        On(GUIManager.NewServerActive.sevenDayRed[0], Hud.MessageRedPoint[3]);
 
         GUIManager.FriendPanel.SetMailRed(true);
         Hud.setBuddyRedPoint();
