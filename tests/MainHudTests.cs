@@ -295,7 +295,8 @@ public class MainHudTests
         Hud.OnClickTask();
         Open(GUIManager.TaskPanel);
 
-        TestGame.Click(Hud.FirstIcons[0]);
+        TestGame.Click(Hud.IconAllBtn[0]);
+        Open(GUIManager.BagPanel);
         GUIManager.Teampanel.ShowPad(true, 2);
         Hud.OnClickTeam();
         Assert.Equal(0, Pad_MainGUI.titleShow1);
