@@ -288,7 +288,7 @@ public class MainHudTests
     [Fact]
     public void M11_quest_and_team_buttons()
     {
-        TestGame.Start();
+        TestGame.Start().Push(new s2c_mis_list());
         Hud.OnClickTaskIcon();
         Open(GUIManager.TaskPanel);
         GUIManager.TaskPanel.ShowPad(false);

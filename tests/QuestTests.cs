@@ -7,28 +7,9 @@ using Xunit;
 
 public class QuestTests
 {
-    /// <summary>The task panel with the parts its prefab holds: the group and line templates, the tab toggles, the stars, the buttons.</summary>
     static TaskPanel Panel()
     {
-        TaskPanel panel = GUIManager.TaskPanel;
-        GameObject group = Resources.Load<GameObject>("template_mis");
-        group.GetComponent<template_mis>().template_line = Resources.Load<GameObject>("template_mis_line");
-        panel.Template_mis = group;
-        foreach (string n in new[] { "1", "2", "3", "x" })
-        {
-            UIToggle t = new GameObject("btn_toggle_" + n).AddComponent<UIToggle>();
-            t.group = 9;
-            t.transform.parent = panel.toggleCont.transform;
-            EventDelegate.Add(t.onChange, panel.ToggleTab);
-        }
-        for (int i = 1; i <= 5; i++)
-        {
-            new GameObject("star" + i).AddComponent<UISprite>().transform.parent = panel.starCont.transform;
-        }
-        new GameObject("lab").AddComponent<UILabel>().transform.parent = panel.btn_reFresh.transform;
-        EventDelegate.Add(panel.btn_reFresh.onClick, panel.OnClickRfreshStar);
-        EventDelegate.Add(panel.btn_go.GetComponent<UIButton>().onClick, panel.OnClickGoTo);
-        return panel;
+        return GUIManager.TaskPanel;
     }
 
     static msg_mis Mis(uint id, uint rmistype = 0, uint done = 0)
@@ -65,7 +46,7 @@ public class QuestTests
         TaskPanel panel = Panel();
         panel.ShowPad(true, 3);
         server.Push(info);
-        Lines(panel).First(l => l.misData["misid"]._uint == 3001).GetComponent<UIToggle>().value = true;
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 3001).gameObject);
         return panel;
     }
 
@@ -78,7 +59,6 @@ public class QuestTests
         Assert.True(panel.gameObject.activeSelf);
         Assert.True(Tab(panel, "2").value);
         Assert.False(Tab(panel, "1").value);
-        Assert.False(Tab(panel, "x").value);
         Assert.Equal("支线", panel.misParent.GetComponentInChildren<template_mis>().name.text);
         panel.ShowPad(true, 4);
         Assert.True(Tab(panel, "3").value);
@@ -240,7 +220,7 @@ public class QuestTests
         StartWithQuests();
         TaskPanel panel = Panel();
         panel.ShowPad(true, 2);
-        Lines(panel).First(l => l.misData["misid"]._uint == 2001).GetComponent<UIToggle>().value = true;
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 2001).gameObject);
         Assert.Equal(2001u, panel.misId);
         // Try: a goal text without an openui link runs the quest by its id.
         TestGame.Click(panel.btn_go);
@@ -254,12 +234,12 @@ public class QuestTests
         Server.GameServer server = StartWithQuests();
         TaskPanel panel = Panel();
         panel.ShowPad(true, 2);
-        Lines(panel).First(l => l.misData["misid"]._uint == 2001).GetComponent<UIToggle>().value = true;
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 2001).gameObject);
         Assert.Equal("[url=AutoMis_2001][c1472b]击杀野狼 (0/10)[-][/url]", panel.misDesc.text);
         Assert.Equal(new[] { "exp" }, panel.awardItems.Where(a => a.gameObject.activeSelf).Select(a => a.icon.spriteName));
         // Done with an NPC to see: the link to it; item 9999 is not shown in the panel.
         server.Push(new s2c_mis_state_res { miss = { new msg_mis_state { misid = 2002, state = 1 } } });
-        Lines(panel).First(l => l.misData["misid"]._uint == 2002).GetComponent<UIToggle>().value = true;
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 2002).gameObject);
         Assert.Equal("交付： [u][5bff2f][url=AutoMis_2002]李老汉[/url][-][/u] [url=fly_1001_2002][u]传送[/u][/url]", panel.misDesc.text);
         Assert.Equal(new[] { "exp", "5001" }, panel.awardItems.Where(a => a.gameObject.activeSelf).Select(a => a.icon.spriteName));
         Assert.Equal("2", panel.awardItems[1].num.text);
@@ -276,7 +256,7 @@ public class QuestTests
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
         TaskPanel panel = Panel();
         panel.ShowPad(true, 1);
-        Lines(panel).First(l => l.misData["misid"]._uint == 1002).GetComponent<UIToggle>().value = true;
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 1002).gameObject);
         Assert.Equal("[url=AutoMis_1002][c1472b]拜访李老汉 (0/1)[-][/url]", panel.misDesc.text);
     }
 
@@ -300,40 +280,18 @@ public class QuestTests
         TaskPanel panel = Panel();
         panel.ShowPad(true, 2);
         panel.SetAwardData(2001);
-        panel.OnClickClose();
+        TestGame.Click(panel, "btn_close");
         Assert.True(Tab(panel, "1").value);
         Assert.False(panel.gameObject.activeSelf);
         panel.ClearAward();
         Assert.DoesNotContain(panel.awardItems, a => a.gameObject.activeSelf);
     }
 
-    /// <summary>The rank panel with the parts its prefab holds (bag slots, preview tiers, skill icons, page toggles), for a player of class 3, camp 1 unless given.</summary>
+    /// <summary>The rank panel, for a player of class 3, camp 1 unless given.</summary>
     static pad_Wuxun Wuxun(uint noblv, uint level, uint nobpt, int carr = 3, uint camp = 1)
     {
         TestGame.Self(m => { m.carr = carr; m.camp = camp; m.name = "阿武"; m.noblv = noblv; m.level = level; m.nobpt = nobpt; });
-        pad_Wuxun panel = GUIManager.WuxunPanel;
-        for (int i = 0; i < 8; i++)
-        {
-            TestGame.Load<PreviewItem>().transform.parent = panel.PreviewList;
-        }
-        for (int i = 0; i < 6; i++)
-        {
-            TestGame.Load<GuiBagItem>().transform.parent = panel.BagItemList;
-        }
-        panel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons = Enumerable.Range(0, 5).Select(i => new GameObject("sk" + i).AddComponent<UISprite>()).ToArray();
-        panel.AttTog.name = "UpGradeBtn";
-        panel.AttTog.group = 153;
-        EventDelegate.Add(panel.AttTog.onChange, panel.ChangeBottomLeftTog);
-        foreach (string n in new[] { "SkillBtn", "PreviewBtn", "BtnWuxun", "Btneqp" })
-        {
-            UIToggle t = new GameObject(n).AddComponent<UIToggle>();
-            t.transform.parent = panel.transform;
-            t.group = n.StartsWith("Btn") ? 152 : 153;
-            EventDelegate.Add(t.onChange, t.group == 152 ? (EventDelegate.Callback)panel.LeftToggleValueChanege : panel.ChangeBottomLeftTog);
-        }
-        new GameObject("Pad_wuxun").AddComponent<UIPanel>().transform.parent = panel.transform;
-        EventDelegate.Add(panel.btn_UpGrade.GetComponent<UIButton>().onClick, panel.OnClick_btn);
-        return panel;
+        return GUIManager.WuxunPanel;
     }
 
     static UIToggle WuxunTog(pad_Wuxun panel, string name)
@@ -364,9 +322,7 @@ public class QuestTests
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 95, 0);
-        GameObject icon = new GameObject("icon6");
-        icon.AddComponent<UIEventListener>().parameter = 6;
-        GUIManager.MainGUIPanel.IconAllClick(icon);
+        TestGame.Click(GUIManager.MainGUIPanel.IconAllBtn[5]);
         Assert.True(panel.gameObject.activeSelf);
         Assert.Equal(new[] { "生命", "100", "[00ff00]（下级↑：100)" }, Row(panel, 0));
         Assert.Equal(new[] { "攻击", "10~10", "[00ff00]（下级↑：10~10)" }, Row(panel, 1));
@@ -389,9 +345,7 @@ public class QuestTests
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(7, 95, 0, 1, 2);
-        GameObject icon = new GameObject("icon6");
-        icon.AddComponent<UIEventListener>().parameter = 6;
-        GUIManager.MainGUIPanel.IconAllClick(icon);
+        TestGame.Click(GUIManager.MainGUIPanel.IconAllBtn[5]);
         Assert.Equal("[00ff00]先锋", panel.lvlname.text);
         Assert.Equal("model_106", panel.modelParent.transform.GetChild(0).name);
         Assert.Equal("tt_5", panel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons[0].spriteName);
@@ -431,20 +385,20 @@ public class QuestTests
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 95, 0);
         panel.ShowPad(true);
-        WuxunTog(panel, "SkillBtn").value = true;
+        TestGame.Click(WuxunTog(panel, "SkillBtn").gameObject);
         Assert.True(panel.SkillPage.activeSelf);
         Assert.False(panel.UpGradePage.activeSelf);
-        WuxunTog(panel, "PreviewBtn").value = true;
+        TestGame.Click(WuxunTog(panel, "PreviewBtn").gameObject);
         Assert.True(panel.PreviewPage.activeSelf);
         Assert.False(panel.lvlname.gameObject.activeSelf);
         PreviewItem[] tiers = panel.PreviewList.GetComponentsInChildren<PreviewItem>(true);
         Assert.Equal(new[] { "tt_0", "tt_5", "tt_10" }, tiers.Take(3).Select(t => t.icon.spriteName));
         Assert.Equal("2", tiers[1].tierLab.text);
         Assert.Equal("tt_35", tiers[7].icon.spriteName);
-        panel.OnClickGoToUpGrade();
+        TestGame.Click(panel, "btn_goUpGrade");
         Assert.True(panel.UpGradePage.activeSelf);
         Assert.True(panel.lvlname.gameObject.activeSelf);
-        WuxunTog(panel, "Btneqp").value = true;
+        TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
         Assert.True(panel.TaitanEqp.activeSelf);
         Assert.False(panel.Taitan.activeSelf);
         // Try: a toggle turning off alone changes nothing.
@@ -471,13 +425,13 @@ public class QuestTests
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 50, 0);
         panel.ShowPad(true);
-        panel.OnClickBtnRemark();
+        TestGame.Click(panel, "btn_remark");
         Assert.Equal("武勋说明", UIToolTipManager.Instance.helpTip.text.text);
         Assert.True(UIToolTipManager.Instance.helpTip.gameObject.activeSelf);
-        panel.OnBuyItem();
+        TestGame.Click(panel, "btn_buy");
         Assert.True(UIToolTipManager.Instance.shopSecondPad.gameObject.activeSelf);
         Assert.Equal(new[] { "3001", "1" }, new[] { UIToolTipManager.Instance.shopSecondPad.item.icon.spriteName, UIToolTipManager.Instance.shopSecondPad.countLabel.text });
-        panel.OnClickClose();
+        TestGame.Click(panel, "btn_close");
         Assert.False(panel.gameObject.activeSelf);
     }
 
@@ -499,7 +453,7 @@ public class QuestTests
         server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 4, eqp = { new EquipInfo { id = 1, tpid = 3016, cnt = 1 }, new EquipInfo { id = 2, tpid = 3117, cnt = 3 }, new EquipInfo { id = 3, tpid = 3002, cnt = 1 } } } });
         pad_Wuxun panel = Wuxun(1, 95, 0);
         panel.ShowPad(true);
-        WuxunTog(panel, "Btneqp").value = true;
+        TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
         GuiBagItem[] slots = panel.gbisBagItem;
         // Try: the item of position 1 is not shown.
         Assert.Equal(new[] { "3016", "3117", "" }, slots.Take(3).Select(g => g.icon.spriteName));
@@ -524,7 +478,7 @@ public class QuestTests
         server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 4 } });
         pad_Wuxun panel = Wuxun(1, 95, 0);
         panel.ShowPad(true);
-        WuxunTog(panel, "Btneqp").value = true;
+        TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
         TestGame.Click(panel.gbisBagItem[0].gameObject);
         Assert.False(UIToolTipManager.Instance.itemTip.gameObject.activeSelf);
     }
@@ -590,8 +544,8 @@ public class QuestTests
         panel.modelParent.gameObject.SetActive(false);
         Engine.Tick(Engine.FrameTime);
         Assert.Equal(2000, mesh.material.renderQueue);
-        WuxunTog(panel, "Btneqp").value = true;
-        panel.OnClickClose();
+        TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
+        TestGame.Click(panel, "btn_close");
         Assert.True(panel.Taitan.activeSelf);
         Assert.False(panel.TaitanEqp.activeSelf);
     }

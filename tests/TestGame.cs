@@ -43,4 +43,10 @@ static class TestGame
     {
         UICamera.Notify(go, "OnClick", null);
     }
+
+    /// <summary>Clicks the object at a path under a panel or row, where its prefab holds it.</summary>
+    public static void Click(Component owner, string path)
+    {
+        Click(owner.transform.Find(path).gameObject);
+    }
 }

@@ -9,6 +9,8 @@ public class EventDelegate
 {
     public MonoBehaviour target;
     public string methodName;
+    /// <summary>The object handed to a method that takes one, as the inspector sets it.</summary>
+    public UnityEngine.Object parameter;
     [NonSerialized] Callback mCallback;
 
     public delegate void Callback();
@@ -22,10 +24,17 @@ public class EventDelegate
 
     EventDelegate() { }
 
+    internal EventDelegate(MonoBehaviour target, string methodName, UnityEngine.Object parameter)
+    {
+        this.target = target;
+        this.methodName = methodName;
+        this.parameter = parameter;
+    }
+
     public void Execute()
     {
         if (mCallback != null && (target == null || ReferenceEquals(mCallback.Target, target))) mCallback();
-        else if (target != null) target.SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
+        else if (target != null) Engine.Call(target, methodName, parameter);
     }
 
     public static void Add(List<EventDelegate> list, Callback call) { list.Add(new EventDelegate(call)); }
@@ -60,7 +69,25 @@ public class UIToggle : MonoBehaviour
     [SerializeField] bool mIsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
-    public bool value { get { return mIsActive; } set { Set(value); } }
+    /// <summary>The state the prefab gives it: the toggle takes it when it starts, running onChange, as NGUI does.</summary>
+    public bool startsActive;
+    bool mStarted;
+
+    public bool value
+    {
+        get { return mIsActive; }
+        set
+        {
+            if (!mStarted) startsActive = value;
+            Set(value);
+        }
+    }
+
+    void Start()
+    {
+        mStarted = true;
+        if (startsActive && !mIsActive) Set(true);
+    }
 
     public void Set(bool state)
     {

@@ -365,30 +365,56 @@ namespace UnityEngine
 
         static bool IsProjectType(Type t) { return t.Assembly != typeof(Engine).Assembly; }
 
+        /// <summary>Fills a component's inspector fields, then adds what the layout file gives its prefab.</summary>
         static void Fill(Component owner, int depth)
         {
             if (!IsProjectType(owner.GetType())) return;
+            FillFields(owner, owner.transform, depth);
+            PrefabLayout.Apply(owner);
+        }
+
+        /// <summary>
+        /// As Unity serialises: parts for GameObject and component fields (and arrays of them), an instance filled the
+        /// same way for a [Serializable] class, an empty list for a List.
+        /// </summary>
+        static void FillFields(object owner, Transform parent, int depth)
+        {
             foreach (FieldInfo f in Fields(owner.GetType()))
             {
                 if (f.GetValue(owner) != null) continue;
                 Type ft = f.FieldType;
                 if (ft.IsArray && Fillable(ft.GetElementType()))
                 {
-                    Array arr = Array.CreateInstance(ft.GetElementType(), ArraySize);
-                    for (int i = 0; i < ArraySize; i++) arr.SetValue(NewPart(owner, ft.GetElementType(), f.Name + i, depth), i);
+                    Array arr = Array.CreateInstance(ft.GetElementType(), PrefabLayout.ArrayLength(owner.GetType(), f.Name, ArraySize));
+                    for (int i = 0; i < arr.Length; i++) arr.SetValue(NewPart(parent, ft.GetElementType(), f.Name + i, depth), i);
                     f.SetValue(owner, arr);
                 }
-                else if (Fillable(ft)) f.SetValue(owner, NewPart(owner, ft, f.Name, depth));
+                else if (Fillable(ft)) f.SetValue(owner, NewPart(parent, ft, f.Name, depth));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(owner, Activator.CreateInstance(ft));
             }
         }
 
-        static bool Fillable(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract; }
+        static bool Fillable(Type t)
+        {
+            return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t) && !t.IsAbstract || IsSerializableClass(t);
+        }
 
-        static Object NewPart(Component owner, Type t, string name, int depth)
+        static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && IsProjectType(t) && t.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
+        }
+
+        static object NewPart(Transform parent, Type t, string name, int depth)
         {
             GameObject child = new GameObject(name) { isPart = true };
-            child.transform.SetParent(owner.transform);
+            child.transform.SetParent(parent);
             if (t == typeof(GameObject)) return child;
+            if (IsSerializableClass(t))
+            {
+                object value = Activator.CreateInstance(t, true);
+                FillFields(value, child.transform, depth);
+                return value;
+            }
             Component c = AddComponent(child, t, false);
             if (depth + 1 < FillDepth && !(c is Transform)) Fill(c, depth + 1);
             return c;
