@@ -280,7 +280,7 @@ public class QuestTests
         TaskPanel panel = Panel();
         panel.ShowPad(true, 2);
         panel.SetAwardData(2001);
-        TestGame.Click(panel, "btn_close");
+        TestGame.Click(panel, "OnClickClose");
         Assert.True(Tab(panel, "1").value);
         Assert.False(panel.gameObject.activeSelf);
         panel.ClearAward();
@@ -395,7 +395,7 @@ public class QuestTests
         Assert.Equal(new[] { "tt_0", "tt_5", "tt_10" }, tiers.Take(3).Select(t => t.icon.spriteName));
         Assert.Equal("2", tiers[1].tierLab.text);
         Assert.Equal("tt_35", tiers[7].icon.spriteName);
-        TestGame.Click(panel, "btn_goUpGrade");
+        TestGame.Click(panel, "OnClickGoToUpGrade");
         Assert.True(panel.UpGradePage.activeSelf);
         Assert.True(panel.lvlname.gameObject.activeSelf);
         TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
@@ -425,13 +425,13 @@ public class QuestTests
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 50, 0);
         panel.ShowPad(true);
-        TestGame.Click(panel, "btn_remark");
+        TestGame.Click(panel, "OnClickBtnRemark");
         Assert.Equal("武勋说明", UIToolTipManager.Instance.helpTip.text.text);
         Assert.True(UIToolTipManager.Instance.helpTip.gameObject.activeSelf);
-        TestGame.Click(panel, "btn_buy");
+        TestGame.Click(panel, "OnBuyItem");
         Assert.True(UIToolTipManager.Instance.shopSecondPad.gameObject.activeSelf);
         Assert.Equal(new[] { "3001", "1" }, new[] { UIToolTipManager.Instance.shopSecondPad.item.icon.spriteName, UIToolTipManager.Instance.shopSecondPad.countLabel.text });
-        TestGame.Click(panel, "btn_close");
+        TestGame.Click(panel, "OnClickClose");
         Assert.False(panel.gameObject.activeSelf);
     }
 
@@ -545,7 +545,7 @@ public class QuestTests
         Engine.Tick(Engine.FrameTime);
         Assert.Equal(2000, mesh.material.renderQueue);
         TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
-        TestGame.Click(panel, "btn_close");
+        TestGame.Click(panel, "OnClickClose");
         Assert.True(panel.Taitan.activeSelf);
         Assert.False(panel.TaitanEqp.activeSelf);
     }
