@@ -385,6 +385,7 @@ public class QuestTests
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 95, 0);
         panel.ShowPad(true);
+        Engine.Tick(Engine.FrameTime);
         TestGame.Click(WuxunTog(panel, "SkillBtn").gameObject);
         Assert.True(panel.SkillPage.activeSelf);
         Assert.False(panel.UpGradePage.activeSelf);
@@ -395,7 +396,10 @@ public class QuestTests
         Assert.Equal(new[] { "tt_0", "tt_5", "tt_10" }, tiers.Take(3).Select(t => t.icon.spriteName));
         Assert.Equal("2", tiers[1].tierLab.text);
         Assert.Equal("tt_35", tiers[7].icon.spriteName);
+        TestGame.Click(tiers[7].gameObject);
         TestGame.Click(panel, "OnClickGoToUpGrade");
+        Engine.Tick(Engine.FrameTime);
+        Assert.Equal("model_900", panel.modelParent.transform.GetChild(0).name);
         Assert.True(panel.UpGradePage.activeSelf);
         Assert.True(panel.lvlname.gameObject.activeSelf);
         TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);

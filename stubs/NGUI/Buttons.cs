@@ -69,19 +69,14 @@ public class UIToggle : MonoBehaviour
     [SerializeField] bool mIsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
-    /// <summary>The state the prefab gives it: the toggle takes it when it starts, running onChange, as NGUI does.</summary>
+    /// <summary>
+    /// The state the prefab gives it: the toggle takes it when it starts, running onChange, as NGUI does; a state set
+    /// before then replaces it.
+    /// </summary>
     public bool startsActive;
     bool mStarted;
 
-    public bool value
-    {
-        get { return mIsActive; }
-        set
-        {
-            if (!mStarted) startsActive = value;
-            Set(value);
-        }
-    }
+    public bool value { get { return mIsActive; } set { Set(value); } }
 
     void Start()
     {
@@ -91,6 +86,7 @@ public class UIToggle : MonoBehaviour
 
     public void Set(bool state)
     {
+        if (!mStarted) startsActive = state;
         if (mIsActive == state) return;
         if (state && group != 0)
             foreach (UIToggle other in FindObjectsOfType<UIToggle>())
