@@ -65,19 +65,9 @@ public class ClanTileTests
         Server.GameServer server = TestGame.Start();
         template_clan_skill tile = StartWithGuildLevel(server, 5);
         tile.InitData(APP.createGroup("skid", 5, "max", 10, "nxt", Level(1, "hp_in_add", 100, 100, 1)));
-        tile.OnClickbtn();
+        TestGame.Click(tile.btn_up.gameObject);
         Assert.Equal(5u, server.Last<c2s_skill_up>().skid);
         Assert.False(GameDataManager.skillData.isCanSendMsg);
-    }
-
-    static template_clan_task TaskTile()
-    {
-        template_clan_task tile = TestGame.Load<template_clan_task>();
-        for (int i = 0; i < 5; i++)
-        {
-            new GameObject("star" + i).AddComponent<UISprite>().transform.parent = tile.stars.transform;
-        }
-        return tile;
     }
 
     static Variant Task(bool accept, bool complete, bool commit)
@@ -90,7 +80,7 @@ public class ClanTileTests
     public void L25_task_tile_shows_stars_description_and_state()
     {
         TestGame.Start();
-        template_clan_task tile = TaskTile();
+        template_clan_task tile = TestGame.Load<template_clan_task>();
         tile.InitData(Task(true, true, false));
         UISprite[] stars = tile.stars.GetComponentsInChildren<UISprite>();
         Assert.Equal("星星1", stars[2].spriteName);
@@ -109,9 +99,7 @@ public class ClanTileTests
     public void L26_picking_a_task_hands_it_to_the_guild_task_page()
     {
         TestGame.Start();
-        template_clan_task tile = TaskTile();
-        UIToggle toggle = tile.GetComponent<UIToggle>();
-        EventDelegate.Add(toggle.onChange, tile.OnClickTask);
+        template_clan_task tile = TestGame.Load<template_clan_task>();
         tile.InitData(Task(true, false, false));
         Assert.Null(GUIManager.ClanPanel._clanTask.curTask);
         TestGame.Click(tile.gameObject);

@@ -29,16 +29,6 @@ public class GuildTests
         }
         server.Push(new s2c_clan_plys_res { plys = plys });
         server.Push(new s2c_self_clan_info_res { info = new self_clan_infoC { clana = 120, clang = 120 } });
-        // The honour slots of the page's layout: picture, job and name each.
-        Transform honour = GUIManager.ClanPanel._myClan.honourlist.transform;
-        for (int i = 0; i < 4; i++)
-        {
-            Transform slot = new GameObject("slot" + i).transform;
-            slot.SetParent(honour);
-            new GameObject("picture").AddComponent<UISprite>().transform.SetParent(slot);
-            new GameObject("job").AddComponent<UILabel>().transform.SetParent(slot);
-            new GameObject("name").AddComponent<UILabel>().transform.SetParent(slot);
-        }
         return server;
     }
 
@@ -117,14 +107,14 @@ public class GuildTests
         Server.GameServer server = StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
-        page._onDismissClan();
+        TestGame.Click(page.btn_dissolution);
         Assert.Equal("确定要解散军团吗？", dialog.text.text);
         Assert.Empty(server.Requests.OfType<c2s_dismis_clan>());
         TestGame.Click(dialog.okBtn);
         Assert.Single(server.Requests.OfType<c2s_dismis_clan>());
 
         server.Push(new s2c_enter_lvl_res { ltpid = 702 });
-        page._onDismissClan();
+        TestGame.Click(page.btn_dissolution);
         Assert.Equal("副本中不能解散军团", Tip());
         Assert.False(dialog.gameObject.activeSelf);
     }
@@ -135,13 +125,13 @@ public class GuildTests
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
         myClanpage page = Open();
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
-        page.quitClan();
+        TestGame.Click(page.btn_quit);
         Assert.Equal("确定要退出军团吗？", dialog.text.text);
         TestGame.Click(dialog.okBtn);
         Assert.Single(server.Requests.OfType<c2s_leave_clan>());
 
         server.Push(new s2c_enter_lvl_res { ltpid = 702 });
-        page.quitClan();
+        TestGame.Click(page.btn_quit);
         Assert.Equal("副本中不能退出军团", Tip());
         Assert.False(dialog.gameObject.activeSelf);
     }
@@ -151,11 +141,11 @@ public class GuildTests
     {
         Server.GameServer server = StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
-        page.direciton.value = false;
-        page._onDirectJoin();
+        Assert.Empty(server.Requests.OfType<c2s_clan_direct_join>());
+        TestGame.Click(page.direciton.gameObject);
+        Assert.False(page.direciton.value);
         Assert.Equal(0, server.Last<c2s_clan_direct_join>().direct_join);
-        page.direciton.value = true;
-        page._onDirectJoin();
+        TestGame.Click(page.direciton.gameObject);
         Assert.Equal(1, server.Last<c2s_clan_direct_join>().direct_join);
     }
 
@@ -164,22 +154,23 @@ public class GuildTests
     {
         Server.GameServer server = StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
-        page.OpenLeagueNotice();
+        Assert.False(page.WritePage.activeSelf);
+        TestGame.Click(page.btn_Writebtn);
         Assert.True(page.WritePage.activeSelf);
         page._write.text = new string('长', 61);
-        page.SaveNotice();
+        TestGame.Click(page, "WritePage/SaveNotice");
         Assert.Equal("内容过长", Tip());
         Assert.True(page.WritePage.activeSelf);
         Assert.Empty(server.Requests.OfType<c2s_change_clan_info>());
 
         page._write.text = "  meet at nine  ";
-        page.SaveNotice();
+        TestGame.Click(page, "WritePage/SaveNotice");
         c2s_change_clan_info sent = server.Last<c2s_change_clan_info>();
         Assert.Equal((2u, "meet at nine"), (sent.tp, sent.text));
         Assert.False(page.WritePage.activeSelf);
 
-        page.OpenLeagueNotice();
-        page.CanelSave();
+        TestGame.Click(page.btn_Writebtn);
+        TestGame.Click(page, "WritePage/CanelSave");
         Assert.Equal("", page._write.text);
         Assert.False(page.WritePage.activeSelf);
     }
@@ -189,16 +180,17 @@ public class GuildTests
     {
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER, 259200);
         myClanpage page = Open();
-        page.OpenLeagueFire();
+        Assert.False(page.FireLeaderPage.activeSelf);
+        TestGame.Click(page.btn_impeach);
         Assert.True(page.FireLeaderPage.activeSelf);
-        page._fireClanLeader();
+        TestGame.Click(page, "FireLeaderPage/_fireClanLeader");
         Assert.Equal("无法弹劾军团长", Tip());
         ToolShopSecondPad shop = UIToolTipManager.Instance.shopSecondPad;
         Assert.False(shop.gameObject.activeSelf);
 
         // Ten seconds on, the leader has been away more than three days.
         Engine.Tick(10f);
-        page._fireClanLeader();
+        TestGame.Click(page, "FireLeaderPage/_fireClanLeader");
         Assert.True(shop.gameObject.activeSelf);
         Assert.Empty(server.Requests.OfType<c2s_fire_clan_leader>());
         TestGame.Click(shop.buyBtn);
@@ -209,10 +201,10 @@ public class GuildTests
         server.Push(new s2c_buy_item_res { res = 1, itms = { new EquipInfo { id = 100, tpid = 5010, cnt = 1 } } });
         c2s_fire_clan_leader fire = server.Last<c2s_fire_clan_leader>();
         Assert.Equal((Boss, 5010u), (fire.cid, fire.tpid));
-        page._fireClanLeader();
+        TestGame.Click(page, "FireLeaderPage/_fireClanLeader");
         Assert.Equal(2, server.Requests.OfType<c2s_fire_clan_leader>().Count());
         Assert.Single(server.Requests.OfType<c2s_buy_item>());
-        page.closeFireLeaderPage();
+        TestGame.Click(page, "FireLeaderPage/closeFireLeaderPage");
         Assert.False(page.FireLeaderPage.activeSelf);
     }
 
@@ -221,10 +213,10 @@ public class GuildTests
     {
         StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
-        page.OnClikChangeName();
+        TestGame.Click(page.changeNameBtn);
         Assert.True(GUIManager.ChangeNamePanel.IsShow());
         Assert.True(GUIManager.ChangeNamePanel.tabs[1].value);
-        page.GoToChatRoom();
+        TestGame.Click(page, "GoToChatRoom");
         Assert.True(GUIManager.chattingroomPanel.IsShow());
         Assert.False(GUIManager.ClanPanel.IsShow());
     }
@@ -235,7 +227,7 @@ public class GuildTests
         StartInGuild(ClanData.PRESBYTER);
         Open();
         ClanPanel panel = GUIManager.ClanPanel;
-        panel.OpenShop();
+        TestGame.Click(panel, "OpenShop");
         template_clan_shop tile = panel.shopTiles[0];
         Assert.Equal(new[] { "[00b4ff]弹劾令", "[00ff00]100", "[693719]剩余数量：[693719]3" }, new[] { tile.attrName.text, tile.cost.text, tile.state.text });
         Assert.True(tile.btn_up.enabled);
@@ -252,14 +244,14 @@ public class GuildTests
     {
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
         Open();
-        GUIManager.ClanPanel.OpenShop();
+        TestGame.Click(GUIManager.ClanPanel, "OpenShop");
         template_clan_shop tile = GUIManager.ClanPanel.shopTiles[0];
-        tile.OnClickbtn();
+        TestGame.Click(tile.btn_up.gameObject);
         c2s_buy_item buy = server.Last<c2s_buy_item>();
         Assert.Equal((0u, 5010u, 1u, 4u), (buy.npcid, buy.tpid, buy.cnt, buy.mktp));
 
         server.Push(new s2c_self_clan_info_res { info = new self_clan_infoC { clana = 80, clang = 80 } });
-        tile.OnClickbtn();
+        TestGame.Click(tile.btn_up.gameObject);
         Assert.Equal("军团贡献不足", Tip());
         Assert.Single(server.Requests.OfType<c2s_buy_item>());
     }
@@ -271,13 +263,13 @@ public class GuildTests
         server.Push(new s2c_skills_res { skills = { new skillsInfo { skid = 5, lvl = 1 } } });
         Open();
         ClanPanel panel = GUIManager.ClanPanel;
-        panel.OpenSkill();
+        TestGame.Click(panel, "OpenSkill");
         template_clan_skill tile = panel.skillTiles[0];
         Assert.Equal(new[] { "生命", "1 / 2级", "200", "生命+[00ff00]150[-]" }, new[] { tile.attrName.text, tile.attrValue.text, tile.cost.text, tile.state.text });
         Assert.Equal(new[] { "0 / 1级", "[ff3838]4级军团解锁[-]" }, new[] { panel.skillTiles[1].attrValue.text, panel.skillTiles[1].state.text });
         Assert.False(panel.skillTiles[2].gameObject.activeSelf);
 
-        tile.OnClickbtn();
+        TestGame.Click(tile.btn_up.gameObject);
         Assert.Equal(5u, server.Last<c2s_skill_up>().skid);
         server.Push(new s2c_skills_res { skills = { new skillsInfo { skid = 5, lvl = 2 } } });
         Assert.Equal(new[] { "2 / 2级", "已满级" }, new[] { tile.attrValue.text, tile.maxUp.text });
@@ -292,15 +284,6 @@ public class GuildTests
         page.GetClanTask();
         Assert.NotNull(server.Last<c2s_get_clan_task>());
         template_clan_task[] tiles = page.taskTiles;
-        foreach (template_clan_task tile in new[] { tiles[0], tiles[1] })
-        {
-            // What the tile's prefab holds: five star sprites, and its toggle reporting the pick.
-            for (int i = 0; i < 5; i++)
-            {
-                new GameObject("star" + i).AddComponent<UISprite>().transform.parent = tile.stars.transform;
-            }
-            EventDelegate.Add(tile.GetComponent<UIToggle>().onChange, tile.OnClickTask);
-        }
         TestGame.Click(tiles[0].gameObject);
         Assert.Equal("", page.taskDesc.text);
 

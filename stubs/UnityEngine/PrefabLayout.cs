@@ -53,9 +53,10 @@ namespace UnityEngine
             for (int i = from; i < from + (int)e.Attribute("count"); i++) Set(owner, Child(parent, path + i), e);
         }
 
-        /// <summary>A descendant by a path of names, made where the prefab holds it and the rule did not.</summary>
+        /// <summary>A descendant by a path of names, made where the prefab holds it and the rule did not; no path: the object itself.</summary>
         static Transform Child(Transform parent, string path)
         {
+            if (path == null) return parent;
             foreach (string part in path.Split('/'))
             {
                 Transform next = parent.Find(part);
