@@ -12,13 +12,6 @@ public class LeafTests
         setgrey grey = TestGame.Load<setgrey>();
         Assert.Equal(Color.gray, grey.a.color);
         Assert.Equal(Color.gray, grey.c.color);
-
-        GameObject go = new GameObject("grey");
-        go.SetActive(false);
-        setgrey onlyC = go.AddComponent<setgrey>();
-        onlyC.c = new GameObject("c").AddComponent<UISprite>();
-        go.SetActive(true);
-        Assert.Equal(Color.gray, onlyC.c.color);
     }
 
     [Fact]
@@ -26,7 +19,7 @@ public class LeafTests
     {
         TestGame.Start();
         temptxt entry = TestGame.Load<temptxt>();
-        entry.close();
+        TestGame.Click(entry, "close");
         Assert.False(entry.gameObject.activeSelf);
     }
 

@@ -62,11 +62,11 @@ public class TeamPanelTests
 
         // Art destroyed meanwhile comes back null and the old background stays.
         Texture shown = panel.MainBg.mainTexture;
-        panel.close();
+        TestGame.Click(panel, "close");
         LuaHelper.LoadTexture("uibg2", t => Object.DestroyImmediate(t));
         Open();
         Assert.Same(shown, panel.MainBg.mainTexture);
-        panel.close();
+        TestGame.Click(panel, "close");
     }
 
     [Fact]
@@ -74,12 +74,12 @@ public class TeamPanelTests
     {
         TestGame.Start();
         TeamScript panel = Open();
-        panel.OnClickExpfb();
+        TestGame.Click(panel, "OnClickExpfb");
         Texture2D bg = (Texture2D)panel.MainBg.mainTexture;
         Texture2D role = null;
         LuaHelper.LoadTexture("role_1", t => role = t);
         panel.AddRoleBG("role_1");
-        panel.close();
+        TestGame.Click(panel, "close");
         Assert.False(panel.IsShow());
         panel.setTitleMsg();
         Assert.Equal("无", panel.copyName.text);
@@ -105,27 +105,23 @@ public class TeamPanelTests
     {
         TestGame.Start();
         TeamScript panel = Open(20);
-        panel.OnClickExpfb();
+        TestGame.Click(panel, "OnClickExpfb");
         Assert.Equal("等级达到30级才能组队", Tip());
         Assert.Equal("无", panel.copyName.text);
 
         TestGame.Self(m => m.level = 60);
-        panel.OnClickExpfb();
+        TestGame.Click(panel, "OnClickExpfb");
         Assert.Equal(new[] { "经验副本一", "3" }, new[] { panel.copyName.text, panel.copyNum.text });
         Assert.Equal(new[] { true, false, true }, Shown(panel.select1, panel.select2, panel.helpTips));
-        panel.OnClickHelpTips();
+        TestGame.Click(panel, "OnClickHelpTips");
         Assert.False(panel.helpTips.activeSelf);
 
         TestGame.Self(m => m.carrlvl = 12);
-        panel.OnClickBaoShifb();
+        TestGame.Click(panel, "OnClickBaoShifb");
         Assert.Equal(new[] { "宝石副本二", "2" }, new[] { panel.copyName.text, panel.copyNum.text });
         Assert.Equal(new[] { false, true }, Shown(panel.select1, panel.select2));
 
-        // The prefab wires the "Title" toggle of group 110 to ChangTogNew.
-        panel.toggle1.name = "Title";
-        panel.toggle1.group = 110;
-        EventDelegate.Add(panel.toggle1.onChange, panel.ChangTogNew);
-        panel.toggle1.Set(true);
+        TestGame.Click(panel.toggle1.gameObject);
         Assert.Equal("无", panel.copyName.text);
         Assert.Equal(new[] { false, false, true }, Shown(panel.select1, panel.select2, panel.down));
     }
@@ -140,17 +136,17 @@ public class TeamPanelTests
         Assert.Equal(new[] { true, true, true, true, true, false, false },
             Shown(panel.ExitNoBtn, panel.recruitBtn, panel.receiveApply, panel.applyBtn, panel.enterCopyBtn, panel.enterCopyBtnGray, panel.ChangeGoalBtn));
 
-        panel.OnClickBaoShifb();
+        TestGame.Click(panel, "OnClickBaoShifb");
         Assert.Equal("宝石副本一", panel.copyName.text);
         Assert.Equal(new[] { true, true, false, false }, Shown(panel.ChangeGoalBtn, panel.applyBtn, panel.ExitNoBtn, panel.enterCopyBtn));
 
         server.Push(new s2c_team_leader_change { cid = 2 });
-        panel.OnClickExpfb();
+        TestGame.Click(panel, "OnClickExpfb");
         Assert.Equal(new[] { false, false, false, false }, Shown(panel.ExitNoBtn, panel.recruitBtn, panel.applyBtn, panel.ChangeGoalBtn));
 
         PushTeam(server, 1, 0, 1, 2);
         Assert.Equal("无", panel.copyName.text);
-        panel.OnClickBaoShifb();
+        TestGame.Click(panel, "OnClickBaoShifb");
         Assert.Equal(new[] { true, true, false }, Shown(panel.AddGoalBtn, panel.applyBtn, panel.ChangeGoalBtn));
     }
 
@@ -161,7 +157,7 @@ public class TeamPanelTests
         TeamScript panel = Open(30, 3);
         Assert.Equal("[00ff00](30级)[-]", panel.lableName1.text);
         Assert.Equal("[00ff00](三转)[-]", panel.lableName2.text);
-        panel.close();
+        TestGame.Click(panel, "close");
         Open(29, 0);
         Assert.Equal("[FF0000](30级)[-]", panel.lableName1.text);
         Assert.Equal("[FF0000](十二转)[-]", panel.lableName2.text);
@@ -172,7 +168,7 @@ public class TeamPanelTests
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
-        panel.OnClickExpfb();
+        TestGame.Click(panel, "OnClickExpfb");
         c2s_get_pubed_team asked = server.Last<c2s_get_pubed_team>();
         Assert.Equal(new[] { 0, 10, 0 }, new[] { asked.begin, asked.cnt, asked.ltpid });
         server.Push(new s2c_get_pubed_team_res { teaminfo = {
@@ -188,11 +184,17 @@ public class TeamPanelTests
         Assert.Single(panel.teamTeamLis.GetComponentsInChildren<teamTeamItem>());
 
         PushTeam(server, 1, 0, 1, 9);
-        panel.OnClickBaoShifb();
+        TestGame.Click(panel, "OnClickBaoShifb");
         panel.OnClickExpfbChangeMsg();
         server.Push(new s2c_get_pubed_team_res { teaminfo = { new team_info { tid = 5, ltpid = 101, lname = "me" } } });
         Assert.Empty(panel.teamTeamLis.GetComponentsInChildren<teamTeamItem>());
         Assert.True(panel.noLabel.activeSelf);
+
+        // On the public-team page the refresh button asks again.
+        panel.ShowPad(true, 3);
+        int asks = server.Requests.OfType<c2s_get_pubed_team>().Count();
+        TestGame.Click(panel, "refrsh");
+        Assert.Equal(asks + 1, server.Requests.OfType<c2s_get_pubed_team>().Count());
     }
 
     [Fact]
@@ -228,7 +230,7 @@ public class TeamPanelTests
         Assert.False(panel._teamMemberArr[0].button.isEnabled);
         Assert.False(panel.recruitBtn.activeSelf);
 
-        panel.close();
+        TestGame.Click(panel, "close");
         server.Push(new s2c_add_teammate { ply = Mate(4) });
         Assert.Equal(3, GameDataManager.teamData.TeamPlayNum());
         Assert.False(panel._teamMemberArr[2].memberInfo.activeSelf);
@@ -244,10 +246,10 @@ public class TeamPanelTests
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
-        panel.creatTeam();
+        TestGame.Click(panel.CreatTeamBtn);
         Assert.Equal(0u, server.Last<c2s_create_team>().ltpid);
-        panel.OnClickExpfb();
-        panel.creatTeam();
+        TestGame.Click(panel, "OnClickExpfb");
+        TestGame.Click(panel.CreatTeamBtn);
         c2s_create_team sent = server.Last<c2s_create_team>();
         Assert.Equal(new uint[] { 101, 0, 1 }, new[] { sent.ltpid, sent.cost_tp, sent.ldiff });
         Assert.False(server.Last<c2s_set_dir_join>().dir_join);
@@ -260,7 +262,7 @@ public class TeamPanelTests
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
         PushTeam(server, 1, 0, 1, 2);
-        panel.leaveTeam();
+        TestGame.Click(panel.QuitTeamBtn);
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
         Assert.Equal("确定要退出队伍吗？", dialog.text.text);
         Assert.Empty(server.Requests.OfType<c2s_leave_team>());
@@ -274,8 +276,8 @@ public class TeamPanelTests
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open(40, 12);
         PushTeam(server, 1, 0, 1, 2);
-        panel.OnClickBaoShifb();
-        panel.OnClickChangeTeamType();
+        TestGame.Click(panel, "OnClickBaoShifb");
+        TestGame.Click(panel.AddGoalBtn);
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
         Assert.Equal("确定将队伍目标改为宝石副本二？", dialog.text.text);
         TestGame.Click(dialog.okBtn);
@@ -283,11 +285,17 @@ public class TeamPanelTests
         Assert.Equal(new uint[] { 203, 4, 1 }, new[] { set.ltpid, set.cost_tp, set.ldiff });
 
         PushTeam(server, 1, 203, 1, 2);
-        panel.OnClickExitNo();
+        TestGame.Click(panel.ExitNoBtn);
         c2s_change_team_type cleared = server.Last<c2s_change_team_type>();
         Assert.Equal(new uint[] { 0, 0, 1 }, new[] { cleared.ltpid, cleared.cost_tp, cleared.ldiff });
         c2s_publish_team pub = server.Last<c2s_publish_team>();
         Assert.Equal(new[] { 3, 203, 1 }, new[] { pub.tp, (int)pub.ltpid, (int)pub.ldiff });
+
+        // With another goal set, the change button asks the same.
+        PushTeam(server, 1, 101, 1, 2);
+        TestGame.Click(panel, "OnClickBaoShifb");
+        TestGame.Click(panel.ChangeGoalBtn);
+        Assert.Equal("确定将队伍目标改为宝石副本二？", dialog.text.text);
     }
 
     [Fact]
@@ -317,7 +325,7 @@ public class TeamPanelTests
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
         PushTeam(server, 1, 101, 1, 2, 3);
-        panel.OnClickEnterLevel();
+        TestGame.Click(panel.enterCopyBtn);
         c2s_team_condition asked = server.Last<c2s_team_condition>();
         Assert.Equal(new[] { 1, 101, 0, 1 }, new[] { asked.tp, (int)asked.ltpid, (int)asked.cost_tp, (int)asked.ldiff });
         server.Push(new s2c_create_team_res { tp = 1, res = true });
@@ -385,13 +393,13 @@ public class TeamPanelTests
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
         PushTeam(server, 1, 101, 1, 2);
-        panel.openSendTeamMsg();
+        TestGame.Click(panel.recruitBtn);
         ToolWriteTip write = UIToolTipManager.Instance.writeTip;
         Assert.Equal(new[] { "招募队员", "输入招募宣言", "等级30-50级经验副本一，速来！" }, new[] { write.title.text, write.hint.text, write.input.text });
         write.input.text = "";
         TestGame.Click(write.sendBtn);
         Assert.Empty(server.Requests.OfType<c2s_chat_msg>());
-        panel.openSendTeamMsg();
+        TestGame.Click(panel.recruitBtn);
         write.input.text = "hi";
         TestGame.Click(write.sendBtn);
         c2s_chat_msg chat = server.Last<c2s_chat_msg>();
@@ -404,9 +412,9 @@ public class TeamPanelTests
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open(60, 12);
-        panel.OnClickBaoShifb();
+        TestGame.Click(panel, "OnClickBaoShifb");
         PushTeam(server, 1, 203, 1, 2);
-        panel.openSendTeamMsg();
+        TestGame.Click(panel.recruitBtn);
         Assert.Equal("需要十二转至二十转宝石副本二，速来！", UIToolTipManager.Instance.writeTip.input.text);
     }
 
@@ -415,14 +423,14 @@ public class TeamPanelTests
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
-        panel.setAutoReceive();
+        TestGame.Click(panel, "setAutoReceive");
         Assert.True(GameDataManager.teamData.CheckBoxApplyStatus);
-        panel.setAutoReceive();
+        TestGame.Click(panel, "setAutoReceive");
         Assert.False(GameDataManager.teamData.CheckBoxApplyStatus);
-        panel.setReceiveApply();
+        TestGame.Click(panel.receiveApply);
         Assert.True(server.Last<c2s_set_dir_join>().dir_join);
         server.Push(new s2c_set_dir_join_res { dir_join = true });
-        panel.setReceiveApply();
+        TestGame.Click(panel.receiveApply);
         Assert.False(server.Last<c2s_set_dir_join>().dir_join);
     }
 
@@ -437,12 +445,12 @@ public class TeamPanelTests
         Assert.True(panel.applyRed.activeSelf);
         Assert.True(tween.enabled);
         server.Push(new s2c_add_teammate { ply = Mate(5) });
-        panel.OnClickApplyBtn();
+        TestGame.Click(panel.applyBtn);
         Engine.Tick(Engine.FrameTime);
         ToolApplyPanelTip tip = UIToolTipManager.Instance.ToolApplyPanelTip;
         Assert.True(tip.gameObject.activeSelf);
         Assert.Equal(new[] { "p6" }, tip.itemParent.GetComponentsInChildren<applyItem>().Select(r => r.teamName.text));
-        panel.OnClickFindTeam();
+        TestGame.Click(panel, "OnClickFindTeam");
         Assert.True(UIToolTipManager.Instance.ToolTeamPanelTip.gameObject.activeSelf);
 
         tween.transform.localScale = new Vector3(1.2f, 1.2f, 1);
@@ -462,14 +470,13 @@ public class TeamPanelTests
         Assert.Equal("经验副本一", panel.copyName.text);
         Assert.Equal(new[] { true, false, true }, Shown(panel.select1, panel.select2, panel.list2Tween));
 
-        panel.close();
+        TestGame.Click(panel, "close");
         panel.SetSelectCopMap(1, true);
         panel.ShowPad(true, 1);
         Assert.Equal("宝石副本一", panel.copyName.text);
         Assert.Equal(new[] { false, true }, Shown(panel.select1, panel.select2));
 
-        panel.close();
-        panel.list2Tween.SetActive(false);
+        TestGame.Click(panel, "close");
         panel.SetSelectCopMap(2, true);
         panel.ShowPad(true, 1);
         Assert.Equal(new[] { false, true, true }, Shown(panel.select1, panel.select2, panel.list2Tween));

@@ -87,15 +87,15 @@ public class TeamRowTests
     {
         Server.GameServer server = TestGame.Start();
         nearplayerrefab row = TestGame.Load<nearplayerrefab>();
-        row.inviteJoinTeam();
+        TestGame.Click(row.Btn);
         Assert.Empty(server.Requests.OfType<c2s_invite_join_team>());
         row.SetData(Player(5, 3, 0, 1));
         Assert.Equal("枪客", row.playerCarr.text);
         Assert.Equal("40", row.playerLevel.text);
         Assert.False(row.Btn.activeSelf);
-        row.SetData(Player(5, 7));
+        row.SetData(Player(5, 7, 0, 2));
         Assert.Equal("枪客", row.playerCarr.text);
-        row.inviteJoinTeam();
+        TestGame.Click(row.Btn);
         Assert.Equal(5u, server.Last<c2s_invite_join_team>().cid);
     }
 
@@ -110,7 +110,7 @@ public class TeamRowTests
         Assert.Equal("[f90808]3[-]/5", row.teamNumber.text);
         row.SetData(Team(101, 5));
         Assert.Equal("5[-]/5", row.teamNumber.text);
-        row.joinTeam();
+        TestGame.Click(row, "joinTeam");
         c2s_join_team_req sent = server.Last<c2s_join_team_req>();
         Assert.Equal(new uint[] { 9, 101, 1 }, new[] { sent.tid, sent.ltpid, sent.ldiff });
     }
