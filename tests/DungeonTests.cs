@@ -7,47 +7,27 @@ using Xunit;
 
 public class DungeonTests
 {
-    static T Part<T>() where T : Component
-    {
-        return new GameObject(typeof(T).Name).AddComponent<T>();
-    }
-
-    /// <summary>The dungeon panel with what its prefab holds beyond the generic rule: six cards, the card and
-    /// sweep-row templates, and the three tab toggles wired to LeftOptionValueChanged.</summary>
+    /// <summary>The dungeon panel, the player at a level.</summary>
     static Pad_CopyMap Pad(uint level)
     {
         TestGame.Self(m => m.level = level);
-        Pad_CopyMap pad = GUIManager.pad_CopyMap;
-        pad.Cards = Enumerable.Range(0, 6).Select(i => new Pad_CopyMap.CardContent
-        {
-            Bgtex = Part<UITexture>(), NameLabel = Part<UILabel>(), DesLabel = Part<UILabel>(),
-            isShowTips = new GameObject("tips"), notOpen = new GameObject("lock"), notOpenTip = Part<UILabel>().gameObject
-        }).ToArray();
-        pad.CurrentCardList = new List<TemCardCtr>();
-        pad.TempCard = Resources.Load<GameObject>("TemCardCtr");
-        pad.nineSweepPanel.sweepChild = Resources.Load<GameObject>("SweepPrefab");
-        pad.teamToggle.name = "Teamp";
-        pad.SweepAwd.gameObject.SetActive(false);
-        foreach (GameObject dot in pad.RedPoint)
-        {
-            dot.SetActive(false);
-        }
-        foreach (UIToggle t in new[] { pad.Nine, pad.Person, pad.teamToggle })
-        {
-            t.group = 310;
-            t.onChange.Add(new EventDelegate(pad.LeftOptionValueChanged));
-        }
+        return GUIManager.pad_CopyMap;
+    }
+
+    /// <summary>The dungeon panel opened from the HUD's dungeon button, after its first frame.</summary>
+    static Pad_CopyMap Open(uint level)
+    {
+        Pad_CopyMap pad = Pad(level);
+        TestGame.Click(GUIManager.MainGUIPanel.FirstIcons[3]);
+        Engine.Tick(Engine.FrameTime);
         return pad;
     }
 
-    /// <summary>The tower tab open on chapter 1, floor 3 of 5 (604) selected.</summary>
+    /// <summary>The tower tab (the one the panel starts on) open on chapter 1, floor 3 of 5 (604) selected.</summary>
     static Pad_CopyMap Tower(Server.GameServer server, uint reset = 2, uint buy = 1)
     {
         server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 1, reset_cnt = reset, can_buy_reset_cnt = buy });
-        Pad_CopyMap pad = Pad(60);
-        pad.ShowPad(true);
-        pad.Nine.Set(true);
-        return pad;
+        return Open(60);
     }
 
     /// <summary>The single tab with dungeon card "04" (702: three difficulties, the first passed with 3 stars).</summary>
@@ -55,10 +35,10 @@ public class DungeonTests
     {
         server.Push(new s2c_lvl_cnt_res { lvls = { new msg_lvl_cnt { ltpid = 702, diff = 1, free_cnt = free, buy_cnt = buy }, new msg_lvl_cnt { ltpid = 702, diff = 2, free_cnt = free, buy_cnt = buy } } });
         server.Push(new s2c_lvl_info_res { ltpid = 702, info = new msg_lvls_info { fin_diff = 1, diff_besttm = { new msg_diff_besttm { diff_lvl = 1, besttm = 50 } } } });
-        Pad_CopyMap pad = Pad(60);
-        pad.ShowPad(true);
-        pad.Person.Set(true);
-        pad.TextureClick(pad.CardsGo.transform.GetChild(3).gameObject.With("04"));
+        server.Push(new s2c_get_lvlmis_res { chapter = 1 });
+        Pad_CopyMap pad = Open(60);
+        TestGame.Click(pad.Person.gameObject);
+        TestGame.Click(pad, "CardsGo/04");
         Engine.Tick(0.2f);
         return pad;
     }
@@ -74,6 +54,7 @@ public class DungeonTests
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 1 });
         Pad_CopyMap pad = Pad(60);
+        // The caller that picks the group before opening is outside the fragment.
         pad.Group = 2;
         TestGame.Click(GUIManager.MainGUIPanel.FirstIcons[3]);
         Assert.True(pad.IsShow());
@@ -104,8 +85,7 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1 });
-        Pad_CopyMap pad = Pad(38);
-        pad.ShowPad(true);
+        Pad_CopyMap pad = Open(38);
         Assert.False(pad.Cards[0].notOpen.activeSelf);
         Assert.True(pad.Cards[1].notOpen.activeSelf);
         Assert.Equal("40级开启", pad.Cards[1].notOpenTip.GetComponent<UILabel>().text);
@@ -120,17 +100,18 @@ public class DungeonTests
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
         Assert.True(pad.DownCotent.activeSelf);
-        pad.ClosePad();
+        TestGame.Click(pad, "ClosePad");
         Assert.False(pad.DownCotent.activeSelf);
         Assert.True(pad.CopyScrollObj.activeSelf);
         Assert.True(pad.IsShow());
-        pad.ClosePad();
+        TestGame.Click(pad, "ClosePad");
         Assert.False(pad.IsShow());
         Assert.Equal(1, pad.Group);
         Assert.False(pad.Person.value);
 
+        Open(60);
         GUIManager.CloakConvertPanel.ShowPad(true);
-        pad.ClosePad();
+        TestGame.Click(pad, "ClosePad");
         Assert.False(GUIManager.CloakConvertPanel.IsShow());
     }
 
@@ -176,9 +157,7 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 3, is_enter = true });
-        Pad_CopyMap pad = Pad(60);
-        pad.ShowPad(true);
-        pad.Nine.Set(true);
+        Pad_CopyMap pad = Open(60);
         Assert.Equal(new[] { true, true, true, false }, pad._NineContent.floors.Take(4).Select(f => f.activeSelf));
         Assert.Equal("第5层", pad._NineContent.floorNames[2].text);
     }
@@ -210,9 +189,7 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 2, idx = 0 });
-        Pad_CopyMap pad = Pad(60);
-        pad.ShowPad(true);
-        pad.Nine.Set(true);
+        Pad_CopyMap pad = Open(60);
         Assert.Equal("2", pad._NineContent.chapterLab.text);
         Assert.Equal("3", pad._NineContent.dropItems[0].num.text);
     }
@@ -222,12 +199,12 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
-        pad.EnterLVL();
+        TestGame.Click(pad, "EnterLVL");
         c2s_create_lvl sent = server.Last<c2s_create_lvl>();
         Assert.Equal(new uint[] { 604, 1, 0 }, new[] { sent.ltpid, sent.diff_lvl, sent.npcid });
 
         TestGame.Click(pad._NineContent.floors[0]);
-        pad.EnterLVL();
+        TestGame.Click(pad, "EnterLVL");
         Assert.Equal("该层已通过", Tip());
         Assert.Equal(604u, server.Last<c2s_create_lvl>().ltpid);
     }
@@ -238,7 +215,7 @@ public class DungeonTests
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
         SweepPanel sweep = pad.nineSweepPanel;
-        pad.openSweepUI();
+        TestGame.Click(pad, "openSweepUI");
         Assert.True(sweep.gameObject.activeSelf);
         Assert.False(pad._NineContent.ModelTrans.gameObject.activeSelf);
         Assert.Equal(2, sweep.ChilidList.GetComponentsInChildren<SweepPrefab>(true).Length);
@@ -247,7 +224,7 @@ public class DungeonTests
         Assert.Equal("通关后可扫荡", sweep.ChilidList.GetComponentsInChildren<SweepPrefab>(true)[0].desc.text);
         Assert.Equal("可扫荡2层", sweep.ChilidList.GetComponentsInChildren<SweepPrefab>(true)[1].desc.text);
 
-        sweep.Close();
+        TestGame.Click(sweep, "Close");
         Assert.False(sweep.gameObject.activeSelf);
         Assert.True(pad._NineContent.ModelTrans.gameObject.activeSelf);
     }
@@ -292,7 +269,7 @@ public class DungeonTests
         Assert.Equal("免费重置：3次", pad._NineContent.resetCnt.text);
         Assert.Equal("可购买：0次", pad._NineContent.restBuyCnt.text);
 
-        pad.openSweepUI();
+        TestGame.Click(pad, "openSweepUI");
         server.Push(new s2c_ply_msg { tp = 30, subtp = 3, chapter = 1, idx = 4, itms = null });
         Assert.False(pad.SweepAwd.gameObject.activeSelf);
         server.Push(new s2c_ply_msg { tp = 30, subtp = 3, chapter = 1, idx = 4, itms = { new msg_itm { id = 7101, cnt = 2 } } });
@@ -307,9 +284,8 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1 });
-        Pad_CopyMap pad = Pad(38);
-        pad.ShowPad(true);
-        pad.Person.Set(true);
+        Pad_CopyMap pad = Open(38);
+        TestGame.Click(pad.Person.gameObject);
         Assert.Equal("宝石副本", pad.Cards[1].NameLabel.text);
         Assert.Equal("[C7BA9C]宝石[-]  [ff0000]剩余次数：0", pad.Cards[1].DesLabel.text);
         Assert.Equal("copymap_zb", pad.Cards[1].Bgtex.mainTexture.name);
@@ -325,8 +301,8 @@ public class DungeonTests
         Assert.Equal(new[] { "普通", "精英", "噩梦" }, pad.CurrentCardList.Select(c => c.UpText.text));
 
         TestGame.Self(m => m.level = 30);
-        pad.BackToFirstContent();
-        pad.TextureClick(pad.CardsGo.transform.GetChild(3).gameObject);
+        TestGame.Click(pad, "BackToFirstContent");
+        TestGame.Click(pad, "CardsGo/04");
         Assert.Equal("35级才能进入", Tip());
     }
 
@@ -339,10 +315,10 @@ public class DungeonTests
         pad.CurrentCardList[2].ClickMessage();
         Assert.False(pad.ChallengeBtn.enabled);
         Assert.False(pad.DownSweepBtn.GetComponent<UIButton>().enabled);
-        pad.CurrentCardList[0].ClickItemMessage();
+        TestGame.Click(pad.CurrentCardList[0], "ClickItemMessage");
         Assert.True(pad.ChallengeBtn.enabled);
         Assert.True(pad.AwardItemPanel.activeSelf);
-        pad.EnterCopyMap();
+        TestGame.Click(pad.ChallengeBtn.gameObject);
         Assert.Equal(1u, server.Last<c2s_create_lvl>().diff_lvl);
     }
 
@@ -351,18 +327,19 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
-        pad.EnterCopyMap();
+        TestGame.Click(pad.ChallengeBtn.gameObject);
         c2s_create_lvl sent = server.Last<c2s_create_lvl>();
         Assert.Equal(new uint[] { 702, 2 }, new[] { sent.ltpid, sent.diff_lvl });
 
         server.Push(new s2c_lvl_cnt_res { lvls = { new msg_lvl_cnt { ltpid = 702, diff = 1, free_cnt = 0, buy_cnt = 1 }, new msg_lvl_cnt { ltpid = 702, diff = 2, free_cnt = 0, buy_cnt = 1 } } });
         int before = server.Requests.OfType<c2s_create_lvl>().Count();
-        pad.EnterCopyMap();
+        TestGame.Click(pad.ChallengeBtn.gameObject);
         Assert.Equal(before + 1, server.Requests.OfType<c2s_create_lvl>().Count());
 
         uint me = PlayerManager.characterInfo.cid;
         server.Push(new s2c_team_info { tid = 1, leader = me, plys = { new team_teammate { cid = me }, new team_teammate { cid = 2 }, new team_teammate { cid = 3 } } });
         TestGame.Click(pad.teamToggle.gameObject);
+        // The team tab hides the challenge button: the team entry has no button the user reaches.
         pad.EnterCopyMap();
         sent = server.Last<c2s_create_lvl>();
         Assert.Equal(new uint[] { 101, 1 }, new[] { sent.ltpid, sent.diff_lvl });
@@ -380,32 +357,32 @@ public class DungeonTests
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
         pad.CurrentCardList[1].ClickMessage();
-        pad.SweepCopyMap();
+        TestGame.Click(pad.DownSweepBtn);
         Assert.Equal("三星通关才能扫荡", Tip());
         Assert.False(pad.SweepContent.activeSelf);
 
         pad.CurrentCardList[0].ClickMessage();
-        pad.SweepCopyMap();
+        TestGame.Click(pad.DownSweepBtn);
         Assert.True(pad.SweepContent.activeSelf);
         Assert.Equal("宝石副本", pad.SweepName.text);
         Assert.Equal("免费次数：4", pad.SweepFreeTimes.text);
-        pad.AddSweepNum();
-        pad.AddSweepNum();
-        pad.AddSweepNum();
+        TestGame.Click(pad, "AddSweepNum");
+        TestGame.Click(pad, "AddSweepNum");
+        TestGame.Click(pad, "AddSweepNum");
         Assert.Equal("4", pad.SweepCountLabel.text);
-        pad.MinusSweepNum();
+        TestGame.Click(pad, "MinusSweepNum");
         pad.CheckRedPoint(1);
-        pad.StartSweep();
+        TestGame.Click(pad, "StartSweep");
         c2s_sweep_lvl sent = server.Last<c2s_sweep_lvl>();
         Assert.Equal(new uint[] { 702, 1, 3 }, new[] { sent.ltpid, sent.diff_lvl, sent.cnt });
 
         server.Push(new s2c_lvl_cnt_res { lvls = { new msg_lvl_cnt { ltpid = 702, diff = 1, free_cnt = 1, buy_cnt = 2 }, new msg_lvl_cnt { ltpid = 702, diff = 2 } } });
         int before = server.Requests.OfType<c2s_sweep_lvl>().Count();
-        pad.StartSweep();
+        TestGame.Click(pad, "StartSweep");
         Assert.Equal(before, server.Requests.OfType<c2s_sweep_lvl>().Count());
         TestGame.Click(UIToolTipManager.Instance.dialogTip.okBtn);
         Assert.Equal(3u, server.Last<c2s_sweep_lvl>().cnt);
-        pad.SweepClose();
+        TestGame.Click(pad, "SweepClose");
         Assert.False(pad.SweepContent.activeSelf);
     }
 
@@ -414,7 +391,7 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
-        pad.onClickBuyItem();
+        TestGame.Click(pad.AddItemBtn);
         ToolShopSecondPad shop = UIToolTipManager.Instance.shopSecondPad;
         Assert.True(shop.gameObject.activeSelf);
         Assert.Equal(7201, shop.item.tpid);
@@ -434,11 +411,11 @@ public class DungeonTests
         pad.ShowAwardItemWindow(0);
         Assert.Equal(new[] { 7101, 7102, 7103 }, pad.awardItems.Take(3).Select(i => i.tpid));
         Assert.False(pad.awardItems[3].gameObject.activeSelf);
-        pad.CloseAwardItemPanel();
+        TestGame.Click(pad, "CloseAwardItemPanel");
         Assert.False(pad.AwardItemPanel.activeSelf);
 
-        pad.BackToFirstContent();
-        pad.TextureClick(pad.CardsGo.transform.GetChild(0).gameObject.With("01"));
+        TestGame.Click(pad, "BackToFirstContent");
+        TestGame.Click(pad, "CardsGo/01");
         pad.ShowAwardItemWindow(0);
         Assert.False(pad.AwardItemPanel.activeSelf);
     }
@@ -463,7 +440,7 @@ public class DungeonTests
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
-        pad.NoOpenTips();
+        TestGame.Click(pad, "NoOpenTips");
         Assert.Equal("20级开启奇遇", Tip());
         server.Push(new s2c_create_lvl_res { res = 101, cid = 9 });
         Assert.Equal(9u, server.Last<c2s_query_ply_info>().cid);
@@ -471,7 +448,7 @@ public class DungeonTests
         Assert.Equal("乙的进入次数已用完", Tip());
         pad.OnGetPlyData(null);
         Assert.Equal("查询玩家信息失败", Tip());
-        pad.OpenRichMan();
+        TestGame.Click(pad.Adventure.gameObject);
         Assert.False(pad.IsShow());
         Assert.True(GUIManager.PadPlayCraps.IsShow());
     }
@@ -495,11 +472,10 @@ public class DungeonTests
     [Fact]
     public void D20_a_level_card_names_its_place_and_the_levels_it_needs()
     {
-        TestGame.Start();
-        Pad_CopyMap pad = Pad(60);
-        pad.ShowPad(true);
-        pad.Person.Set(true);
-        pad.TextureClick(pad.CardsGo.transform.GetChild(0).gameObject.With("01"));
+        TestGame.Start().Push(new s2c_get_lvlmis_res { chapter = 1 });
+        Pad_CopyMap pad = Open(60);
+        TestGame.Click(pad.Person.gameObject);
+        TestGame.Click(pad, "CardsGo/01");
         Engine.Tick(0.2f);
         Assert.Equal(new[] { "关卡:一", "20-100级" }, new[] { pad.CurrentCardList[0].UpText.text, pad.CurrentCardList[0].LevelText.text });
     }
@@ -514,14 +490,14 @@ public class DungeonTests
         GuiBagItem slot = awd.ItemList.GetComponentsInChildren<GuiBagItem>(true)[0];
         Assert.Equal(new[] { "7101", "4" }, new[] { slot.icon.spriteName, slot.num.text });
         Assert.Equal("已扫荡至第3层", awd.Desc.text);
-        awd.Close();
+        TestGame.Click(awd, "Close");
         Assert.Equal(new uint[] { 30, 4, 999 }, new[] { server.Last<c2s_ply_msg>().tp, server.Last<c2s_ply_msg>().subtp, server.Last<c2s_ply_msg>().ltpid });
         Assert.False(awd.gameObject.activeSelf);
 
         int before = server.Requests.OfType<c2s_ply_msg>().Count();
-        awd.Desc = null;
+        awd = TestGame.Load<TowerReceiveAwd>();
         awd.Setdesc("x", false);
-        awd.Close();
+        TestGame.Click(awd, "Close");
         Assert.Equal(before, server.Requests.OfType<c2s_ply_msg>().Count());
     }
 
@@ -536,7 +512,7 @@ public class DungeonTests
         Assert.Equal(7002, row.guibagitem.tpid);
         Assert.Equal("可扫荡5层", row.desc.text);
         Assert.True(row.sweepBtn.activeSelf);
-        row.sweep();
+        TestGame.Click(row, "sweepBtn");
         Assert.Equal(1u, server.Last<c2s_ply_msg>().chapter);
         row.SetData(APP.createGroup("awdID_b", 7001, "awdID_g", 7002, "cahpter", 2, "pass", false, "cur", true, "maxfloor", 5, "floor", 1));
         Assert.False(row.sweepBtn.activeSelf);
@@ -580,11 +556,3 @@ public class DungeonTests
     }
 }
 
-static class DungeonTestExtensions
-{
-    public static GameObject With(this GameObject go, string name)
-    {
-        go.name = name;
-        return go;
-    }
-}
