@@ -12,27 +12,28 @@ public class ActivityTests
         return SystemManager.database.GetLanguagePark(table, key);
     }
 
-    /// <summary>The hall as its prefab wires it: the row prefabs carry their rows (the activity button under its root).</summary>
-    static ActivityHall Hall()
+    /// <summary>Clicks the HUD's activity icon, which opens at level 20 with quest 1002 (data/system.xml): the server's
+    /// quest list and an activity reply (with no times) have the HUD check it.</summary>
+    static void ClickHallIcon()
     {
-        ActivityHall hall = GUIManager.ActivityHallPanel;
-        if (hall.ActPrefab.transform.childCount == 0)
-        {
-            ActivityPrefab button = TestGame.Load<ActivityPrefab>();
-            button.gameObject.AddComponent<UICenterOnClick>();
-            button.transform.SetParent(hall.ActPrefab.transform);
-            hall.logPvp = Resources.Load<GameObject>("LogTemplate");
-            hall.rewardItem = Resources.Load<GameObject>("TemplateReward");
-        }
-        return hall;
+        Server.GameServer server = NetworkManager.ClientHandle.Server;
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
+        server.Push(new s2c_get_ract_res { firstracttm = -9999999, combracttm = -9999999 });
+        TestGame.Click(GUIManager.MainGUIPanel.FirstIcons[2]);
     }
 
+    /// <summary>Opens the hall from the HUD's activity icon (on today's list), then a tab (1-5) by its toggle.</summary>
     static ActivityHall OpenHall(int tab, uint camp = 1, uint worldlvl = 2)
     {
         TestGame.Self(m => { m.camp = camp; m.level = 40; m.cid = 5; });
         NetworkManager.ClientHandle.Server.Push(new s2c_worldlvl_res { worldlvl = worldlvl });
-        ActivityHall hall = Hall();
-        hall.ShowPad(true, tab);
+        ClickHallIcon();
+        Engine.Tick(Engine.FrameTime);
+        ActivityHall hall = GUIManager.ActivityHallPanel;
+        if (tab != 1)
+        {
+            TestGame.Click(hall.AllToggle[tab - 1].gameObject);
+        }
         Engine.Tick(4.1f);
         return hall;
     }
@@ -55,13 +56,11 @@ public class ActivityTests
     [Fact]
     public void A1_A2_the_hall_opens_on_today_list_running_first_and_the_first_selected()
     {
-        Server.GameServer server = TestGame.Start(m => m.camp = 1);
-        ActivityHall hall = Hall();
-        hall.AllToggle[0].name = "BtnOnline";
-        hall.AllToggle[4].name = "Btnpvp";
+        Server.GameServer server = TestGame.Start(m => { m.camp = 1; m.level = 20; });
         server.Push(new s2c_worldlvl_res { worldlvl = 2 });
-        GUIManager.MainGUIPanel.FistIconClick(GUIManager.MainGUIPanel.FirstIcons[2]);
+        ClickHallIcon();
         Engine.Tick(4.1f);
+        ActivityHall hall = GUIManager.ActivityHallPanel;
         Assert.True(hall.gameObject.activeSelf);
         Assert.True(hall._Online.activeSelf);
         Assert.False(hall._Pvp.activeSelf);
@@ -84,7 +83,18 @@ public class ActivityTests
         hall.ShowPad(true, 6);
         Assert.True(hall._Online.activeSelf);
         Assert.True(hall.AllToggle[0].value);
-        hall.Btn_close();
+        // The arena tab, then back to today's list, by their toggles.
+        TestGame.Click(hall.AllToggle[4].gameObject);
+        Assert.True(hall._Pvp.activeSelf);
+        Assert.False(hall.AllToggle[0].value);
+        TestGame.Click(hall.AllToggle[0].gameObject);
+        Assert.True(hall._Online.activeSelf);
+        Assert.False(hall._Pvp.activeSelf);
+        Assert.True(hall.AllToggle[0].value);
+        Assert.False(hall.AllToggle[4].value);
+        Assert.Equal(4, hall.OnlineList.childCount);
+        Assert.Equal(1, (int)hall.currAct["id"]);
+        TestGame.Click(hall, "Btn_close");
         Assert.False(hall.gameObject.activeSelf);
     }
 
@@ -93,14 +103,14 @@ public class ActivityTests
     {
         TestGame.Start();
         ActivityHall hall = OpenHall(1);
-        hall.OnClickNextAct();
+        TestGame.Click(hall, "OnClickNextAct");
         Assert.Equal(1, hall.ActIndex);
         Assert.Equal(4, (int)hall.currAct["id"]);
-        hall.OnClicklastAct();
-        hall.OnClicklastAct();
+        TestGame.Click(hall, "OnClicklastAct");
+        TestGame.Click(hall, "OnClicklastAct");
         Assert.Equal(3, hall.ActIndex);
         Assert.Equal(5, (int)hall.currAct["id"]);
-        hall.OnClickNextAct();
+        TestGame.Click(hall, "OnClickNextAct");
         Assert.Equal(0, hall.ActIndex);
         Assert.Equal(1, (int)hall.currAct["id"]);
     }
@@ -110,7 +120,7 @@ public class ActivityTests
     {
         TestGame.Start();
         // Try: no current activity yet changes nothing.
-        ActivityHall hall = Hall();
+        ActivityHall hall = GUIManager.ActivityHallPanel;
         hall.gbisBagItem[0].SetValue(7001);
         hall.ShowItems();
         Assert.Equal("7001", hall.gbisBagItem[0].icon.spriteName);
@@ -127,16 +137,16 @@ public class ActivityTests
         TestGame.Start();
         ActivityHall hall = OpenHall(1);
         ToolHelpTip tip = UIToolTipManager.Instance.helpTip;
-        hall.ShowRule();
+        TestGame.Click(hall, "ShowRule");
         Assert.True(tip.gameObject.activeSelf);
         Assert.Equal("每天击败试炼怪物", tip.text.text);
-        hall.ShowPad(true, 5);
-        hall.ShowRule();
+        TestGame.Click(hall.AllToggle[4].gameObject);
+        TestGame.Click(hall, "ShowRule");
         Assert.Equal(Lang("city_war", "arena"), tip.text.text);
-        hall.ShowPad(true, 3);
-        hall.ShowRule();
+        TestGame.Click(hall.AllToggle[2].gameObject);
+        TestGame.Click(hall, "ShowRule");
         Assert.Equal(Lang("city_war", "camp_rule"), tip.text.text);
-        hall.ShowCampBUFF();
+        TestGame.Click(hall, "ShowCampBUFF");
         Assert.Equal(Lang("script_activity", "campbuff"), tip.text.text);
     }
 
@@ -145,16 +155,16 @@ public class ActivityTests
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(1);
-        hall.EnterLVL();
+        TestGame.Click(hall, "EnterLVL");
         c2s_create_lvl sent = server.Last<c2s_create_lvl>();
         Assert.Equal(new uint[] { 1, 1004 }, new[] { sent.ltpid, sent.npcid });
         TestGame.Self(m => m.level = 20);
-        hall.EnterLVL();
+        TestGame.Click(hall, "EnterLVL");
         Assert.Equal("30级才能进入", PopTip());
         // Try: the clan activity without a clan.
         TestGame.Self(m => { m.level = 40; m.clanid = 0; });
         TestGame.Click(Button(hall, 2).gameObject);
-        hall.EnterLVL();
+        TestGame.Click(hall, "EnterLVL");
         Assert.Equal(Lang("newpanel", "cannotJoinByClan"), PopTip());
         Assert.Single(server.Requests.OfType<c2s_create_lvl>());
     }
@@ -180,7 +190,7 @@ public class ActivityTests
         server.Push(new s2c_get_clan_info_res { clanid = 9, info = new clan_base_info { clname = "Owners" } });
         Assert.Equal("Owners", hall.clanowner.text);
         // Try: with the hall hidden a reply is ignored.
-        hall.Btn_close();
+        TestGame.Click(hall, "Btn_close");
         server.Push(new s2c_clanter_res { cltwar_wincnt = 4 });
         Assert.Equal("3", hall.clanNum.text);
     }
@@ -204,10 +214,10 @@ public class ActivityTests
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(2);
         TestGame.Self(m => m.clanid = 9);
-        hall.gotoClanWar();
+        TestGame.Click(hall, "gotoClanWar");
         c2s_create_lvl sent = server.Last<c2s_create_lvl>();
         Assert.Equal(new uint[] { 401, 1001 }, new[] { sent.ltpid, sent.npcid });
-        hall.getClanAwd();
+        TestGame.Click(hall, "getClanAwd");
         Assert.Equal(new uint[] { 2, 2 }, new[] { (uint)server.Last<c2s_clanter>().tp, server.Last<c2s_clanter>().clteid });
         server.Push(new s2c_clanter_res { show_ply_list = { new msg_clanter_show_ply { cid = 5, clanc = 1 } } });
         server.Push(new s2c_clter_office_awd_res { cid = 5, state = 1 });
@@ -216,7 +226,7 @@ public class ActivityTests
         Assert.False(hall.notGetClanAwd.activeSelf);
         // Try: without a clan the war is not entered.
         TestGame.Self(m => m.clanid = 0);
-        hall.gotoClanWar();
+        TestGame.Click(hall, "gotoClanWar");
         Assert.Equal(Lang("newpanel", "cannotJoinByClan"), PopTip());
         Assert.Single(server.Requests.OfType<c2s_create_lvl>());
     }
@@ -244,9 +254,9 @@ public class ActivityTests
         template_act_rank first = parent.GetChild(parent.childCount - 6).GetComponent<template_act_rank>();
         Assert.Equal(new[] { "first", "head_2_1_1" }, new[] { first.nameLab.text, first.head.spriteName });
         Assert.Equal("second", parent.GetChild(parent.childCount - 5).GetComponent<template_act_rank>().nameLab.text);
-        hall.gotoCampWar();
+        TestGame.Click(hall, "gotoCampWar");
         Assert.Equal(new uint[] { 501, 201 }, new[] { server.Last<c2s_create_lvl>().ltpid, server.Last<c2s_create_lvl>().npcid });
-        hall.GetCampwarWard();
+        TestGame.Click(hall.GetRewardBtn);
         Assert.Equal(2, server.Last<c2s_award>().tp);
         Engine.Tick(5.5f);
         Assert.Equal(1, server.Last<c2s_award>().tp);
@@ -276,7 +286,7 @@ public class ActivityTests
         Assert.Equal("char_3_1", model.name);
         UICamera.Notify(hall.modelParent.gameObject, "OnDrag", new Vector2(10, 0));
         Assert.NotNull(hall.modelParent.transform.GetChild(0).GetComponent<UIDragRotation>());
-        hall.GotoBattle();
+        TestGame.Click(hall, "GotoBattle");
         Assert.Equal(new uint[] { 502, 1003 }, new[] { server.Last<c2s_create_lvl>().ltpid, server.Last<c2s_create_lvl>().npcid });
         // Try: cid 0 asks for nobody.
         int asked = server.Requests.OfType<c2s_query_ply_info>().Count();
@@ -327,7 +337,7 @@ public class ActivityTests
         Assert.StartsWith(Lang("newpanel", "challenge") + "[ff0000]00:02:", hall.pvpTime.text);
         Assert.True(hall.clerEff.activeSelf);
         Assert.False(hall.RedPoint.activeSelf);
-        hall.OnClickClerTime();
+        TestGame.Click(hall, "OnClickClerTime");
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
         Assert.Equal("花费2元宝清除冷却？", dialog.text.text);
         TestGame.Click(dialog.okBtn);
@@ -337,7 +347,7 @@ public class ActivityTests
         Assert.Equal(Lang("newpanel", "challenge") + "[00ff00]00:00:00", hall.pvpTime.text);
         Assert.False(hall.clerEff.activeSelf);
         // Try: with nothing to clear only a tip shows.
-        hall.OnClickClerTime();
+        TestGame.Click(hall, "OnClickClerTime");
         Assert.Equal(Lang("newpanel", "CloseCdFail"), PopTip());
     }
 
@@ -349,14 +359,15 @@ public class ActivityTests
         server.Push(Own(0, 4));
         Assert.Equal("[ff0000]0/10", hall.pvpCount.text);
         Assert.True(hall.addCountEff.activeSelf);
-        hall.OnClickAddCount();
+        TestGame.Click(hall, "OnClickAddCount");
         ToolPvpBuyCountTip tip = UIToolTipManager.Instance.ToolPvpBuyCountTip;
         Assert.True(tip.gameObject.activeSelf);
         Assert.Equal(new[] { "20", "1/5" }, new[] { tip.costLabel.text, tip.countLabel.text });
+        TestGame.Click(tip.buyBtn);
+        Assert.False(tip.gameObject.activeSelf);
         // Try: with attempts left nothing is bought.
-        tip.gameObject.SetActive(false);
         server.Push(Own(2, 4));
-        hall.OnClickAddCount();
+        TestGame.Click(hall, "OnClickAddCount");
         Assert.Equal(Lang("newpanel", "hastimes"), PopTip());
         Assert.False(tip.gameObject.activeSelf);
     }
@@ -366,7 +377,7 @@ public class ActivityTests
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
-        hall.OnClickOpenLog();
+        TestGame.Click(hall, "OnClickOpenLog");
         Assert.Equal((int)E_ListOption.E_GetLogInfo, server.Last<c2s_olarena_ladder>().tp);
         Assert.True(hall.logPanle.activeSelf);
         server.Push(new s2c_olarena_ladder { tp = (int)E_ListOption.E_GetLogInfo, logs = { new msg_olarena_logs { name = "a", rank = 3 }, new msg_olarena_logs { name = "b", win = true, rank = 2 } } });
@@ -376,7 +387,7 @@ public class ActivityTests
         hall.setlogInfo(null);
         Assert.Equal(2, hall.logPvpParent.GetComponentsInChildren<LogTemplate>().Length);
         Assert.Equal("你战胜了b，排名2", rows[0].content.text);
-        hall.OnClickCloseLog();
+        TestGame.Click(hall, "logPanle/OnClickCloseLog");
         Assert.False(hall.logPanle.activeSelf);
     }
 
@@ -385,22 +396,22 @@ public class ActivityTests
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
-        hall.OnClickDayReward();
+        TestGame.Click(hall, "OnClickDayReward");
         Assert.True(hall.rewardPanle.activeSelf);
         Assert.False(hall.rewardRank.gameObject.activeSelf);
         // Try: without a rank the rank reads "not yet".
         Assert.Equal(Lang("script_activity", "not_yet"), hall.NOrewardRank.text);
         server.Push(Own(3, 4));
-        hall.OnClickDayReward();
+        TestGame.Click(hall, "OnClickDayReward");
         TemplateReward[] bands = hall.rewardParent.GetComponentsInChildren<TemplateReward>();
         Assert.Equal(new[] { "第1-1名", "第2-10名", "第11-100名" }, bands.Select(b => b.rankLab.text));
         Assert.Equal("[h5]", hall.rewardRank.text);
         Assert.Equal("7001", hall.MyRankReward[0].icon.spriteName);
-        hall.GetDailyAwards();
+        TestGame.Click(hall.rewardButton.gameObject);
         Assert.Equal((int)E_ListOption.E_GetAward, server.Last<c2s_olarena_ladder>().tp);
         server.Push(new s2c_olarena_ladder { tp = (int)E_ListOption.E_GetAward, awdfetched = true });
         Assert.Equal(Color.gray, hall.rewardButton.color);
-        hall.CloseDayReward();
+        TestGame.Click(hall, "rewardPanle/CloseDayReward");
         Assert.False(hall.rewardPanle.activeSelf);
     }
 
@@ -409,16 +420,14 @@ public class ActivityTests
     {
         TestGame.Start();
         ActivityHall hall = OpenHall(5);
-        hall.wuxunInfo.SetActive(false);
-        hall.jyinfo.SetActive(false);
-        hall.OnClickWuxunIcon();
+        Assert.False(hall.wuxunInfo.activeSelf || hall.jyinfo.activeSelf);
+        TestGame.Click(hall, "OnClickWuxunIcon");
         Assert.True(hall.wuxunInfo.activeSelf);
-        hall.OnClickJingyanIcon();
+        TestGame.Click(hall, "OnClickJingyanIcon");
         Assert.True(hall.jyinfo.activeSelf);
         Assert.False(hall.wuxunInfo.activeSelf);
         PadRank rank = GUIManager.PadRank;
-        rank.tabs[3].name = "Pvp";
-        hall.OnClickRankList();
+        TestGame.Click(hall, "OnClickRankList");
         Assert.False(hall.gameObject.activeSelf);
         Assert.True(rank.gameObject.activeSelf);
         Assert.True(rank.tabs[3].value);
@@ -448,7 +457,7 @@ public class ActivityTests
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
         server.Push(Own(0, 4));
-        hall.OnClickAddCount();
+        TestGame.Click(hall, "OnClickAddCount");
         server.Push(new s2c_olarena_ladder { tp = (int)E_ListOption.E_ReWard, buycnt = 2 });
         Assert.Equal("2/5", UIToolTipManager.Instance.ToolPvpBuyCountTip.countLabel.text);
         // Try: null replies change nothing.

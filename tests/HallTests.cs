@@ -20,7 +20,7 @@ public class HallTests
     static MatchScriptCtrl StartMatching(Server.GameServer server)
     {
         CrossServiceHall hall = OpenHall();
-        hall.OnClickMatch();
+        TestGame.Click(hall, "Parent/OnClickMatch");
         return hall.matchCtrl;
     }
 
@@ -28,11 +28,14 @@ public class HallTests
     public void The_match_button_checks_in_for_the_arena_and_shows_the_matching_view()
     {
         Server.GameServer server = TestGame.Start();
+        Assert.False(OpenHall().matchCtrl.gameObject.activeSelf);
         MatchScriptCtrl match = StartMatching(server);
         c2s_check_in_arena sent = server.Last<c2s_check_in_arena>();
         Assert.Equal(7u, sent.arenaid);
         Assert.True(sent.check_in && sent.cross);
         Assert.True(match.gameObject.activeSelf);
+        TestGame.Click(GUIManager.crossServiceHall, "Close");
+        Assert.False(GUIManager.crossServiceHall.gameObject.activeSelf);
     }
 
     [Fact]
@@ -96,23 +99,16 @@ public class HallTests
     {
         Server.GameServer server = TestGame.Start();
         MatchScriptCtrl match = StartMatching(server);
-        match.CancelMatch();
+        TestGame.Click(match.CancelBtn.gameObject);
         Assert.False(match.gameObject.activeSelf);
         Assert.True(GUIManager.Instance.titleShow.gameObject.activeSelf);
         Assert.Equal(-1, GUIManager.crossServiceHall._metchState);
         c2s_check_in_arena sent = server.Last<c2s_check_in_arena>();
         Assert.Equal(7u, sent.arenaid);
         Assert.True(sent.cross);
+        // Try: a second cancel (the view is hidden, its button out of reach) sends nothing.
         match.CancelMatch();
         Assert.Single(server.Requests.OfType<c2s_check_in_arena>(), r => !r.check_in);
-    }
-
-    /// <summary>The hall's reward board, with the one rank band its prefab holds.</summary>
-    static BossAwdCtr Board()
-    {
-        BossAwdCtr board = GUIManager.crossServiceHall.bossAwd;
-        board.rankItems = new[] { new awdItemData { obj = new GameObject("band"), title = new GameObject("t").AddComponent<UILabel>(), items = new[] { TestGame.Load<GuiBagItem>() } } };
-        return board;
     }
 
     static msg_cross_boss Boss(uint mid, uint tpid)
@@ -126,9 +122,9 @@ public class HallTests
     {
         Server.GameServer server = TestGame.Start();
         CrossServiceHall hall = OpenHall();
-        Board();
-        server.Push(new s2c_cross_boss_res { bosses = { Boss(5, 1001), Boss(6, 2001) } });
         CrossBossCtrl[] bosses = hall.crossBoss;
+        Assert.DoesNotContain(bosses, b => b.thisObj.activeSelf);
+        server.Push(new s2c_cross_boss_res { bosses = { Boss(5, 1001), Boss(6, 2001) } });
         Assert.Equal("60", bosses[0].BossLevelLab.text);
         Assert.Equal("me\n  --", bosses[0].BossAnswerLab.text);
         Assert.Equal("1001", bosses[0].ItemAwd.icon.spriteName);
@@ -139,8 +135,8 @@ public class HallTests
         Assert.Equal("2001", bosses[1].ItemAwd.icon.spriteName);
         Assert.False(bosses[2].thisObj.activeSelf);
 
-        bosses[1].OnClickBg();
-        bosses[0].OnClickBg();
+        TestGame.Click(bosses[1], "thisObj/OnClickBg");
+        TestGame.Click(bosses[0], "thisObj/OnClickBg");
         Assert.True(bosses[0].isSelect && bosses[0].UIFrame.activeSelf);
         Assert.False(bosses[1].isSelect || bosses[1].UIFrame.activeSelf);
     }
@@ -150,14 +146,16 @@ public class HallTests
     {
         Server.GameServer server = TestGame.Start();
         CrossServiceHall hall = OpenHall();
-        BossAwdCtr board = Board();
+        BossAwdCtr board = hall.bossAwd;
         server.Push(new s2c_cross_boss_res { bosses = { Boss(5, 1001), Boss(6, 2001) } });
-        hall.crossBoss[1].OnClickBg();
+        TestGame.Click(hall.crossBoss[1], "thisObj/OnClickBg");
         Assert.Equal(new[] { "2001", "3" }, new[] { board.BossDrop[0].icon.spriteName, board.BossDrop[0].num.text });
         Assert.False(board.BossDrop[1].gameObject.activeSelf);
         Assert.Equal("2002", board.LastHitAwd[0].icon.spriteName);
         Assert.Equal("第1-3名", board.rankItems[0].title.text);
         Assert.Equal(new[] { "2003", "2" }, new[] { board.rankItems[0].items[0].icon.spriteName, board.rankItems[0].items[0].num.text });
+        Assert.False(board.rankItems[0].items[1].gameObject.activeSelf);
+        Assert.False(board.rankItems[1].obj.activeSelf);
     }
 
     [Fact]
@@ -175,14 +173,17 @@ public class HallTests
         Assert.Equal("1001", awd.LastHitAwd[0].icon.spriteName);
         Assert.False(awd.LastHitAwd[1].gameObject.activeSelf);
 
-        awd.rankItems = new[] { new awdItemData { obj = new GameObject("band"), title = new GameObject("t").AddComponent<UILabel>(), items = awd.BossDrop } };
+        // Try: a null list leaves the bands as they were.
         awd.InitRankItems(null);
         Assert.Equal("", awd.rankItems[0].title.text);
+        Assert.True(awd.rankItems[0].obj.activeSelf);
         awd.InitRankItems(APP.createGroup("x", 0)["x"]);
         Variant bands = new Variant();
         bands.pushBack(APP.createGroup("minidx", 1, "maxidx", 3, "awd", drops));
         awd.InitRankItems(bands);
         Assert.Equal("第1-3名", awd.rankItems[0].title.text);
-        Assert.True(awd.BossDrop[0].gameObject.activeSelf);
+        Assert.Equal(new[] { "1001", "2" }, new[] { awd.rankItems[0].items[0].icon.spriteName, awd.rankItems[0].items[0].num.text });
+        Assert.False(awd.rankItems[0].items[1].gameObject.activeSelf);
+        Assert.False(awd.rankItems[1].obj.activeSelf);
     }
 }
