@@ -50,10 +50,6 @@ public class GameManager : MonoBehaviour
         }
         new GameObject("UI Camera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
         HeadsDisplay heads = GUIManager.headsDisplay;
-        heads.cloneBody = heads.cloneBodyName = heads.cloneBodyDelyvery = heads.cloneBodyGrave = Resources.Load<GameObject>("HeadTexInfo");
-        heads.cloneEffName = new GameObject("eff");
-        new GameObject("name").AddComponent<UILabel>().transform.SetParent(heads.cloneEffName.transform);
-        heads.cloneEffName.SetActive(false);
         // The pet's speech label is made from cloneEffName on first use.
         heads.EffSpeak = null;
         heads.InitialHeadInfos();

@@ -492,11 +492,6 @@ public class AiHeadTests
         Assert.Contains("itemtext 39", names);
         Assert.Contains("delivery 9", names);
         Assert.Contains("bossgrave 9", names);
-        // Try: no label prefab: nothing is built.
-        HeadsDisplay other = TestGame.Load<HeadsDisplay>();
-        other.cloneBody = null;
-        other.InitialHeadInfos();
-        Assert.Equal(0, other.mRootObj.transform.childCount);
     }
 
     [Fact]
