@@ -178,7 +178,11 @@ public class BagTests
         StartWithBag();
         GUIManager.BagPanel.ShowPad(true);
         TestGame.Click(GUIManager.BagPanel.bagItems[2].gameObject);
-        Assert.Equal("军团宝箱", UIToolTipManager.Instance.itemTip.nameLabel.text);
+        ToolItemTip tip = UIToolTipManager.Instance.itemTip;
+        Assert.Equal("军团宝箱", tip.nameLabel.text);
+        // The tip's slot shows no lock and no arrow.
+        Assert.False(tip.item.lockSprite.gameObject.activeSelf);
+        Assert.False(tip.item.upSprite.gameObject.activeSelf);
     }
 
     [Fact]
@@ -452,12 +456,13 @@ public class BagTests
         detail.pinfo.equip.Add(Eqp(92, 3002));
         server.Push(detail);
         GameObject reminder = GUIManager.MainGUIPanel.BottomTips[5];
-        reminder.SetActive(false);
         Engine.Tick(6f);
         c2s_change_eqp sent = server.Last<c2s_change_eqp>();
         Assert.Equal(91u, sent.id);
         Assert.False(sent.add);
         Assert.True(reminder.activeSelf);
+        GUIManager.ExperiencePanel.notifyCloakTimeOutCallback();
+        Assert.Equal("3002", GUIManager.ExperiencePanel.item.icon.spriteName);
         Engine.Tick(6f);
         Assert.Single(server.Requests.OfType<c2s_change_eqp>());
     }
@@ -470,9 +475,10 @@ public class BagTests
         info.ci.Add(new BaseItemInfo { id = 93, tpid = 7001, cnt = 1, expire = Now + 3 });
         server.Push(new s2c_get_items_res { info = info });
         GameObject reminder = GUIManager.MainGUIPanel.BottomTips[5];
-        reminder.SetActive(false);
         Engine.Tick(6f);
         Assert.True(reminder.activeSelf);
+        GUIManager.ExperiencePanel.notifyCloakTimeOutCallback();
+        Assert.Equal("7001", GUIManager.ExperiencePanel.item.icon.spriteName);
         Assert.Null(server.Last<c2s_change_eqp>());
     }
 
@@ -510,13 +516,19 @@ public class BagTests
         Assert.Equal(new[] { "12", "生命+100\n", "30", "生命+300\n攻击+50\n" }, new[] { tip.curLevel.text, tip.curAtt.text, tip.nextLevel.text, tip.nextAtt.text });
 
         TestGame.Self(m => m.eqp_fh_total_lvl = 20);
-        tips.OnClickChainSoul();
+        TestGame.Click(tips, "OnClickChainSoul");
+        Assert.Equal("附魂连锁", tip.title.text);
         Assert.Equal(new[] { "20", "防御+60\n", "", "恭喜，附魂连锁已达最高级" }, new[] { tip.curLevel.text, tip.curAtt.text, tip.nextLevel.text, tip.nextAtt.text });
+        TestGame.Click(tips, "OnClickChainStrengthen");
+        Assert.Equal(new[] { "强化连锁", "12" }, new[] { tip.title.text, tip.curLevel.text });
 
         TestGame.Click(tips.InlayTip);
         Assert.Equal("40级开启镶嵌连锁", tip.lockText.text);
         Assert.Equal("", tip.curLevel.text);
         Assert.Equal(40, tip.needlvl);
+        TestGame.Click(tips, "OnClickChainStrengthen");
+        TestGame.Click(tips, "OnClickChainInlay");
+        Assert.Equal(new[] { "镶嵌连锁", "40级开启镶嵌连锁" }, new[] { tip.title.text, tip.lockText.text });
     }
 
     [Fact]
@@ -524,8 +536,6 @@ public class BagTests
     {
         TestGame.Start();
         RichText horn = GUIManager.MainGUIPanel.hornLabel;
-        horn.fontSize = 20;
-        horn.atlas.spriteSizes["001"] = new Vector2(40, 40);
         horn.SetText("hi @e001!");
         UISprite[] sprites = horn.GetComponentsInChildren<UISprite>();
         UISprite face = Assert.Single(sprites);
@@ -533,8 +543,10 @@ public class BagTests
         Assert.Equal("001", face.spriteName);
         Assert.Same(horn.atlas, face.atlas);
         Assert.NotNull(horn.atlas);
-        Assert.Equal(36f, face.width * face.transform.localScale.x, 3);
-        Assert.Equal("hi " + new string(' ', 9) + "!", horn.text);
+        // The atlas holds no size for it: the 100-wide sprite at 0.9 is 90 by 90, 29 spaces of font 16 (3.2 each),
+        // which do not fit after "hi " in the 100-wide label and start the next line, 5 more breaks above for its height.
+        Assert.Equal(90f, face.width * face.transform.localScale.x, 3);
+        Assert.Equal("hi " + new string('\n', 6) + new string(' ', 29) + "!", horn.text);
 
         horn.SetText("abc@e0");
         Engine.Tick(Engine.FrameTime);
