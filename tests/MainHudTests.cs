@@ -23,15 +23,15 @@ public class MainHudTests
 
     static void Open(PadBase pad) { Assert.True(pad.IsShow(), pad.name); }
 
-    /// <summary>The tracker's quest lines as the prefab holds them: each with its text label.</summary>
-    static void TrackerLines()
+    /// <summary>Opens a member's buttons: a click on a selected member closes them, the next opens them.</summary>
+    static void Menu(uint cid)
     {
-        foreach (GameObject line in new[] { Hud._taskList.transform.GetChild(0).gameObject, Hud._missionTemplate })
+        TestGame.Click(Slot(cid).gameObject);
+        if (!Hud.arrBtnGo.activeSelf)
         {
-            UILabel desc = new GameObject("desc").AddComponent<UILabel>();
-            desc.transform.parent = line.transform;
-            line.GetComponent<missionTemplate>().desc = desc;
+            TestGame.Click(Slot(cid).gameObject);
         }
+        On(Hud.arrBtnGo);
     }
 
     static bool[] Shown(GameObject[] gos, int n) { return gos.Take(n).Select(g => g.activeSelf).ToArray(); }
@@ -71,6 +71,8 @@ public class MainHudTests
         TestGame.Self(m => m.level = 44);
         Hud.JudgeOpenStrongerFunc();
         On(Hud.getStrongerObj);
+        TestGame.Click(Hud.getStrongerObj);
+        Open(GUIManager.pad_GetStronger);
         TestGame.Self(m => m.level = 1);
         Hud.ShowPad(false);
         Hud.ShowPad(true);
@@ -118,9 +120,10 @@ public class MainHudTests
     public void M4_buffs_fill_own_then_blessings()
     {
         GameServer server = TestGame.Start();
-        bool open = Hud.buffWindow.activeSelf;
-        Hud.OnClickBuff();
-        Assert.NotEqual(open, Hud.buffWindow.activeSelf);
+        Off(Hud.buffWindow);
+        TestGame.Click(Hud, "OnClickBuff");
+        On(Hud.buffWindow);
+        Off(Hud.litbuffWindow);
         server.Push(new s2c_self_states { states = { new RoleState { id = 11 }, new RoleState { id = 12, cnt = 3 } }, bless = { new RoleState { id = 21 } } });
         template_main_buff[] slots = Enumerable.Range(0, 4).Select(i => Hud.buffParent.GetChild(i).GetComponent<template_main_buff>()).ToArray();
         Assert.Equal(new[] { "11", "12", "21" }, slots.Take(3).Select(s => s.icon.spriteName));
@@ -140,7 +143,8 @@ public class MainHudTests
     {
         GameServer server = TestGame.Start();
         AImgr ai = PlayController.Instance.components.aiMgr;
-        Hud.OnClickAutoGame();
+        Off(Hud.autoEffect);
+        TestGame.Click(Hud, "OnClickAutoGame");
         Assert.True(ai.running);
         Assert.True(Hud.isAutoFight());
         Assert.Equal(0.01f, Hud.autoGame.alpha);
@@ -152,7 +156,7 @@ public class MainHudTests
         Assert.Equal("组队经验加成中", Hud.autoffSprite.spriteName);
 
         server.Push(new s2c_team_info { tid = 5 });
-        Hud.OnClickAutoGame();
+        TestGame.Click(Hud, "OnClickAutoGame");
         Assert.False(ai.running);
         Assert.Equal(1f, Hud.autoGame.alpha);
         Off(Hud.autoEffect);
@@ -184,10 +188,15 @@ public class MainHudTests
         Engine.Tick(30.1f);
         Off(Hud.talkList);
 
-        new GameObject("num").AddComponent<UILabel>().transform.parent = Hud.chatred.transform;
+        Off(Hud.chatred);
         Hud.ShowChatIcon(3);
         Assert.Equal("3", Hud.chatred.GetComponentInChildren<UILabel>().text);
-        Hud.OnClickOpenChat();
+        Hud.ShowChatIcon(0);
+        Off(Hud.chatred);
+        TestGame.Click(Hud, "OnClickOpenChat");
+        Open(GUIManager.chattingroomPanel);
+        GUIManager.chattingroomPanel.ShowPad(false);
+        TestGame.Click(Hud.btnopenc);
         Open(GUIManager.chattingroomPanel);
     }
 
@@ -247,9 +256,11 @@ public class MainHudTests
     public void M9_quest_list_fills_the_tracker()
     {
         GameServer server = TestGame.Start(m => { m.level = 50; m.clanid = 3; });
-        TrackerLines();
+        GameObject main = Hud._taskList.transform.GetChild(0).gameObject;
+        Off(main);
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 }, new msg_mis { id = 2001 } } });
-        Assert.Equal("[url=AutoMis_1001]初入江湖[/url]", Hud._taskList.transform.GetChild(0).GetComponent<missionTemplate>().desc.text);
+        On(main);
+        Assert.Equal("[url=AutoMis_1001]初入江湖[/url]", main.GetComponent<missionTemplate>().desc.text);
         On(Hud.mainLine);
         Transform rows = Hud.BranchStoryList;
         Assert.Equal(2, rows.childCount);
@@ -274,14 +285,13 @@ public class MainHudTests
     {
         GameServer server = TestGame.Start(m => { m.level = 50; m.vip = 1; });
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 } } });
-        TrackerLines();
         Hud.SetTaskTrack(new List<Variant> { APP.createGroup("type", 2, "tp", 1001, "str", "[url=gotomap_30_5_6]王陵[/url]") });
-        Hud.OnClickMain();
+        TestGame.Click(Hud._taskList.transform.GetChild(0).gameObject);
         c2s_goto_map sent = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 30, 5, 6 }, new[] { sent.map_id, sent.x, sent.y });
 
         Hud.SetTaskTrack(new List<Variant> { APP.createGroup("type", 2, "tp", 1001, "str", "王城") });
-        Hud.OnClickMain();
+        TestGame.Click(Hud._taskList.transform.GetChild(0).gameObject);
         Assert.Single(server.Requests.OfType<c2s_goto_map>());
     }
 
@@ -289,26 +299,33 @@ public class MainHudTests
     public void M11_quest_and_team_buttons()
     {
         TestGame.Start().Push(new s2c_mis_list());
-        Hud.OnClickTaskIcon();
+        TestGame.Click(Hud, "OnClickTaskIcon");
         Open(GUIManager.TaskPanel);
         GUIManager.TaskPanel.ShowPad(false);
-        Hud.OnClickTask();
+        // The tracker opens on the quest tab.
+        On(Hud.tasklistui, Hud.taskbtn);
+        Off(Hud.teamui, Hud.teambtn);
+        TestGame.Click(Hud.taskbtn);
         Open(GUIManager.TaskPanel);
 
         TestGame.Click(Hud.IconAllBtn[0]);
         Open(GUIManager.BagPanel);
+        TestGame.Click(Hud.teamtog.gameObject);
+        TestGame.Click(Hud.team);
+        Off(Hud.tasklistui, Hud.taskbtn);
+        On(Hud.teamui, Hud.teambtn);
         GUIManager.Teampanel.ShowPad(true, 2);
-        Hud.OnClickTeam();
+        TestGame.Click(Hud.teambtn);
         Assert.Equal(0, Pad_MainGUI.titleShow1);
         GUIManager.Teampanel.ShowPad(false);
-        Hud.OnClickTeam();
+        TestGame.Click(Hud.teambtn);
         Open(GUIManager.Teampanel);
         Assert.Equal(1, Pad_MainGUI.titleShow1);
         GUIManager.Teampanel.ShowPad(false);
-        Hud.OnClickQuickAddTeam();
+        TestGame.Click(Hud.QuickAddTeam);
         Open(GUIManager.Teampanel);
 
-        Hud.OnClickTeamBtnWithoutLUA();
+        TestGame.Click(Hud, "OnClickTeamBtnWithoutLUA");
         On(Hud.noTeam);
         Off(Hud.hasTeam);
         Hud.JoinTeam(true);
@@ -373,24 +390,26 @@ public class MainHudTests
         Assert.Null(server.Last<c2s_goto_map>());
 
         server.Push(new s2c_ply_enter { info = new RemotePlayerInfo { iid = 50, cid = 9, name = "bob" } });
-        TestGame.Click(Slot(9).gameObject);
-        Hud.OnClickArrbtnGensui();
+        Off(Hud.genzhanzhong);
+        Menu(9);
+        TestGame.Click(Hud.ArrButton[0]);
         Assert.Equal(50u, RemotePlayerManager.Instance.GetFollowId());
         On(Slot(9).genSuiMark, Hud.genzhanzhong);
-        Hud.OnClickArrbtnQuxiao();
+        Menu(9);
+        TestGame.Click(Hud.ArrButton[6]);
         Assert.Equal(0u, RemotePlayerManager.Instance.GetFollowId());
-        Off(Hud.genzhanzhong);
+        Off(Hud.genzhanzhong, Hud.arrBtnGo);
 
-        TestGame.Click(Slot(9).gameObject);
-        TestGame.Click(Slot(9).gameObject);
-        Hud.OnClickArrbtnChuansong();
+        Menu(9);
+        TestGame.Click(Hud.ArrButton[1]);
         Assert.Equal(9u, server.Last<c2s_team_chuansong>().cid);
         server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
         c2s_goto_map sent = server.Last<c2s_goto_map>();
         Assert.Equal(new uint[] { 30, 12, 56 }, new[] { sent.map_id, sent.x, sent.y });
 
         TestGame.Self(m => m.camp = 2);
-        Hud.OnClickArrbtnChuansong();
+        Menu(9);
+        TestGame.Click(Hud.ArrButton[1]);
         server.Push(new s2c_create_team_res { tp = 3, map_id = 30, x = 1234, y = 5678 });
         Assert.Equal(Lang("ServerErrorCode", "-1219"), PopTip);
         Assert.Single(server.Requests.OfType<c2s_goto_map>());
@@ -403,32 +422,35 @@ public class MainHudTests
         server.Push(new s2c_map_change { map_id = 1, x = 2, y = 0 });
         server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(9, "bob") } });
         ToolDialogTip dialog = UIToolTipManager.Instance.dialogTip;
-        TestGame.Click(Slot(9).gameObject);
-        Hud.OnClickArrbtnYijiao();
+        Menu(9);
+        TestGame.Click(Hud.ArrButton[3]);
         Assert.Equal("确定把队长移交给[00ff00]bob[-]？", dialog.text.text);
         TestGame.Click(dialog.cancelBtn);
         Assert.Null(server.Last<c2s_change_team_leader>());
-        Hud.OnClickArrbtnYijiao();
+        TestGame.Click(Hud.ArrButton[3]);
         TestGame.Click(dialog.okBtn);
         Assert.Equal(9u, server.Last<c2s_change_team_leader>().cid);
-        Hud.OnClickArrbtnQingli();
+        Menu(9);
+        TestGame.Click(Hud.ArrButton[2]);
         Assert.Equal("确定把bob请出队伍？", dialog.text.text);
         TestGame.Click(dialog.okBtn);
         Assert.Equal(9u, server.Last<c2s_kick_team_member>().cid);
 
-        TestGame.Click(Slot(7).gameObject);
-        Hud.OnClickArrbtnLikai();
+        Menu(7);
+        TestGame.Click(Hud.ArrButton[4]);
         TestGame.Click(dialog.okBtn);
         Assert.NotNull(server.Last<c2s_leave_team>());
-        Hud.OnClickArrbtnFasong();
+        Menu(7);
+        TestGame.Click(Hud.ArrButton[5]);
         c2s_chat_msg sent = server.Last<c2s_chat_msg>();
         Assert.Equal(3, sent.tp);
         Assert.Equal("[00ff00][url=gotomap_1_2_0]<青石镇(2,0)>[/url][-]我在这里", sent.msg);
         server.Push(new s2c_map_change { map_id = 20, x = 3, y = 2 });
-        Hud.OnClickArrbtnFasong();
+        Menu(7);
+        TestGame.Click(Hud.ArrButton[5]);
         Assert.Equal("[00ff00][url=gotomap_20_3_2]<王城(3,2)>[/url][-]我在这里", server.Last<c2s_chat_msg>().msg);
-        TestGame.Click(Slot(9).gameObject);
-        Hud.OnClickToggleTask();
+        Menu(9);
+        TestGame.Click(Hud, "OnClickToggleTask");
         Off(Hud.arrBtnGo);
     }
 
@@ -436,17 +458,17 @@ public class MainHudTests
     public void M15_pk_mode()
     {
         GameServer server = TestGame.Start(m => m.level = 49);
-        Hud.OnClickPK();
+        TestGame.Click(Hud, "OnClickPK");
         Assert.Equal(Lang("newpanel", "changeMapErr"), PopTip);
         Off(UIToolTipManager.Instance.pkTip);
         TestGame.Self(m => m.level = 50);
-        Hud.OnClickPK();
+        TestGame.Click(Hud, "OnClickPK");
         On(UIToolTipManager.Instance.pkTip);
 
-        UIPopupList popup = new GameObject("pk").AddComponent<UIPopupList>();
-        popup.items.AddRange(new[] { "和平", "全体", "组队" });
-        EventDelegate.Add(popup.onChange, Hud.OnChangePkState);
-        popup.value = "组队";
+        // The head click shows the PK row; the player picks a mode from its list.
+        TestGame.Click(Hud.Sprite_HeadIcon.gameObject);
+        On(Hud.Pk_StateObj);
+        Hud.Pk_StateObj.transform.Find("pk").GetComponent<UIPopupList>().value = "组队";
         Assert.Equal(new[] { 2, 1 }, new[] { (int)server.Last<c2s_pk_state>().pk_state, server.Last<c2s_pk_state>().tp });
 
         server.Push(new s2c_pk_state_res { pk_state = 3 });
@@ -484,13 +506,11 @@ public class MainHudTests
     public void M17_red_dot_check_and_its_2_s_pause()
     {
         GameServer server = TestGame.Start(m => { m.level = 35; m.nobpt = 100; m.clanid = 3; });
+        Off(Hud.SelfRedPoint.Take(7).Append(Hud.HeadRed).Concat(Hud.MessageRedPoint.Take(11)).ToArray());
         GUIManager.FriendPanel.SetMailRed(true);
+        // A skill to learn and a free hunt light those panels' dots (no code of the fragment does).
         GUIManager.SkillPanel.redPoint.SetActive(true);
         GUIManager.GetTreasure.redPoint.SetActive(true);
-        foreach (GameObject dot in new[] { GUIManager.PadCloak.redPoint, GUIManager.ComposePanel.redPoint, GUIManager.padXunshou.redPoint })
-        {
-            dot.SetActive(false);
-        }
         Hud.CheckSelfRedPoint();
         Assert.Equal(new[] { true, false, false, true, false, true, true }, Shown(Hud.SelfRedPoint, 7));
         Assert.Equal(4, server.Last<c2s_olarena_ladder>().tp);
@@ -538,20 +558,20 @@ public class MainHudTests
     public void M19_bottom_tips()
     {
         GameServer server = TestGame.Start();
-        Hud.BottomTips[9].SetActive(false);
+        Off(Hud.BottomTips);
         Hud.ShowBottomTip(9, true);
-        Off(Hud.BottomTips[9]);
-        Hud.OnClickAttTeam();
-        Off(Hud.BottomTips[6]);
-        Assert.NotNull(server.Last<c2s_get_team_join_reqs>());
+        Off(Hud.BottomTips);
         server.Push(new s2c_team_join_reqs());
         Off(Hud.BottomTips[6]);
         server.Push(new s2c_team_join_reqs { reqs = { new team_join_reqs { cid = 3, name = "bob" } } });
         On(Hud.BottomTips[6]);
+        TestGame.Click(Hud.BottomTips[6]);
+        Off(Hud.BottomTips[6]);
+        Assert.NotNull(server.Last<c2s_get_team_join_reqs>());
 
         Hud.NeedShowMail();
         On(Hud.BottomTips[0]);
-        Hud.OnClickMail();
+        TestGame.Click(Hud.BottomTips[0]);
         Off(Hud.BottomTips[0]);
         Open(GUIManager.MailPanel);
         Hud.NeedShowMail();
@@ -559,8 +579,19 @@ public class MainHudTests
         Hud.NeedShowMail(true);
         On(Hud.BottomTips[0]);
 
-        Hud.OnClickMarryTip();
+        Hud.ShowBottomTip(8, true);
+        TestGame.Click(Hud.BottomTips[8]);
         Open(GUIManager.MarryPanel);
+        Hud.ShowBottomTip(7, true);
+        TestGame.Click(Hud.BottomTips[7]);
+        Open(GUIManager.PadShop);
+        // Each tip's button hides its own tip.
+        for (int i = 0; i < 9; i++)
+        {
+            Hud.ShowBottomTip(i, true);
+            TestGame.Click(Hud.BottomTips[i]);
+            Assert.DoesNotContain(Hud.BottomTips, t => t.activeSelf);
+        }
     }
 
     [Fact]
@@ -594,6 +625,7 @@ public class MainHudTests
     public void M21_other_player_head()
     {
         TestGame.Start();
+        Off(Hud.otherPlayerHead);
         Hud.ShowOtherPlayerHead(true, new RemotePlayerInfo { carr = 2, sex = 1, camp = 2, name = "bob", hp = 50, max_hp = 80, level = 33 });
         On(Hud.otherPlayerHead);
         Assert.Equal(new[] { "head_2_1_2", "邪1", "bob", "50/80", "LV: 33" },
@@ -606,7 +638,7 @@ public class MainHudTests
         On(Hud.otherPlayerHead);
         Assert.Equal("neutral", Hud.otherPlayerName.text);
 
-        Hud.OnClickOtherHead();
+        TestGame.Click(Hud, "otherPlayerHead/OnClickOtherHead");
         Open(GUIManager.TradPanel);
         On(GUIManager.TradPanel.seeTip);
         Off(GUIManager.TradPanel.tradePage);
@@ -665,6 +697,7 @@ public class MainHudTests
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
         // The server opened 3 days ago: the welfare icon is open.
         server.Push(new s2c_get_ract_res { firstracttm = NetSocket.Connection.cur_server_tm / 1000 - 3 * 86400 });
+        // The dungeon panel's six cards are its own area's layout; until then it opens with none.
         GUIManager.pad_CopyMap.Cards = new Pad_CopyMap.CardContent[0];
         PadBase[] panels = { GUIManager.GetTreasure, GUIManager.PadGiftBad, GUIManager.ActivityHallPanel, GUIManager.pad_CopyMap,
             GUIManager.PlayerShopPanel, GUIManager.FestivalPanel, GUIManager.NewServerActive, GUIManager.NewServerActive, GUIManager.PadShop,
@@ -687,7 +720,6 @@ public class MainHudTests
     public void M24_side_icons_and_menu_buttons()
     {
         TestGame.Start(m => { m.level = 30; m.carr = 3; });
-        GUIManager.WuxunPanel.SkillPage.GetComponent<TaitanSkillPage>().skillIcons = new UISprite[0];
         Hud.CheckLevelOrMission();
         TestGame.Click(Hud.IconAllBtn[8]);
         Assert.False(GUIManager.BagPanel.IsShow());
@@ -711,16 +743,16 @@ public class MainHudTests
         Assert.Equal("http://example.com/share", PlatformSdkManager.Instance.LastSharedUrl);
 
         GUIManager.BagPanel.ShowPad(false);
-        Hud.OnClickBag();
+        TestGame.Click(Hud.bag);
         Open(GUIManager.BagPanel);
-        Hud.OnClickVip();
+        TestGame.Click(Hud, "OnClickVip");
         Open(GUIManager.PadShop);
-        Hud.OnClickFriend();
+        TestGame.Click(Hud, "OnClickFriend");
         Open(GUIManager.padSheild);
-        Hud.OnClickFriendPanel();
+        TestGame.Click(Hud, "OnClickFriendPanel");
         Open(GUIManager.FriendPanel);
-        Hud.sevenPanel.SetActive(false);
-        Hud.OnClickSevenDays();
+        Off(Hud.sevenPanel);
+        TestGame.Click(Hud.btnSevenDays);
         On(Hud.sevenPanel);
     }
 
@@ -741,9 +773,6 @@ public class MainHudTests
         Off(Hud.HidePart[0]);
 
         Hud.ChangeAlpha(false);
-        Assert.Equal("Warning: can not get main ui panle", Debug.Messages.Last());
-        Hud.gameObject.AddComponent<UIPanel>();
-        Hud.ChangeAlpha(false);
         Assert.Equal(0.01f, Hud.GetComponent<UIPanel>().alpha);
         Hud.SetFsvJoyState(false);
         Assert.Equal(-9999f, Hud.FsvJoy.transform.localPosition.x);
@@ -752,23 +781,34 @@ public class MainHudTests
         Hud.IconShake(2);
         Assert.True(Hud.BagBg.enabled);
 
-        bool was3D = Hud.lable3D.activeSelf;
-        Hud.OnClickView3D();
-        Assert.Equal(!was3D, Pad_MainGUI.choose3D);
-        Hud.OnClickView3D();
+        On(Hud.lable3D);
+        Off(Hud.lable2D);
+        TestGame.Click(Hud, "OnClickView3D");
+        Assert.False(Pad_MainGUI.choose3D);
+        On(Hud.lable2D);
+        Off(Hud.lable3D);
+        TestGame.Click(Hud, "OnClickView3D");
+        Assert.True(Pad_MainGUI.choose3D);
+        On(Hud.lable3D);
+
+        Off(Hud.fbExpInfo);
+        Hud.ShowFbExpInfo(true);
+        On(Hud.fbExpInfo);
+        TestGame.Click(Hud, "fbExpInfo/OnClickCloseExpInfo");
+        Off(Hud.fbExpInfo);
     }
 
     [Fact]
     public void M26_mount_toggle()
     {
         TestGame.Start(m => m.level = 30);
-        Hud.OnClickRideUPorDown();
+        TestGame.Click(Hud, "OnClickRideUPorDown");
         Assert.Equal(eReadyState.Mount, PlayController.Instance.readyState);
         Off(UIToolTipManager.Instance.popTipLabel.gameObject);
-        Hud.OnClickRideUPorDown();
+        TestGame.Click(Hud, "OnClickRideUPorDown");
         Assert.NotEqual(eReadyState.Mount, PlayController.Instance.readyState);
         TestGame.Self(m => m.level = 28);
-        Hud.OnClickRideUPorDown();
+        TestGame.Click(Hud, "OnClickRideUPorDown");
         Assert.Equal(Lang("newpanel", "RiderOpen"), PopTip);
     }
 
@@ -780,6 +820,7 @@ public class MainHudTests
         Input.Press(KeyCode.N);
         Engine.Tick(Engine.FrameTime);
         Assert.Equal(4, server.Last<c2s_olarena_ladder>().tp);
+        // The developer types the table and key into the inspector while the game runs.
         Hud.group = "chat";
         Hud.key = "text_me";
         Input.Press(KeyCode.Alpha0);

@@ -53,9 +53,10 @@ namespace UnityEngine
             for (int i = from; i < from + (int)e.Attribute("count"); i++) Set(owner, Child(parent, path + i), e);
         }
 
-        /// <summary>A descendant by a path of names, made where the prefab holds it and the rule did not.</summary>
+        /// <summary>A descendant by a path of names, made where the prefab holds it and the rule did not; "." is the object itself.</summary>
         static Transform Child(Transform parent, string path)
         {
+            if (path == ".") return parent;
             foreach (string part in path.Split('/'))
             {
                 Transform next = parent.Find(part);
@@ -81,6 +82,7 @@ namespace UnityEngine
             if (e.Attribute("name") != null) go.name = (string)e.Attribute("name");
             if (e.Attribute("group") != null) go.GetComponent<UIToggle>().group = (int)e.Attribute("group");
             if (e.Attribute("value") != null) go.GetComponent<UIToggle>().startsActive = (bool)e.Attribute("value");
+            if (e.Attribute("items") != null) go.GetComponent<UIPopupList>().items.AddRange(((string)e.Attribute("items")).Split(','));
             if (e.Attribute("onClick") != null) go.GetComponent<UIButton>().onClick.Add(Handler(owner, go, e, "onClick"));
             if (e.Attribute("onChange") != null)
             {
