@@ -82,6 +82,7 @@ namespace UnityEngine
             if (e.Attribute("name") != null) go.name = (string)e.Attribute("name");
             if (e.Attribute("group") != null) go.GetComponent<UIToggle>().group = (int)e.Attribute("group");
             if (e.Attribute("value") != null) go.GetComponent<UIToggle>().startsActive = (bool)e.Attribute("value");
+            if (e.Attribute("items") != null) go.GetComponent<UIPopupList>().items.AddRange(((string)e.Attribute("items")).Split(','));
             if (e.Attribute("onClick") != null) go.GetComponent<UIButton>().onClick.Add(Handler(owner, go, e, "onClick"));
             if (e.Attribute("onChange") != null)
             {
