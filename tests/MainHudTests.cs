@@ -697,8 +697,6 @@ public class MainHudTests
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
         // The server opened 3 days ago: the welfare icon is open.
         server.Push(new s2c_get_ract_res { firstracttm = NetSocket.Connection.cur_server_tm / 1000 - 3 * 86400 });
-        // The dungeon panel's six cards are its own area's layout; until then it opens with none.
-        GUIManager.pad_CopyMap.Cards = new Pad_CopyMap.CardContent[0];
         PadBase[] panels = { GUIManager.GetTreasure, GUIManager.PadGiftBad, GUIManager.ActivityHallPanel, GUIManager.pad_CopyMap,
             GUIManager.PlayerShopPanel, GUIManager.FestivalPanel, GUIManager.NewServerActive, GUIManager.NewServerActive, GUIManager.PadShop,
             GUIManager.LotteryPanel, GUIManager.SevenDays, GUIManager.CbActPanel };
