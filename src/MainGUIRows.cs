@@ -73,6 +73,14 @@ public class template_main_team : MonoBehaviour
         {
             head.spriteName = "head_" + member.data.carr + "_" + member.data.sex + "_" + member.data.camp;
         }
+        // The bar shows this member's health: as the member keeps it, else as its player in view has it.
+        RemotePlayerInfo info;
+        if (member.max_hp == 0 && RemotePlayerManager.Instance.RemotePlayerInfos.TryGetValue(RemotePlayerManager.Instance.get_iid_by_cid(member.cid), out info))
+        {
+            member.hp = info.hp;
+            member.max_hp = info.max_hp;
+        }
+        hpBar.value = member.max_hp > 0 ? (float)member.hp / member.max_hp : 0f;
     }
 
     public void SetTeamLeader()
@@ -92,7 +100,7 @@ public class template_main_team : MonoBehaviour
         genSuiMark.SetActive(following);
     }
 
-    /// <summary>Shows the member's new level and health; the member's player in the scene keeps them.</summary>
+    /// <summary>Shows the member's new level and health; the member and its player in the scene keep them.</summary>
     public void _setRemotePlayerData(s2c_member_att_change change)
     {
         if (data == null || data.cid != change.cid)
@@ -100,6 +108,8 @@ public class template_main_team : MonoBehaviour
             return;
         }
         data.level = change.level;
+        data.hp = change.hp;
+        data.max_hp = change.max_hp;
         levelLab.text = change.level.ToString();
         hpBar.value = change.max_hp > 0 ? (float)change.hp / change.max_hp : 0f;
         uint iid = RemotePlayerManager.Instance.get_iid_by_cid(data.cid);

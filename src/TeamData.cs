@@ -47,6 +47,7 @@ public class TeamData
         GUIManager.Teampanel.SetNowServCopyltpid((int)msg.ltpid);
         GUIManager.MainGUIPanel.set_Team_reqs(teammates);
         GUIManager.MainGUIPanel.JoinTeam(true);
+        GUIManager.MainGUIPanel.ChanegeAutoffSpriteWhenTidChanege(true);
         RemotePlayerManager.Instance.UpdateAlliance();
     }
 
@@ -71,6 +72,7 @@ public class TeamData
         if (self)
         {
             GUIManager.MainGUIPanel.JoinTeam(false);
+            GUIManager.MainGUIPanel.ChanegeAutoffSpriteWhenTidChanege(false);
         }
     }
 
@@ -102,9 +104,17 @@ public class TeamData
         GUIManager.MainGUIPanel.ShowBottomTip(3, true);
     }
 
+    /// <summary>The requests to join; with auto-accept on, each is accepted at once, as the leader's accept does.</summary>
     public void OnJoinReqs(s2c_team_join_reqs msg)
     {
         join_reqs = msg.reqs;
+        if (CheckBoxApplyStatus)
+        {
+            foreach (team_join_reqs req in join_reqs.ToArray())
+            {
+                cofirm_join_team_req(req.cid, true);
+            }
+        }
         GUIManager.Teampanel.set_join_reqs(join_reqs);
         GUIManager.Teampanel.setApplyRed(join_reqs.Count > 0);
         if (join_reqs.Count > 0)

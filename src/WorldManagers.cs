@@ -60,7 +60,23 @@ public class MonsterManager
         mon.RemoveHeadLabel();
         if (mon.IsCollect)
         {
-            GUIManager.MainGUIPanel.OpenCollectAPP(null, false, Vector3.zero);
+            // The icon goes only when no gathering point is left in view; else it offers one still there.
+            MonsterController other = null;
+            foreach (MonsterController m in MonsterControllers.Values)
+            {
+                if (m.IsCollect)
+                {
+                    other = m;
+                }
+            }
+            if (other != null)
+            {
+                GUIManager.MainGUIPanel.OpenCollectAPP(new AIActCollectPickItem(APP.createGroup("iid", other.IID)), true, other.CacheTrans.position);
+            }
+            else
+            {
+                GUIManager.MainGUIPanel.OpenCollectAPP(null, false, Vector3.zero);
+            }
         }
         if (killed && IsDropDownBoss(mon._info.mid) && !_graves.ContainsKey(mon._info.mid))
         {

@@ -162,6 +162,16 @@ public class MainHudTests
     }
 
     [Fact]
+    public void The_auto_fight_sprite_follows_joining_and_leaving_a_team()
+    {
+        GameServer server = TestGame.Start(m => m.cid = 7);
+        server.Push(new s2c_team_info { tid = 5, leader = 7, plys = { Mate(7, "me") } });
+        Assert.Equal("组队经验加成中", Hud.autoffSprite.spriteName);
+        server.Push(new s2c_leave_team { cid = 7 });
+        Assert.Equal("组队有经验加成", Hud.autoffSprite.spriteName);
+    }
+
+    [Fact]
     public void M6_chat_shows_ten_newest_rows_for_30_s()
     {
         GameServer server = TestGame.Start();
@@ -239,6 +249,20 @@ public class MainHudTests
             Engine.Tick(0.1f);
         }
         Assert.Equal(940u, server.Last<c2s_collect>().iid);
+        server.Push(new s2c_mon_leave { iid = 940 });
+        Off(Hud.CollectIcon);
+    }
+
+    [Fact]
+    public void Of_two_gathering_points_the_one_left_keeps_the_collect_icon()
+    {
+        GameServer server = TestGame.Start();
+        server.Push(new s2c_map_change { map_id = 1, x = 2, y = 0 });
+        server.Push(new s2c_mon_enter { iid = 940, mid = 2001, x = 6, z = 0, collect = true });
+        server.Push(new s2c_mon_enter { iid = 941, mid = 2001, x = 8, z = 0, collect = true });
+        server.Push(new s2c_mon_leave { iid = 941 });
+        On(Hud.CollectIcon);
+        Assert.Equal(6f, Hud.CollectIcon.transform.position.x, 3);
         server.Push(new s2c_mon_leave { iid = 940 });
         Off(Hud.CollectIcon);
     }
@@ -362,6 +386,18 @@ public class MainHudTests
         Engine.Tick(Engine.FrameTime);
         Assert.True(old == null);
         Assert.Single(Object.FindObjectsOfType<BaseController>(), c => c.IID == 50);
+    }
+
+    [Fact]
+    public void A_rows_health_bar_follows_its_member_when_the_rows_are_refilled()
+    {
+        GameServer server = TestGame.Start(m => m.cid = 7);
+        server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), new team_teammate { cid = 8, name = "amy", hp = 60, max_hp = 120 },
+            new team_teammate { cid = 9, name = "bob", hp = 90, max_hp = 120 } } });
+        Assert.Equal(new[] { 0.5f, 0.75f }, new[] { Slot(8).hpBar.value, Slot(9).hpBar.value });
+        server.Push(new s2c_member_att_change { cid = 8, level = 30, hp = 30, max_hp = 120 });
+        server.Push(new s2c_leave_team { cid = 8 });
+        Assert.Equal(0.75f, Slot(9).hpBar.value);
     }
 
     [Fact]

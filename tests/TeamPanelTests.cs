@@ -427,6 +427,19 @@ public class TeamPanelTests
     }
 
     [Fact]
+    public void With_auto_accept_on_a_join_request_is_accepted_at_once()
+    {
+        Server.GameServer server = TestGame.Start();
+        TeamScript panel = Open();
+        PushTeam(server, 1, 0, 1);
+        panel.setAutoReceive();
+        server.Push(new s2c_team_join_reqs { reqs = { new team_join_reqs { cid = 5, name = "p5" } } });
+        c2s_confirm_join_team_req sent = server.Last<c2s_confirm_join_team_req>();
+        Assert.True(sent.cid == 5 && sent.accept);
+        Assert.False(panel.applyRed.activeSelf);
+    }
+
+    [Fact]
     public void T18_join_requests_light_the_apply_button_and_open_the_lists()
     {
         Server.GameServer server = TestGame.Start();

@@ -559,6 +559,9 @@ public class team_teammate
     public int carrlvl;
     public bool online;
     public bool isFaraway;
+    /// <summary>The member's health as the team info or a change of its attributes gave it (max_hp 0: not given).</summary>
+    public int hp;
+    public int max_hp;
     public NetSocket.Request.s2c_query_ply_info_res data;
 }
 
