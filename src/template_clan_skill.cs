@@ -59,6 +59,7 @@ public class template_clan_skill : MonoBehaviour
 		}
 		// The button starts enabled in colour and is greyed below only when the skill is maxed or
 		// the guild level is too low.
+		btn_up.enabled = true;
 		btn_back.SetGray(false);
 		btn_backLabel.effectColor = new Color(0.79607844f, 0.28235295f, 0f, 1f);
 		// With no cur entry the skill is unlearned and nxt is expected to exist, or reading the

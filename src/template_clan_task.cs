@@ -98,7 +98,7 @@ public class template_clan_task : MonoBehaviour
 
 	private void SetStar(int qual)
 	{
-		UISprite[] componentsInChildren = stars.GetComponentsInChildren<UISprite>();
+		UISprite[] componentsInChildren = stars.GetComponentsInChildren<UISprite>(true);
 		// Exactly five star sprites are expected; with qual 3, stars 0 to 2 are filled and 3 to 4
 		// are empty.
 		for (int i = 0; i < 5; i++)

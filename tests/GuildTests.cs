@@ -284,6 +284,19 @@ public class GuildTests
     }
 
     [Fact]
+    public void A_skill_locked_before_the_guild_levels_up_can_be_upgraded_after_the_refill()
+    {
+        Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
+        Open();
+        ClanPanel panel = GUIManager.ClanPanel;
+        panel.OpenSkill();
+        Assert.False(panel.skillTiles[1].btn_up.enabled);
+        server.Push(new s2c_get_clan_info_res { clanid = 3, info = new clan_base_info { lvl = 4, clname = "Wolves", name = "boss", max_mbr = 30 } });
+        panel.OpenSkill();
+        Assert.True(panel.skillTiles[1].btn_up.enabled);
+    }
+
+    [Fact]
     public void Task_tiles_show_the_days_guild_tasks_and_picking_one_shows_it()
     {
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
