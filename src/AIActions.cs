@@ -161,6 +161,8 @@ public class AIActCrossMapMove : BaseAI
             {
                 _crossing = true;
                 _reached = false;
+                // The arrival data this walk carries (none: null) is what the map change it asks for runs.
+                AImgr._fast_to_map_going_data = _param["data"];
                 Mgr.reqChangeMap();
                 Mgr.SendCrossCollision(cross["id"]._int, cross["to_x"]._int, cross["to_y"]._int);
             }
@@ -277,7 +279,8 @@ public class AIActAutoGame : BaseAI
 }
 
 /// <summary>
-/// Does one mission {misid}: walks to the NPC that gives it (accept.npcid; on another map, goes there first), then fights its goal monsters (goal.kilmon) or walks to the NPC
+/// Does one mission {misid}: walks to the NPC that gives it (accept.npcid; on another map, goes there first) unless the mission list
+/// holds it accepted, then fights its goal monsters (goal.kilmon) or walks to the NPC
 /// that takes it back (commit.npc, else the giver), opening the NPC's mission dialog; over when the mission is committed.
 /// </summary>
 public class AIActDoMission : BaseAI
@@ -292,6 +295,7 @@ public class AIActDoMission : BaseAI
     public AIActDoMission(Variant param) : base(param)
     {
         MisId = param["misid"]._uint;
+        _accepted = PlayerManager.Instance.mission.IsAccepted(MisId);
     }
 
     public override void active()
@@ -354,7 +358,7 @@ public class AIActDoMission : BaseAI
         }
         if (_npcid != 0)
         {
-            _done = !UIUtility.GotoNpc(_npcid, MisId);
+            _done = !UIUtility.GotoNpc(_npcid, MisId, true);
             _npcid = 0;
         }
         return _done;

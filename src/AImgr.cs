@@ -1462,13 +1462,12 @@ public class AImgr : MonoBehaviour
         }
         // Cancelling the dialog falls back to walking to the target map, but only when the request
         // carries a map id.
-        // The arrival data then runs on entering that map.
+        // The walk carries the arrival data, which runs when the walk enters that map.
         UIToolTipManager.Instance.ShowDialogTip(_string1, _confirmTransMap, () =>
         {
             if (info.ContainsKey("map_id"))
             {
-                _fast_to_map_going_data = data;
-                AIActCrossMapMove AiCross = new AIActCrossMapMove(APP.createGroup("mpid", info["map_id"]._int, "x", info["x"], "y", info["y"]));
+                AIActCrossMapMove AiCross = new AIActCrossMapMove(APP.createGroup("mpid", info["map_id"]._int, "x", info["x"], "y", info["y"], "data", data));
                 PlayController.Instance.components.aiMgr.doAct(AiCross);
             }
         }, true, "確 定", "取 消");

@@ -147,6 +147,12 @@ public class MissionManager
         NetworkManager.ClientHandle.Send(new c2s_refresh_rmis_qual { rmis = _dailyRjMissionData["rmis"]._uint, cost_tp = 2 });
     }
 
+    /// <summary>Whether the quest is in the list of accepted quests.</summary>
+    public bool IsAccepted(uint misid)
+    {
+        return _mis.ContainsKey(misid);
+    }
+
     /// <summary>Lets the player's AI run the quest.</summary>
     public void AutoMis(uint misid)
     {

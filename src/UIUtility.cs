@@ -104,10 +104,10 @@ public static class UIUtility
     }
 
     /// <summary>
-    /// Walks the player to an NPC of this map for a mission; one of another map is reached as TrantoNPC does, and the
-    /// mission goes on on arrival. False when the NPC is not on this map.
+    /// Walks the player to an NPC of this map for a mission; one of another map is reached as TrantoNPC does, and on
+    /// arrival the quest runner's call (automis) goes on with the mission. False when the NPC is not on this map.
     /// </summary>
-    public static bool GotoNpc(uint npcid, uint misid)
+    public static bool GotoNpc(uint npcid, uint misid, bool automis = false)
     {
         NPCController npc = NpcManager.Instance.GetNpc(npcid);
         Map_npcInfo info = MapManager.Instance.get_NPC((int)npcid);
@@ -117,7 +117,12 @@ public static class UIUtility
         }
         else if (info != null)
         {
-            TrantoNPC(npcid, (uint)info.x, (uint)info.y, true, APP.createGroup("map", info.mapid, "npc", npcid, "misid", misid, "automis", 1));
+            Variant data = APP.createGroup("map", info.mapid, "npc", npcid, "misid", misid);
+            if (automis)
+            {
+                data["automis"] = 1;
+            }
+            TrantoNPC(npcid, (uint)info.x, (uint)info.y, true, data);
         }
         return npc != null;
     }

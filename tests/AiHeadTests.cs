@@ -479,6 +479,44 @@ public class AiHeadTests
     }
 
     [Fact]
+    public void A_walk_given_up_for_the_auto_fight_runs_no_arrival_on_a_later_map_change()
+    {
+        Server.GameServer server = Enter(1, 17, 4);
+        UrlTrigger.Linkfun("AutoMis_2001");
+        Engine.Tick(0.1f);
+        TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
+        GUIManager.MainGUIPanel.OnClickAutoGame();
+        server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
+        Run(3f);
+        Assert.False(GUIManager.NpcPanel.IsShow());
+        Assert.IsType<AIActAutoGame>(Ai.curAct);
+    }
+
+    [Fact]
+    public void A_fly_link_to_an_npc_on_another_map_opens_its_dialog_without_the_quest_runner()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        TestGame.Self(m => m.vip = 1);
+        UrlTrigger.Linkfun("fly_1003_2001");
+        server.Push(new s2c_map_change { map_id = 2, x = 10, y = 5 });
+        Run(0.5f);
+        Assert.Equal(new uint[] { 1003, 2001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Assert.Equal(0u, Ai.GetCurAIDoMisId());
+    }
+
+    [Fact]
+    public void The_quest_runner_for_an_accepted_mission_fights_its_goal_monsters()
+    {
+        Server.GameServer server = Enter(1, 2, 0);
+        TestGame.Self(m => m.camp = 1);
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 } } });
+        Mon(951, 2001, 4, 0);
+        UrlTrigger.Linkfun("AutoMis_1001");
+        Run(1f);
+        Assert.Equal(951u, server.Last<c2s_cast_skill>()?.tar_iid);
+    }
+
+    [Fact]
     public void H17_the_pools_are_built_under_the_root_at_start()
     {
         TestGame.Start();
