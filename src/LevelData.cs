@@ -305,6 +305,12 @@ namespace NetSocket.Request
     {
     }
 
+    /// <summary>The answer to c2s_get_worship: the world level's first player (cid 0: none).</summary>
+    public class s2c_get_worship_res
+    {
+        public uint cid;
+    }
+
     public class s2c_clter_office_awd_res
     {
         public uint cid;

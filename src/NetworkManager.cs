@@ -59,6 +59,7 @@ public class NetworkManager
         n.On<s2c_charge_back_res>(msg => GameDataManager.lguiNewKfActivityData.OnChargeBack(msg));
         n.On<s2c_answer_game_res>(msg => GameDataManager.playerFunData.OnAnswerGame(msg));
         n.On<s2c_worldlvl_res>(msg => GameDataManager.playerFunData.OnWorldLvl(msg));
+        n.On<s2c_get_worship_res>(msg => GUIManager.ActivityHallPanel.UpDataWLFirst(msg.cid));
         n.On<s2c_richman_res>(msg => GameDataManager.playerFunData.OnRichman(msg));
         n.On<s2c_itmcards_res>(msg => GameDataManager.cardData.OnItmCards(msg));
         // Player messages: the tower and the kill counts of activities.

@@ -66,9 +66,12 @@ public class PlayerManager
         r.level = msg.level; r.camp = msg.camp; r.sex = msg.sex; r.carr = msg.carr; r.carrlvl = msg.carrlvl;
         r.hp = msg.hp; r.max_hp = msg.max_hp; r.mp = msg.mp; r.max_mp = msg.max_mp; r.shield = msg.shield; r.max_shield = msg.max_shield;
         r.agry = msg.agry; r.combpt = msg.combpt; r.exp = msg.exp; r.max_exp_ = msg.max_exp_;
+        RemotePlayerManager.Instance.UpdateAlliance();
         if (!GUIManager.MainGUIPanel.IsShow())
         {
             GUIManager.MainGUIPanel.ShowPad(true);
+            // The tower's data is asked at login, so the dungeon panel's tower tab has it.
+            NetworkManager.ClientHandle.Send(new c2s_get_lvlmis());
             return;
         }
         GUIManager.MainGUIPanel.SetCharacterInfo();

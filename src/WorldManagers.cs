@@ -208,7 +208,7 @@ public class RemotePlayerManager
         return camp != 0 && info.camp != 0 && info.camp != camp ? AllianceType.EnemyCharacter : AllianceType.None;
     }
 
-    /// <summary>The team changed: the players in view are friend or foe anew, their names coloured so.</summary>
+    /// <summary>The team or the player's camp changed: the players in view are friend or foe anew, their names coloured so.</summary>
     public void UpdateAlliance()
     {
         foreach (RemotePlayerInfo info in RemotePlayerInfos.Values)

@@ -284,6 +284,17 @@ public class ActivityTests
         Assert.Equal(asked, server.Requests.OfType<c2s_query_ply_info>().Count());
     }
 
+    [Fact]
+    public void The_world_level_tab_shows_the_first_player_the_worship_answer_names()
+    {
+        Server.GameServer server = TestGame.Start();
+        ActivityHall hall = OpenHall(4, worldlvl: 1);
+        server.Push(new s2c_get_worship_res { cid = 88 });
+        Assert.Equal(88u, server.Last<c2s_query_ply_info>().cid);
+        server.Push(new s2c_query_ply_info_res { name = "champion", carr = 3, sex = 1 });
+        Assert.Equal("champion", hall.NameLabel.text);
+    }
+
     static ActivityHall OpenArena(Server.GameServer server)
     {
         ActivityHall hall = OpenHall(5);

@@ -594,6 +594,17 @@ public class AiHeadTests
     }
 
     [Fact]
+    public void Players_in_view_turn_friend_or_foe_with_the_players_own_camp()
+    {
+        Enter(1, 2, 0);
+        TestGame.Self(m => m.camp = 2);
+        BaseController bob = Ply(7005, "bob", 1);
+        Assert.Equal("[00b4ff]bob[-]", Label(bob).mLabelName.text);
+        TestGame.Self(m => m.camp = 1);
+        Assert.Equal("[ffffff]bob[-]", Label(bob).mLabelName.text);
+    }
+
+    [Fact]
     public void H20_guild_vip_wuxun_and_title_parts()
     {
         Server.GameServer server = Enter(1, 2, 0);

@@ -172,6 +172,15 @@ public class DungeonTests
     }
 
     [Fact]
+    public void The_tower_data_is_asked_at_login_so_the_tower_tab_opens_on_it()
+    {
+        Server.GameServer server = TestGame.Start();
+        Assert.NotNull(server.Last<c2s_get_lvlmis>());
+        Pad_CopyMap pad = Tower(server);
+        Assert.Equal("1", pad._NineContent.chapterLab.text);
+    }
+
+    [Fact]
     public void D5_the_last_floors_of_a_chapter_give_a_shorter_page()
     {
         Server.GameServer server = TestGame.Start();

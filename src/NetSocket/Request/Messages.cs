@@ -255,6 +255,11 @@ namespace NetSocket.Request
         public List<km> awdact_killmon = new List<km>();
     }
 
+    /// <summary>Asks for the progress of the chapter levels (s2c_get_lvlmis_res).</summary>
+    public class c2s_get_lvlmis : Iclient_requst
+    {
+    }
+
     /// <summary>The progress of the chapter levels.</summary>
     public class s2c_get_lvlmis_res
     {
