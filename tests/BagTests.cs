@@ -182,6 +182,15 @@ public class BagTests
     }
 
     [Fact]
+    public void An_equipments_tip_shows_its_name()
+    {
+        StartWithBag();
+        GUIManager.BagPanel.ShowPad(true);
+        TestGame.Click(GUIManager.BagPanel.bagItems[0].gameObject);
+        Assert.Equal("玄铁护腕", UIToolTipManager.Instance.itemTip.nameLabel.text);
+    }
+
+    [Fact]
     public void A_gain_in_a_stack_names_the_item_and_the_count()
     {
         StartWithBag().Push(new s2c_item_change { modcnts = { new msg_item_cnt { id = 13, cnt = 5 } } });
