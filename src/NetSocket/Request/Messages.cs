@@ -255,6 +255,11 @@ namespace NetSocket.Request
         public List<km> awdact_killmon = new List<km>();
     }
 
+    /// <summary>Asks for the progress of the chapter levels (s2c_get_lvlmis_res).</summary>
+    public class c2s_get_lvlmis : Iclient_requst
+    {
+    }
+
     /// <summary>The progress of the chapter levels.</summary>
     public class s2c_get_lvlmis_res
     {
@@ -559,6 +564,9 @@ public class team_teammate
     public int carrlvl;
     public bool online;
     public bool isFaraway;
+    /// <summary>The member's health as the team info or a change of its attributes gave it (max_hp 0: not given).</summary>
+    public int hp;
+    public int max_hp;
     public NetSocket.Request.s2c_query_ply_info_res data;
 }
 
