@@ -225,7 +225,9 @@ public class GuiModelBag : MonoBehaviour
         {
             Destroy(_model);
         }
+        // The model's art is a blank placeholder: an object of its name with a renderer.
         _model = new GameObject(name);
+        _model.AddComponent<MeshRenderer>();
         _model.transform.parent = parent;
         _model.transform.localPosition = new Vector3(posX, posY, 0f);
         _model.transform.localScale = Vector3.one * scale;

@@ -270,7 +270,7 @@ public class AiHeadTests
         Mon(905, 2001, 6, 0);
         // A gathering point is no target.
         server.Push(new s2c_mon_enter { iid = 906, mid = 2001, x = 3, z = 0, collect = true });
-        GUIManager.MainGUIPanel.OnClickAutoGame();
+        TestGame.Click(GUIManager.MainGUIPanel, "OnClickAutoGame");
         Assert.True(UIUtility.beginAutoGame);
         Assert.True(GUIManager.MainGUIPanel.isAutoFight());
         Run(2f);
@@ -485,7 +485,7 @@ public class AiHeadTests
         UrlTrigger.Linkfun("AutoMis_2001");
         Engine.Tick(0.1f);
         TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
-        GUIManager.MainGUIPanel.OnClickAutoGame();
+        TestGame.Click(GUIManager.MainGUIPanel, "OnClickAutoGame");
         server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
         Run(3f);
         Assert.False(GUIManager.NpcPanel.IsShow());

@@ -281,11 +281,24 @@ public class GuildTests
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
         Open();
         ClanPanel panel = GUIManager.ClanPanel;
-        panel.OpenSkill();
-        Assert.False(panel.skillTiles[1].btn_up.enabled);
+        TestGame.Click(panel, "OpenSkill");
+        TestGame.Click(panel.skillTiles[1].btn_up.gameObject);
+        Assert.Null(server.Last<c2s_skill_up>());
         server.Push(new s2c_get_clan_info_res { clanid = 3, info = new clan_base_info { lvl = 4, clname = "Wolves", name = "boss", max_mbr = 30 } });
-        panel.OpenSkill();
-        Assert.True(panel.skillTiles[1].btn_up.enabled);
+        TestGame.Click(panel, "OpenSkill");
+        TestGame.Click(panel.skillTiles[1].btn_up.gameObject);
+        Assert.NotNull(server.Last<c2s_skill_up>());
+    }
+
+    [Fact]
+    public void Guild_tasks_that_arrive_with_the_panel_closed_show_when_it_opens()
+    {
+        Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
+        server.Push(new s2c_get_clan_task_res { tasks = { new msg_clan_task { str = "kill 5", qual = 3 } } });
+        Open();
+        template_clan_task tile = GUIManager.ClanPanel._clanTask.taskTiles[0];
+        Assert.Equal("[00ff00]kill 5", tile._desc.text);
+        Assert.Equal(new[] { "星星1", "星星1空" }, tile.stars.GetComponentsInChildren<UISprite>(true).Skip(2).Take(2).Select(st => st.spriteName));
     }
 
     [Fact]

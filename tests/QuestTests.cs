@@ -540,7 +540,7 @@ public class QuestTests
         Transform model = panel.modelParent.transform.GetChild(0);
         UICamera.Notify(panel.modelParent.gameObject, "OnDrag", new Vector2(10f, 0f));
         Assert.Equal(-5f, model.localEulerAngles.y, 1);
-        MeshRenderer mesh = model.gameObject.AddComponent<MeshRenderer>();
+        MeshRenderer mesh = model.GetComponent<MeshRenderer>();
         Engine.Tick(Engine.FrameTime);
         Assert.Equal(UIDrawCall.activeList.ToList().First(d => d.panel.name == "Pad_wuxun").finalRenderQueue, mesh.material.renderQueue);
         // Try: with the model hidden its order is left as it is.

@@ -440,7 +440,7 @@ public class TeamPanelTests
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
         PushTeam(server, 1, 0, 1);
-        panel.setAutoReceive();
+        TestGame.Click(panel, "setAutoReceive");
         server.Push(new s2c_team_join_reqs { reqs = { new team_join_reqs { cid = 5, name = "p5" } } });
         c2s_confirm_join_team_req sent = server.Last<c2s_confirm_join_team_req>();
         Assert.True(sent.cid == 5 && sent.accept);
