@@ -44,6 +44,7 @@ public class UIToolTipManager : MonoBehaviour
         dialogTip.gameObject.SetActive(false);
         ToolPvpBuyCountTip.gameObject.SetActive(false);
         ToolTeamPanelTip.gameObject.SetActive(false);
+        ToolApplyPanelTip.gameObject.SetActive(false);
         ToolBatchUse.gameObject.SetActive(false);
         rightBottomTip.gameObject.SetActive(false);
         pkTip.SetActive(false);

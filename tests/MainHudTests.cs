@@ -582,6 +582,7 @@ public class MainHudTests
         NetworkManager.ClientHandle.Server.Push(new s2c_get_ract_res { combracttm = -1 });
         NetworkManager.ClientHandle.Server.Push(new s2c_get_ract_res { ractid = 31, target_acts = { new awdacts { tar = { new tar { leftcnt = 1 }, new tar { leftcnt = 1 } } } } });
         On(GUIManager.NewServerActive.sevenDayRed[0], Hud.MessageRedPoint[3]);
+        Off(GUIManager.NewServerActive.chargeTabRed);
 
         GUIManager.FriendPanel.SetMailRed(true);
         Hud.setBuddyRedPoint();

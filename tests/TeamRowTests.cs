@@ -38,7 +38,7 @@ public class TeamRowTests
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_team_join_reqs { reqs = { Player(5), Player(6) } });
         ToolApplyPanelTip tip = UIToolTipManager.Instance.ToolApplyPanelTip;
-        tip.SetApplyData();
+        UIToolTipManager.Instance.ShowApplyPanelTip();
         Engine.Tick(Engine.FrameTime);
         applyItem[] rows = tip.itemParent.GetComponentsInChildren<applyItem>();
         Assert.Equal(2, rows.Length);
