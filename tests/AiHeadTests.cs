@@ -462,13 +462,20 @@ public class AiHeadTests
         Assert.Equal(951u, server.Last<c2s_cast_skill>().tar_iid);
     }
 
-    [Fact]
-    public void A_walking_quest_runner_crosses_to_the_npc_on_another_map_and_opens_its_dialog()
+    /// <summary>The quest runner for mission 2001 from map 1, with its teleport declined: it walks to the NPC on map 2.</summary>
+    static Server.GameServer WalkForMission2001()
     {
         Server.GameServer server = Enter(1, 17, 4);
         UrlTrigger.Linkfun("AutoMis_2001");
         Engine.Tick(0.1f);
         TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
+        return server;
+    }
+
+    [Fact]
+    public void A_walking_quest_runner_crosses_to_the_npc_on_another_map_and_opens_its_dialog()
+    {
+        Server.GameServer server = WalkForMission2001();
         Run(1f);
         Assert.Equal(34u, server.Last<c2s_ply_msg>().tp);
         server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
@@ -481,10 +488,7 @@ public class AiHeadTests
     [Fact]
     public void A_walk_given_up_for_the_auto_fight_runs_no_arrival_on_a_later_map_change()
     {
-        Server.GameServer server = Enter(1, 17, 4);
-        UrlTrigger.Linkfun("AutoMis_2001");
-        Engine.Tick(0.1f);
-        TestGame.Click(UIToolTipManager.Instance.dialogTip.cancelBtn);
+        Server.GameServer server = WalkForMission2001();
         TestGame.Click(GUIManager.MainGUIPanel, "OnClickAutoGame");
         server.Push(new s2c_map_change { map_id = 2, x = 1, y = 4 });
         Run(3f);
