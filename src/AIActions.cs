@@ -280,7 +280,7 @@ public class AIActAutoGame : BaseAI
 
 /// <summary>
 /// Does one mission {misid}: walks to the NPC that gives it (accept.npcid; on another map, goes there first) unless the mission list
-/// holds it accepted, then fights its goal monsters (goal.kilmon) or walks to the NPC
+/// holds it accepted, then fights its goal monsters (goal.kilmon) until its goals are met and walks to the NPC
 /// that takes it back (commit.npc, else the giver), opening the NPC's mission dialog; over when the mission is committed.
 /// </summary>
 public class AIActDoMission : BaseAI
@@ -308,7 +308,7 @@ public class AIActDoMission : BaseAI
             return;
         }
         Variant kilmon = conf["goal"] == null ? null : conf["goal"]["kilmon"];
-        if (_accepted && kilmon != null && kilmon.Count > 0)
+        if (_accepted && kilmon != null && kilmon.Count > 0 && !GameDataManager.missionData.is_mis_complete(MisId))
         {
             _sub = new AIActKillTarget(APP.createGroup("mid", kilmon[0]["monid"]));
             _sub.active();
@@ -353,8 +353,8 @@ public class AIActDoMission : BaseAI
         if (_sub != null && _sub.process())
         {
             _sub = null;
-            Variant conf = LoadConfigManager.svrMissionConfig.get_mission_conf(MisId, PlayerManager.characterInfo.camp);
-            _npcid = CommitNpc(conf);
+            // The next goal monster, looked for again while none is in view, until the goals are met; then the hand-in.
+            active();
         }
         if (_npcid != 0)
         {

@@ -73,9 +73,15 @@ public class template_main_team : MonoBehaviour
         {
             head.spriteName = "head_" + member.data.carr + "_" + member.data.sex + "_" + member.data.camp;
         }
-        // The bar shows this member's health: as the member keeps it, else as its player in view has it.
+        // The bar shows this member's health: the player's own as he has it; another's as the member keeps it, else as
+        // its player in view has it.
         RemotePlayerInfo info;
-        if (member.max_hp == 0 && RemotePlayerManager.Instance.RemotePlayerInfos.TryGetValue(RemotePlayerManager.Instance.get_iid_by_cid(member.cid), out info))
+        if (member.cid == PlayerManager.characterInfo.cid)
+        {
+            member.hp = PlayerManager.characterInfo.hp;
+            member.max_hp = PlayerManager.characterInfo.max_hp;
+        }
+        else if (member.max_hp == 0 && RemotePlayerManager.Instance.RemotePlayerInfos.TryGetValue(RemotePlayerManager.Instance.get_iid_by_cid(member.cid), out info))
         {
             member.hp = info.hp;
             member.max_hp = info.max_hp;

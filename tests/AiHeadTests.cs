@@ -514,10 +514,21 @@ public class AiHeadTests
         Server.GameServer server = Enter(1, 2, 0);
         TestGame.Self(m => m.camp = 1);
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 } } });
-        Mon(951, 2001, 4, 0);
         UrlTrigger.Linkfun("AutoMis_1001");
-        Run(1f);
-        Assert.Equal(951u, server.Last<c2s_cast_skill>()?.tar_iid);
+        // Five kills, each of a monster the runner finds in view once it is there; the fifth meets the goals.
+        for (uint iid = 951; iid <= 955; iid++)
+        {
+            Run(0.5f);
+            Mon(iid, 2001, 4, 0);
+            Run(1f);
+            Assert.Equal(iid, server.Last<c2s_cast_skill>()?.tar_iid);
+            Assert.False(GUIManager.NpcPanel.IsShow());
+            if (iid == 955) server.Push(new s2c_mis_state_res { miss = { new msg_mis_state { misid = 1001, state = 1 } } });
+            server.Push(new s2c_mon_leave { iid = iid, killed = true });
+        }
+        Run(3f);
+        Assert.Equal(new uint[] { 1001, 1001 }, new[] { GUIManager.NpcPanel.npcid, GUIManager.NpcPanel.misid });
+        Assert.True(GUIManager.NpcPanel.IsShow());
     }
 
     [Fact]

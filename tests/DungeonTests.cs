@@ -231,7 +231,12 @@ public class DungeonTests
         Assert.Equal("免费重置：2次", sweep.Freecnt.text);
         Assert.Equal("可购买：1次", sweep.BuyCnd.text);
         Assert.Equal("通关后可扫荡", sweep.ChilidList.GetComponentsInChildren<SweepPrefab>(true)[0].desc.text);
-        Assert.Equal("可扫荡2层", sweep.ChilidList.GetComponentsInChildren<SweepPrefab>(true)[1].desc.text);
+        SweepPrefab row = sweep.ChilidList.GetComponentsInChildren<SweepPrefab>()[1];
+        Assert.Equal("可扫荡2层", row.desc.text);
+        // An odd row hides its background and keeps its chapter picture; its button sweeps the chapter.
+        Assert.Equal(new[] { false, true }, new[] { row.transform.GetChild(0).gameObject.activeSelf, row.DayIndex.gameObject.activeSelf });
+        TestGame.Click(row.sweepBtn);
+        Assert.Equal(new uint[] { 3, 1 }, new[] { server.Last<c2s_ply_msg>().subtp, server.Last<c2s_ply_msg>().chapter });
 
         TestGame.Click(sweep, "Close");
         Assert.False(sweep.gameObject.activeSelf);

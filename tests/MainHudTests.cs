@@ -335,7 +335,6 @@ public class MainHudTests
         TestGame.Click(Hud.IconAllBtn[0]);
         Open(GUIManager.BagPanel);
         TestGame.Click(Hud.teamtog.gameObject);
-        TestGame.Click(Hud.team);
         Off(Hud.tasklistui, Hud.taskbtn);
         On(Hud.teamui, Hud.teambtn);
         GUIManager.Teampanel.ShowPad(true, 2);
@@ -376,6 +375,8 @@ public class MainHudTests
         Assert.Equal(new[] { true, true, false, false, false, false, false }, Shown(Hud.ArrButton, 7));
         TestGame.Click(Slot(9).gameObject);
         Off(Hud.arrBtnGo);
+        TestGame.Click(Hud.ArrButton[1]);
+        Assert.Null(server.Last<c2s_team_chuansong>());
         TestGame.Click(Slot(7).gameObject);
         Assert.Equal(new[] { false, false, false, false, true, true, false }, Shown(Hud.ArrButton, 7));
 
@@ -383,6 +384,10 @@ public class MainHudTests
         Assert.Equal(7u, Hud.hasTeamList[0].data.cid);
         TestGame.Click(Slot(9).gameObject);
         Assert.Equal(new[] { true, true, true, true, false, false, false }, Shown(Hud.ArrButton, 7));
+        // The quest tab, with a team, shows the quest list without the team's.
+        TestGame.Click(Hud.tasktog.gameObject);
+        On(Hud.tasklistui, Hud.taskbtn);
+        Assert.False(Hud.QuickAddTeam.activeInHierarchy);
     }
 
     [Fact]
@@ -408,13 +413,14 @@ public class MainHudTests
     [Fact]
     public void A_rows_health_bar_follows_its_member_when_the_rows_are_refilled()
     {
-        GameServer server = TestGame.Start(m => m.cid = 7);
+        GameServer server = TestGame.Start(m => { m.cid = 7; m.hp = 500; m.max_hp = 1000; });
         server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), new team_teammate { cid = 8, name = "amy", hp = 60, max_hp = 120 },
             new team_teammate { cid = 9, name = "bob", hp = 90, max_hp = 120 } } });
-        Assert.Equal(new[] { 0.5f, 0.75f }, new[] { Slot(8).hpBar.value, Slot(9).hpBar.value });
+        Assert.Equal(new[] { 0.5f, 0.5f, 0.75f }, new[] { Slot(7).hpBar.value, Slot(8).hpBar.value, Slot(9).hpBar.value });
         server.Push(new s2c_member_att_change { cid = 8, level = 30, hp = 30, max_hp = 120 });
+        TestGame.Self(m => m.hp = 250);
         server.Push(new s2c_leave_team { cid = 8 });
-        Assert.Equal(0.75f, Slot(9).hpBar.value);
+        Assert.Equal(new[] { 0.25f, 0.75f }, new[] { Slot(7).hpBar.value, Slot(9).hpBar.value });
     }
 
     [Fact]

@@ -138,12 +138,15 @@ public class QuestTests
         Assert.False(panel.right.activeSelf);
         Assert.True(panel.info.activeSelf);
         // The Rj daily: its rewards without the quality's items.
-        panel.onOpenRjRmis();
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 3002).gameObject);
         server.Push(Rmis(2, 1));
         Assert.Equal(1, panel.currType);
         Assert.Equal("4", panel.misNum.text);
         Assert.Equal(new[] { "exp" }, panel.awardItems.Where(a => a.gameObject.activeSelf).Select(a => a.icon.spriteName));
         Assert.Equal("120", panel.awardItems[0].num.text);
+        // The lines are one group: the role line clicked again picks it again.
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 3001).gameObject);
+        Assert.Equal(2, panel.currType);
     }
 
     [Fact]

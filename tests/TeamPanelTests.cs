@@ -476,8 +476,13 @@ public class TeamPanelTests
     [Fact]
     public void T19_the_dungeon_map_opens_the_panel_on_its_tab()
     {
-        TestGame.Start(m => { m.level = 40; m.carrlvl = 4; });
-        GUIManager.pad_CopyMap.OnTeamBtnClick();
+        TestGame.Start(m => { m.level = 40; m.carrlvl = 4; }).Push(new s2c_get_lvlmis_res { chapter = 1 });
+        Pad_CopyMap pad = GUIManager.pad_CopyMap;
+        TestGame.Click(GUIManager.MainGUIPanel.FirstIcons[3]);
+        Engine.Tick(Engine.FrameTime);
+        TestGame.Click(pad.teamToggle.gameObject);
+        TestGame.Click(pad.teamBtn.gameObject);
+        Assert.False(pad.IsShow());
         TeamScript panel = GUIManager.Teampanel;
         Assert.True(panel.IsShow());
         Assert.Equal("经验副本一", panel.copyName.text);

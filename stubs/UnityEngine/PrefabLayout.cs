@@ -46,25 +46,24 @@ namespace UnityEngine
             string path = (string)e.Attribute("path");
             if (e.Attribute("count") == null)
             {
-                Set(owner, Child(parent, path), e);
+                Set(owner, Child(owner, parent, path), e);
                 return;
             }
             int from = (int?)e.Attribute("from") ?? 0;
-            for (int i = from; i < from + (int)e.Attribute("count"); i++) Set(owner, Child(parent, path + i), e);
+            for (int i = from; i < from + (int)e.Attribute("count"); i++) Set(owner, Child(owner, parent, path + i), e);
         }
 
-        /// <summary>A descendant by a path of names, made where the prefab holds it and the rule did not; no path: the object itself.</summary>
-        static Transform Child(Transform parent, string path)
+        /// <summary>
+        /// A descendant by a path of names, made where the prefab holds it and the rule did not; a part the rule made for a
+        /// field moves where the prefab nests it. No path: the object itself.
+        /// </summary>
+        static Transform Child(Component owner, Transform parent, string path)
         {
             if (path == null) return parent;
             foreach (string part in path.Split('/'))
             {
-                Transform next = parent.Find(part);
-                if (next == null)
-                {
-                    next = new GameObject(part) { isPart = true }.transform;
-                    next.SetParent(parent);
-                }
+                Transform next = parent.Find(part) ?? owner.transform.Find(part) ?? new GameObject(part) { isPart = true }.transform;
+                next.SetParent(parent);
                 parent = next;
             }
             return parent;
@@ -80,6 +79,11 @@ namespace UnityEngine
                 if (go.GetComponent(type) == null) Engine.AddPart(go, type);
             }
             if (e.Attribute("name") != null) go.name = (string)e.Attribute("name");
+            if (e.Attribute("index") != null)
+            {
+                t.parent.children.Remove(t);
+                t.parent.children.Insert((int)e.Attribute("index"), t);
+            }
             if (e.Attribute("group") != null) go.GetComponent<UIToggle>().group = (int)e.Attribute("group");
             if (e.Attribute("value") != null) go.GetComponent<UIToggle>().startsActive = (bool)e.Attribute("value");
             if (e.Attribute("items") != null) go.GetComponent<UIPopupList>().items.AddRange(((string)e.Attribute("items")).Split(','));
