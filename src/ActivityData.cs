@@ -167,8 +167,6 @@ public class ActivityData
 
 	protected void recActAwdData(NetSocket.Request.s2c_get_ract_res msgData)
 	{
-		// GetAwdActInfo reads _awdActInfo directly, so a claim reply that arrives before any info
-		// reply hits a null dictionary.
 		re_obj_class temp = GetAwdActInfo((int)msgData.ractid);
 		if (temp == null)
 			return;
@@ -211,7 +209,7 @@ public class ActivityData
 
 	public re_obj_class GetAwdActInfo(int actid)
 	{
-		if (_awdActInfo.ContainsKey(actid))
+		if (_awdActInfo != null && _awdActInfo.ContainsKey(actid))
 		{
 			return _awdActInfo[actid];
 		}
@@ -343,11 +341,9 @@ public class ActivityData
 			{
 				fm.isCanGet = false;
 			}
-			// With fin_get_awd present, claiming is only allowed before the activity ends,
-			// whatever its value. Without it, or with it false, claiming is only allowed before
-			// the end as well. So after the end, nothing can be claimed unless fin_get_awd is
-			// true.
-			if ((act.ContainsKey("fin_get_awd") && !isOver)
+			// With fin_get_awd true, claiming is only allowed after the activity ends. Without it,
+			// or with it false, claiming is only allowed before the end.
+			if ((act.ContainsKey("fin_get_awd") && act["fin_get_awd"]._bool && !isOver)
 			    || ((!act.ContainsKey("fin_get_awd") || !act["fin_get_awd"]._bool) && isOver))
 			{
 				fm.isCanGet = false;

@@ -2223,7 +2223,8 @@ public class ActivityHall : PadBase
             this.logArray = mangerArray;
         }
 
-        // Log rows are only ever added and never removed. Logs fill them in reverse order.
+        // Log rows are only ever added and never removed; rows past the logs are hidden. Logs fill
+        // them in reverse order.
         if (logArray.Count - logPvps.Count > 0)
         {
             for (int n = logArray.Count - logPvps.Count, m = 0; m < n; m++)
@@ -2233,7 +2234,9 @@ public class ActivityHall : PadBase
         }
         for (int i = 0; i < this.logPvps.Count; i++)
         {
-            this.logPvps[i].SetValue(this.logArray[this.logPvps.Count - 1 - i] as msg_olarena_logs);
+            this.logPvps[i].gameObject.SetActive(i < this.logArray.Count);
+            if (i < this.logArray.Count)
+                this.logPvps[i].SetValue(this.logArray[this.logArray.Count - 1 - i] as msg_olarena_logs);
         }
         logGrid.repositionNow = true;
     }

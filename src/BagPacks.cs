@@ -1296,7 +1296,7 @@ public class BagPacks
             mktp = 1;
         }
         PlayController.Instance.components.aiMgr.SetAiStateParam("autoBuy", (uint)tpid);
-        buy_item((uint)mktp, (uint)tpid, cnt, (uint)1);
+        buy_item((uint)1, (uint)tpid, cnt, (uint)mktp);
         return 0;
     }
     public void buy_item(uint npcid, uint tpid, uint cnt, uint mktp, int gift_cid = -1)
@@ -2015,6 +2015,7 @@ public class BagPacks
 					}
 					notifytimeReminder(tmPrompt);
 					RemoveCheckItem(item.id);
+					i--;
 				}
 			}
 		}else{

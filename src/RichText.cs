@@ -56,6 +56,8 @@ public class RichText : UILabel
 			Destroy(sprites[i].gameObject);
 
 		m_spriteList.Clear();
+		lastScale = 1;
+		lastIndex = 0;
 
 		text = str;
 		ShowEmotionLabel();

@@ -398,6 +398,10 @@ public class ActivityTests
         hall.setlogInfo(null);
         Assert.Equal(2, hall.logPvpParent.GetComponentsInChildren<LogTemplate>().Length);
         Assert.Equal("你战胜了b，排名2", rows[0].content.text);
+        // A shorter list later fills the first rows and hides the rest.
+        server.Push(new s2c_olarena_ladder { tp = (int)E_ListOption.E_GetLogInfo, logs = { new msg_olarena_logs { name = "c", rank = 5 } } });
+        Assert.Equal("你败给了c，排名5", rows[0].content.text);
+        Assert.False(rows[1].gameObject.activeSelf);
         TestGame.Click(hall, "logPanle/OnClickCloseLog");
         Assert.False(hall.logPanle.activeSelf);
     }
@@ -490,8 +494,10 @@ public class ActivityTests
     {
         Server.GameServer server = TestGame.Start(m => m.level = 40);
         ActivityData data = GameDataManager.activityData;
-        // Try: kill counts before any activity is built change nothing.
+        // Try: kill counts or a claim reply before any activity is built change nothing.
         server.Push(new s2c_ply_msg { awdact_killmon = { new km { monid = 2001, cnt = 0 } } });
+        server.Push(Ract(E_RankActInfoType.E_AwdAct_RecInfoAck, 1));
+        Assert.Null(data.GetAwdActInfo(1));
         s2c_get_ract_res rank = Ract(E_RankActInfoType.E_RankAct_RankGetInfoReq, 2, 1700000000);
         rank.self_idx = 2;
         server.Push(rank);
@@ -507,6 +513,8 @@ public class ActivityTests
         re_obj_class kill = data.GetAwdActInfo(1);
         Assert.True(kill.tarFinStates[1].isCanGet);
         Assert.False(kill.tarFinStates[2].isFin);
+        // A reached target of an activity whose rewards are not kept for its end can be claimed while it runs.
+        Assert.True(data.GetAwdActInfo(3).tarFinStates[1].isCanGet);
         server.Push(new s2c_ply_msg { awdact_killmon = { new km { monid = 2001, cnt = 0 } } });
         Assert.Equal(0u, kill.tarinfo.tar[0].cnt);
         // Try: a reply without the opening time keeps it.

@@ -282,7 +282,7 @@ public class BagTests
         TestGame.Self(m => m.yb = 30);
         Assert.Equal(0, Bag.BuyItem(5004, 3, false));
         c2s_buy_item sent = server.Last<c2s_buy_item>();
-        Assert.Equal(new uint[] { 5004, 3 }, new[] { sent.tpid, sent.cnt });
+        Assert.Equal(new uint[] { 5004, 3, 1, 0 }, new[] { sent.tpid, sent.cnt, sent.npcid, sent.mktp });
         Assert.Equal(2, Bag.BuyItem(5004, 4, false));
         Assert.Single(server.Requests.OfType<c2s_buy_item>());
 
@@ -555,6 +555,9 @@ public class BagTests
         // The atlas holds no size for it: the 100-wide sprite at 0.9 is 90 by 90, 29 spaces of font 16 (3.2 each),
         // which do not fit after "hi " in the 100-wide label and start the next line, 5 more breaks above for its height.
         Assert.Equal(90f, face.width * face.transform.localScale.x, 3);
+        Assert.Equal("hi " + new string('\n', 6) + new string(' ', 29) + "!", horn.text);
+        // The same text again gets the same breaks.
+        horn.SetText("hi @e001!");
         Assert.Equal("hi " + new string('\n', 6) + new string(' ', 29) + "!", horn.text);
 
         horn.SetText("abc@e0");
