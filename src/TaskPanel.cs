@@ -657,13 +657,15 @@ public class TaskPanel : PadBase
     }
 
     /// <summary>
-    /// Shows the goal or turn-in text and the reward items for a main or extra quest. misCfg is
-    /// indexed before its null check, so a missing config fails on the "awards" lookup.
+    /// Shows the goal or turn-in text and the reward items for a main or extra quest. A quest
+    /// without a config shows nothing new.
     /// </summary>
     public void SetAwardData(uint mid)
     {
         Variant awarddata = GameDataManager.missionData.get_mis_award(mid);
         Variant misCfg = LoadConfigManager.svrMissionConfig.get_mission_conf(mid, PlayerManager.characterInfo.camp);
+        if (misCfg == null)
+            return;
         Variant detail = PlayerManager.Instance.mission.get_goal_detail(misCfg, null, "#c1472b", "onMissTrackClick",true,"onMissTrackOver","onMissTrackOut");
         int state = GameDataManager.missionData.get_mis_state(mid);
         string destNpc = string.Empty;
@@ -718,9 +720,6 @@ public class TaskPanel : PadBase
                 misDesc.text = (string)detail["str"];
             }
         }
-
-        if (misCfg == null)
-            return;
 
         
         if (awarddata == null)

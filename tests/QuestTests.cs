@@ -253,6 +253,18 @@ public class QuestTests
     }
 
     [Fact]
+    public void Q10_a_quest_without_config_shows_no_goal()
+    {
+        Server.GameServer server = TestGame.Start(m => m.camp = 1);
+        server.Push(new s2c_mis_list { mis = { new msg_mis { id = 2999 } } });
+        TaskPanel panel = Panel();
+        panel.ShowPad(true, 2);
+        TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 2999).gameObject);
+        Assert.Equal(2999u, panel.misId);
+        Assert.Equal(string.Empty, panel.misDesc.text);
+    }
+
+    [Fact]
     public void Q10_a_talk_goal_names_the_npc_to_see()
     {
         Server.GameServer server = TestGame.Start(m => m.camp = 1);
