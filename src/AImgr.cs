@@ -1483,6 +1483,7 @@ public class AImgr : MonoBehaviour
         {
             string cantTrans = SystemManager.database.GetLanguagePark("mission_manager", "t_cantTrans");
             UIToolTipManager.Instance.ShowPopTipMessage(cantTrans, PopTipMsgType.SYSMSG_TYPE_MIDMSG);
+            return;
         }
         if (info["map_id"] != null)
         {
