@@ -50,16 +50,17 @@ public class template_clan_shop : MonoBehaviour
 				attrName.text = itemColorbyQual + SystemManager.database.GetLanguagePark("itemname", (string)variant["id"]);
 				btn_up.enabled = true;
 				self_clan_infoC selfInfo = GameDataManager.clanData.GetSelfInfo();
-				// Without self info the tile stays half-filled and the collider remains enabled.
+				// Without self info the tile stays half-filled and the collider is disabled.
 				if (selfInfo == null)
 				{
+					btn_up.enabled = false;
 					return;
 				}
 				if (selfInfo != null)
 				{
-					// The price turns green when contribution covers it and red otherwise. This
-					// compares clana, while OnClickbtn checks clang.
-					if (selfInfo.clana >= data["clang"]._int)
+					// The price turns green when contribution covers it and red otherwise, as OnClickbtn
+					// checks clang.
+					if (selfInfo.clang >= data["clang"]._int)
 					{
 						cost.text = "[00ff00]" + (string)data["clang"];
 					}

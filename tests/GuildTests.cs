@@ -257,6 +257,19 @@ public class GuildTests
     }
 
     [Fact]
+    public void G11_buy_waits_for_the_players_guild_values()
+    {
+        Server.GameServer server = TestGame.Start(m => { m.cid = Me; m.clanid = 3; });
+        server.Push(new s2c_get_clan_info_res { clanid = 3, info = new clan_base_info { lvl = 3, max_mbr = 30 } });
+        Open();
+        TestGame.Click(GUIManager.ClanPanel, "OpenShop");
+        template_clan_shop tile = GUIManager.ClanPanel.shopTiles[0];
+        Assert.False(tile.btn_up.enabled);
+        TestGame.Click(tile.btn_up.gameObject);
+        Assert.Null(server.Last<c2s_buy_item>());
+    }
+
+    [Fact]
     public void Skill_tiles_show_the_config_skills_at_the_learned_levels_and_refresh_on_the_upgrade_answer()
     {
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
