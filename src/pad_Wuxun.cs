@@ -1064,13 +1064,17 @@ public class pad_Wuxun : PadBase
 				AttList.transform.GetChild(i).GetChild(2).GetComponent<UILabel>().text = string.Empty;
 			}
 		}
-		// Rows past the number of stats are hidden but never reactivated here, so a later rank
-		// with more stats keeps them hidden.
+		// Rows past the number of stats are hidden and the others shown again, so a later rank
+		// or equipment with more stats shows them.
 		for (int j = 0; j < AttList.transform.childCount; j++)
 		{
 			if (j > nobdata.atts.Count - 1)
 			{
 				AttList.transform.GetChild(j).gameObject.SetActive(false);
+			}
+			else
+			{
+				AttList.transform.GetChild(j).gameObject.SetActive(true);
 			}
 		}
 		int num;
@@ -1089,6 +1093,10 @@ public class pad_Wuxun : PadBase
 			if (k + 1 > num)
 			{
 				BgList.transform.GetChild(k).gameObject.SetActive(false);
+			}
+			else
+			{
+				BgList.transform.GetChild(k).gameObject.SetActive(true);
 			}
 		}
 	}

@@ -355,6 +355,23 @@ public class QuestTests
     }
 
     [Fact]
+    public void Q13_enhanced_equipment_put_on_again_shows_its_extra_stat_row()
+    {
+        Server.GameServer server = TestGame.Start();
+        Wear(server, 3119);
+        pad_Wuxun panel = Wuxun(1, 95, 0);
+        panel.ShowPad(true);
+        GameObject extra = panel.AttList.transform.GetChild(7).gameObject;
+        Assert.True(extra.activeSelf);
+        server.Push(new s2c_change_eqp_res { res = 1, rmv = { new EquipInfo { id = 10, tpid = 3119 } } });
+        Assert.False(extra.activeSelf);
+        server.Push(new s2c_change_eqp_res { res = 1, add = new EquipInfo { id = 10, tpid = 3119 } });
+        panel.ShowPad(false);
+        panel.ShowPad(true);
+        Assert.True(extra.activeSelf);
+    }
+
+    [Fact]
     public void Q14_Q15_conditions_colour_the_needs_and_the_button_raises_the_rank()
     {
         Server.GameServer server = TestGame.Start();
