@@ -1266,9 +1266,9 @@ public class Pad_MainGUI : PadBase
         uint pkIndex = 0;
         if (UIPopupList.current != null)
         {
-            // A localized popup stores keys, so the visible value is converted back before its
-            // index is looked up. The index is sent as the PK state.
-            string val = !UIPopupList.current.isLocalized ? UIPopupList.current.value : Localization.Get(UIPopupList.current.value);
+            // A localized popup holds keys in both its items and its value, so the value's index is
+            // looked up as it is. The index is sent as the PK state.
+            string val = UIPopupList.current.value;
             pkIndex = (uint)(UIPopupList.current.items.IndexOf(val));
         }
         GameDataManager.generalData.SendPKState(pkIndex, 1);
