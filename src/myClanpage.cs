@@ -299,9 +299,9 @@ public class myClanpage : MonoBehaviour
 
 	private void _changeClanNotice(string str)
 	{
-		// An empty notice is ignored and the edit page stays open. The length is checked after
-		// trimming, and on success the edit is sent as info type 2.
-		if (str != null && !(str == string.Empty))
+		// An empty or blank notice is ignored and the edit page stays open. The length is checked
+		// after trimming, and on success the edit is sent as info type 2.
+		if (str != null && !(str.Trim() == string.Empty))
 		{
 			string text = str.Trim();
 			if (UIUtility.mbcs_length(text) > Const.MAX_BOARD_CHARS)
