@@ -1564,7 +1564,7 @@ public partial class Pad_CopyMap : PadBase
                     // fin_diff) are skipped forward, so the result is the first eligible
                     // unfinished difficulty, or the last eligible one if all are finished. It
                     // defaults to 1. max is the difficulty count - 1.
-                    if (!item.ContainsKey("level_check") || level_check(item["level_check"][0], lvlinfo["diff_besttm"]))
+                    if (!item.ContainsKey("level_check") || (lvlinfo != null && level_check(item["level_check"][0], lvlinfo["diff_besttm"])))
                     {
 						tp = (int)item["lv"];
                         
@@ -2480,6 +2480,10 @@ public partial class Pad_CopyMap : PadBase
 					SweepRed.SetActive(true);
 				}
 			}
+		}
+		else
+		{
+			return;
 		}
 
 		List<Variant> levels = LoadConfigManager.svrLevelConfig.Getlvlmis()._arr;

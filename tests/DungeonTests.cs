@@ -136,7 +136,11 @@ public class DungeonTests
     public void D5_tower_page_shows_counts_chapter_and_four_floors_around_the_current_one()
     {
         Server.GameServer server = TestGame.Start();
-        Pad_CopyMap pad = Tower(server);
+        // Opened before the tower data has come, the tower page shows, still empty.
+        Pad_CopyMap pad = Open(60);
+        Assert.True(pad.NinePage.activeSelf);
+        pad.ShowPad(false);
+        pad = Tower(server);
         NineContent nine = pad._NineContent;
         Assert.Equal("免费重置：2次", nine.resetCnt.text);
         Assert.Equal("可购买：1次", nine.restBuyCnt.text);
@@ -313,6 +317,11 @@ public class DungeonTests
         Assert.Equal("消耗：[f90808]副本令[-][-]\n[ff0000]可购买1次", pad.DownDes.text);
         Assert.True(pad.AddItemBtn.activeSelf);
         Assert.Equal(new[] { "普通", "精英", "噩梦" }, pad.CurrentCardList.Select(c => c.UpText.text));
+
+        // 701, never played: above the first difficulty's levels, the second wants a time on the first, so the third is open.
+        TestGame.Click(pad, "BackToFirstContent");
+        TestGame.Click(pad, "CardsGo/03");
+        Assert.Equal(new[] { true, true, false }, pad.CurrentCardList.Select(c => c.Finished.activeSelf));
 
         TestGame.Self(m => m.level = 30);
         TestGame.Click(pad, "BackToFirstContent");
