@@ -120,6 +120,7 @@ public class TemCardCtr : MonoBehaviour
             }
         }
 
+        InitCard(Star, string.Empty, strt, award1, award2, lvl, isFinish, (string)data["state"] == "lock");
         // A selected card scrolls itself into view and fills the lower detail panel right away.
         if (data.ContainsKey("select") && data["select"]._bool)
         {
@@ -127,7 +128,6 @@ public class TemCardCtr : MonoBehaviour
             GUIManager.pad_CopyMap.MoveScrollView(index);
             ClickMessage();
         }
-        InitCard(Star, string.Empty, strt, award1, award2, lvl, isFinish, (string)data["state"] == "lock");
         itemSprite.gameObject.SetActive(true);
         _award1_title.SetActive(true);
         _award2_title.SetActive(true);
