@@ -2585,13 +2585,14 @@ public partial class Pad_CopyMap : PadBase
 
 		_npcid = 0;
 		Variant lvldata = LoadConfigManager.svrLevelConfig.get_level_data(data["tpid"]._uint);
-		List<Variant> items = GameDataManager.levelData.GetItems(data["tpid"]._int32, data["diff_lvl"]._int32)._arr;
+		Variant lvlItems = GameDataManager.levelData.GetItems(data["tpid"]._int32, data["diff_lvl"]._int32);
+		List<Variant> items = lvlItems == null ? null : lvlItems._arr;
 		int tppk = 0;
 		string strChar = SystemManager.database.GetLanguagePark("tower", "cnt");
 		string strBack = SystemManager.database.GetLanguagePark("tower", "exchange");
 		Variant prop = null;
 
-		for (int i = 0; i < items.Count; i++)
+		for (int i = 0; items != null && i < items.Count; i++)
 		{
 			prop = items[i];
 			tppk = PlayerManager.bagPacks.GetItemCount((int)prop["tpid"]);
@@ -2823,7 +2824,7 @@ public partial class Pad_CopyMap : PadBase
 
 	public void UpdateTowerData(NetSocket.Request.s2c_ply_msg data)
 	{
-		// subtp 1 updates the reset counts, but only values above zero overwrite the cached ones.
+		// subtp 1 updates the reset counts; a free count of zero leaves the cached one and the texts.
 		// subtp 2 and 3 rebuild the whole tower page.
 		if (data.subtp == 1)
 		{
@@ -2835,7 +2836,7 @@ public partial class Pad_CopyMap : PadBase
 				str = UIUtility.GetHtmlText("multiLvlInfo", PlayerManager.characterInfo.isVip ? "vipcanbuycnt" : "canbuycnt");
 				_NineContent.SetRestBuyCnt(DebugTrace.Printf(str, data.can_buy_reset_cnt.ToString()));
 			}
-			if (data.can_buy_reset_cnt > 0)
+			if (data.can_buy_reset_cnt >= 0)
 			{
 				_can_buy_reset_cnt = (int)data.can_buy_reset_cnt;
 			}
@@ -3102,7 +3103,7 @@ public partial class Pad_CopyMap : PadBase
 				continue;
 			}
 			int curltpid = (int)lvlinfo["ltpid"];
-			// ltpidsA is rebuilt on each call, and only configs with a non-empty ltpid are added.
+			// ltpidsA is rebuilt on each call, one entry per config, null where the ltpid is empty.
 			if (ltpidsA[cccc] == null)
 			{
 				if (lvlinfo["ltpid"]._str != string.Empty)
@@ -3173,6 +3174,10 @@ public partial class Pad_CopyMap : PadBase
 				if (lvlinfo["ltpid"]._str != string.Empty)
 				{
 					ltpidsA.Add(lvlinfo["ltpid"]._str.split(","));
+				}
+				else
+				{
+					ltpidsA.Add(null);
 				}
 			}
 		}
