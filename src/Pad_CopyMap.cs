@@ -3103,7 +3103,8 @@ public partial class Pad_CopyMap : PadBase
 				continue;
 			}
 			int curltpid = (int)lvlinfo["ltpid"];
-			// ltpidsA is rebuilt on each call, one entry per config, null where the ltpid is empty.
+			// ltpidsA is rebuilt on each call, one entry per config, null where the config is missing
+			// or its ltpid is empty.
 			if (ltpidsA[cccc] == null)
 			{
 				if (lvlinfo["ltpid"]._str != string.Empty)
@@ -3168,6 +3169,7 @@ public partial class Pad_CopyMap : PadBase
 				var lvlinfo = conf[aaa];
 				if (lvlinfo == null)
 				{
+					ltpidsA.Add(null);
 					continue;
 				}
 
