@@ -54,7 +54,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A1_A2_the_hall_opens_on_today_list_running_first_and_the_first_selected()
+    public void The_hall_opens_on_today_list_running_first_and_the_first_selected()
     {
         Server.GameServer server = TestGame.Start(m => { m.camp = 1; m.level = 20; });
         server.Push(new s2c_worldlvl_res { worldlvl = 2 });
@@ -76,10 +76,10 @@ public class ActivityTests
         Assert.Equal("kecanjia", Button(hall, 0).showSprite.spriteName);
         Assert.Equal("jijiangkaiqi", Button(hall, 3).showSprite.spriteName);
         Assert.Equal(1, (int)hall.currAct["id"]);
-        // Try: the all-day entry has its text and no state sprite.
+        // The all-day entry has its text and no state sprite.
         Assert.Equal(Lang("script_activity", "allday"), Button(hall, 1).timeLab.text);
         Assert.True(string.IsNullOrEmpty(Button(hall, 1).showSprite.spriteName));
-        // Try: an unknown tab leaves the tab as it was.
+        // An unknown tab leaves the tab as it was.
         hall.ShowPad(true, 6);
         Assert.True(hall._Online.activeSelf);
         Assert.True(hall.AllToggle[0].value);
@@ -99,7 +99,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A3_next_and_last_step_through_the_buttons_and_wrap()
+    public void Next_and_last_step_through_the_buttons_and_wrap()
     {
         TestGame.Start();
         ActivityHall hall = OpenHall(1);
@@ -116,10 +116,10 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A4_the_selected_activity_shows_its_reward_items_and_clears_the_rest()
+    public void The_selected_activity_shows_its_reward_items_and_clears_the_rest()
     {
         TestGame.Start();
-        // Try: no current activity yet changes nothing.
+        // No current activity yet changes nothing.
         ActivityHall hall = GUIManager.ActivityHallPanel;
         hall.gbisBagItem[0].SetValue(7001);
         hall.ShowItems();
@@ -132,7 +132,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A5_the_rule_tip_follows_the_tab()
+    public void The_rule_tip_follows_the_tab()
     {
         TestGame.Start();
         ActivityHall hall = OpenHall(1);
@@ -151,7 +151,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A6_enter_sends_the_level_of_the_activity_or_tells_why_not()
+    public void Enter_sends_the_level_of_the_activity_or_tells_why_not()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(1);
@@ -161,7 +161,7 @@ public class ActivityTests
         TestGame.Self(m => m.level = 20);
         TestGame.Click(hall, "EnterLVL");
         Assert.Equal("30级才能进入", PopTip());
-        // Try: the clan activity without a clan.
+        // The clan activity without a clan.
         TestGame.Self(m => { m.level = 40; m.clanid = 0; });
         TestGame.Click(Button(hall, 2).gameObject);
         TestGame.Click(hall, "EnterLVL");
@@ -170,7 +170,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A7_the_clan_war_tab_asks_for_the_territory_and_shows_its_owner_and_holders()
+    public void The_clan_war_tab_asks_for_the_territory_and_shows_its_owner_and_holders()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(2);
@@ -189,14 +189,14 @@ public class ActivityTests
         Assert.Equal(9u, server.Last<c2s_get_clan_info>().clanid);
         server.Push(new s2c_get_clan_info_res { clanid = 9, info = new clan_base_info { clname = "Owners" } });
         Assert.Equal("Owners", hall.clanowner.text);
-        // Try: with the hall hidden a reply is ignored.
+        // With the hall hidden a reply is ignored.
         TestGame.Click(hall, "Btn_close");
         server.Push(new s2c_clanter_res { cltwar_wincnt = 4 });
         Assert.Equal("3", hall.clanNum.text);
     }
 
     [Fact]
-    public void A7_a_camp_2_player_sees_the_holders_of_his_camp_territory()
+    public void A_camp_2_player_sees_the_holders_of_his_camp_territory()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(2, 2);
@@ -209,7 +209,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A8_clan_war_buttons_enter_the_war_fetch_the_office_award_and_show_its_state()
+    public void Clan_war_buttons_enter_the_war_fetch_the_office_award_and_show_its_state()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(2);
@@ -224,7 +224,7 @@ public class ActivityTests
         Assert.True(hall.notGetClanAwd.activeSelf);
         server.Push(new s2c_clter_office_awd_res { cid = 5, state = 0 });
         Assert.False(hall.notGetClanAwd.activeSelf);
-        // Try: without a clan the war is not entered.
+        // Without a clan the war is not entered.
         TestGame.Self(m => m.clanid = 0);
         TestGame.Click(hall, "gotoClanWar");
         Assert.Equal(Lang("newpanel", "cannotJoinByClan"), PopTip());
@@ -232,7 +232,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A9_the_camp_war_tab_shows_the_winning_side_and_its_players()
+    public void The_camp_war_tab_shows_the_winning_side_and_its_players()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(3);
@@ -260,14 +260,14 @@ public class ActivityTests
         Assert.Equal(2, server.Last<c2s_award>().tp);
         Engine.Tick(5.5f);
         Assert.Equal(1, server.Last<c2s_award>().tp);
-        // Try: without side points the placeholder shows.
+        // Without side points the placeholder shows.
         server.Push(new s2c_award_res());
         Assert.True(hall.campowner1.activeSelf);
         Assert.False(hall.campowner.gameObject.activeSelf);
     }
 
     [Fact]
-    public void A10_the_world_level_war_tab_shows_the_title_the_first_player_and_enters_the_war()
+    public void The_world_level_war_tab_shows_the_title_the_first_player_and_enters_the_war()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenHall(4, worldlvl: 1);
@@ -288,7 +288,7 @@ public class ActivityTests
         Assert.NotNull(hall.modelParent.transform.GetChild(0).GetComponent<UIDragRotation>());
         TestGame.Click(hall, "GotoBattle");
         Assert.Equal(new uint[] { 502, 1003 }, new[] { server.Last<c2s_create_lvl>().ltpid, server.Last<c2s_create_lvl>().npcid });
-        // Try: cid 0 asks for nobody.
+        // Cid 0 asks for nobody.
         int asked = server.Requests.OfType<c2s_query_ply_info>().Count();
         hall.UpDataWLFirst(0);
         Assert.Equal(asked, server.Requests.OfType<c2s_query_ply_info>().Count());
@@ -314,7 +314,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A11_the_arena_tab_shows_the_challengers_and_the_own_rank_attempts_and_power()
+    public void The_arena_tab_shows_the_challengers_and_the_own_rank_attempts_and_power()
     {
         Server.GameServer server = TestGame.Start(m => m.combpt = 1234);
         ActivityHall hall = OpenArena(server);
@@ -332,14 +332,14 @@ public class ActivityTests
         Assert.Equal("5", hall.pvpRank.text);
         Assert.Equal("军团宝箱 x2", hall.pvpWward[0].text);
         Assert.Equal("[h1][h2][h3][h4]", hall.pvpCom.text);
-        // Try: without a rank the rank reads "none".
+        // Without a rank the rank reads "none".
         server.Push(Own(3, null));
         Assert.Equal(Lang("tranlive", "none"), hall.pvpRank.text);
         Assert.True(hall.pvpNoAward.activeSelf);
     }
 
     [Fact]
-    public void A12_the_cooldown_counts_down_in_red_and_clearing_it_asks_then_sends()
+    public void The_cooldown_counts_down_in_red_and_clearing_it_asks_then_sends()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
@@ -357,13 +357,13 @@ public class ActivityTests
         Engine.Tick(0.3f);
         Assert.Equal(Lang("newpanel", "challenge") + "[00ff00]00:00:00", hall.pvpTime.text);
         Assert.False(hall.clerEff.activeSelf);
-        // Try: with nothing to clear only a tip shows.
+        // With nothing to clear only a tip shows.
         TestGame.Click(hall, "OnClickClerTime");
         Assert.Equal(Lang("newpanel", "CloseCdFail"), PopTip());
     }
 
     [Fact]
-    public void A13_without_attempts_the_buy_tip_opens_with_price_and_purchases()
+    public void Without_attempts_the_buy_tip_opens_with_price_and_purchases()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
@@ -376,7 +376,7 @@ public class ActivityTests
         Assert.Equal(new[] { "20", "1/5" }, new[] { tip.costLabel.text, tip.countLabel.text });
         TestGame.Click(tip.buyBtn);
         Assert.False(tip.gameObject.activeSelf);
-        // Try: with attempts left nothing is bought.
+        // With attempts left nothing is bought.
         server.Push(Own(2, 4));
         TestGame.Click(hall, "OnClickAddCount");
         Assert.Equal(Lang("newpanel", "hastimes"), PopTip());
@@ -384,7 +384,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A14_the_log_asks_for_the_fights_and_lists_them_newest_first()
+    public void The_log_asks_for_the_fights_and_lists_them_newest_first()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
@@ -394,7 +394,7 @@ public class ActivityTests
         server.Push(new s2c_olarena_ladder { tp = (int)E_ListOption.E_GetLogInfo, logs = { new msg_olarena_logs { name = "a", rank = 3 }, new msg_olarena_logs { name = "b", win = true, rank = 2 } } });
         LogTemplate[] rows = hall.logPvpParent.GetComponentsInChildren<LogTemplate>();
         Assert.Equal(new[] { "你战胜了b，排名2", "你败给了a，排名3" }, rows.Select(r => r.content.text));
-        // Try: a null list keeps the rows.
+        // A null list keeps the rows.
         hall.setlogInfo(null);
         Assert.Equal(2, hall.logPvpParent.GetComponentsInChildren<LogTemplate>().Length);
         Assert.Equal("你战胜了b，排名2", rows[0].content.text);
@@ -407,14 +407,14 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A15_the_daily_reward_lists_the_bands_the_own_rank_and_fetches_once()
+    public void The_daily_reward_lists_the_bands_the_own_rank_and_fetches_once()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
         TestGame.Click(hall, "OnClickDayReward");
         Assert.True(hall.rewardPanle.activeSelf);
         Assert.False(hall.rewardRank.gameObject.activeSelf);
-        // Try: without a rank the rank reads "not yet".
+        // Without a rank the rank reads "not yet".
         Assert.Equal(Lang("script_activity", "not_yet"), hall.NOrewardRank.text);
         server.Push(Own(3, 4));
         TestGame.Click(hall, "OnClickDayReward");
@@ -431,7 +431,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A16_rank_list_leaves_for_the_arena_ranking_and_the_icons_swap_their_popups()
+    public void Rank_list_leaves_for_the_arena_ranking_and_the_icons_swap_their_popups()
     {
         TestGame.Start();
         ActivityHall hall = OpenHall(5);
@@ -450,7 +450,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A20_arena_requests_carry_their_kind_and_range()
+    public void Arena_requests_carry_their_kind_and_range()
     {
         Server.GameServer server = TestGame.Start();
         ActivityData data = GameDataManager.activityData;
@@ -467,7 +467,7 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A21_the_bought_count_reply_updates_the_buy_tip_and_empty_replies_are_ignored()
+    public void The_bought_count_reply_updates_the_buy_tip_and_empty_replies_are_ignored()
     {
         Server.GameServer server = TestGame.Start();
         ActivityHall hall = OpenArena(server);
@@ -475,7 +475,7 @@ public class ActivityTests
         TestGame.Click(hall, "OnClickAddCount");
         server.Push(new s2c_olarena_ladder { tp = (int)E_ListOption.E_ReWard, buycnt = 2 });
         Assert.Equal("2/5", UIToolTipManager.Instance.ToolPvpBuyCountTip.countLabel.text);
-        // Try: null replies change nothing.
+        // Null replies change nothing.
         ActivityData data = GameDataManager.activityData;
         data.refreshChallengePlayerInfo(null);
         data.refreshSelfInfo(null);
@@ -490,11 +490,11 @@ public class ActivityTests
     }
 
     [Fact]
-    public void A17_A18_activity_replies_keep_rank_states_kill_targets_and_the_opening_day()
+    public void Activity_replies_keep_rank_states_kill_targets_and_the_opening_day()
     {
         Server.GameServer server = TestGame.Start(m => m.level = 40);
         ActivityData data = GameDataManager.activityData;
-        // Try: kill counts or a claim reply before any activity is built change nothing.
+        // Kill counts or a claim reply before any activity is built change nothing.
         server.Push(new s2c_ply_msg { awdact_killmon = { new km { monid = 2001, cnt = 0 } } });
         server.Push(Ract(E_RankActInfoType.E_AwdAct_RecInfoAck, 1));
         Assert.Null(data.GetAwdActInfo(1));
@@ -517,13 +517,13 @@ public class ActivityTests
         Assert.True(data.GetAwdActInfo(3).tarFinStates[1].isCanGet);
         server.Push(new s2c_ply_msg { awdact_killmon = { new km { monid = 2001, cnt = 0 } } });
         Assert.Equal(0u, kill.tarinfo.tar[0].cnt);
-        // Try: a reply without the opening time keeps it.
+        // A reply without the opening time keeps it.
         server.Push(Ract(E_RankActInfoType.E_RankAct_RankGetInfoReq, 2));
         Assert.Equal(opening, data.firstracttmt);
     }
 
     [Fact]
-    public void A19_a_config_time_window_counts_from_the_opening_day()
+    public void A_config_time_window_counts_from_the_opening_day()
     {
         Server.GameServer server = TestGame.Start();
         ActivityData data = GameDataManager.activityData;
@@ -532,7 +532,7 @@ public class ActivityTests
         server.Push(Ract(E_RankActInfoType.E_RankAct_RankGetInfoReq, 1, 1700000000));
         act_tm_str tm = data.set_time_str(window);
         Assert.Equal(new[] { (data.firstracttmt + 86400) * 1000, (data.firstracttmt + 3 * 86400) * 1000 }, new[] { tm.act_startm, tm.act_endtm });
-        // Try: without a time check there is no window.
+        // Without a time check there is no window.
         Assert.Null(data.set_time_str(APP.createGroup("id", 1)));
     }
 

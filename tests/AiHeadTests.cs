@@ -58,7 +58,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H1_the_bound_ai_picks_up_a_near_drop_while_idle()
+    public void The_bound_ai_picks_up_a_near_drop_while_idle()
     {
         Server.GameServer server = Enter(1, 2, 0);
         Assert.Same(Ai, PlayController.Instance.GetComponent<AImgr>());
@@ -79,7 +79,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H2_queued_actions_run_newest_first_and_the_ai_stops_when_none_is_left()
+    public void Queued_actions_run_newest_first_and_the_ai_stops_when_none_is_left()
     {
         Server.GameServer server = Enter(1, 0, 0);
         Ai.doAct(new AIActMoveTo(APP.createGroup("x", 0, "y", 7)));
@@ -98,7 +98,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H2_stop_ends_a_gather_in_progress()
+    public void Stop_ends_a_gather_in_progress()
     {
         Enter(1, 0, 0);
         GUIManager.MainGUIPanel.SetCollectBar(3f, () => { });
@@ -108,7 +108,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H3_kill_target_mode_casts_the_next_ready_skill_on_the_target()
+    public void Kill_target_mode_casts_the_next_ready_skill_on_the_target()
     {
         Server.GameServer server = Enter(1, 2, 0);
         Ai.isTargeKill = true;
@@ -117,7 +117,7 @@ public class AiHeadTests
         c2s_cast_skill cast = server.Requests.OfType<c2s_cast_skill>().First();
         Assert.Equal(new uint[] { 101, 901 }, new[] { cast.skid, cast.tar_iid });
         Assert.True(cast.auto);
-        // Try: no skill is ready (id 0; both cool down for 1 s once cast): nothing is cast.
+        // No skill is ready (id 0; both cool down for 1 s once cast): nothing is cast.
         Run(0.2f);
         Assert.Equal(2, server.Requests.OfType<c2s_cast_skill>().Count());
         Run(0.6f);
@@ -125,11 +125,11 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H4_auto_quest_starts_the_main_line_after_standing_idle()
+    public void Auto_quest_starts_the_main_line_after_standing_idle()
     {
         Server.GameServer server = Enter(1, 2, 0);
         server.Push(new s2c_mis_state_res { lines = { new msg_mis_line { line = 1, proc = 1001 } } });
-        // Try: not standing by (walking 2 tiles, 0.4 s): the wait restarts and nothing starts.
+        // Not standing by (walking 2 tiles, 0.4 s): the wait restarts and nothing starts.
         Ai.isAutoMission = true;
         Assert.True(Ai.MoveToPt(4, 0));
         Run(0.5f);
@@ -142,7 +142,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H4_a_new_player_of_either_camp_starts_the_main_line_at_his_camp_s_npc()
+    public void A_new_player_of_either_camp_starts_the_main_line_at_his_camp_s_npc()
     {
         // Camp 1's NPC 1001 stands on map 1, camp 2's NPC 1002 on map 2.
         foreach (uint camp in new uint[] { 1, 2 })
@@ -157,7 +157,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H5_the_target_is_the_nearest_valid_monster_in_range()
+    public void The_target_is_the_nearest_valid_monster_in_range()
     {
         Enter(1, 2, 0);
         Mon(901, 2001, 6, 0);
@@ -169,7 +169,7 @@ public class AiHeadTests
         Mon(904, 2001, 3, 1, true);
         Assert.Equal(901u, Ai.getTargetMonster(0, new Point(2, 0), 10));
         Assert.Equal(0u, Ai.getTargetMonster(2002, new Point(2, 0), 10));
-        // Try: the player is dead: the AI stops and finds nothing.
+        // The player is dead: the AI stops and finds nothing.
         Ai.doAct(new AIActMoveTo(APP.createGroup("x", 4, "y", 0)));
         PlayController.Instance.ObState = ObjectState.Death;
         Assert.Equal(0u, Ai.getTargetMonster(0, new Point(2, 0), 10));
@@ -177,11 +177,11 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H6_loot_is_the_first_drop_within_five_and_picking_asks_the_server()
+    public void Loot_is_the_first_drop_within_five_and_picking_asks_the_server()
     {
         Server.GameServer server = Enter(1, 2, 0);
         server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 40 } });
-        // Try: no drops: nothing.
+        // No drops: nothing.
         Assert.Null(Ai.GetNearItemDrop());
         server.Push(new s2c_drop_items { items = { new dropItem { dpid = 2, x = 12, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } }, new dropItem { dpid = 1, x = 4, y = 0, itm = new msg_itm { id = 5010, cnt = 1 } } } });
         Assert.Equal(1u, Ai.GetNearItemDrop().dpid);
@@ -198,10 +198,10 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H7_move_to_a_point_walks_a_path_round_the_walls()
+    public void Move_to_a_point_walks_a_path_round_the_walls()
     {
         Server.GameServer server = Enter(1, 3, 0);
-        // Try: attacking (a 0.5 s cast at a monster in reach): no move.
+        // Attacking (a 0.5 s cast at a monster in reach): no move.
         Mon(901, 2001, 4, 0);
         Ai.doAct(new AIActKillTarget(APP.createGroup("iid", 901)));
         Engine.Tick(0.1f);
@@ -215,7 +215,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H8_H13_a_cross_map_move_asks_for_the_portal_and_goes_on_after_the_map_change()
+    public void A_cross_map_move_asks_for_the_portal_and_goes_on_after_the_map_change()
     {
         Server.GameServer server = Enter(1, 17, 4);
         Ai.doAct(new AIActCrossMapMove(APP.createGroup("mpid", 2, "x", 5, "y", 4)));
@@ -249,7 +249,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H13_queued_actions_wait_for_the_map_change_and_the_answer_game_is_asked_once()
+    public void Queued_actions_wait_for_the_map_change_and_the_answer_game_is_asked_once()
     {
         Server.GameServer server = Enter(1, 2, 0);
         Assert.Equal(1u, server.Last<c2s_answer_game>().tp);
@@ -264,7 +264,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H9_auto_game_fights_the_nearest_monster()
+    public void Auto_game_fights_the_nearest_monster()
     {
         Server.GameServer server = Enter(1, 2, 0);
         Mon(905, 2001, 6, 0);
@@ -275,7 +275,7 @@ public class AiHeadTests
         Assert.True(GUIManager.MainGUIPanel.isAutoFight());
         Run(2f);
         Assert.Equal(905u, server.Last<c2s_cast_skill>().tar_iid);
-        // Try: not in a level: the auto game has no nodes to walk once no monster is left.
+        // Not in a level: the auto game has no nodes to walk once no monster is left.
         server.Push(new s2c_mon_leave { iid = 905, killed = true });
         Vector3 at = PlayerPos;
         Run(1f);
@@ -284,7 +284,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H10_a_recommended_spot_is_walked_to_and_then_played()
+    public void A_recommended_spot_is_walked_to_and_then_played()
     {
         Enter(1, 10, 1);
         Ai.RecommendAuto(1);
@@ -294,7 +294,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H10_a_vip_teleports_to_the_spot_and_the_auto_game_starts_on_arrival()
+    public void A_vip_teleports_to_the_spot_and_the_auto_game_starts_on_arrival()
     {
         Server.GameServer server = Enter(1, 2, 0);
         TestGame.Self(m => m.vip = 1);
@@ -305,7 +305,7 @@ public class AiHeadTests
         Engine.Tick(0.1f);
         Assert.IsType<AIActAutoGame>(Ai.curAct);
         Assert.Null(AImgr._fast_to_map_going_data);
-        // Try: an "act" of fewer than 4 fields: nothing.
+        // An "act" of fewer than 4 fields: nothing.
         Ai.stop();
         int sent = server.Requests.OfType<c2s_goto_map>().Count();
         Ai.RecommendAuto(3);
@@ -314,7 +314,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H11_timed_flags_last_five_seconds_for_auto_buy_and_two_else()
+    public void Timed_flags_last_five_seconds_for_auto_buy_and_two_else()
     {
         Enter(1, 2, 0);
         Ai.SetAiStateParam("autoBuy", 5002);
@@ -327,12 +327,12 @@ public class AiHeadTests
         Ai.SetAiStateParam("autoBuy", 5002);
         Ai.SetAiStateParam("autoBuy", 0);
         Assert.False(Ai.GetAiStateParam("autoBuy"));
-        // Try: a flag never set.
+        // A flag never set.
         Assert.False(Ai.GetAiStateParam("unknown"));
     }
 
     [Fact]
-    public void H12_a_main_line_commit_with_no_action_starts_the_mission_line()
+    public void A_main_line_commit_with_no_action_starts_the_mission_line()
     {
         Server.GameServer server = Enter(1, 2, 0);
         server.Push(new s2c_mis_state_res { lines = { new msg_mis_line { line = 1, proc = 1001 } } });
@@ -343,7 +343,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H12_a_commit_ends_the_running_mission_and_is_ignored_otherwise()
+    public void A_commit_ends_the_running_mission_and_is_ignored_otherwise()
     {
         Server.GameServer server = Enter(1, 3, 0);
         PlayerManager.Instance.mission.AutoMis(1002);
@@ -352,13 +352,13 @@ public class AiHeadTests
         server.Push(new s2c_comit_mis_res { misid = 1002, res = 0 });
         Run(0.3f);
         Assert.False(Ai.running);
-        // Try: the AI is not running: a commit off the main line starts nothing.
+        // The AI is not running: a commit off the main line starts nothing.
         server.Push(new s2c_comit_mis_res { misid = 2001, res = 0 });
         Assert.False(Ai.running);
     }
 
     [Fact]
-    public void H14_teleports_send_goto_map_and_refuse_in_a_level()
+    public void Teleports_send_goto_map_and_refuse_in_a_level()
     {
         Server.GameServer server = Enter(1, 2, 0);
         TestGame.Self(m => m.vip = 1);
@@ -379,7 +379,7 @@ public class AiHeadTests
         TestGame.Click(dialog.okBtn);
         Assert.True(UIToolTipManager.Instance.shopSecondPad.gameObject.activeSelf);
         Assert.Equal(sent, server.Requests.OfType<c2s_goto_map>().Count());
-        // Try: in a level: a tip, nothing sent.
+        // In a level: a tip, nothing sent.
         server.Push(new s2c_enter_lvl_res { ltpid = 702 });
         AImgr.goto_map(2, 9, 3);
         Assert.Equal("副本中不能传送", UIToolTipManager.Instance.popTipLabel.text);
@@ -387,7 +387,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H15_arrival_walks_to_the_stored_npc_or_runs_the_stored_mission()
+    public void Arrival_walks_to_the_stored_npc_or_runs_the_stored_mission()
     {
         Server.GameServer server = Enter(1, 2, 0);
         TestGame.Self(m => m.vip = 1);
@@ -396,7 +396,7 @@ public class AiHeadTests
         Run(3f);
         Assert.True(Vector3.Distance(PlayerPos, new Vector3(9, 0, 2)) <= LogicConstants.OPEN_NPC_DISTANCE);
         Assert.Null(AImgr._fast_to_map_going_data);
-        // Try: arrival with no stored data: the player stays.
+        // Arrival with no stored data: the player stays.
         server.Push(new s2c_map_change { map_id = 2, x = 1, y = 5 });
         Run(1f);
         Assert.Equal(new Vector3(1, 0, 5), PlayerPos);
@@ -408,7 +408,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H16_walking_to_an_npc_opens_its_mission_by_the_npc_id()
+    public void Walking_to_an_npc_opens_its_mission_by_the_npc_id()
     {
         Enter(1, 9, 0);
         UrlTrigger.Linkfun("fly_1001_1002");
@@ -532,7 +532,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H17_the_pools_are_built_under_the_root_at_start()
+    public void The_pools_are_built_under_the_root_at_start()
     {
         TestGame.Start();
         List<string> names = new List<string>();
@@ -548,7 +548,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H18_a_player_in_view_gets_a_label_and_loses_it_when_gone()
+    public void A_player_in_view_gets_a_label_and_loses_it_when_gone()
     {
         Enter(1, 2, 0);
         BaseController bob = Ply(7001, "bob", 1);
@@ -562,12 +562,12 @@ public class AiHeadTests
         Assert.Equal(string.Empty, label.mLabelName.text);
         Assert.False(label.gameObject.activeSelf);
         Assert.False(PlayerManager.Instance.Recipients.ContainsKey(7001));
-        // Try: no owner: no slot.
+        // No owner: no slot.
         Assert.Equal(-1, Heads.AddHeadInfo(null, (int)ObjectType.RemoteCharacter, "x", 1u));
     }
 
     [Fact]
-    public void H19_names_are_coloured_by_kind_and_alliance()
+    public void Names_are_coloured_by_kind_and_alliance()
     {
         Enter(1, 2, 0);
         Assert.Equal("[ff0000]me[-]", Label(PlayController.Instance).mLabelName.text);
@@ -580,7 +580,7 @@ public class AiHeadTests
         Assert.Equal("[00ff00]amy[-]", Label(mate).mLabelName.text);
         Heads.HeadInfoShowModeChange(mate, true, "A");
         Assert.Equal("[00ff00]A[-]", Label(mate).mLabelName.text);
-        // Try: no slot (the monster left): nothing changes.
+        // No slot (the monster left): nothing changes.
         MonsterController gone = Mon(913, 2001, 6, 4);
         int index = gone.mHeadInfoIndex;
         NetworkManager.ClientHandle.Server.Push(new s2c_mon_leave { iid = 913 });
@@ -615,7 +615,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H20_guild_vip_wuxun_and_title_parts()
+    public void Guild_vip_wuxun_and_title_parts()
     {
         Server.GameServer server = Enter(1, 2, 0);
         BaseController bc = Ply(7003, "bob");
@@ -627,7 +627,7 @@ public class AiHeadTests
         server.Push(new s2c_pk_state_res { pk_state = 1 });
         Heads.UpdateSchool(bc, "白虎倪堂", 6);
         Assert.Equal("[ff0000]<白虎>堂[-]", label.mLabelSchool.text);
-        // Try: clan id 0: hidden.
+        // Clan id 0: hidden.
         Heads.UpdateSchool(bc, "白虎", 0);
         Assert.False(label.mLabelSchool.enabled);
         Heads.UpdateForce(bc, 2);
@@ -647,7 +647,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H20_a_new_label_shows_its_guild_line_by_the_guild_not_the_force()
+    public void A_new_label_shows_its_guild_line_by_the_guild_not_the_force()
     {
         Enter(1, 2, 0);
         GameObject owner = new GameObject("o");
@@ -658,7 +658,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H21_labels_follow_their_owners_and_are_freed_with_them()
+    public void Labels_follow_their_owners_and_are_freed_with_them()
     {
         Server.GameServer server = Enter(1, 2, 0);
         MonsterController mon = Mon(921, 2001, 6, 3);
@@ -677,7 +677,7 @@ public class AiHeadTests
         Run(0.3f);
         Assert.Empty(Heads.m_list);
         Assert.Null(item.mOwner);
-        // Try: no player manager: nothing moves.
+        // No player manager: nothing moves.
         mon.CoreModel.SetActive(true);
         PlayerManager manager = PlayerManager.Instance;
         PlayerManager.Instance = null;
@@ -687,7 +687,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H22_portals_drops_and_boss_graves_get_their_labels()
+    public void Portals_drops_and_boss_graves_get_their_labels()
     {
         Enter(1, 2, 0);
         HeadTexInfo portal = Heads.m_deliveryheadinfo[Heads.m_deliveryList.Single()];
@@ -700,13 +700,13 @@ public class AiHeadTests
         Mon(932, 2001, 8, 0);
         Run(0.3f);
         Assert.Empty(Heads.m_bossgraveyList);
-        // Try: no owner.
+        // No owner.
         Assert.Equal(-1, Heads.AddHeadInfo_bossgrave(null, "x", null));
         Assert.Equal(-1, Heads.AddHeadInfo_item(null, "x", null));
     }
 
     [Fact]
-    public void H22_removing_an_item_label_clears_what_its_name_kept()
+    public void Removing_an_item_label_clears_what_its_name_kept()
     {
         Enter(1, 2, 0);
         int index = Heads.AddHeadInfo_item(new GameObject("d"), "弹劾令", null);
@@ -716,7 +716,7 @@ public class AiHeadTests
     }
 
     [Fact]
-    public void H23_the_pet_says_a_tip_of_the_player_level()
+    public void The_pet_says_a_tip_of_the_player_level()
     {
         Enter(1, 2, 0).Push(new s2c_pet_change { petid = 3 });
         BaseController pet = PlayController.Instance.components.petMgr.baobaocontroller;
@@ -724,18 +724,18 @@ public class AiHeadTests
         Engine.Tick(0.1f);
         Assert.Contains(Heads.EffSpeak.text, new[] { "快去做任务吧", "记得领取每日福利" });
         Assert.True(Heads.EffSpeak.gameObject.activeInHierarchy);
-        // Try: cannot speak: hidden.
+        // Cannot speak: hidden.
         Heads.ElfSpeak(pet, false);
         Assert.False(Heads.EffSpeak.gameObject.activeInHierarchy);
     }
 
     [Fact]
-    public void H24_speech_bubbles_show_for_their_time_and_stop()
+    public void Speech_bubbles_show_for_their_time_and_stop()
     {
         Enter(1, 2, 0);
         NPCController npc = NpcManager.Instance.GetNpc(1001);
         HeadTexInfo label = Label(npc);
-        // Try: an unknown key: nothing.
+        // An unknown key: nothing.
         Heads.HeadSpeakByTalkConfig(npc, "nothing");
         Assert.False(label.mLableSpeak.enabled);
         Heads.HeadSpeakByTalkConfig(npc, "npc_hello");

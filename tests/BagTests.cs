@@ -35,7 +35,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B1_the_bag_list_fills_the_bag_by_id_and_shows_the_count()
+    public void The_bag_list_fills_the_bag_by_id_and_shows_the_count()
     {
         StartWithBag();
         Assert.Equal(40u, Bag.bagOpenCount);
@@ -50,7 +50,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B2_the_worn_equipment_fills_the_body_entries()
+    public void The_worn_equipment_fills_the_body_entries()
     {
         Server.GameServer server = StartWithBag();
         Assert.Equal(new uint[] { 21 }, Bag.EquipmentPackIndexs.Keys.ToArray());
@@ -60,7 +60,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B3_item_changes_add_count_remove_and_reorder()
+    public void Item_changes_add_count_remove_and_reorder()
     {
         Server.GameServer server = StartWithBag();
         s2c_item_change change = new s2c_item_change();
@@ -98,7 +98,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B4_using_an_item_sends_the_request_and_the_reply_sets_the_count_and_gold()
+    public void Using_an_item_sends_the_request_and_the_reply_sets_the_count_and_gold()
     {
         Server.GameServer server = StartWithBag();
         Bag.UseItem(12);
@@ -118,7 +118,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B5_equipping_swaps_the_worn_item_into_the_bag_and_calls_back_once()
+    public void Equipping_swaps_the_worn_item_into_the_bag_and_calls_back_once()
     {
         Server.GameServer server = StartWithBag();
         int calls = 0;
@@ -202,7 +202,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B6_a_sale_removes_the_item_adds_the_gold_or_tells_the_error()
+    public void A_sale_removes_the_item_adds_the_gold_or_tells_the_error()
     {
         Server.GameServer server = StartWithBag();
         server.Push(new s2c_sell_item_res { res = 1, id = 13, earn = 30 });
@@ -226,7 +226,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B7_forge_results_write_the_item_and_show_their_effect()
+    public void Forge_results_write_the_item_and_show_their_effect()
     {
         Server.GameServer server = StartWithBag();
         server.Push(new s2c_eqp_forge_res { tp = 1, id = 11, succ = new msg_forge_succ { flvl = 5, bnd = true } });
@@ -256,7 +256,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B8_embedding_uses_a_stone_and_fills_the_slot_removal_gives_it_back()
+    public void Embedding_uses_a_stone_and_fills_the_slot_removal_gives_it_back()
     {
         Server.GameServer server = StartWithBag();
         Bag.EquipmentPackIndexs[21].info.stn.Add(new StoneInfo { idx = 0, is_active = true });
@@ -276,7 +276,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B9_buying_sends_the_request_when_affordable_and_the_reply_calls_back_once()
+    public void Buying_sends_the_request_when_affordable_and_the_reply_calls_back_once()
     {
         Server.GameServer server = StartWithBag();
         TestGame.Self(m => m.yb = 30);
@@ -300,7 +300,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B10_the_market_list_is_asked_for_and_kept()
+    public void The_market_list_is_asked_for_and_kept()
     {
         Server.GameServer server = TestGame.Start();
         Bag.get_dbmkt_itm();
@@ -311,7 +311,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B11_new_items_show_the_better_item_hint()
+    public void New_items_show_the_better_item_hint()
     {
         Server.GameServer server = StartWithBag();
         ToolRightBottomTip hint = UIToolTipManager.Instance.rightBottomTip;
@@ -336,7 +336,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B12_acting_on_a_hint_equips_uses_or_asks_first()
+    public void Acting_on_a_hint_equips_uses_or_asks_first()
     {
         Server.GameServer server = StartWithBag();
         Bag.user_Item(new SisterNoticeItemData { data = Eqp(11, 3002), itemConf = LoadConfigManager.svrItemConfig.get_item_conf(3002) });
@@ -382,14 +382,14 @@ public class BagTests
     }
 
     [Fact]
-    public void B13_the_rank_arrow_compares_with_the_worn_item()
+    public void The_rank_arrow_compares_with_the_worn_item()
     {
         Server.GameServer server = TestGame.Start(m => m.camp = 1);
         RoleInfo role = PlayerManager.characterInfo;
         Cross.Variant conf = LoadConfigManager.svrItemConfig.get_item_conf(3003)["conf"];
         EquipInfo item = Eqp(71, 3003);
         Assert.Equal(1, Bag.is_better_equip_BagPad(item, role, conf));
-        // Try: an expired item, nothing worn.
+        // An expired item, nothing worn.
         item.expire = 1;
         Assert.Equal(-1, Bag.is_better_equip_BagPad(item, role, conf));
         item.expire = 0;
@@ -408,7 +408,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B14_merge_results_tell_success_failure_or_the_cloak_conversion()
+    public void Merge_results_tell_success_failure_or_the_cloak_conversion()
     {
         Server.GameServer server = TestGame.Start();
         Bag.SetMergeRatept(null);
@@ -427,7 +427,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B15_bag_space_grows_and_its_requests_are_sent()
+    public void Bag_space_grows_and_its_requests_are_sent()
     {
         Server.GameServer server = StartWithBag();
         Bag.pkg_add_grid(5);
@@ -441,7 +441,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B16_counts_by_kind_and_room_in_a_stack()
+    public void Counts_by_kind_and_room_in_a_stack()
     {
         Server.GameServer server = StartWithBag();
         server.Push(new s2c_item_change { add = { new BaseItemInfo { id = 81, tpid = 5005, cnt = 97 }, new BaseItemInfo { id = 82, tpid = 5005, cnt = 1 } } });
@@ -455,7 +455,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B17_an_expired_worn_item_is_taken_off_and_announced_once()
+    public void An_expired_worn_item_is_taken_off_and_announced_once()
     {
         Server.GameServer server = TestGame.Start();
         s2c_player_detail_info detail = new s2c_player_detail_info { pinfo = new msg_player_detail() };
@@ -504,7 +504,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B18_chain_icons_show_open_chains_and_grey_locked_ones()
+    public void Chain_icons_show_open_chains_and_grey_locked_ones()
     {
         BagLinkTips tips = Chains(30);
         Assert.Equal(new[] { "streng_icon", "inlay_grey", "soul_icon" }, new[] { tips.StrengthenBg.spriteName, tips.InlayBg.spriteName, tips.SoulBg.spriteName });
@@ -514,7 +514,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B19_a_click_on_a_chain_shows_its_current_and_next_tier_or_why_it_is_locked()
+    public void A_click_on_a_chain_shows_its_current_and_next_tier_or_why_it_is_locked()
     {
         BagLinkTips tips = Chains(30);
         TestGame.Self(m => m.eqp_flvl_total_lvl = 12);
@@ -541,7 +541,7 @@ public class BagTests
     }
 
     [Fact]
-    public void B20_emoticon_codes_become_spaces_and_sprites_on_the_horn_label()
+    public void Emoticon_codes_become_spaces_and_sprites_on_the_horn_label()
     {
         TestGame.Start();
         RichText horn = GUIManager.MainGUIPanel.hornLabel;

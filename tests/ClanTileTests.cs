@@ -21,7 +21,7 @@ public class ClanTileTests
     }
 
     [Fact]
-    public void L23_skill_tile_shows_level_cost_and_next_effect_or_maxed()
+    public void Skill_tile_shows_level_cost_and_next_effect_or_maxed()
     {
         template_clan_skill tile = StartWithGuildLevel(TestGame.Start(), 5);
         tile.InitData(APP.createGroup("skid", 5, "max", 10, "cur", Level(2, "hp_in_add", 100), "nxt", Level(3, "hp_in_add", 150, 400, 3)));
@@ -40,7 +40,7 @@ public class ClanTileTests
     }
 
     [Fact]
-    public void L23_skill_tile_waits_for_the_guild_level()
+    public void Skill_tile_waits_for_the_guild_level()
     {
         template_clan_skill tile = StartWithGuildLevel(TestGame.Start(), 2);
         tile.InitData(APP.createGroup("skid", 6, "max", 10, "nxt", Level(1, "atk_rate_in_add", 25, 100, 4)));
@@ -50,7 +50,7 @@ public class ClanTileTests
     }
 
     [Fact]
-    public void L23_skill_tiles_7_to_13_show_their_next_effect()
+    public void Skill_tiles_7_to_13_show_their_next_effect()
     {
         template_clan_skill tile = StartWithGuildLevel(TestGame.Start(), 5);
         string[] atts = { "miss_rate_in_add", "matk_rate_in_add", "mmiss_rate_in_add", "mdef_in_add", "matk_in_add", "def_in_add", "atk_in_add" };
@@ -60,7 +60,7 @@ public class ClanTileTests
     }
 
     [Fact]
-    public void L24_upgrade_sends_the_skill_up_request()
+    public void Upgrade_sends_the_skill_up_request()
     {
         Server.GameServer server = TestGame.Start();
         template_clan_skill tile = StartWithGuildLevel(server, 5);
@@ -77,7 +77,7 @@ public class ClanTileTests
     }
 
     [Fact]
-    public void L25_task_tile_shows_stars_description_and_state()
+    public void Task_tile_shows_stars_description_and_state()
     {
         TestGame.Start();
         template_clan_task tile = TestGame.Load<template_clan_task>();
@@ -96,7 +96,7 @@ public class ClanTileTests
     }
 
     [Fact]
-    public void L26_picking_a_task_hands_it_to_the_guild_task_page()
+    public void Picking_a_task_hands_it_to_the_guild_task_page()
     {
         TestGame.Start();
         template_clan_task tile = TestGame.Load<template_clan_task>();

@@ -49,7 +49,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D1_opening_shows_the_background_and_the_group_tab_and_hides_tabs_above_the_level()
+    public void Opening_shows_the_background_and_the_group_tab_and_hides_tabs_above_the_level()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 1 });
@@ -81,7 +81,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D2_cards_below_their_level_or_server_age_are_locked_with_a_tip()
+    public void Cards_below_their_level_or_server_age_are_locked_with_a_tip()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1 });
@@ -95,7 +95,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D3_close_goes_back_to_the_cards_then_closes_and_resets_the_group()
+    public void Close_goes_back_to_the_cards_then_closes_and_resets_the_group()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
@@ -116,7 +116,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D4_team_tab_hides_cards_4_and_5_and_counts_members()
+    public void Team_tab_hides_cards_4_and_5_and_counts_members()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -133,7 +133,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D5_tower_page_shows_counts_chapter_and_four_floors_around_the_current_one()
+    public void Tower_page_shows_counts_chapter_and_four_floors_around_the_current_one()
     {
         Server.GameServer server = TestGame.Start();
         // Opened before the tower data has come, the tower page shows, still empty.
@@ -166,7 +166,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D5_the_last_floors_of_a_chapter_give_a_shorter_page()
+    public void The_last_floors_of_a_chapter_give_a_shorter_page()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1, idx = 3, is_enter = true });
@@ -176,7 +176,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D6_a_floor_shows_its_drops_its_number_and_the_first_player_to_pass_it()
+    public void A_floor_shows_its_drops_its_number_and_the_first_player_to_pass_it()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -198,7 +198,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D6_the_first_floor_of_chapter_2_shows_its_drops()
+    public void The_first_floor_of_chapter_2_shows_its_drops()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 2, idx = 0 });
@@ -208,7 +208,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D7_entering_the_selected_floor_asks_for_it_and_a_passed_floor_tells_so()
+    public void Entering_the_selected_floor_asks_for_it_and_a_passed_floor_tells_so()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -223,7 +223,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D8_D24_sweep_list_has_a_row_per_chapter_and_the_counts_and_closes_back_to_the_model()
+    public void Sweep_list_has_a_row_per_chapter_and_the_counts_and_closes_back_to_the_model()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -248,7 +248,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D9_sweeping_a_chapter_uses_a_free_reset_or_buys_one_after_asking()
+    public void Sweeping_a_chapter_uses_a_free_reset_or_buys_one_after_asking()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -279,7 +279,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D10_tower_pushes_update_the_counts_and_show_sweep_rewards_while_the_list_is_open()
+    public void Tower_pushes_update_the_counts_and_show_sweep_rewards_while_the_list_is_open()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -298,7 +298,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D11_locked_cards_show_name_and_entries_left()
+    public void Locked_cards_show_name_and_entries_left()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_get_lvlmis_res { chapter = 1 });
@@ -310,7 +310,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D12_picking_a_dungeon_shows_entries_cost_and_a_card_per_difficulty()
+    public void Picking_a_dungeon_shows_entries_cost_and_a_card_per_difficulty()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server, 0, 1);
@@ -330,7 +330,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D13_D21_a_card_click_sets_the_bar_and_the_difficulty_entered()
+    public void A_card_click_sets_the_bar_and_the_difficulty_entered()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
@@ -346,7 +346,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D14_entering_a_dungeon_free_bought_or_as_a_team()
+    public void Entering_a_dungeon_free_bought_or_as_a_team()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
@@ -375,7 +375,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D15_sweeping_a_three_star_difficulty_sends_the_count_picked()
+    public void Sweeping_a_three_star_difficulty_sends_the_count_picked()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
@@ -410,7 +410,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D16_buying_the_entry_item_opens_the_shop_tip_for_it()
+    public void Buying_the_entry_item_opens_the_shop_tip_for_it()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
@@ -427,7 +427,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D17_reward_preview_lists_the_items_and_closes()
+    public void Reward_preview_lists_the_items_and_closes()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Gem(server);
@@ -444,7 +444,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D18_red_dot_lights_for_an_open_dungeon_with_entries()
+    public void Red_dot_lights_for_an_open_dungeon_with_entries()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_lvl_cnt_res { lvls = { new msg_lvl_cnt { ltpid = 301, diff = 1, free_cnt = 1 } } });
@@ -459,7 +459,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D19_adventure_not_open_tip_and_the_member_that_blocks_a_team_entry()
+    public void Adventure_not_open_tip_and_the_member_that_blocks_a_team_entry()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -477,7 +477,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D20_card_shows_stars_texts_and_its_state()
+    public void Card_shows_stars_texts_and_its_state()
     {
         TestGame.Start();
         TemCardCtr card = TestGame.Load<TemCardCtr>();
@@ -493,7 +493,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D20_a_level_card_names_its_place_and_the_levels_it_needs()
+    public void A_level_card_names_its_place_and_the_levels_it_needs()
     {
         TestGame.Start().Push(new s2c_get_lvlmis_res { chapter = 1 });
         Pad_CopyMap pad = Open(60);
@@ -504,7 +504,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D22_D23_sweep_rewards_show_and_closing_claims_the_next()
+    public void Sweep_rewards_show_and_closing_claims_the_next()
     {
         Server.GameServer server = TestGame.Start();
         TowerReceiveAwd awd = TestGame.Load<TowerReceiveAwd>();
@@ -525,7 +525,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D25_a_passed_chapter_row_sweeps_it_and_a_fresh_current_one_cannot()
+    public void A_passed_chapter_row_sweeps_it_and_a_fresh_current_one_cannot()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -542,7 +542,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D26_leaving_a_dungeon_shows_the_experience_it_gave_on_the_hud()
+    public void Leaving_a_dungeon_shows_the_experience_it_gave_on_the_hud()
     {
         Server.GameServer server = TestGame.Start();
         Pad_MainGUI hud = GUIManager.MainGUIPanel;
@@ -552,13 +552,13 @@ public class DungeonTests
         Assert.Equal("[00ff00]副本经验：500[-]", hud.fbExpLable.text);
         hud.OnClickCloseExpInfo();
         Assert.False(hud.fbExpInfo.activeSelf);
-        // Try: a level that gave nothing shows no box.
+        // A level that gave nothing shows no box.
         server.Push(new s2c_leave_lvl_res());
         Assert.False(hud.fbExpInfo.activeSelf);
     }
 
     [Fact]
-    public void D27_the_adventure_red_point_follows_the_servers_answer()
+    public void The_adventure_red_point_follows_the_servers_answer()
     {
         Server.GameServer server = TestGame.Start();
         Pad_CopyMap pad = Tower(server);
@@ -570,7 +570,7 @@ public class DungeonTests
     }
 
     [Fact]
-    public void D28_the_tower_reset_update_gives_a_vip_the_vip_buy_count()
+    public void The_tower_reset_update_gives_a_vip_the_vip_buy_count()
     {
         Server.GameServer server = TestGame.Start(m => m.vip = 1);
         Pad_CopyMap pad = Tower(server);

@@ -51,7 +51,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G1_guild_icon_opens_the_page_filled_from_the_guild()
+    public void Guild_icon_opens_the_page_filled_from_the_guild()
     {
         StartInGuild(ClanData.PRESBYTER);
         myClanpage page = Open();
@@ -68,7 +68,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G2_rank_sets_the_buttons()
+    public void Rank_sets_the_buttons()
     {
         StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
@@ -87,7 +87,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G3_honour_list_shows_the_ranked_members()
+    public void Honour_list_shows_the_ranked_members()
     {
         StartInGuild(ClanData.PRESBYTER);
         myClanpage page = Open();
@@ -102,7 +102,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G4_disband_asks_then_sends_and_is_refused_in_a_level()
+    public void Disband_asks_then_sends_and_is_refused_in_a_level()
     {
         Server.GameServer server = StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
@@ -120,7 +120,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G5_leave_asks_then_sends_and_is_refused_in_a_level()
+    public void Leave_asks_then_sends_and_is_refused_in_a_level()
     {
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
         myClanpage page = Open();
@@ -137,7 +137,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G6_join_setting_follows_the_toggle()
+    public void Join_setting_follows_the_toggle()
     {
         Server.GameServer server = StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
@@ -150,7 +150,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G7_notice_is_saved_trimmed_or_refused_when_too_long()
+    public void Notice_is_saved_trimmed_or_refused_when_too_long()
     {
         Server.GameServer server = StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
@@ -176,7 +176,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G8_impeach_uses_the_item_or_offers_to_buy_it_once_the_leader_is_away_three_days()
+    public void Impeach_uses_the_item_or_offers_to_buy_it_once_the_leader_is_away_three_days()
     {
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER, 259200);
         myClanpage page = Open();
@@ -209,7 +209,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G9_chat_and_rename_open_their_panels()
+    public void Chat_and_rename_open_their_panels()
     {
         StartInGuild(ClanData.LEADER);
         myClanpage page = Open();
@@ -222,7 +222,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G10_shop_tiles_show_price_stock_or_the_guild_level_needed()
+    public void Shop_tiles_show_price_stock_or_the_guild_level_needed()
     {
         StartInGuild(ClanData.PRESBYTER);
         Open();
@@ -240,7 +240,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G11_buy_sends_the_guild_shop_purchase_or_tips_when_too_poor()
+    public void Buy_sends_the_guild_shop_purchase_or_tips_when_too_poor()
     {
         Server.GameServer server = StartInGuild(ClanData.PRESBYTER);
         Open();
@@ -257,7 +257,7 @@ public class GuildTests
     }
 
     [Fact]
-    public void G11_buy_waits_for_the_players_guild_values()
+    public void Buy_waits_for_the_players_guild_values()
     {
         Server.GameServer server = TestGame.Start(m => { m.cid = Me; m.clanid = 3; });
         server.Push(new s2c_get_clan_info_res { clanid = 3, info = new clan_base_info { lvl = 3, max_mbr = 30 } });

@@ -39,7 +39,7 @@ public class HallTests
     }
 
     [Fact]
-    public void L16_matching_hides_the_hall_and_counts_the_seconds_until_300()
+    public void Matching_hides_the_hall_and_counts_the_seconds_until_300()
     {
         Server.GameServer server = TestGame.Start();
         MatchScriptCtrl match = StartMatching(server);
@@ -56,7 +56,7 @@ public class HallTests
     }
 
     [Fact]
-    public void L17_own_card_shows_the_record_the_check_in_answer_gives()
+    public void Own_card_shows_the_record_the_check_in_answer_gives()
     {
         Server.GameServer server = TestGame.Start();
         MatchScriptCtrl match = StartMatching(server);
@@ -72,7 +72,7 @@ public class HallTests
     }
 
     [Fact]
-    public void L18_a_found_match_shows_the_opponent_counts_down_and_enters_the_arena()
+    public void A_found_match_shows_the_opponent_counts_down_and_enters_the_arena()
     {
         Server.GameServer server = TestGame.Start();
         MatchScriptCtrl match = StartMatching(server);
@@ -95,7 +95,7 @@ public class HallTests
     }
 
     [Fact]
-    public void L19_cancel_hides_the_view_and_checks_out_once()
+    public void Cancel_hides_the_view_and_checks_out_once()
     {
         Server.GameServer server = TestGame.Start();
         MatchScriptCtrl match = StartMatching(server);
@@ -106,7 +106,7 @@ public class HallTests
         c2s_check_in_arena sent = server.Last<c2s_check_in_arena>();
         Assert.Equal(7u, sent.arenaid);
         Assert.True(sent.cross);
-        // Try: a second cancel (the view is hidden, its button out of reach) sends nothing.
+        // A second cancel (the view is hidden, its button out of reach) sends nothing.
         match.CancelMatch();
         Assert.Single(server.Requests.OfType<c2s_check_in_arena>(), r => !r.check_in);
     }
@@ -118,7 +118,7 @@ public class HallTests
     }
 
     [Fact]
-    public void L20_L21_the_server_boss_list_fills_the_cards_and_one_card_is_selected()
+    public void The_server_boss_list_fills_the_cards_and_one_card_is_selected()
     {
         Server.GameServer server = TestGame.Start();
         CrossServiceHall hall = OpenHall();
@@ -159,7 +159,7 @@ public class HallTests
     }
 
     [Fact]
-    public void L22_boss_rewards_fill_the_slots_and_hide_the_rest()
+    public void Boss_rewards_fill_the_slots_and_hide_the_rest()
     {
         TestGame.Start();
         BossAwdCtr awd = TestGame.Load<BossAwdCtr>();
@@ -173,7 +173,7 @@ public class HallTests
         Assert.Equal("1001", awd.LastHitAwd[0].icon.spriteName);
         Assert.False(awd.LastHitAwd[1].gameObject.activeSelf);
 
-        // Try: a null list leaves the bands as they were.
+        // A null list leaves the bands as they were.
         awd.InitRankItems(null);
         Assert.Equal("", awd.rankItems[0].title.text);
         Assert.True(awd.rankItems[0].obj.activeSelf);

@@ -6,7 +6,7 @@ using Xunit;
 public class LeafTests
 {
     [Fact]
-    public void L1_setgrey_greys_both_sprites_on_awake()
+    public void Setgrey_greys_both_sprites_on_awake()
     {
         TestGame.Start();
         setgrey grey = TestGame.Load<setgrey>();
@@ -15,7 +15,7 @@ public class LeafTests
     }
 
     [Fact]
-    public void L2_close_hides_the_recruitment_entry()
+    public void Close_hides_the_recruitment_entry()
     {
         TestGame.Start();
         temptxt entry = TestGame.Load<temptxt>();
@@ -24,7 +24,7 @@ public class LeafTests
     }
 
     [Fact]
-    public void L2b_post_sends_the_join_link_to_recruitment_chat_then_waits_60_seconds()
+    public void Post_sends_the_join_link_to_recruitment_chat_then_waits_60_seconds()
     {
         Server.GameServer server = TestGame.Start(m => m.clanid = 12);
         server.Push(new s2c_get_clan_info_res { clanid = 12, info = new clan_base_info { direct_join = 1 } });

@@ -37,7 +37,7 @@ public class MainHudTests
     static bool[] Shown(GameObject[] gos, int n) { return gos.Take(n).Select(g => g.activeSelf).ToArray(); }
 
     [Fact]
-    public void M0_the_hud_opens_on_login_with_the_players_values()
+    public void The_hud_opens_on_login_with_the_players_values()
     {
         Engine.Reset();
         new GameObject("GameManager").AddComponent<GameManager>();
@@ -58,7 +58,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M1_setup_pools_buffs_shows_vip_shield_tutorial_then_checks_dots()
+    public void Setup_pools_buffs_shows_vip_shield_tutorial_then_checks_dots()
     {
         GameServer server = TestGame.Start(m => { m.cid = 7; m.level = 110; m.vip = 2; });
         Assert.Equal(20, Hud.buffParent.childCount);
@@ -85,7 +85,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M2_own_values_fill_head_name_bars_and_power()
+    public void Own_values_fill_head_name_bars_and_power()
     {
         GameServer server = TestGame.Start();
         server.Push(new s2c_self_info { level = 120, camp = 1, sex = 1, carr = 2, carrlvl = 3, hp = 500, max_hp = 400, mp = 50, max_mp = 200, shield = 30, max_shield = 60, agry = 500, combpt = 999, max_exp_ = 100 });
@@ -99,7 +99,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M3_exp_bar_grows_to_its_share_a_drop_jumps()
+    public void Exp_bar_grows_to_its_share_a_drop_jumps()
     {
         GameServer server = TestGame.Start(m => m.max_exp_ = 1200);
         server.Push(new s2c_exp_change { exp = 600 });
@@ -117,7 +117,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M4_buffs_fill_own_then_blessings()
+    public void Buffs_fill_own_then_blessings()
     {
         GameServer server = TestGame.Start();
         Off(Hud.buffWindow);
@@ -139,7 +139,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M5_auto_fight_toggles_the_AI_and_team_bonus()
+    public void Auto_fight_toggles_the_AI_and_team_bonus()
     {
         GameServer server = TestGame.Start();
         AImgr ai = PlayController.Instance.components.aiMgr;
@@ -176,7 +176,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M6_chat_shows_ten_newest_rows_for_30_s()
+    public void Chat_shows_ten_newest_rows_for_30_s()
     {
         GameServer server = TestGame.Start();
         Transform rows = Hud._talkTable.transform;
@@ -211,7 +211,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M7_world_messages_scroll_in_the_horn_ticker()
+    public void World_messages_scroll_in_the_horn_ticker()
     {
         GameServer server = TestGame.Start(m => m.cid = 7);
         server.Push(new s2c_chat_msg { tp = 2, cid = 9, nm = "bob", msg = "hi" });
@@ -228,7 +228,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M8_gather_bar_fills_and_the_button_gathers()
+    public void Gather_bar_fills_and_the_button_gathers()
     {
         TestGame.Start();
         bool done = false;
@@ -277,7 +277,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M9_quest_list_fills_the_tracker()
+    public void Quest_list_fills_the_tracker()
     {
         GameServer server = TestGame.Start(m => { m.level = 50; m.clanid = 3; });
         GameObject main = Hud._taskList.transform.GetChild(0).gameObject;
@@ -305,7 +305,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M10_main_quest_click_follows_its_link()
+    public void Main_quest_click_follows_its_link()
     {
         GameServer server = TestGame.Start(m => { m.level = 50; m.vip = 1; });
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1001 } } });
@@ -320,7 +320,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M11_quest_and_team_buttons()
+    public void Quest_and_team_buttons()
     {
         TestGame.Start().Push(new s2c_mis_list());
         TestGame.Click(Hud, "OnClickTaskIcon");
@@ -360,7 +360,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M12_team_tracker_and_member_buttons()
+    public void Team_tracker_and_member_buttons()
     {
         GameServer server = TestGame.Start(m => m.cid = 7);
         server.Push(new s2c_team_info { tid = 1, leader = 8, plys = { Mate(7, "me"), Mate(8, "lead"), Mate(9, "bob") } });
@@ -424,7 +424,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M13_follow_and_transport()
+    public void Follow_and_transport()
     {
         GameServer server = TestGame.Start(m => { m.cid = 7; m.camp = 1; m.level = 50; m.vip = 1; });
         server.Push(new s2c_team_info { tid = 1, leader = 7, plys = { Mate(7, "me"), Mate(9, "bob") } });
@@ -458,7 +458,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M14_member_dialogs_and_position()
+    public void Member_dialogs_and_position()
     {
         GameServer server = TestGame.Start(m => m.cid = 7);
         server.Push(new s2c_map_change { map_id = 1, x = 2, y = 0 });
@@ -497,7 +497,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M15_pk_mode()
+    public void Pk_mode()
     {
         GameServer server = TestGame.Start(m => m.level = 49);
         TestGame.Click(Hud, "OnClickPK");
@@ -518,7 +518,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M16_ride_countdown()
+    public void Ride_countdown()
     {
         // The device keeps the time left from an earlier session.
         TestGame.Start(m => { m.cid = 7; m.level = 20; PlayerPrefs.SetInt("7_320", 65); });
@@ -545,7 +545,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M17_red_dot_check_and_its_2_s_pause()
+    public void Red_dot_check_and_its_2_s_pause()
     {
         GameServer server = TestGame.Start(m => { m.level = 35; m.nobpt = 100; m.clanid = 3; });
         Off(Hud.SelfRedPoint.Take(7).Append(Hud.HeadRed).Concat(Hud.MessageRedPoint.Take(11)).ToArray());
@@ -568,7 +568,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M18_each_red_type_lights_its_dot()
+    public void Each_red_type_lights_its_dot()
     {
         TestGame.Start(m => m.level = 50);
         int[] dot = { -1, 5, 6, 10, 0, 1, 2, 3, 4, 3, 7, 8, 9 };
@@ -598,7 +598,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M19_bottom_tips()
+    public void Bottom_tips()
     {
         GameServer server = TestGame.Start();
         Off(Hud.BottomTips);
@@ -638,7 +638,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M20_boss_health_until_it_dies()
+    public void Boss_health_until_it_dies()
     {
         GameServer server = TestGame.Start(m => m.level = 45);
         server.Push(new s2c_boss_hp { guid = 5, mid = 2001, name = "狼王", head = "", hp = 123456, max_hp = 500000 });
@@ -665,7 +665,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M21_other_player_head()
+    public void Other_player_head()
     {
         TestGame.Start();
         Off(Hud.otherPlayerHead);
@@ -688,7 +688,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M22_open_rows_unlock_icons_and_fill_the_ad()
+    public void Open_rows_unlock_icons_and_fill_the_ad()
     {
         GameServer server = TestGame.Start(m => m.level = 8);
         server.Push(new s2c_get_ract_res());
@@ -713,7 +713,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M22_the_sprint_and_welfare_rows_keep_their_level_and_day_rules()
+    public void The_sprint_and_welfare_rows_keep_their_level_and_day_rules()
     {
         GameServer server = TestGame.Start(m => m.level = 12);
         server.Push(new s2c_get_ract_res());
@@ -723,7 +723,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M23_head_click_and_top_icons()
+    public void Head_click_and_top_icons()
     {
         GameServer server = TestGame.Start();
         TestGame.Click(Hud.Sprite_HeadIcon.gameObject);
@@ -758,7 +758,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M24_side_icons_and_menu_buttons()
+    public void Side_icons_and_menu_buttons()
     {
         TestGame.Start(m => { m.level = 30; m.carr = 3; });
         Hud.CheckLevelOrMission();
@@ -798,7 +798,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M25_layout_switches()
+    public void Layout_switches()
     {
         TestGame.Start();
         Hud.HideMainUI();
@@ -840,7 +840,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M26_mount_toggle()
+    public void Mount_toggle()
     {
         TestGame.Start(m => m.level = 30);
         TestGame.Click(Hud, "OnClickRideUPorDown");
@@ -854,7 +854,7 @@ public class MainHudTests
     }
 
     [Fact]
-    public void M27_debug_keys()
+    public void Debug_keys()
     {
         GameServer server = TestGame.Start();
         Input.Press(KeyCode.RightAlt);

@@ -51,7 +51,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q1_open_selects_the_tab_of_the_type()
+    public void Open_selects_the_tab_of_the_type()
     {
         StartWithQuests();
         TaskPanel panel = Panel();
@@ -66,7 +66,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q1_the_hud_quest_button_opens_the_main_tab_with_its_lines()
+    public void The_hud_quest_button_opens_the_main_tab_with_its_lines()
     {
         StartWithQuests();
         TaskPanel panel = Panel();
@@ -76,7 +76,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q2_tabs_list_the_quests_of_their_group_and_reset_the_scroll()
+    public void Tabs_list_the_quests_of_their_group_and_reset_the_scroll()
     {
         StartWithQuests();
         TaskPanel panel = Panel();
@@ -91,13 +91,13 @@ public class QuestTests
         Assert.True(panel.misNum.gameObject.activeSelf);
         Assert.True(panel.rmis.activeSelf);
         Assert.Equal(191f, panel.misParent.transform.localPosition.y);
-        // Try: the tab turning off alone rebuilds nothing.
+        // The tab turning off alone rebuilds nothing.
         Tab(panel, "3").value = false;
         Assert.Equal(2, Lines(panel).Length);
     }
 
     [Fact]
-    public void Q3_a_group_makes_a_line_per_entry_of_its_type_and_picks_the_daily_kind_later()
+    public void A_group_makes_a_line_per_entry_of_its_type_and_picks_the_daily_kind_later()
     {
         Server.GameServer server = StartWithQuests();
         TaskPanel panel = Panel();
@@ -119,7 +119,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q4_Q5_a_daily_kind_shows_its_rewards_stars_and_count()
+    public void A_daily_kind_shows_its_rewards_stars_and_count()
     {
         Server.GameServer server = StartWithQuests();
         TaskPanel panel = RoleDaily(server, Rmis(1));
@@ -130,7 +130,7 @@ public class QuestTests
         Assert.False(panel.awardItems[3].gameObject.activeSelf);
         Assert.Equal("7", panel.misNum.text);
         Assert.Equal(new[] { "星星1", "星星1", "星星1空", "星星1空", "星星1空" }, panel.starCont.GetComponentsInChildren<UISprite>().Select(s => s.spriteName));
-        // Try: an unknown reward id leaves the row as it was.
+        // An unknown reward id leaves the row as it was.
         server.Push(Rmis(1, 9, false, 99));
         Assert.Equal("7", panel.misNum.text);
         server.Push(Rmis(1, 10));
@@ -150,7 +150,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q6_Q7_daily_goal_text_and_go_button_follow_the_quest_state()
+    public void Daily_goal_text_and_go_button_follow_the_quest_state()
     {
         Server.GameServer server = StartWithQuests();
         TaskPanel panel = RoleDaily(server, Rmis(1));
@@ -172,7 +172,7 @@ public class QuestTests
         panel.onOpenRjRmis();
         server.Push(Rmis(2));
         Assert.Equal("(30金币刷新 )", panel.btn_reFresh.GetComponentInChildren<UILabel>().text);
-        // Try: all done hides the go button.
+        // All done hides the go button.
         s2c_rmis_info all = Rmis(2);
         all.complete_all = true;
         server.Push(all);
@@ -180,10 +180,10 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q8_refresh_star_asks_the_server_for_the_open_daily()
+    public void Refresh_star_asks_the_server_for_the_open_daily()
     {
         Server.GameServer server = StartWithQuests();
-        // Try: no daily open yet, nothing is asked.
+        // No daily open yet, nothing is asked.
         GUIManager.TaskPanel.OnClickRfreshStar();
         Assert.Empty(server.Requests.OfType<c2s_refresh_rmis_qual>());
         TaskPanel panel = RoleDaily(server, Rmis(1));
@@ -197,7 +197,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q9_go_accepts_goes_or_hands_in_the_daily()
+    public void Go_accepts_goes_or_hands_in_the_daily()
     {
         Server.GameServer server = StartWithQuests();
         TaskPanel panel = RoleDaily(server, Rmis(1));
@@ -218,21 +218,21 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q9_go_on_a_quest_tab_runs_the_picked_quest()
+    public void Go_on_a_quest_tab_runs_the_picked_quest()
     {
         StartWithQuests();
         TaskPanel panel = Panel();
         panel.ShowPad(true, 2);
         TestGame.Click(Lines(panel).First(l => l.misData["misid"]._uint == 2001).gameObject);
         Assert.Equal(2001u, panel.misId);
-        // Try: a goal text without an openui link runs the quest by its id.
+        // A goal text without an openui link runs the quest by its id.
         TestGame.Click(panel.btn_go);
         Assert.Equal(2001u, PlayController.Instance.components.aiMgr.GetCurAIDoMisId());
         Assert.False(panel.gameObject.activeSelf);
     }
 
     [Fact]
-    public void Q10_picking_a_quest_shows_its_goal_and_rewards()
+    public void Picking_a_quest_shows_its_goal_and_rewards()
     {
         Server.GameServer server = StartWithQuests();
         TaskPanel panel = Panel();
@@ -246,14 +246,14 @@ public class QuestTests
         Assert.Equal("交付： [u][5bff2f][url=AutoMis_2002]李老汉[/url][-][/u] [url=fly_1001_2002][u]传送[/u][/url]", panel.misDesc.text);
         Assert.Equal(new[] { "exp", "5001" }, panel.awardItems.Where(a => a.gameObject.activeSelf).Select(a => a.icon.spriteName));
         Assert.Equal("2", panel.awardItems[1].num.text);
-        // Try: a quest without award data shows its text only.
+        // A quest without award data shows its text only.
         panel.SetAwardData(2003);
         Assert.Equal("[url=AutoMis_2003][c1472b]击杀山贼 (0/1)[-][/url]", panel.misDesc.text);
         Assert.Equal(2, panel.awardItems.Count(a => a.gameObject.activeSelf));
     }
 
     [Fact]
-    public void Q10_a_quest_without_config_shows_no_goal()
+    public void A_quest_without_config_shows_no_goal()
     {
         Server.GameServer server = TestGame.Start(m => m.camp = 1);
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 2999 } } });
@@ -265,7 +265,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q10_a_talk_goal_names_the_npc_to_see()
+    public void A_talk_goal_names_the_npc_to_see()
     {
         Server.GameServer server = TestGame.Start(m => m.camp = 1);
         server.Push(new s2c_mis_list { mis = { new msg_mis { id = 1002 } } });
@@ -276,7 +276,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q10_a_second_done_quest_replaces_the_first_link()
+    public void A_second_done_quest_replaces_the_first_link()
     {
         Server.GameServer server = StartWithQuests();
         server.Push(new s2c_mis_state_res { miss = { new msg_mis_state { misid = 1001, state = 1 }, new msg_mis_state { misid = 1002, state = 2 } } });
@@ -289,7 +289,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q11_close_goes_back_to_the_first_tab_and_hides()
+    public void Close_goes_back_to_the_first_tab_and_hides()
     {
         StartWithQuests();
         TaskPanel panel = Panel();
@@ -321,7 +321,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q12_rank_tiers_come_from_the_class_skill_rows()
+    public void Rank_tiers_come_from_the_class_skill_rows()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(7, 50, 0);
@@ -333,7 +333,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q13_opening_from_the_hud_shows_the_rank_stats_name_power_model_and_skills()
+    public void Opening_from_the_hud_shows_the_rank_stats_name_power_model_and_skills()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 95, 0);
@@ -356,7 +356,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q13_a_class_1_player_at_rank_7_sees_the_rank_name_in_its_colour_the_model_and_skills()
+    public void A_class_1_player_at_rank_7_sees_the_rank_name_in_its_colour_the_model_and_skills()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(7, 95, 0, 1, 2);
@@ -367,7 +367,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q13_enhanced_equipment_put_on_again_shows_its_extra_stat_row()
+    public void Enhanced_equipment_put_on_again_shows_its_extra_stat_row()
     {
         Server.GameServer server = TestGame.Start();
         Wear(server, 3119);
@@ -384,7 +384,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q14_Q15_conditions_colour_the_needs_and_the_button_raises_the_rank()
+    public void Conditions_colour_the_needs_and_the_button_raises_the_rank()
     {
         Server.GameServer server = TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 35, 250);
@@ -392,7 +392,7 @@ public class QuestTests
         Assert.Equal(new[] { "[FF0000]35/40", "[FF0000]250/300" }, new[] { panel.NeedLvl.text, panel.NeedNob.text });
         Assert.False(panel.btn_UpGrade.activeSelf);
         Assert.True(panel.btn_UpGradeGr.activeSelf);
-        // Try: too few points, nothing is asked.
+        // Too few points, nothing is asked.
         panel.OnClick_btn();
         Assert.DoesNotContain(server.Requests.OfType<c2s_ply_msg>(), m => m.tp == 10);
         TestGame.Self(m => { m.level = 45; m.nobpt = 300; });
@@ -405,14 +405,14 @@ public class QuestTests
         Assert.Equal(2, panel.StarList.Count(st => st.spriteName == "星星1"));
         TestGame.Self(m => m.noblv = 10);
         Assert.All(panel.StarList, st => Assert.Equal("星星1", st.spriteName));
-        // Try: the last rank.
+        // The last rank.
         TestGame.Self(m => m.noblv = 40);
         Assert.Equal(new[] { "已满级", "300" }, new[] { panel.NeedLvl.text, panel.NeedNob.text });
         Assert.True(panel.btn_UpGradeGr.activeSelf);
     }
 
     [Fact]
-    public void Q16_page_tabs_switch_pages_skills_and_tier_preview()
+    public void Page_tabs_switch_pages_skills_and_tier_preview()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 95, 0);
@@ -437,13 +437,13 @@ public class QuestTests
         TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
         Assert.True(panel.TaitanEqp.activeSelf);
         Assert.False(panel.Taitan.activeSelf);
-        // Try: a toggle turning off alone changes nothing.
+        // A toggle turning off alone changes nothing.
         WuxunTog(panel, "Btneqp").value = false;
         Assert.True(panel.TaitanEqp.activeSelf);
     }
 
     [Fact]
-    public void Q16_the_skill_page_holds_the_rank_and_follows_the_servers_values()
+    public void The_skill_page_holds_the_rank_and_follows_the_servers_values()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(5, 95, 0);
@@ -456,7 +456,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q17_side_buttons_help_shop_and_close()
+    public void Side_buttons_help_shop_and_close()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 50, 0);
@@ -482,7 +482,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q18_the_equipment_bag_shows_rank_items_with_arrows_in_open_slots()
+    public void The_equipment_bag_shows_rank_items_with_arrows_in_open_slots()
     {
         Server.GameServer server = TestGame.Start();
         Wear(server, 3017);
@@ -491,7 +491,7 @@ public class QuestTests
         panel.ShowPad(true);
         TestGame.Click(WuxunTog(panel, "Btneqp").gameObject);
         GuiBagItem[] slots = panel.gbisBagItem;
-        // Try: the item of position 1 is not shown.
+        // The item of position 1 is not shown.
         Assert.Equal(new[] { "3016", "3117", "" }, slots.Take(3).Select(g => g.icon.spriteName));
         Assert.Equal(new[] { "向上箭头", "向下箭头" }, slots.Take(2).Select(g => g.upSprite.spriteName));
         Assert.True(slots[1].upSprite.gameObject.activeSelf);
@@ -520,13 +520,13 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q19_worn_rank_equipment_fills_its_slots_from_level_90()
+    public void Worn_rank_equipment_fills_its_slots_from_level_90()
     {
         Server.GameServer server = TestGame.Start();
         Wear(server, 3016, 3018, 3018);
         pad_Wuxun panel = Wuxun(1, 89, 0);
         panel.ShowPad(true);
-        // Try: below level 90 there are no slots.
+        // Below level 90 there are no slots.
         Assert.Empty(panel.EqpLisLeft.GetComponentsInChildren<GuiBagItem>());
         TestGame.Self(m => m.level = 90);
         GuiBagItem[] left = panel.EqpLisLeft.GetComponentsInChildren<GuiBagItem>();
@@ -540,18 +540,18 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q20_red_dot_when_the_next_rank_is_within_reach()
+    public void Red_dot_when_the_next_rank_is_within_reach()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 45, 300);
         Assert.True(panel.CheckRedPoint());
-        // Try: the level too low.
+        // The level too low.
         TestGame.Self(m => m.level = 35);
         Assert.False(panel.CheckRedPoint());
     }
 
     [Fact]
-    public void Q20_ranks_run_to_40_and_the_one_before_the_last_shows_its_next_gains()
+    public void Ranks_run_to_40_and_the_one_before_the_last_shows_its_next_gains()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(12, 95, 2500);
@@ -563,7 +563,7 @@ public class QuestTests
     }
 
     [Fact]
-    public void Q21_background_model_drag_draw_order_and_close_reset()
+    public void Background_model_drag_draw_order_and_close_reset()
     {
         TestGame.Start();
         pad_Wuxun panel = Wuxun(1, 95, 0);
@@ -575,7 +575,7 @@ public class QuestTests
         MeshRenderer mesh = model.GetComponent<MeshRenderer>();
         Engine.Tick(Engine.FrameTime);
         Assert.Equal(UIDrawCall.activeList.ToList().First(d => d.panel.name == "Pad_wuxun").finalRenderQueue, mesh.material.renderQueue);
-        // Try: with the model hidden its order is left as it is.
+        // With the model hidden its order is left as it is.
         mesh.material.renderQueue = 2000;
         panel.modelParent.gameObject.SetActive(false);
         Engine.Tick(Engine.FrameTime);

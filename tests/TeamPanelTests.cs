@@ -47,7 +47,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T1_opening_from_the_hud_fills_the_panel()
+    public void Opening_from_the_hud_fills_the_panel()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -70,7 +70,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T2_close_hides_the_panel_unloads_its_art_and_drops_the_dungeon()
+    public void Close_hides_the_panel_unloads_its_art_and_drops_the_dungeon()
     {
         TestGame.Start();
         TeamScript panel = Open();
@@ -90,7 +90,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T3_the_arrow_hides_and_shows_down()
+    public void The_arrow_hides_and_shows_down()
     {
         TestGame.Start();
         TeamScript panel = Open();
@@ -101,7 +101,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T4_dungeon_tabs_pick_the_first_fitting_dungeon()
+    public void Dungeon_tabs_pick_the_first_fitting_dungeon()
     {
         TestGame.Start();
         TeamScript panel = Open(20);
@@ -127,7 +127,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T5_title_and_button_set_follow_the_role_and_the_goal()
+    public void Title_and_button_set_follow_the_role_and_the_goal()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open(40, 4);
@@ -151,7 +151,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T6_level_labels_are_green_from_the_minimum_and_red_below()
+    public void Level_labels_are_green_from_the_minimum_and_red_below()
     {
         TestGame.Start();
         TeamScript panel = Open(30, 3);
@@ -164,7 +164,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T7_public_teams_of_the_dungeon_are_listed_without_the_own_team()
+    public void Public_teams_of_the_dungeon_are_listed_without_the_own_team()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -198,7 +198,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T8_members_fill_the_slots_with_their_state()
+    public void Members_fill_the_slots_with_their_state()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -216,7 +216,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T9_member_changes_refresh_the_shown_panel()
+    public void Member_changes_refresh_the_shown_panel()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -242,7 +242,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T10_create_sends_the_dungeon_then_the_direct_join_setting()
+    public void Create_sends_the_dungeon_then_the_direct_join_setting()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -257,7 +257,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T11_leave_asks_first_then_leaves()
+    public void Leave_asks_first_then_leaves()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -271,7 +271,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T12_the_leader_sets_and_clears_the_team_goal()
+    public void The_leader_sets_and_clears_the_team_goal()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open(40, 12);
@@ -299,7 +299,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T13_a_goal_push_tips_once_and_opens_its_tab()
+    public void A_goal_push_tips_once_and_opens_its_tab()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open(40, 4);
@@ -320,7 +320,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T14_enter_asks_the_team_and_the_confirm_asks_to_enter()
+    public void Enter_asks_the_team_and_the_confirm_asks_to_enter()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -337,7 +337,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T15_the_enter_result_creates_the_level_or_counts_down()
+    public void The_enter_result_creates_the_level_or_counts_down()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -388,7 +388,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T16_recruit_posts_the_team_link_with_the_text()
+    public void Recruit_posts_the_team_link_with_the_text()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -408,7 +408,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T16_the_recruit_text_of_a_class_level_dungeon_names_its_class_levels()
+    public void The_recruit_text_of_a_class_level_dungeon_names_its_class_levels()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open(60, 12);
@@ -419,7 +419,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T17_settings_flip_auto_accept_and_ask_for_direct_join()
+    public void Settings_flip_auto_accept_and_ask_for_direct_join()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -448,7 +448,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T18_join_requests_light_the_apply_button_and_open_the_lists()
+    public void Join_requests_light_the_apply_button_and_open_the_lists()
     {
         Server.GameServer server = TestGame.Start();
         TeamScript panel = Open();
@@ -474,7 +474,7 @@ public class TeamPanelTests
     }
 
     [Fact]
-    public void T19_the_dungeon_map_opens_the_panel_on_its_tab()
+    public void The_dungeon_map_opens_the_panel_on_its_tab()
     {
         TestGame.Start(m => { m.level = 40; m.carrlvl = 4; }).Push(new s2c_get_lvlmis_res { chapter = 1 });
         Pad_CopyMap pad = GUIManager.pad_CopyMap;

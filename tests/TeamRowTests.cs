@@ -16,7 +16,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L4_request_row_shows_the_player()
+    public void Request_row_shows_the_player()
     {
         TestGame.Start();
         applyItem row = TestGame.Load<applyItem>();
@@ -33,7 +33,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L5_answering_a_request_sends_it_and_accepting_refreshes_the_list()
+    public void Answering_a_request_sends_it_and_accepting_refreshes_the_list()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_team_join_reqs { reqs = { Player(5), Player(6) } });
@@ -54,7 +54,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L6_invite_row_shows_the_player_and_the_button_for_sameteam()
+    public void Invite_row_shows_the_player_and_the_button_for_sameteam()
     {
         TestGame.Start();
         inviteItem row = TestGame.Load<inviteItem>();
@@ -69,7 +69,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L7_invite_button_tips_and_sends_the_invitation()
+    public void Invite_button_tips_and_sends_the_invitation()
     {
         Server.GameServer server = TestGame.Start();
         inviteItem row = TestGame.Load<inviteItem>();
@@ -83,7 +83,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L8_L9_nearby_player_shows_the_class_name_and_invites()
+    public void Nearby_player_shows_the_class_name_and_invites()
     {
         Server.GameServer server = TestGame.Start();
         nearplayerrefab row = TestGame.Load<nearplayerrefab>();
@@ -100,7 +100,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L10_L11_nearby_team_shows_the_team_and_joins_with_its_dungeon()
+    public void Nearby_team_shows_the_team_and_joins_with_its_dungeon()
     {
         Server.GameServer server = TestGame.Start();
         nearteamprefab row = TestGame.Load<nearteamprefab>();
@@ -116,7 +116,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L12_team_row_shows_leader_count_and_goal()
+    public void Team_row_shows_leader_count_and_goal()
     {
         TestGame.Start();
         teamItem row = TestGame.Load<teamItem>();
@@ -135,7 +135,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L13_joining_checks_the_goal_dungeon_level_and_entries()
+    public void Joining_checks_the_goal_dungeon_level_and_entries()
     {
         Server.GameServer server = TestGame.Start();
         server.Push(new s2c_lvl_cnt_res { lvls = { new msg_lvl_cnt { ltpid = 101, diff = 1, free_cnt = 2 } } });
@@ -165,7 +165,7 @@ public class TeamRowTests
     }
 
     [Fact]
-    public void L14_L15_public_team_row_shows_the_team_and_checks_the_carr_level()
+    public void Public_team_row_shows_the_team_and_checks_the_carr_level()
     {
         Server.GameServer server = TestGame.Start();
         teamTeamItem row = TestGame.Load<teamTeamItem>();
