@@ -381,7 +381,7 @@ public class PlayController : BaseController
 
     protected override void Update()
     {
-        components.attr.mBaseAttrib.level = (uint)PlayerManager.characterInfo.level;
+        components.attr.mBaseAttrib.level = PlayerManager.characterInfo.level;
         base.Update();
         BaseController leader = RemotePlayerManager.Instance.FollowTarget;
         if (leader != null && !components.locomotor.moving && Vector3.Distance(CacheTrans.position, leader.CacheTrans.position) > 2f)
