@@ -66,7 +66,7 @@ public class MapManager
     /// <summary>The map the player is on.</summary>
     public uint currentId
     {
-        get { return (uint)PlayerManager.characterInfo.map_id; }
+        get { return PlayerManager.characterInfo.map_id; }
     }
 
     XElement CurrentMap
