@@ -58,7 +58,7 @@ public class NineContent : MonoBehaviour
     public void SetPlayer3DShow()
     {
         RoleInfo role = PlayerManager.characterInfo;
-        ModelTrans.SpawnGuiCharModel(ModelTrans.transform, (int)role.carr, (int)role.sex, 0, 0, 150f, false, false, null, 0f, false, false);
+        ModelTrans.SpawnGuiCharModel(ModelTrans.transform, role.carr, (int)role.sex, 0, 0, 150f, false, false, null, 0f, false, false);
         SetCha3DVsb(true);
     }
 
