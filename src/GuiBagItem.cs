@@ -162,7 +162,7 @@ public class GuiBagItemTools : MonoBehaviour
         Vector3 pos = Vector3.zero;
         for (int n = 0; n < column; n++)
         {
-            GameObject go = GameObject.Instantiate(templateBg.gameObject) as GameObject;
+            GameObject go = GameObject.Instantiate(templateBg.gameObject);
             go.transform.parent = tf;
             if (dir == BagItemDiret.horizontal)
             {
