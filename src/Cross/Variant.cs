@@ -144,9 +144,8 @@ namespace Cross
         {
             get
             {
-                long n;
                 if (_kind == Kind.Int || _kind == Kind.UInt || _kind == Kind.Long) return true;
-                return _kind == Kind.Str && long.TryParse(_s, NumberStyles.AllowLeadingSign, Inv, out n);
+                return _kind == Kind.Str && long.TryParse(_s, NumberStyles.AllowLeadingSign, Inv, out _);
             }
         }
 
