@@ -158,7 +158,7 @@ public class GuiBagItemTools : MonoBehaviour
     /// <summary>Makes count slots under tf, width apart, in a row or in a column going up or down.</summary>
     public GuiBagItem[] CreateGuiBagItems(Transform tf, int column, float width, BagItemDiret dir = BagItemDiret.horizontal, BagItemStartingPoint start = BagItemStartingPoint.up)
     {
-        GuiBagItem[] ret = new GuiBagItem[column];
+        GuiBagItem[] slots = new GuiBagItem[column];
         Vector3 pos = Vector3.zero;
         for (int n = 0; n < column; n++)
         {
@@ -176,9 +176,9 @@ public class GuiBagItemTools : MonoBehaviour
             go.transform.localScale = Vector3.one;
             go.SetActive(true);
             go.transform.GetComponent<GuiBagItem>().Maincreat();
-            ret[n] = go.transform.GetComponent<GuiBagItem>();
+            slots[n] = go.transform.GetComponent<GuiBagItem>();
         }
-        return ret;
+        return slots;
     }
 }
 
