@@ -35,9 +35,9 @@ public class RowName
 
     public static implicit operator RowName(string text)
     {
-        RowName ret = new RowName(null);
-        ret._text = text;
-        return ret;
+        RowName name = new RowName(null);
+        name._text = text;
+        return name;
     }
 }
 
