@@ -35,13 +35,13 @@ public static class LuaHelper
     /// <summary>Drops a loaded resource; with destroy, the resource is destroyed too.</summary>
     public static void UnloadObject(string name, bool destroy = false)
     {
-        UnityEngine.Object obj;
-        if (_loaded.TryGetValue(name, out obj))
+        UnityEngine.Object resource;
+        if (_loaded.TryGetValue(name, out resource))
         {
             _loaded.Remove(name);
-            if (destroy && obj != null)
+            if (destroy && resource != null)
             {
-                UnityEngine.Object.Destroy(obj);
+                UnityEngine.Object.Destroy(resource);
             }
         }
     }
