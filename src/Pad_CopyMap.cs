@@ -1099,7 +1099,7 @@ public partial class Pad_CopyMap : PadBase
 		}
 		for (int k = 0; k < ltpleveldata["cost"][0].StrKeys.Count; ++k)
 		{
-			string key = (string)ltpleveldata["cost"][0].StrKeys[k];
+			string key = ltpleveldata["cost"][0].StrKeys[k];
 			if (key == "expenditm")
 			{
 				int itmTpid = (int)ltpleveldata["cost"][0]["expenditm"][0]["tpid"];
@@ -2166,7 +2166,7 @@ public partial class Pad_CopyMap : PadBase
 		// card merges its config data with its state entry.
 		while (CurrentCardList.Count < count)
 		{
-			var card = GameObject.Instantiate(TempCard) as GameObject;
+			var card = GameObject.Instantiate(TempCard);
 			card.transform.parent = ContentGrid.transform;
 			var cardctr = card.GetComponent<TemCardCtr>();
 			card.SetActive(true);
@@ -2993,7 +2993,7 @@ public partial class Pad_CopyMap : PadBase
 			{
 				return;
 			}
-			Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt((int)txt_num);
+			Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(txt_num);
 			if (cfg == null)
 			{
 				return;
@@ -3029,7 +3029,7 @@ public partial class Pad_CopyMap : PadBase
 			return;
 		}
 		string _str = SystemManager.database.GetLanguagePark("team_lvl", "resetcnt");
-		Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt((int)txt_num);
+		Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(txt_num);
 		if (cfg == null)
 		{
 			return;
@@ -3130,7 +3130,7 @@ public partial class Pad_CopyMap : PadBase
 			Variant lvlCnt = GameDataManager.playerEnterData.GetLevelCntInfo((uint)curltpid, lv);
 			if (lvlCnt["free_cnt"]._int > 0 || (lvlCnt["buy_cnt"]._int > 0))
 			{
-				if (conf[cccc]["attchk"][0]["min"]._int > 0 && (long)PlayerManager.characterInfo.level >= conf[cccc]["attchk"][0]["min"]._int)
+				if (conf[cccc]["attchk"][0]["min"]._int > 0 && PlayerManager.characterInfo.level >= conf[cccc]["attchk"][0]["min"]._int)
 				{
 					if (conf[cccc].ContainsKey("optm"))
 					{
