@@ -32,7 +32,7 @@ public class SweepPanel : MonoBehaviour
         
         for (int i = 0; i < number; i++)
         {
-            GameObject obj = Instantiate(sweepChild) as GameObject;
+            GameObject obj = Instantiate(sweepChild);
             obj.transform.parent = ChilidList;
             obj.transform.localScale = Vector3.one;
             obj.transform.localPosition = Vector3.zero;
