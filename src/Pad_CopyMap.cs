@@ -487,8 +487,7 @@ public partial class Pad_CopyMap : PadBase
 
                         if (cnf_room[room])
                         {
-                            Variant t = new Variant();
-                            t = APP.createGroup(
+                            Variant t = APP.createGroup(
                                "cnt", cnf_room[room]["cnt"]
                                 , "bpt", cnf_room[room]["bpt"]
                                 , "room", (int)svr_level["room"]
@@ -517,7 +516,7 @@ public partial class Pad_CopyMap : PadBase
     {
 		CopyMapData = new Variant();
 		_singleLvlConf = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(TorP);
-		int JianYanNum = 0;
+		int JianYanNum;
 		// Types 0 and 1 list one card per comma-separated ltpid, each using its first difficulty.
 		// Higher types use a single ltpid with one card per difficulty.
 		for (int lvlType = 0; lvlType < _singleLvlConf.Length; lvlType++)//关卡显示的类型
@@ -526,10 +525,10 @@ public partial class Pad_CopyMap : PadBase
 			Variant lvldata;
 			Variant entries = new Variant();
 			JianYanNum = 0;
-			Variant ChkInfo = new Variant();
-			Variant AwardInfo = new Variant();
-			Variant ExpInfo = new Variant();
-			Variant ItemInfo = new Variant();
+			Variant ChkInfo;
+			Variant AwardInfo;
+			Variant ExpInfo;
+			Variant ItemInfo;
 			uint teamexp;
 			if (lvlType < 2)
 			{
@@ -740,7 +739,7 @@ public partial class Pad_CopyMap : PadBase
 			if (!PlayerManager.chks.attchk(role, _singleLvlConf[n]["attchk"]) || !checks.check_tm(now_tm, _singleLvlConf[n], firstrechargtm, regtm))
 			{
                 string optmStr = string.Empty;
-                string levelStr = string.Empty;
+                string levelStr;
                 if (_singleLvlConf[n].ContainsKey("optm"))
                 {
                     optmStr = SystemManager.database.GetLanguagePark("singlelvl", "optmstr");
@@ -1027,7 +1026,7 @@ public partial class Pad_CopyMap : PadBase
         {
             return;
         }
-		var currNode = new Variant();
+		Variant currNode;
 		string needLvl = string.Empty;
 
 
@@ -1107,7 +1106,7 @@ public partial class Pad_CopyMap : PadBase
 				int itmcnt = (int)PlayerManager.bagPacks.pkg_get_item_count_bytpid((uint)itmTpid);
 				string itmname = SystemManager.database.GetLanguagePark("itemname", (string)ltpleveldata["cost"][0]["expenditm"][0]["tpid"] + "");
 
-				string lang = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
+				string lang;
 				if (exitm > itmcnt)
 				{
 					lang = SystemManager.database.GetLanguagePark("team_lvl", "needitem_red");
@@ -1261,7 +1260,7 @@ public partial class Pad_CopyMap : PadBase
 				this.SweepTpid = (uint)itmTpid;
 				int itmcnt = (int)PlayerManager.bagPacks.pkg_get_item_count_bytpid((uint)itmTpid);
 				string itmname = SystemManager.database.GetLanguagePark("itemname", vary["cost"][0]["expenditm"][0]["tpid"]._str);
-				string TempStr1 = string.Empty;
+				string TempStr1;
 				if (_singleSweepCnt > itmcnt)
 				{
 					TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
@@ -1413,9 +1412,7 @@ public partial class Pad_CopyMap : PadBase
                 , "besttm", msg.diff_besttm[kkk].besttm));
         }
 
-        Variant data = new Variant();
-
-        data = APP.createGroup(
+        Variant data = APP.createGroup(
             "cntleft", msg.cntleft, //剩余小级副本挑战次数
             "fin_diff", msg.fin_diff,
             "fcnt", msg.fcnt,//剩余副本进入次数
@@ -1431,8 +1428,7 @@ public partial class Pad_CopyMap : PadBase
     protected void selectArmorLvl(int idx, int lvlidx, int maxlvl)
     {
 		_singleLvlConf = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(TorP);
-        Variant diffinfo = null;
-		diffinfo = _singleLvlConf[idx];
+		Variant diffinfo = _singleLvlConf[idx];
 		Variant cfglvlinfo = LoadConfigManager.svrLevelConfig.get_level_data((uint)diffinfo["ltpid"]);
 		msg_lvls_info lvinfo = GameDataManager.levelData.get_lvl_cnt((uint)diffinfo["ltpid"]);
 		Variant entries = new Variant();
@@ -1444,7 +1440,7 @@ public partial class Pad_CopyMap : PadBase
 		for (int i = 0; i <= cfglvlinfo["diff_lvl"].Length - 1; ++i)
 		{
 
-			string state = null;
+			string state;
 			string desc = string.Empty;
 			int score = _getCurSorce(lvlinfo, (int)cfglvlinfo["diff_lvl"]._arr[i]["lv"]);
 			//装备材料副本增加显示特殊图片id
@@ -1463,7 +1459,6 @@ public partial class Pad_CopyMap : PadBase
 
 			desc = string.Empty;
 
-            state = string.Empty;
             bool select = false;
             
             // Difficulties are 1-based. Those below maxlvl are passed, the one equal to it is
@@ -1936,7 +1931,7 @@ public partial class Pad_CopyMap : PadBase
 			}
             else if (scgroupinfo != null)
             {
-                int cnt_num = 0;
+                int cnt_num;
                 if (PlayerManager.characterInfo.vip > 0)
                 {
                     cnt_num = scgroupinfo["buycnt"]._int + scgroupinfo["vipbuycnt"]._int;
@@ -1966,7 +1961,7 @@ public partial class Pad_CopyMap : PadBase
     public void clkVipBuy()
     {
 
-        string tips = string.Empty;
+        string tips;
         Variant lvlCntInfo = getLvlCntInfo(_lvlData["tpid"]._uint);
         // A purchase is refused while free entries remain or when no buys are left.
         if (lvlCntInfo["free_cnt"]._int > 0)
@@ -2589,8 +2584,8 @@ public partial class Pad_CopyMap : PadBase
 		List<Variant> items = lvlItems == null ? null : lvlItems._arr;
 		int tppk = 0;
 		string strChar = SystemManager.database.GetLanguagePark("tower", "cnt");
-		string strBack = SystemManager.database.GetLanguagePark("tower", "exchange");
-		Variant prop = null;
+		string strBack;
+		Variant prop;
 
 		for (int i = 0; items != null && i < items.Count; i++)
 		{
@@ -2801,7 +2796,7 @@ public partial class Pad_CopyMap : PadBase
 	/// </summary>
 	public void EnterLVL()
 	{
-		string lang = string.Empty;
+		string lang;
 		if (_towerLvlData["enter"]._bool)
 		{
             PadBase.cachePb = null;
@@ -2932,7 +2927,7 @@ public partial class Pad_CopyMap : PadBase
 		// Lists at least chapters 0..5, as far as the chapter config goes. The loop runs from len
 		// down to 0 inclusive, so len + 1 entries come out, newest first.
 		int len = _curChapterIdx >= 5 ? _curChapterIdx : 5;
-		Variant chaData = new Variant();
+		Variant chaData;
 		int maxLen = chaInfo.Count - 1;
 		len = Math.Min(len, maxLen);
 		List<Variant> retData = new List<Variant>();
@@ -3218,7 +3213,7 @@ public partial class Pad_CopyMap : PadBase
         string TempStr = SystemManager.database.GetLanguagePark("teampCopy", "teamLab");
         int PlayerNum = GameDataManager.teamData.TeamPlayNum();
 
-        string TempColor = string.Empty;
+        string TempColor;
         // The member count turns green at 3, the minimum a team run needs.
         if (PlayerNum >= 3)
         {
