@@ -25,8 +25,7 @@ public class SweepPrefab : MonoBehaviour {
         }
         else
         {
-            string str = string.Empty;
-            str = SystemManager.database.GetLanguagePark("multiLvlInfo", "canSweep");
+            string str = SystemManager.database.GetLanguagePark("multiLvlInfo", "canSweep");
             str = DebugTrace.Printf(str, new string[] { data["maxfloor"]._str });
 
             _setdesc(str);
@@ -36,8 +35,7 @@ public class SweepPrefab : MonoBehaviour {
         // 5 shows 4; the button is hidden when that is 0.
         if (data["cur"]._bool == true)
         {
-            string str = string.Empty;
-            str = SystemManager.database.GetLanguagePark("multiLvlInfo", "canSweep");
+            string str = SystemManager.database.GetLanguagePark("multiLvlInfo", "canSweep");
             str = DebugTrace.Printf(str, new string[] { (data["floor"]._int32 - 1).ToString() });
 
             _setdesc(str);
