@@ -158,7 +158,7 @@ public partial class Pad_CopyMap : PadBase
 	
     private int _curRadio = 0;
     protected int _curltpid;
-    private bool firstCreat = true;
+    private bool firstCreate = true;
     private int _curTile;
     private bool _change = false;
     private Variant _levelList;
@@ -516,7 +516,7 @@ public partial class Pad_CopyMap : PadBase
     {
 		CopyMapData = new Variant();
 		_singleLvlConf = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(TorP);
-		int JianYanNum;
+		int entryIdx;
 		// Types 0 and 1 list one card per comma-separated ltpid, each using its first difficulty.
 		// Higher types use a single ltpid with one card per difficulty.
 		for (int lvlType = 0; lvlType < _singleLvlConf.Length; lvlType++)//关卡显示的类型
@@ -524,7 +524,7 @@ public partial class Pad_CopyMap : PadBase
 			Variant singleEntry = _singleLvlConf[lvlType];
 			Variant lvldata;
 			Variant entries = new Variant();
-			JianYanNum = 0;
+			entryIdx = 0;
 			Variant ChkInfo;
 			Variant AwardInfo;
 			Variant ExpInfo;
@@ -608,7 +608,7 @@ public partial class Pad_CopyMap : PadBase
 					desc = chkStr + desc;
 
 
-					entries.pushBack(APP.createGroup("idx", JianYanNum,
+					entries.pushBack(APP.createGroup("idx", entryIdx,
 						"state", "lock",
 						"suipian", suipian,
 						"exp", teamexp,
@@ -616,7 +616,7 @@ public partial class Pad_CopyMap : PadBase
 						"desc", desc,
 						"needlvl", levelsStr,
 						"type", lvlType));
-					++JianYanNum;
+					++entryIdx;
 				}
 				CopyMapData.pushBack(entries);
 			}
@@ -652,7 +652,7 @@ public partial class Pad_CopyMap : PadBase
 					if (entry.ContainsKey("itm")) { upgraded = (int)entry["itm"][0]["cnt"]; }//升级单个符文的产物数量；
 					if (entry.ContainsKey("pet_breeder_pt")) { petexp = (int)entry["pet_breeder_pt"]; }//奖励育兽师经验
 					if (entry.ContainsKey("nobpt")) { nobv = (int)entry["nobpt"]; }//贵族声望
-					var arr = APP.createGroup("exp", entry["exp"], "gold", entry["gld"], "suipian", upgraded, "state", "lock", "idx", JianYanNum, "chk", desc,
+					var arr = APP.createGroup("exp", entry["exp"], "gold", entry["gld"], "suipian", upgraded, "state", "lock", "idx", entryIdx, "chk", desc,
 						"petexp", petexp,"nobv",nobv);
 					if (lvlType == 5)
 					{
@@ -660,7 +660,7 @@ public partial class Pad_CopyMap : PadBase
 					}
 					entries.pushBack(arr);
 
-					++JianYanNum;
+					++entryIdx;
 				}
 				CopyMapData.pushBack(entries);
 			}
@@ -701,10 +701,10 @@ public partial class Pad_CopyMap : PadBase
         _curRadio = idx;
         RoleInfo role = PlayerManager.characterInfo;
 		
-        if (firstCreat)
+        if (firstCreate)
         {
             _NineContent.SetPlayer3DShow();
-            firstCreat = false;
+            firstCreate = false;
         }
 
         if (idx == 0)
@@ -1102,12 +1102,12 @@ public partial class Pad_CopyMap : PadBase
 			if (key == "expenditm")
 			{
 				int itmTpid = (int)ltpleveldata["cost"][0]["expenditm"][0]["tpid"];
-				int exitm = (int)ltpleveldata["cost"][0]["expenditm"][0]["cnt"];
+				int needCnt = (int)ltpleveldata["cost"][0]["expenditm"][0]["cnt"];
 				int itmcnt = (int)PlayerManager.bagPacks.pkg_get_item_count_bytpid((uint)itmTpid);
 				string itmname = SystemManager.database.GetLanguagePark("itemname", (string)ltpleveldata["cost"][0]["expenditm"][0]["tpid"] + "");
 
 				string lang;
-				if (exitm > itmcnt)
+				if (needCnt > itmcnt)
 				{
 					lang = SystemManager.database.GetLanguagePark("team_lvl", "needitem_red");
 					itmname = SystemManager.database.GetLanguagePark("lan_panel", "copymap7") + ("[f90808]" + itmname) + ("[-]");
@@ -1177,15 +1177,15 @@ public partial class Pad_CopyMap : PadBase
 		List<string> temp = new List<string>();
 		// Gold and exp are shown in units of 10000 with integer division, and items are multiplied
 		// plainly. Example: gld 25000 × 3 sweeps = 75000 / 10000 → "7" plus the unit text.
-		int num1 = 10000;
+		int unitValue = 10000;
 		string tempUnit = SystemManager.database.GetLanguagePark("team_lvl", "teamlvl_profit");//万
 		if (data.ContainsKey("gld"))
 		{
-			temp.Add(((int)data["gld"] * num / num1) + tempUnit);
+			temp.Add(((int)data["gld"] * num / unitValue) + tempUnit);
 		}
 		if (data.ContainsKey("exp"))
 		{
-			temp.Add(((int)data["exp"] * num / num1) + tempUnit);
+			temp.Add(((int)data["exp"] * num / unitValue) + tempUnit);
 		}
 		if (data.ContainsKey("itm"))
 		{
@@ -1208,34 +1208,34 @@ public partial class Pad_CopyMap : PadBase
 		{
 			if (lvlCntInfo["free_cnt"]._int >= _singleSweepCnt)
 			{
-				string TempStr2 = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
-				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + TempStr2;
+				string costStr = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
+				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + costStr;
 			}
 			else
 			{
-				string TempStr1 = string.Empty;
+				string costStr = string.Empty;
 				if (buy_copy_cnt[0].ContainsKey("costyb"))
 				{
 					Variant costyb = buy_copy_cnt[0]["costyb"];
-					TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
-					TempStr1 = DebugTrace.Printf(TempStr1, costyb._str, (_singleSweepCnt - lvlCntInfo["free_cnt"]._int).ToString());
+					costStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
+					costStr = DebugTrace.Printf(costStr, costyb._str, (_singleSweepCnt - lvlCntInfo["free_cnt"]._int).ToString());
 				}
-				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + TempStr1;
+				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + costStr;
 			}
 
 		}
 		else
 		{
-			string TempStr1 = string.Empty;
+			string costStr = string.Empty;
 
 			if (buy_copy_cnt != null && buy_copy_cnt[0].ContainsKey("costyb"))
 			{
 				Variant costyb = buy_copy_cnt[0]["costyb"];
-				TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
-				TempStr1 = DebugTrace.Printf(TempStr1, (string)costyb, _singleSweepCnt.ToString());
+				costStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
+				costStr = DebugTrace.Printf(costStr, (string)costyb, _singleSweepCnt.ToString());
 			}
 
-			return SystemManager.database.GetLanguagePark("rideskill", "needYb_n") + "  " + TempStr1;
+			return SystemManager.database.GetLanguagePark("rideskill", "needYb_n") + "  " + costStr;
 		}
 	}
 
@@ -1243,35 +1243,35 @@ public partial class Pad_CopyMap : PadBase
 	{
 
 		List<string> temp = new List<string>();
-		Variant vary = _lvlData["diff_lvl"][(Variant)_curlvl];
-		if (!vary.ContainsKey("cost"))
+		Variant curDiffLvl = _lvlData["diff_lvl"][(Variant)_curlvl];
+		if (!curDiffLvl.ContainsKey("cost"))
 		{
-			string TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
-			temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + TempStr1);
+			string needItemStr = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
+			temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
 			this.SweepNeedItem.transform.parent.FindChild("AddItemBtn").gameObject.SetActive(false);
 			return temp.ToArray();
 		}
 		else
 		{
 			this.SweepNeedItem.transform.parent.FindChild("AddItemBtn").gameObject.SetActive(true);
-			if (vary["cost"][0].ContainsKey("expenditm"))
+			if (curDiffLvl["cost"][0].ContainsKey("expenditm"))
 			{
-				int itmTpid = (int)vary["cost"][0]["expenditm"][0]["tpid"];
+				int itmTpid = (int)curDiffLvl["cost"][0]["expenditm"][0]["tpid"];
 				this.SweepTpid = (uint)itmTpid;
 				int itmcnt = (int)PlayerManager.bagPacks.pkg_get_item_count_bytpid((uint)itmTpid);
-				string itmname = SystemManager.database.GetLanguagePark("itemname", vary["cost"][0]["expenditm"][0]["tpid"]._str);
-				string TempStr1;
+				string itmname = SystemManager.database.GetLanguagePark("itemname", curDiffLvl["cost"][0]["expenditm"][0]["tpid"]._str);
+				string needItemStr;
 				if (_singleSweepCnt > itmcnt)
 				{
-					TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
+					needItemStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
 				}
 				else
 				{
-					TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
+					needItemStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
 				}
 
-				TempStr1 = DebugTrace.Printf(TempStr1, itmname, _singleSweepCnt.ToString());
-				temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + TempStr1);
+				needItemStr = DebugTrace.Printf(needItemStr, itmname, _singleSweepCnt.ToString());
+				temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
 			}
 			return temp.ToArray();
 		}
@@ -1325,7 +1325,7 @@ public partial class Pad_CopyMap : PadBase
             diffLvl = _lvlData["diff_lvl"][diff_lvl];
         }
 
-        int sorce = 0;
+        int score = 0;
         Variant hp_info = null;
         if (diffLvl != null )
         {
@@ -1351,7 +1351,7 @@ public partial class Pad_CopyMap : PadBase
                     if (besttm != 0 && besttm <= (int)hp_info["tm"])
 					{
 						
-                        sorce = diffLvl["score_awd_tm"].Length - i;
+                        score = diffLvl["score_awd_tm"].Length - i;
                         break;
                     }               
                 }
@@ -1366,13 +1366,13 @@ public partial class Pad_CopyMap : PadBase
                     hp_info = (diffLvl["score_awd_km"][i - 1]);
                     if ((int)data["kmcnt"] >= (int)hp_info["cnt"])
                     {
-                        sorce = i;
+                        score = i;
                         break;
                     }
                 }
             }
         }
-        return sorce;
+        return score;
     }
 
     protected int sortdiflvltm(Variant a, Variant b)
@@ -1404,12 +1404,11 @@ public partial class Pad_CopyMap : PadBase
         // must cope with a null lvlinfo.
         if (msg == null || msg.diff_besttm == null) return null;
         Variant diffBesttm = new Variant();
-        int kkk = 0;
-        for (kkk = 0; kkk < msg.diff_besttm.Count; kkk++)
+        for (int i = 0; i < msg.diff_besttm.Count; i++)
         {
             diffBesttm.pushBack(APP.createGroup(
-                "diff_lvl", msg.diff_besttm[kkk].diff_lvl
-                , "besttm", msg.diff_besttm[kkk].besttm));
+                "diff_lvl", msg.diff_besttm[i].diff_lvl
+                , "besttm", msg.diff_besttm[i].besttm));
         }
 
         Variant data = APP.createGroup(
@@ -1652,10 +1651,10 @@ public partial class Pad_CopyMap : PadBase
 			}
 			else
 			{
-				int num = GameDataManager.teamData.TeamPlayNum();
+				int memberCount = GameDataManager.teamData.TeamPlayNum();
 				// Entering a team dungeon needs at least 3 members, and only the leader may start
 				// it.
-				if (num >= 3)
+				if (memberCount >= 3)
 				{
 					if (GameDataManager.teamData.team_leader == PlayerManager.characterInfo.cid)
 					{
@@ -2304,10 +2303,10 @@ public partial class Pad_CopyMap : PadBase
 		{
 			Child.onCenter = (obj) =>                          //obj是SpringPanel传来的  
 			{
-				TemCardCtr hut = obj.GetComponent<TemCardCtr>();
-				if (hut != null)
+				TemCardCtr card = obj.GetComponent<TemCardCtr>();
+				if (card != null)
 				{
-					hut.ClickMessage();
+					card.ClickMessage();
 				}
 			};
 		}
@@ -2499,7 +2498,7 @@ public partial class Pad_CopyMap : PadBase
 		{
 			_curChapterIdx = _maxPage;
 		}
-		int idex = (int)msg.idx;
+		int floorIdx = (int)msg.idx;
 		bool maxidex = msg.maxidx == msg.idx ? true : false;
 		if (!msg.is_enter)
 		{
@@ -2508,24 +2507,24 @@ public partial class Pad_CopyMap : PadBase
 				_NineContent.SetCha3DVsb(false);
 		}
 
-		// idex becomes 1-based once the player has entered or passed floor 0. Example: idx 5 with
-		// is_enter gives idex 6.
-		if (msg.is_enter || idex > 0)
-			idex++;
+		// floorIdx becomes 1-based once the player has entered or passed floor 0. Example: idx 5 with
+		// is_enter gives floorIdx 6.
+		if (msg.is_enter || floorIdx > 0)
+			floorIdx++;
 
-		// The 3D model is hidden whenever idex lands on a multiple of 6, including 0.
-		if (idex % 6 == 0)
+		// The 3D model is hidden whenever floorIdx lands on a multiple of 6, including 0.
+		if (floorIdx % 6 == 0)
 		{
 			_NineContent.SetCha3DVsb(false);
 		}
 
 		// Reaching _maxIdx (18) means the chapter is finished, so the page moves to the next
 		// chapter at floor 0.
-		if (idex == _maxIdx)
+		if (floorIdx == _maxIdx)
 		{
 			maxidex = true;
 			_curChapter += 1;
-			idex = 0;
+			floorIdx = 0;
 		}
 
 		List<Variant> levelMisData = LoadConfigManager.svrLevelConfig.get_levelmis_byChapter((uint)_curChapter);
@@ -2537,7 +2536,7 @@ public partial class Pad_CopyMap : PadBase
 		for (int i = 0; i < levelMisData.Count; i++)
 		{
 			Variant data = levelMisData[i];
-			if (data["idx"]._int32 == idex)
+			if (data["idx"]._int32 == floorIdx)
 			{
 				prelvlmis = data["prelvlmis"]._int32;
 				break;
@@ -3090,9 +3089,9 @@ public partial class Pad_CopyMap : PadBase
 
 		AssignLtpids(conf);
 
-		for (int cccc = 0; cccc < 6; cccc++)
+		for (int i = 0; i < 6; i++)
 		{
-			var lvlinfo = conf[cccc];
+			var lvlinfo = conf[i];
 			if (lvlinfo == null)
 			{
 				continue;
@@ -3100,16 +3099,16 @@ public partial class Pad_CopyMap : PadBase
 			int curltpid = (int)lvlinfo["ltpid"];
 			// ltpidsA is rebuilt on each call, one entry per config, null where the config is missing
 			// or its ltpid is empty.
-			if (ltpidsA[cccc] == null)
+			if (ltpidsA[i] == null)
 			{
 				if (lvlinfo["ltpid"]._str != string.Empty)
 				{
-					ltpidsA[cccc] = lvlinfo["ltpid"]._str.split(",");
+					ltpidsA[i] = lvlinfo["ltpid"]._str.split(",");
 				}
 			}
-			if (ltpidsA[cccc] != null && ltpidsA[cccc].Length > 1)
+			if (ltpidsA[i] != null && ltpidsA[i].Length > 1)
 			{
-				curltpid = getCurLtpid(ltpidsA[cccc]);
+				curltpid = getCurLtpid(ltpidsA[i]);
 			}
 			Variant lvlData = LoadConfigManager.svrLevelConfig.get_level_data((uint)curltpid);
 			if (lvlData == null)
@@ -3125,11 +3124,11 @@ public partial class Pad_CopyMap : PadBase
 			Variant lvlCnt = GameDataManager.playerEnterData.GetLevelCntInfo((uint)curltpid, lv);
 			if (lvlCnt["free_cnt"]._int > 0 || (lvlCnt["buy_cnt"]._int > 0))
 			{
-				if (conf[cccc]["attchk"][0]["min"]._int > 0 && PlayerManager.characterInfo.level >= conf[cccc]["attchk"][0]["min"]._int)
+				if (conf[i]["attchk"][0]["min"]._int > 0 && PlayerManager.characterInfo.level >= conf[i]["attchk"][0]["min"]._int)
 				{
-					if (conf[cccc].ContainsKey("optm"))
+					if (conf[i].ContainsKey("optm"))
 					{
-						if (SystemManager.database.GetServerDays() >= conf[cccc]["optm"]._int)
+						if (SystemManager.database.GetServerDays() >= conf[i]["optm"]._int)
 						{
 							RedPoint[type + 1].SetActive(true);
                             GUIManager.MainGUIPanel.RedBack(true, 6);
@@ -3159,9 +3158,9 @@ public partial class Pad_CopyMap : PadBase
 		ltpidsA.Clear();
 		if(ltpidsA.Count == 0)
 		{
-			for (int aaa = 0; aaa < 6; aaa++)
+			for (int i = 0; i < 6; i++)
 			{
-				var lvlinfo = conf[aaa];
+				var lvlinfo = conf[i];
 				if (lvlinfo == null)
 				{
 					ltpidsA.Add(null);
