@@ -32,23 +32,23 @@ public class SweepPanel : MonoBehaviour
         
         for (int i = 0; i < number; i++)
         {
-            GameObject obj = Instantiate(sweepChild);
-            obj.transform.parent = ChilidList;
-            obj.transform.localScale = Vector3.one;
-            obj.transform.localPosition = Vector3.zero;
+            GameObject row = Instantiate(sweepChild);
+            row.transform.parent = ChilidList;
+            row.transform.localScale = Vector3.one;
+            row.transform.localPosition = Vector3.zero;
             // Even rows show their first child sprite and odd rows hide it, giving alternating row
             // backgrounds.
             if (i%2  == 0)
             {
-                obj.transform.GetChild(0).GetComponent<UISprite>().gameObject.SetActive(true);
+                row.transform.GetChild(0).GetComponent<UISprite>().gameObject.SetActive(true);
             }
             else
             {
-                obj.transform.GetChild(0).GetComponent<UISprite>().gameObject.SetActive(false);
+                row.transform.GetChild(0).GetComponent<UISprite>().gameObject.SetActive(false);
             }
             
-            SweepPrefab data = obj.GetComponent<SweepPrefab>();
-            result.Add(data);
+            SweepPrefab sweep = row.GetComponent<SweepPrefab>();
+            result.Add(sweep);
         }
 
         // The grid and scroll view are touched only after all rows exist, so the layout and drag
@@ -63,10 +63,10 @@ public class SweepPanel : MonoBehaviour
     /// </summary>
     public void SetUIinfo(int cnt, int buycnt)
     {
-        string str1 = SystemManager.database.GetLanguagePark("multiLvlInfo", "freecnt");
-        string str2 = SystemManager.database.GetLanguagePark("multiLvlInfo", "canbuycnt");
-        Freecnt.text = DebugTrace.Printf(str1, new string[] { cnt.ToString() });
-        BuyCnd.text = DebugTrace.Printf(str2, new string[] { buycnt.ToString() });
+        string freeFormat = SystemManager.database.GetLanguagePark("multiLvlInfo", "freecnt");
+        string buyFormat = SystemManager.database.GetLanguagePark("multiLvlInfo", "canbuycnt");
+        Freecnt.text = DebugTrace.Printf(freeFormat, new string[] { cnt.ToString() });
+        BuyCnd.text = DebugTrace.Printf(buyFormat, new string[] { buycnt.ToString() });
     }
 
     /// <summary>
