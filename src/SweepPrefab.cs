@@ -59,11 +59,11 @@ public class SweepPrefab : MonoBehaviour {
             guibagitem.SetValue(_data["awdID_g"]._int32);
         }
     }
-    void _setDayIndex(int cahpter)
+    void _setDayIndex(int chapter)
     {
         if(DayIndex != null)
         {
-            DayIndex.LoadTextureNow(NineContent.ReturnChaperIndex(cahpter));
+            DayIndex.LoadTextureNow(NineContent.ReturnChaperIndex(chapter));
         }
     }
 
