@@ -65,10 +65,10 @@ public class BossAwdCtr : MonoBehaviour
                 {
                     rankItems[i].obj.SetActive(true);
                     rankItems[i].title.text = string.Format(SystemManager.database.GetLanguagePark("newpanel", "ranklab"), awditems._arr[i]["minidx"]._str, awditems._arr[i]["maxidx"]._str);
-                    int length1 = awditems._arr[i]["awd"].Length;
+                    int awdCount = awditems._arr[i]["awd"].Length;
                     for (int j = 0; j < rankItems[i].items.Length; j++)
                     {
-                        if (j < length1)
+                        if (j < awdCount)
                         {
                             rankItems[i].items[j].SetActive(true);
                             rankItems[i].items[j].SetValue(awditems._arr[i]["awd"]._arr[j]["tpid"]._int);
