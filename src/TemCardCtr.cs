@@ -29,7 +29,7 @@ public class TemCardCtr : MonoBehaviour
     public void InitCard(Cross.Variant data, int index, int InitType, int num)
     {
         CurrentIndex = index;
-        string strt = string.Empty;
+        string title = string.Empty;
         int Star = 0;
         string award1 = string.Empty;
         string award2 = string.Empty;
@@ -72,12 +72,12 @@ public class TemCardCtr : MonoBehaviour
             {
                 // The server idx starts at 0 while the language keys start at 1, so idx 0 reads
                 // diff_1.
-                strt = SystemManager.database.GetLanguagePark("team_lvl", "diff_" + ((int)data["idx"] + 1));
+                title = SystemManager.database.GetLanguagePark("team_lvl", "diff_" + ((int)data["idx"] + 1));
             }
         }
         else
         {
-            strt = SystemManager.database.GetLanguagePark("common", "level_title") + ":" +
+            title = SystemManager.database.GetLanguagePark("common", "level_title") + ":" +
                    SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_level_" + (index + 1));
             if (data.ContainsKey("needlvl"))
             {
@@ -120,7 +120,7 @@ public class TemCardCtr : MonoBehaviour
             }
         }
 
-        InitCard(Star, string.Empty, strt, award1, award2, lvl, isFinish, (string)data["state"] == "lock");
+        InitCard(Star, string.Empty, title, award1, award2, lvl, isFinish, (string)data["state"] == "lock");
         // A selected card scrolls itself into view and fills the lower detail panel right away.
         if (data.ContainsKey("select") && data["select"]._bool)
         {
