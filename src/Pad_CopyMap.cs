@@ -158,7 +158,7 @@ public partial class Pad_CopyMap : PadBase
 	
     private int _curRadio = 0;
     protected int _curltpid;
-    private bool firstCreat = true;
+    private bool firstCreate = true;
     private int _curTile;
     private bool _change = false;
     private Variant _levelList;
@@ -487,8 +487,7 @@ public partial class Pad_CopyMap : PadBase
 
                         if (cnf_room[room])
                         {
-                            Variant t = new Variant();
-                            t = APP.createGroup(
+                            Variant t = APP.createGroup(
                                "cnt", cnf_room[room]["cnt"]
                                 , "bpt", cnf_room[room]["bpt"]
                                 , "room", (int)svr_level["room"]
@@ -517,7 +516,7 @@ public partial class Pad_CopyMap : PadBase
     {
 		CopyMapData = new Variant();
 		_singleLvlConf = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(TorP);
-		int JianYanNum = 0;
+		int entryIdx;
 		// Types 0 and 1 list one card per comma-separated ltpid, each using its first difficulty.
 		// Higher types use a single ltpid with one card per difficulty.
 		for (int lvlType = 0; lvlType < _singleLvlConf.Length; lvlType++)//关卡显示的类型
@@ -525,11 +524,11 @@ public partial class Pad_CopyMap : PadBase
 			Variant singleEntry = _singleLvlConf[lvlType];
 			Variant lvldata;
 			Variant entries = new Variant();
-			JianYanNum = 0;
-			Variant ChkInfo = new Variant();
-			Variant AwardInfo = new Variant();
-			Variant ExpInfo = new Variant();
-			Variant ItemInfo = new Variant();
+			entryIdx = 0;
+			Variant ChkInfo;
+			Variant AwardInfo;
+			Variant ExpInfo;
+			Variant ItemInfo;
 			uint teamexp;
 			if (lvlType < 2)
 			{
@@ -609,7 +608,7 @@ public partial class Pad_CopyMap : PadBase
 					desc = chkStr + desc;
 
 
-					entries.pushBack(APP.createGroup("idx", JianYanNum,
+					entries.pushBack(APP.createGroup("idx", entryIdx,
 						"state", "lock",
 						"suipian", suipian,
 						"exp", teamexp,
@@ -617,7 +616,7 @@ public partial class Pad_CopyMap : PadBase
 						"desc", desc,
 						"needlvl", levelsStr,
 						"type", lvlType));
-					++JianYanNum;
+					++entryIdx;
 				}
 				CopyMapData.pushBack(entries);
 			}
@@ -653,7 +652,7 @@ public partial class Pad_CopyMap : PadBase
 					if (entry.ContainsKey("itm")) { upgraded = (int)entry["itm"][0]["cnt"]; }//升级单个符文的产物数量；
 					if (entry.ContainsKey("pet_breeder_pt")) { petexp = (int)entry["pet_breeder_pt"]; }//奖励育兽师经验
 					if (entry.ContainsKey("nobpt")) { nobv = (int)entry["nobpt"]; }//贵族声望
-					var arr = APP.createGroup("exp", entry["exp"], "gold", entry["gld"], "suipian", upgraded, "state", "lock", "idx", JianYanNum, "chk", desc,
+					var arr = APP.createGroup("exp", entry["exp"], "gold", entry["gld"], "suipian", upgraded, "state", "lock", "idx", entryIdx, "chk", desc,
 						"petexp", petexp,"nobv",nobv);
 					if (lvlType == 5)
 					{
@@ -661,7 +660,7 @@ public partial class Pad_CopyMap : PadBase
 					}
 					entries.pushBack(arr);
 
-					++JianYanNum;
+					++entryIdx;
 				}
 				CopyMapData.pushBack(entries);
 			}
@@ -702,10 +701,10 @@ public partial class Pad_CopyMap : PadBase
         _curRadio = idx;
         RoleInfo role = PlayerManager.characterInfo;
 		
-        if (firstCreat)
+        if (firstCreate)
         {
             _NineContent.SetPlayer3DShow();
-            firstCreat = false;
+            firstCreate = false;
         }
 
         if (idx == 0)
@@ -740,7 +739,7 @@ public partial class Pad_CopyMap : PadBase
 			if (!PlayerManager.chks.attchk(role, _singleLvlConf[n]["attchk"]) || !checks.check_tm(now_tm, _singleLvlConf[n], firstrechargtm, regtm))
 			{
                 string optmStr = string.Empty;
-                string levelStr = string.Empty;
+                string levelStr;
                 if (_singleLvlConf[n].ContainsKey("optm"))
                 {
                     optmStr = SystemManager.database.GetLanguagePark("singlelvl", "optmstr");
@@ -1027,7 +1026,7 @@ public partial class Pad_CopyMap : PadBase
         {
             return;
         }
-		var currNode = new Variant();
+		Variant currNode;
 		string needLvl = string.Empty;
 
 
@@ -1099,16 +1098,16 @@ public partial class Pad_CopyMap : PadBase
 		}
 		for (int k = 0; k < ltpleveldata["cost"][0].StrKeys.Count; ++k)
 		{
-			string key = (string)ltpleveldata["cost"][0].StrKeys[k];
+			string key = ltpleveldata["cost"][0].StrKeys[k];
 			if (key == "expenditm")
 			{
 				int itmTpid = (int)ltpleveldata["cost"][0]["expenditm"][0]["tpid"];
-				int exitm = (int)ltpleveldata["cost"][0]["expenditm"][0]["cnt"];
+				int needCnt = (int)ltpleveldata["cost"][0]["expenditm"][0]["cnt"];
 				int itmcnt = (int)PlayerManager.bagPacks.pkg_get_item_count_bytpid((uint)itmTpid);
 				string itmname = SystemManager.database.GetLanguagePark("itemname", (string)ltpleveldata["cost"][0]["expenditm"][0]["tpid"] + "");
 
-				string lang = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
-				if (exitm > itmcnt)
+				string lang;
+				if (needCnt > itmcnt)
 				{
 					lang = SystemManager.database.GetLanguagePark("team_lvl", "needitem_red");
 					itmname = SystemManager.database.GetLanguagePark("lan_panel", "copymap7") + ("[f90808]" + itmname) + ("[-]");
@@ -1178,15 +1177,15 @@ public partial class Pad_CopyMap : PadBase
 		List<string> temp = new List<string>();
 		// Gold and exp are shown in units of 10000 with integer division, and items are multiplied
 		// plainly. Example: gld 25000 × 3 sweeps = 75000 / 10000 → "7" plus the unit text.
-		int num1 = 10000;
+		int unitValue = 10000;
 		string tempUnit = SystemManager.database.GetLanguagePark("team_lvl", "teamlvl_profit");//万
 		if (data.ContainsKey("gld"))
 		{
-			temp.Add(((int)data["gld"] * num / num1) + tempUnit);
+			temp.Add(((int)data["gld"] * num / unitValue) + tempUnit);
 		}
 		if (data.ContainsKey("exp"))
 		{
-			temp.Add(((int)data["exp"] * num / num1) + tempUnit);
+			temp.Add(((int)data["exp"] * num / unitValue) + tempUnit);
 		}
 		if (data.ContainsKey("itm"))
 		{
@@ -1209,34 +1208,34 @@ public partial class Pad_CopyMap : PadBase
 		{
 			if (lvlCntInfo["free_cnt"]._int >= _singleSweepCnt)
 			{
-				string TempStr2 = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
-				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + TempStr2;
+				string costStr = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
+				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + costStr;
 			}
 			else
 			{
-				string TempStr1 = string.Empty;
+				string costStr = string.Empty;
 				if (buy_copy_cnt[0].ContainsKey("costyb"))
 				{
 					Variant costyb = buy_copy_cnt[0]["costyb"];
-					TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
-					TempStr1 = DebugTrace.Printf(TempStr1, costyb._str, (_singleSweepCnt - lvlCntInfo["free_cnt"]._int).ToString());
+					costStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
+					costStr = DebugTrace.Printf(costStr, costyb._str, (_singleSweepCnt - lvlCntInfo["free_cnt"]._int).ToString());
 				}
-				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + TempStr1;
+				return SystemManager.database.GetLanguagePark("rideskill", "needYb_n")+ "  " + costStr;
 			}
 
 		}
 		else
 		{
-			string TempStr1 = string.Empty;
+			string costStr = string.Empty;
 
 			if (buy_copy_cnt != null && buy_copy_cnt[0].ContainsKey("costyb"))
 			{
 				Variant costyb = buy_copy_cnt[0]["costyb"];
-				TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
-				TempStr1 = DebugTrace.Printf(TempStr1, (string)costyb, _singleSweepCnt.ToString());
+				costStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem_green");
+				costStr = DebugTrace.Printf(costStr, (string)costyb, _singleSweepCnt.ToString());
 			}
 
-			return SystemManager.database.GetLanguagePark("rideskill", "needYb_n") + "  " + TempStr1;
+			return SystemManager.database.GetLanguagePark("rideskill", "needYb_n") + "  " + costStr;
 		}
 	}
 
@@ -1244,35 +1243,35 @@ public partial class Pad_CopyMap : PadBase
 	{
 
 		List<string> temp = new List<string>();
-		Variant vary = _lvlData["diff_lvl"][(Variant)_curlvl];
-		if (!vary.ContainsKey("cost"))
+		Variant curDiffLvl = _lvlData["diff_lvl"][(Variant)_curlvl];
+		if (!curDiffLvl.ContainsKey("cost"))
 		{
-			string TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
-			temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + TempStr1);
+			string needItemStr = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
+			temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
 			this.SweepNeedItem.transform.parent.FindChild("AddItemBtn").gameObject.SetActive(false);
 			return temp.ToArray();
 		}
 		else
 		{
 			this.SweepNeedItem.transform.parent.FindChild("AddItemBtn").gameObject.SetActive(true);
-			if (vary["cost"][0].ContainsKey("expenditm"))
+			if (curDiffLvl["cost"][0].ContainsKey("expenditm"))
 			{
-				int itmTpid = (int)vary["cost"][0]["expenditm"][0]["tpid"];
+				int itmTpid = (int)curDiffLvl["cost"][0]["expenditm"][0]["tpid"];
 				this.SweepTpid = (uint)itmTpid;
 				int itmcnt = (int)PlayerManager.bagPacks.pkg_get_item_count_bytpid((uint)itmTpid);
-				string itmname = SystemManager.database.GetLanguagePark("itemname", vary["cost"][0]["expenditm"][0]["tpid"]._str);
-				string TempStr1 = string.Empty;
+				string itmname = SystemManager.database.GetLanguagePark("itemname", curDiffLvl["cost"][0]["expenditm"][0]["tpid"]._str);
+				string needItemStr;
 				if (_singleSweepCnt > itmcnt)
 				{
-					TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
+					needItemStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
 				}
 				else
 				{
-					TempStr1 = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
+					needItemStr = SystemManager.database.GetLanguagePark("team_lvl", "needitem");
 				}
 
-				TempStr1 = DebugTrace.Printf(TempStr1, itmname, _singleSweepCnt.ToString());
-				temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + TempStr1);
+				needItemStr = DebugTrace.Printf(needItemStr, itmname, _singleSweepCnt.ToString());
+				temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
 			}
 			return temp.ToArray();
 		}
@@ -1326,7 +1325,7 @@ public partial class Pad_CopyMap : PadBase
             diffLvl = _lvlData["diff_lvl"][diff_lvl];
         }
 
-        int sorce = 0;
+        int score = 0;
         Variant hp_info = null;
         if (diffLvl != null )
         {
@@ -1352,7 +1351,7 @@ public partial class Pad_CopyMap : PadBase
                     if (besttm != 0 && besttm <= (int)hp_info["tm"])
 					{
 						
-                        sorce = diffLvl["score_awd_tm"].Length - i;
+                        score = diffLvl["score_awd_tm"].Length - i;
                         break;
                     }               
                 }
@@ -1367,13 +1366,13 @@ public partial class Pad_CopyMap : PadBase
                     hp_info = (diffLvl["score_awd_km"][i - 1]);
                     if ((int)data["kmcnt"] >= (int)hp_info["cnt"])
                     {
-                        sorce = i;
+                        score = i;
                         break;
                     }
                 }
             }
         }
-        return sorce;
+        return score;
     }
 
     protected int sortdiflvltm(Variant a, Variant b)
@@ -1405,17 +1404,14 @@ public partial class Pad_CopyMap : PadBase
         // must cope with a null lvlinfo.
         if (msg == null || msg.diff_besttm == null) return null;
         Variant diffBesttm = new Variant();
-        int kkk = 0;
-        for (kkk = 0; kkk < msg.diff_besttm.Count; kkk++)
+        for (int i = 0; i < msg.diff_besttm.Count; i++)
         {
             diffBesttm.pushBack(APP.createGroup(
-                "diff_lvl", msg.diff_besttm[kkk].diff_lvl
-                , "besttm", msg.diff_besttm[kkk].besttm));
+                "diff_lvl", msg.diff_besttm[i].diff_lvl
+                , "besttm", msg.diff_besttm[i].besttm));
         }
 
-        Variant data = new Variant();
-
-        data = APP.createGroup(
+        Variant data = APP.createGroup(
             "cntleft", msg.cntleft, //剩余小级副本挑战次数
             "fin_diff", msg.fin_diff,
             "fcnt", msg.fcnt,//剩余副本进入次数
@@ -1431,8 +1427,7 @@ public partial class Pad_CopyMap : PadBase
     protected void selectArmorLvl(int idx, int lvlidx, int maxlvl)
     {
 		_singleLvlConf = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(TorP);
-        Variant diffinfo = null;
-		diffinfo = _singleLvlConf[idx];
+		Variant diffinfo = _singleLvlConf[idx];
 		Variant cfglvlinfo = LoadConfigManager.svrLevelConfig.get_level_data((uint)diffinfo["ltpid"]);
 		msg_lvls_info lvinfo = GameDataManager.levelData.get_lvl_cnt((uint)diffinfo["ltpid"]);
 		Variant entries = new Variant();
@@ -1444,7 +1439,7 @@ public partial class Pad_CopyMap : PadBase
 		for (int i = 0; i <= cfglvlinfo["diff_lvl"].Length - 1; ++i)
 		{
 
-			string state = null;
+			string state;
 			string desc = string.Empty;
 			int score = _getCurSorce(lvlinfo, (int)cfglvlinfo["diff_lvl"]._arr[i]["lv"]);
 			//装备材料副本增加显示特殊图片id
@@ -1463,7 +1458,6 @@ public partial class Pad_CopyMap : PadBase
 
 			desc = string.Empty;
 
-            state = string.Empty;
             bool select = false;
             
             // Difficulties are 1-based. Those below maxlvl are passed, the one equal to it is
@@ -1657,10 +1651,10 @@ public partial class Pad_CopyMap : PadBase
 			}
 			else
 			{
-				int num = GameDataManager.teamData.TeamPlayNum();
+				int memberCount = GameDataManager.teamData.TeamPlayNum();
 				// Entering a team dungeon needs at least 3 members, and only the leader may start
 				// it.
-				if (num >= 3)
+				if (memberCount >= 3)
 				{
 					if (GameDataManager.teamData.team_leader == PlayerManager.characterInfo.cid)
 					{
@@ -1936,7 +1930,7 @@ public partial class Pad_CopyMap : PadBase
 			}
             else if (scgroupinfo != null)
             {
-                int cnt_num = 0;
+                int cnt_num;
                 if (PlayerManager.characterInfo.vip > 0)
                 {
                     cnt_num = scgroupinfo["buycnt"]._int + scgroupinfo["vipbuycnt"]._int;
@@ -1966,7 +1960,7 @@ public partial class Pad_CopyMap : PadBase
     public void clkVipBuy()
     {
 
-        string tips = string.Empty;
+        string tips;
         Variant lvlCntInfo = getLvlCntInfo(_lvlData["tpid"]._uint);
         // A purchase is refused while free entries remain or when no buys are left.
         if (lvlCntInfo["free_cnt"]._int > 0)
@@ -2166,7 +2160,7 @@ public partial class Pad_CopyMap : PadBase
 		// card merges its config data with its state entry.
 		while (CurrentCardList.Count < count)
 		{
-			var card = GameObject.Instantiate(TempCard) as GameObject;
+			var card = GameObject.Instantiate(TempCard);
 			card.transform.parent = ContentGrid.transform;
 			var cardctr = card.GetComponent<TemCardCtr>();
 			card.SetActive(true);
@@ -2309,10 +2303,10 @@ public partial class Pad_CopyMap : PadBase
 		{
 			Child.onCenter = (obj) =>                          //obj是SpringPanel传来的  
 			{
-				TemCardCtr hut = obj.GetComponent<TemCardCtr>();
-				if (hut != null)
+				TemCardCtr card = obj.GetComponent<TemCardCtr>();
+				if (card != null)
 				{
-					hut.ClickMessage();
+					card.ClickMessage();
 				}
 			};
 		}
@@ -2504,7 +2498,7 @@ public partial class Pad_CopyMap : PadBase
 		{
 			_curChapterIdx = _maxPage;
 		}
-		int idex = (int)msg.idx;
+		int floorIdx = (int)msg.idx;
 		bool maxidex = msg.maxidx == msg.idx ? true : false;
 		if (!msg.is_enter)
 		{
@@ -2513,24 +2507,24 @@ public partial class Pad_CopyMap : PadBase
 				_NineContent.SetCha3DVsb(false);
 		}
 
-		// idex becomes 1-based once the player has entered or passed floor 0. Example: idx 5 with
-		// is_enter gives idex 6.
-		if (msg.is_enter || idex > 0)
-			idex++;
+		// floorIdx becomes 1-based once the player has entered or passed floor 0. Example: idx 5 with
+		// is_enter gives floorIdx 6.
+		if (msg.is_enter || floorIdx > 0)
+			floorIdx++;
 
-		// The 3D model is hidden whenever idex lands on a multiple of 6, including 0.
-		if (idex % 6 == 0)
+		// The 3D model is hidden whenever floorIdx lands on a multiple of 6, including 0.
+		if (floorIdx % 6 == 0)
 		{
 			_NineContent.SetCha3DVsb(false);
 		}
 
 		// Reaching _maxIdx (18) means the chapter is finished, so the page moves to the next
 		// chapter at floor 0.
-		if (idex == _maxIdx)
+		if (floorIdx == _maxIdx)
 		{
 			maxidex = true;
 			_curChapter += 1;
-			idex = 0;
+			floorIdx = 0;
 		}
 
 		List<Variant> levelMisData = LoadConfigManager.svrLevelConfig.get_levelmis_byChapter((uint)_curChapter);
@@ -2542,7 +2536,7 @@ public partial class Pad_CopyMap : PadBase
 		for (int i = 0; i < levelMisData.Count; i++)
 		{
 			Variant data = levelMisData[i];
-			if (data["idx"]._int32 == idex)
+			if (data["idx"]._int32 == floorIdx)
 			{
 				prelvlmis = data["prelvlmis"]._int32;
 				break;
@@ -2589,8 +2583,8 @@ public partial class Pad_CopyMap : PadBase
 		List<Variant> items = lvlItems == null ? null : lvlItems._arr;
 		int tppk = 0;
 		string strChar = SystemManager.database.GetLanguagePark("tower", "cnt");
-		string strBack = SystemManager.database.GetLanguagePark("tower", "exchange");
-		Variant prop = null;
+		string strBack;
+		Variant prop;
 
 		for (int i = 0; items != null && i < items.Count; i++)
 		{
@@ -2801,7 +2795,7 @@ public partial class Pad_CopyMap : PadBase
 	/// </summary>
 	public void EnterLVL()
 	{
-		string lang = string.Empty;
+		string lang;
 		if (_towerLvlData["enter"]._bool)
 		{
             PadBase.cachePb = null;
@@ -2932,7 +2926,7 @@ public partial class Pad_CopyMap : PadBase
 		// Lists at least chapters 0..5, as far as the chapter config goes. The loop runs from len
 		// down to 0 inclusive, so len + 1 entries come out, newest first.
 		int len = _curChapterIdx >= 5 ? _curChapterIdx : 5;
-		Variant chaData = new Variant();
+		Variant chaData;
 		int maxLen = chaInfo.Count - 1;
 		len = Math.Min(len, maxLen);
 		List<Variant> retData = new List<Variant>();
@@ -2993,7 +2987,7 @@ public partial class Pad_CopyMap : PadBase
 			{
 				return;
 			}
-			Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt((int)txt_num);
+			Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(txt_num);
 			if (cfg == null)
 			{
 				return;
@@ -3029,7 +3023,7 @@ public partial class Pad_CopyMap : PadBase
 			return;
 		}
 		string _str = SystemManager.database.GetLanguagePark("team_lvl", "resetcnt");
-		Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt((int)txt_num);
+		Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(txt_num);
 		if (cfg == null)
 		{
 			return;
@@ -3095,9 +3089,9 @@ public partial class Pad_CopyMap : PadBase
 
 		AssignLtpids(conf);
 
-		for (int cccc = 0; cccc < 6; cccc++)
+		for (int i = 0; i < 6; i++)
 		{
-			var lvlinfo = conf[cccc];
+			var lvlinfo = conf[i];
 			if (lvlinfo == null)
 			{
 				continue;
@@ -3105,16 +3099,16 @@ public partial class Pad_CopyMap : PadBase
 			int curltpid = (int)lvlinfo["ltpid"];
 			// ltpidsA is rebuilt on each call, one entry per config, null where the config is missing
 			// or its ltpid is empty.
-			if (ltpidsA[cccc] == null)
+			if (ltpidsA[i] == null)
 			{
 				if (lvlinfo["ltpid"]._str != string.Empty)
 				{
-					ltpidsA[cccc] = lvlinfo["ltpid"]._str.split(",");
+					ltpidsA[i] = lvlinfo["ltpid"]._str.split(",");
 				}
 			}
-			if (ltpidsA[cccc] != null && ltpidsA[cccc].Length > 1)
+			if (ltpidsA[i] != null && ltpidsA[i].Length > 1)
 			{
-				curltpid = getCurLtpid(ltpidsA[cccc]);
+				curltpid = getCurLtpid(ltpidsA[i]);
 			}
 			Variant lvlData = LoadConfigManager.svrLevelConfig.get_level_data((uint)curltpid);
 			if (lvlData == null)
@@ -3130,11 +3124,11 @@ public partial class Pad_CopyMap : PadBase
 			Variant lvlCnt = GameDataManager.playerEnterData.GetLevelCntInfo((uint)curltpid, lv);
 			if (lvlCnt["free_cnt"]._int > 0 || (lvlCnt["buy_cnt"]._int > 0))
 			{
-				if (conf[cccc]["attchk"][0]["min"]._int > 0 && (long)PlayerManager.characterInfo.level >= conf[cccc]["attchk"][0]["min"]._int)
+				if (conf[i]["attchk"][0]["min"]._int > 0 && PlayerManager.characterInfo.level >= conf[i]["attchk"][0]["min"]._int)
 				{
-					if (conf[cccc].ContainsKey("optm"))
+					if (conf[i].ContainsKey("optm"))
 					{
-						if (SystemManager.database.GetServerDays() >= conf[cccc]["optm"]._int)
+						if (SystemManager.database.GetServerDays() >= conf[i]["optm"]._int)
 						{
 							RedPoint[type + 1].SetActive(true);
                             GUIManager.MainGUIPanel.RedBack(true, 6);
@@ -3164,9 +3158,9 @@ public partial class Pad_CopyMap : PadBase
 		ltpidsA.Clear();
 		if(ltpidsA.Count == 0)
 		{
-			for (int aaa = 0; aaa < 6; aaa++)
+			for (int i = 0; i < 6; i++)
 			{
-				var lvlinfo = conf[aaa];
+				var lvlinfo = conf[i];
 				if (lvlinfo == null)
 				{
 					ltpidsA.Add(null);
@@ -3218,7 +3212,7 @@ public partial class Pad_CopyMap : PadBase
         string TempStr = SystemManager.database.GetLanguagePark("teampCopy", "teamLab");
         int PlayerNum = GameDataManager.teamData.TeamPlayNum();
 
-        string TempColor = string.Empty;
+        string TempColor;
         // The member count turns green at 3, the minimum a team run needs.
         if (PlayerNum >= 3)
         {
