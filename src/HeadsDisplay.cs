@@ -116,7 +116,7 @@ public class HeadsDisplay : MonoBehaviour
         mHeadInfos = new HeadTexInfo[mMaxHeadInfos];
         for (int i = 0; i < mHeadInfos.Length; ++i)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(cloneBody) as GameObject;
+            GameObject obj = UnityEngine.Object.Instantiate(cloneBody);
             mHeadInfos[i] = obj.GetComponent<HeadTexInfo>();
             obj.name = string.Concat("headtext ", i);
             obj.transform.parent = mRootObj.transform;
@@ -134,7 +134,7 @@ public class HeadsDisplay : MonoBehaviour
         m_list = new List<int>();
         for (int i = 0; i < m_itemInfo.Length; ++i)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(cloneBodyName) as GameObject;
+            GameObject obj = UnityEngine.Object.Instantiate(cloneBodyName);
             m_itemInfo[i] = obj.GetComponent<HeadTexInfo>();
             obj.layer = mRootObj.layer;
             obj.name = string.Concat("itemtext ", i);
@@ -147,7 +147,7 @@ public class HeadsDisplay : MonoBehaviour
         m_deliveryList = new List<int>();
         for (int i = 0; i < m_deliveryheadinfo.Length; ++i)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(cloneBodyDelyvery) as GameObject;
+            GameObject obj = UnityEngine.Object.Instantiate(cloneBodyDelyvery);
             m_deliveryheadinfo[i] = obj.GetComponent<HeadTexInfo>();
             obj.layer = mRootObj.layer;
             obj.name = string.Concat("delivery ", i);
@@ -160,7 +160,7 @@ public class HeadsDisplay : MonoBehaviour
         m_bossgraveyList = new List<int>();
         for (int i = 0; i < m_bossgraveheadinfo.Length; ++i)
         {
-            GameObject obj = UnityEngine.Object.Instantiate(cloneBodyGrave) as GameObject;
+            GameObject obj = UnityEngine.Object.Instantiate(cloneBodyGrave);
             m_bossgraveheadinfo[i] = obj.GetComponent<HeadTexInfo>();
             obj.layer = mRootObj.layer;
             obj.name = string.Concat("bossgrave ", i);
@@ -185,11 +185,9 @@ public class HeadsDisplay : MonoBehaviour
         {
             return -1;
         }
-        string txt = string.Empty;
-        txt = name;
         m_itemInfo[index].mOwner = owner.transform;
         m_itemInfo[index].mName = name;
-        m_itemInfo[index].mLabelName.text = txt;
+        m_itemInfo[index].mLabelName.text = name;
         m_itemInfo[index].Show(true);
         // labelPos is a copy of the struct, so the offset computed here is never applied to the
         // label.
@@ -284,11 +282,9 @@ public class HeadsDisplay : MonoBehaviour
         {
             return -1;
         }
-        string txt = string.Empty;
-        txt = name;
         m_deliveryheadinfo[index].mOwner = owner.transform;
         m_deliveryheadinfo[index].mName = name;
-        m_deliveryheadinfo[index].mLabelName.text = txt;
+        m_deliveryheadinfo[index].mLabelName.text = name;
         m_deliveryheadinfo[index].Show(true);
         Vector3 labelPos = m_deliveryheadinfo[index].mLabelName.transform.localPosition;
         labelPos.x = labelPos.x - (m_deliveryheadinfo[index].mLabelName.width / 2 + 10);
@@ -367,11 +363,9 @@ public class HeadsDisplay : MonoBehaviour
         {
             return -1;
         }
-        string txt = string.Empty;
-        txt = name;
         m_bossgraveheadinfo[index].mOwner = owner.transform;
         m_bossgraveheadinfo[index].mName = name;
-        m_bossgraveheadinfo[index].mLabelName.text = txt;
+        m_bossgraveheadinfo[index].mLabelName.text = name;
         m_bossgraveheadinfo[index].Show(true);
         Vector3 labelPos = m_bossgraveheadinfo[index].mLabelName.transform.localPosition;
         labelPos.x = labelPos.x - (m_bossgraveheadinfo[index].mLabelName.width / 2 + 10);
@@ -501,7 +495,7 @@ public class HeadsDisplay : MonoBehaviour
         }
         else
         {
-            return AddHeadInfo(owner, ownerType, name, (string)null);
+            return AddHeadInfo(owner, ownerType, name, null);
         }
     }
 
@@ -637,7 +631,7 @@ public class HeadsDisplay : MonoBehaviour
 
         if (owner.ObType != ObjectType.DropItem)
         {
-            var name = string.Empty;
+            string name;
             // The placeholder name "randpname" is replaced by the player's own name.
             if (owner.Name.Equals("randpname"))
             {
@@ -801,7 +795,7 @@ public class HeadsDisplay : MonoBehaviour
         HeadTexInfo tmpInfo = GUIManager.headsDisplay.mHeadInfos[bc.mHeadInfoIndex];
         if (!string.IsNullOrEmpty(school))
         {
-            string shcoolName = string.Empty;
+            string shcoolName;
             // A school string split on "倪" shows as "<first>second"; without the separator the
             // whole string goes inside the brackets.
             string[] newschoolname = school.split("倪");
@@ -1355,7 +1349,7 @@ public class HeadsDisplay : MonoBehaviour
         }
         DictEnum.Dispose();
 
-        int i = 0;
+        int i;
         HeadTexInfo info;
         Vector3 tps;
         // Removing an entry shrinks m_list while the loop index still advances, so the entry that
@@ -1378,7 +1372,7 @@ public class HeadsDisplay : MonoBehaviour
         }
 
 
-        int j = 0;
+        int j;
         HeadTexInfo info_delivery;
         Vector3 tps_delivery;
         for (j = 0; j < m_deliveryList.Count; j++)
@@ -1396,7 +1390,7 @@ public class HeadsDisplay : MonoBehaviour
             }
         }
 
-        int k = 0;
+        int k;
         HeadTexInfo info_graveinfo;
         Vector3 tps_grave;
         for (k = 0; k < m_bossgraveyList.Count; k++)
@@ -1438,7 +1432,7 @@ public class HeadsDisplay : MonoBehaviour
         // The pet label is created lazily on first use and kept for later calls.
         if(EffSpeak == null)
         {
-            _petObj = UnityEngine.Object.Instantiate(cloneEffName) as GameObject;
+            _petObj = UnityEngine.Object.Instantiate(cloneEffName);
             _petObj.transform.parent = mRootObj.transform;
             _petObj.transform.localPosition = Vector3.zero;
             _petObj.transform.localScale = Vector3.one;
