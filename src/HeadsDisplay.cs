@@ -483,13 +483,13 @@ public class HeadsDisplay : MonoBehaviour
     {
         if (ownerType == (int)ObjectType.MajorCharacter || ownerType == (int)ObjectType.RemoteCharacter)
         {
-            List<string> txt = new List<string>();
+            List<string> titles = new List<string>();
             // Force id 1 and 2 map to sprite names; 0 and any other value give null, which hides
             // the icon.
-            string frocename = GetForceName(forceid);
+            string forceName = GetForceName(forceid);
 
             {
-                return AddHeadInfo(owner, ownerType, name, frocename, vip, viplevel, school, wuxun, txt, clanId);
+                return AddHeadInfo(owner, ownerType, name, forceName, vip, viplevel, school, wuxun, titles, clanId);
             }
             
         }
@@ -703,9 +703,9 @@ public class HeadsDisplay : MonoBehaviour
 
         HeadTexInfo tmpInfo = GUIManager.headsDisplay.mHeadInfos[bc.mHeadInfoIndex];
 
-        string frocename = GetForceName(force);
+        string forceName = GetForceName(force);
 
-        var haveforce = !string.IsNullOrEmpty(frocename);
+        var haveforce = !string.IsNullOrEmpty(forceName);
         // In name-only mode the icon stays hidden but HasForce is kept so it returns when full
         // mode resumes.
         if (!tmpInfo.OnlyNameMode)
@@ -714,7 +714,7 @@ public class HeadsDisplay : MonoBehaviour
         }
 
         tmpInfo.HasForce = haveforce;
-        tmpInfo.mForceIcon.spriteName = frocename;
+        tmpInfo.mForceIcon.spriteName = forceName;
         tmpInfo.UpdateAnchors();
     }
 
@@ -795,20 +795,20 @@ public class HeadsDisplay : MonoBehaviour
         HeadTexInfo tmpInfo = GUIManager.headsDisplay.mHeadInfos[bc.mHeadInfoIndex];
         if (!string.IsNullOrEmpty(school))
         {
-            string shcoolName;
+            string schoolName;
             // A school string split on "倪" shows as "<first>second"; without the separator the
             // whole string goes inside the brackets.
             string[] newschoolname = school.split("倪");
             if (newschoolname.Length > 1)
             {
-                shcoolName = string.Format("{0}<{1}>{2}[-]", GetClanColor(bc, clanid, isCamp), newschoolname[0], newschoolname[1]);
+                schoolName = string.Format("{0}<{1}>{2}[-]", GetClanColor(bc, clanid, isCamp), newschoolname[0], newschoolname[1]);
             }
             else
             {
-                shcoolName = string.Format("{0}<{1}>[-]", GetClanColor(bc, clanid, isCamp), school);
+                schoolName = string.Format("{0}<{1}>[-]", GetClanColor(bc, clanid, isCamp), school);
             }
             
-            tmpInfo.mLabelSchool.text = shcoolName;
+            tmpInfo.mLabelSchool.text = schoolName;
             tmpInfo.mSchool = school;
             tmpInfo.HasSchool = true;
             tmpInfo.SetSchoolPosition(true);
@@ -968,7 +968,7 @@ public class HeadsDisplay : MonoBehaviour
     /// </summary>
     private IEnumerator GetTitleAtlas(string titleAtlasName, UISprite item)
     {
-        UIAtlas temp = null;
+        UIAtlas loadedAtlas = null;
         if (item.atlas != null)
         {
             if (item.atlas.name != titleAtlasName)
@@ -991,9 +991,9 @@ public class HeadsDisplay : MonoBehaviour
                   {
                       Debug.LogError("Download title name failed  !!!  ===  " + titleAtlasName.ToLower());
                   }
-                  temp = obj;
+                  loadedAtlas = obj;
               }));
-            item.atlas = temp;
+            item.atlas = loadedAtlas;
             UISpriteAnimation usa = item.gameObject.GetComponent<UISpriteAnimation>();
             usa.RebuildSpriteList();
             usa.ResetToBeginning();
