@@ -729,9 +729,8 @@ public class AImgr : MonoBehaviour
         {
             return true;
         }
-        List<MapNode> path = null;
         bool beOut = false;
-        path = MapManager.Instance.findPath(curPos, destPos);
+        List<MapNode> path = MapManager.Instance.findPath(curPos, destPos);
         // A null path means the destination cannot be reached on this map, which makes a portal
         // the only way forward.
         if (path == null)
@@ -907,7 +906,7 @@ public class AImgr : MonoBehaviour
 
     public void SetAiStateParam(string type, uint tpid)
     {
-        int v = 0;
+        int v;
         if (type == "autoBuy")
         {
             // The autoBuy flag lasts 5 seconds and every other flag lasts 2, measured in real time
@@ -1005,8 +1004,8 @@ public class AImgr : MonoBehaviour
         _crossPoint = null;
         if (_curCrossPointArr != null)
         {
-            Point tempPoint = null;
-            int i = 0;
+            Point tempPoint;
+            int i;
             //记录离 end 最进的地图传送点
                 for (i = 0; i < _curCrossPointArr.Count; i++)
                 {
@@ -1167,8 +1166,7 @@ public class AImgr : MonoBehaviour
         List<Cross.Variant> flyitms = LoadConfigManager.svrItemConfig.get_fly_item_tpid();
         for (int i = 0; i < flyitms.Count; i++)
         {
-            int cnt = PlayerManager.bagPacks.GetItemCount(flyitms[i]._int);
-            tot += cnt;
+            tot += PlayerManager.bagPacks.GetItemCount(flyitms[i]._int);
         }
 
         return tot;
@@ -1186,8 +1184,7 @@ public class AImgr : MonoBehaviour
         {
             return;
         }
-        uint itmid = LoadConfigManager.clientGeneralConfig.get_itemId_byFeatures("trans");
-            _trans_item_tpid = itmid;
+        _trans_item_tpid = LoadConfigManager.clientGeneralConfig.get_itemId_byFeatures("trans");
     }
 
     /// <summary>
@@ -1691,7 +1688,7 @@ public class AImgr : MonoBehaviour
             data = reachdata["param"];
         }
         Cross.Variant mis = null;
-        BaseController ob = null;
+        BaseController ob;
         if (atype == 2)
         {
             // Arrival is checked again, because the character may be out of range by the time the
