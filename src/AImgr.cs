@@ -37,7 +37,7 @@ public class AImgr : MonoBehaviour
     /// <summary>
     /// AI 可默认执行的状态列表
     /// </summary>
-    protected List<AIStateBase> _defaulStateVec = new List<AIStateBase>();
+    protected List<AIStateBase> _defaultStateVec = new List<AIStateBase>();
     /// <summary>
     /// action构成
     /// tp-类型
@@ -156,10 +156,10 @@ public class AImgr : MonoBehaviour
         }
         // Starting at uint.MaxValue lets the first valid monster always win the nearest test. Each
         // later distance is compared as a float against this truncated uint.
-        uint pnt = uint.MaxValue;
+        uint nearestRange = uint.MaxValue;
         uint miniId = 0;
-        Dictionary<uint, MonsterController> mon = MonsterManager.Instance.MonsterControllers;
-        foreach (var m in mon)
+        Dictionary<uint, MonsterController> monsters = MonsterManager.Instance.MonsterControllers;
+        foreach (var m in monsters)
         {
             MonsterController monster = m.Value;
             if (!monster.IsValid())
@@ -197,8 +197,8 @@ public class AImgr : MonoBehaviour
                 if (_findMonArr.IndexOf(monster.IID) < 0)
                 {
                     Point end = new Point(monster.MainObject.transform.position.x, monster.MainObject.transform.position.z);
-                    Vector3 monpos = PlayController.Instance.GetReadyBc().CacheTrans.position;
-                    Point start = new Point(monpos.x, PlayController.Instance.GetReadyBc().CacheTrans.position.z);
+                    Vector3 playerPos = PlayController.Instance.GetReadyBc().CacheTrans.position;
+                    Point start = new Point(playerPos.x, PlayController.Instance.GetReadyBc().CacheTrans.position.z);
                     List<MapNode> tempPath = MapManager.Instance.findPath(start, end);
                     if (tempPath != null && tempPath.Count > 0)
                     {
@@ -229,9 +229,9 @@ public class AImgr : MonoBehaviour
             else
             {
                 float mon_range = System.Math.Abs(Vector3.Distance(PlayController.Instance.GetReadyBc().CacheTrans.position, monster.MainObject.transform.position));
-                if (mon_range < pnt)
+                if (mon_range < nearestRange)
                 {
-                    pnt = (uint)mon_range;
+                    nearestRange = (uint)mon_range;
                     miniId = monster.IID;
                 }
             }
@@ -377,7 +377,7 @@ public class AImgr : MonoBehaviour
     public void addDefaultStates(Cross.Variant defaultStates)
     {
         AIStateDefault defaultState = new AIStateDefault(defaultStates);
-        _defaulStateVec.Add(defaultState);
+        _defaultStateVec.Add(defaultState);
     }
     #endregion
 
@@ -485,11 +485,11 @@ public class AImgr : MonoBehaviour
     public void process()
     {
         int curtime = APP.Instance.timer.getTimer();
-        if (_defaulStateVec.Count > 0)
+        if (_defaultStateVec.Count > 0)
         {
-            for (int i = 0; i < _defaulStateVec.Count; i++)
+            for (int i = 0; i < _defaultStateVec.Count; i++)
             {
-                AIStateBase iter = _defaulStateVec[i];
+                AIStateBase iter = _defaultStateVec[i];
                 iter.process();
             }
         }
@@ -789,31 +789,31 @@ public class AImgr : MonoBehaviour
                         }
                         else
                         {
-                            List<MapNode> path1 = MapManager.Instance.findPath(curPos, _curCrossPoint);
-                            List<MapNode> path2 = MapManager.Instance.findPath(new Point(crossToX, crossToY), destPos);
-                            int i1 = 0;
-                            int i2 = 0;
-                            int i3 = 0;
+                            List<MapNode> toCrossPath = MapManager.Instance.findPath(curPos, _curCrossPoint);
+                            List<MapNode> fromExitPath = MapManager.Instance.findPath(new Point(crossToX, crossToY), destPos);
+                            int directSteps = 0;
+                            int fromExitSteps = 0;
+                            int toCrossSteps = 0;
                             if (path != null)
                             {
-                                i1 = path.Count;
+                                directSteps = path.Count;
                             }
-                            if (path2 != null)
+                            if (fromExitPath != null)
                             {
-                                i2 = path2.Count;
+                                fromExitSteps = fromExitPath.Count;
                             }
-                            if (path1 != null)
+                            if (toCrossPath != null)
                             {
-                                i3 = path1.Count;
+                                toCrossSteps = toCrossPath.Count;
                             }
                             // No path from the portal exit to the destination makes the portal
                             // useless. If the direct path has fewer nodes than walking to the
                             // portal plus walking on from its exit, the direct route wins.
-                            if (i2 == 0)
+                            if (fromExitSteps == 0)
                             {
                                 _curCrossPoint = null;
                             }
-                            else if (i1 < i3 + i2)
+                            else if (directSteps < toCrossSteps + fromExitSteps)
                             {
                                 _curCrossPoint = null;
                             }
@@ -906,27 +906,27 @@ public class AImgr : MonoBehaviour
 
     public void SetAiStateParam(string type, uint tpid)
     {
-        int v;
+        int validSeconds;
         if (type == "autoBuy")
         {
             // The autoBuy flag lasts 5 seconds and every other flag lasts 2, measured in real time
             // so time scaling does not affect it.
-            v = 5;
+            validSeconds = 5;
         }
         else
         {
-            v = 2;
+            validSeconds = 2;
         }
         // A tpid of 0 clears the flag instead of refreshing it.
         if (tpid != 0)
         {
             if (_aiState.ContainsKey(type))
             {
-                _aiState[type] = Time.realtimeSinceStartup + v;
+                _aiState[type] = Time.realtimeSinceStartup + validSeconds;
             }
             else
             {
-                _aiState.Add(type, Time.realtimeSinceStartup + v);
+                _aiState.Add(type, Time.realtimeSinceStartup + validSeconds);
             }
         }
         else
@@ -1010,12 +1010,12 @@ public class AImgr : MonoBehaviour
                 for (i = 0; i < _curCrossPointArr.Count; i++)
                 {
                     tempPoint = _curCrossPointArr[i];
-                    Cross.Variant temp = MapManager.Instance.GetMapCrossPoint(tempPoint.x, tempPoint.y);
-                    if (temp == null)
+                    Cross.Variant crossConf = MapManager.Instance.GetMapCrossPoint(tempPoint.x, tempPoint.y);
+                    if (crossConf == null)
                     {
                         continue;
                     }
-                    int crossId = temp["id"]._int;
+                    int crossId = crossConf["id"]._int;
                     // Portals bound to missions may only be used while the current AI mission
                     // allows them. Other portals are always considered.
                     if (LoadConfigManager.clientGeneralConfig.IsMisUseCross(crossId))
@@ -1026,8 +1026,8 @@ public class AImgr : MonoBehaviour
                             continue;
                         }
                     }
-                    int f2 = System.Math.Abs(temp["to_x"]._int - end.x);
-                    int f3 = System.Math.Abs(temp["to_y"]._int - end.y);
+                    int f2 = System.Math.Abs(crossConf["to_x"]._int - end.x);
+                    int f3 = System.Math.Abs(crossConf["to_y"]._int - end.y);
                     int range1 = f2 * f2 + f3 * f3;
                     // Once portals have been recorded via _addFindCrossPoint, the candidate whose
                     // exit is farthest from the last recorded point is chosen. Otherwise the
@@ -1035,8 +1035,8 @@ public class AImgr : MonoBehaviour
                     if (_curCrossPointArr.Count > 1 && _hasFindCrossPointArr.Count > 0)
                     {
                         int lastPtIndex = _hasFindCrossPointArr.Count - 1;
-                        int f = System.Math.Abs(temp["to_x"]._int - _hasFindCrossPointArr[lastPtIndex].x);
-                        int f1 = System.Math.Abs(temp["to_y"]._int - _hasFindCrossPointArr[lastPtIndex].y);
+                        int f = System.Math.Abs(crossConf["to_x"]._int - _hasFindCrossPointArr[lastPtIndex].x);
+                        int f1 = System.Math.Abs(crossConf["to_y"]._int - _hasFindCrossPointArr[lastPtIndex].y);
                         int range = f * f + f1 * f1;
                         // A range of 0 marks "no candidate yet", so the first valid portal is
                         // always taken.
@@ -1233,10 +1233,10 @@ public class AImgr : MonoBehaviour
                     bool has_need_wep = false;
                     for (int i = 0; i < loseq.Count; i++)
                     {
-                        EquipInfo ii = loseq[i];
+                        EquipInfo equip = loseq[i];
                         // Equipment for which CheckTimeOut returns false is ignored when checking
                         // the map's requirement.
-                        if (!GameDataManager.itemData.CheckTimeOut(ii))
+                        if (!GameDataManager.itemData.CheckTimeOut(equip))
                         {
                             continue;
                         }
@@ -1247,12 +1247,12 @@ public class AImgr : MonoBehaviour
                             int wep_id = ExtensionMethods.ToInt(wep);
                             // Wearing any item listed in the comma-separated "need" list, or any
                             // item in the pos_wep slot, satisfies a type 0 map limit.
-                            if (ii.tpid == wep_id)
+                            if (equip.tpid == wep_id)
                             {
                                 has_need_wep = true;
                             }
                         }
-                        Cross.Variant eqinfo = LoadConfigManager.svrItemConfig.get_item_conf(ii.tpid);
+                        Cross.Variant eqinfo = LoadConfigManager.svrItemConfig.get_item_conf(equip.tpid);
                         if (eqinfo != null && eqinfo["conf"] != null)
                         {
                             if (eqinfo["conf"]["pos"]._uint == pos_wep)
@@ -1285,17 +1285,17 @@ public class AImgr : MonoBehaviour
         if (positions != null)
         {
             Cross.Variant poss = positions["pos"];
-            int num = poss.Count;
+            int posCount = poss.Count;
             System.Random ran = new System.Random();
-            int pos_num = ran.Next(0, num);
+            int pos_num = ran.Next(0, posCount);
             Cross.Variant pos = poss[pos_num];
             int fly_item_cnt = get_fly_item_cnt();
             if (is_self_can_free_trans() || fly_item_cnt > 0)
             {
                 if (pos.ContainsKey("act"))
                 {
-                    string[] poss1 = pos["act"]._str.split(":");
-                    int len = poss1.Length;
+                    string[] actFields = pos["act"]._str.split(":");
+                    int len = actFields.Length;
                     // The "act" string is colon-separated. Field 1 is the map, fields 2 and 3 are
                     // coordinates, and an optional field 4 is a line number. Fewer than 4 fields
                     // abandons the recommendation.
@@ -1303,13 +1303,13 @@ public class AImgr : MonoBehaviour
                     {
                         return;
                     }
-                    uint map_id = ExtensionMethods.ToUint(poss1[1]);
-                    uint ptx = ExtensionMethods.ToUint(poss1[2]);
-                    uint pty = ExtensionMethods.ToUint(poss1[3]);
+                    uint map_id = ExtensionMethods.ToUint(actFields[1]);
+                    uint ptx = ExtensionMethods.ToUint(actFields[2]);
+                    uint pty = ExtensionMethods.ToUint(actFields[3]);
                     int change_line = -1;
                     if (len > 4)
                     {
-                        change_line = ExtensionMethods.ToInt(poss1[4]);
+                        change_line = ExtensionMethods.ToInt(actFields[4]);
                     }
                     goto_map(map_id, ptx, pty, true, APP.createGroup("map", map_id));
                     // This must come after goto_map, because fast_to_map stores its own data in
@@ -1436,8 +1436,8 @@ public class AImgr : MonoBehaviour
     static void _goto_map_with_ask(Cross.Variant info, Cross.Variant data)
     {
         uint cid = PlayerManager.characterInfo.cid;
-        string _string1 = SystemManager.database.GetLanguagePark("mission_manager", "trans_notice");
-        string _string2 = SystemManager.database.GetLanguagePark("mission_manager", "chkBox_label");
+        string noticeText = SystemManager.database.GetLanguagePark("mission_manager", "trans_notice");
+        string checkBoxText = SystemManager.database.GetLanguagePark("mission_manager", "chkBox_label");
         if (_trans_item_tpid == 0)
         {
             _get_trans_item_tpid();
@@ -1449,7 +1449,7 @@ public class AImgr : MonoBehaviour
         Cross.Variant itm_info = LoadConfigManager.svrItemConfig.get_item_conf(_trans_item_tpid);
         int itm_cnt = get_fly_item_cnt();
         string label = SystemManager.database.GetLanguagePark("itemname", _trans_item_tpid.ToString());
-        _string1 = DebugTrace.Printf(_string1, new string[] { label, itm_cnt.ToString() });
+        noticeText = DebugTrace.Printf(noticeText, new string[] { label, itm_cnt.ToString() });
         // When fly items are owned, teleport is confirmed straight away without showing the
         // dialog.
         if (itm_cnt > 0)
@@ -1460,7 +1460,7 @@ public class AImgr : MonoBehaviour
         // Cancelling the dialog falls back to walking to the target map, but only when the request
         // carries a map id.
         // The walk carries the arrival data, which runs when the walk enters that map.
-        UIToolTipManager.Instance.ShowDialogTip(_string1, _confirmTransMap, () =>
+        UIToolTipManager.Instance.ShowDialogTip(noticeText, _confirmTransMap, () =>
         {
             if (info.ContainsKey("map_id"))
             {
