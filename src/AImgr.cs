@@ -915,7 +915,7 @@ public class AImgr : MonoBehaviour
         }
         else
         {
-            validSeconds = 2;
+            validSeconds = VALIDTIME;
         }
         // A tpid of 0 clears the flag instead of refreshing it.
         if (tpid != 0)
