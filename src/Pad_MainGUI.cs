@@ -428,7 +428,7 @@ public class Pad_MainGUI : PadBase
 
     public void UpdateSheildValue()
     {
-        sheildSlider.value = (float)PlayerManager.characterInfo.shield * 1.0f / (float)PlayerManager.characterInfo.max_shield;
+        sheildSlider.value = PlayerManager.characterInfo.shield * 1.0f / PlayerManager.characterInfo.max_shield;
         sheildLable.text = PlayerManager.characterInfo.shield + "/" + PlayerManager.characterInfo.max_shield;
     }
 
@@ -533,7 +533,7 @@ public class Pad_MainGUI : PadBase
     {
         for (int i = 0; i < 20; i++)
         {
-            template_main_buff newtask = Instantiate(this.template_buff) as template_main_buff;
+            template_main_buff newtask = Instantiate(this.template_buff);
             newtask.transform.parent = this.buffParent;
             newtask.transform.localPosition = Vector3.zero;
             newtask.transform.localScale = Vector3.one;
@@ -545,7 +545,7 @@ public class Pad_MainGUI : PadBase
     {
         for (int i = 0; i < 10; i++)
         {
-            template_main_buff newtask = Instantiate(this.lit_buff) as template_main_buff;
+            template_main_buff newtask = Instantiate(this.lit_buff);
             newtask.transform.parent = this.litBuffParent;
             newtask.transform.localPosition = Vector3.zero;
             newtask.transform.localScale = Vector3.one;
@@ -723,7 +723,7 @@ public class Pad_MainGUI : PadBase
         {
             for (int i = 0; i < 10; i++)
             {
-                template_main_chat newtalk = Instantiate(this.template_chat) as template_main_chat;
+                template_main_chat newtalk = Instantiate(this.template_chat);
                 newtalk.transform.parent = _talkTable.transform;
                 newtalk.transform.localPosition = Vector3.zero;
                 newtalk.transform.localScale = Vector3.one;
@@ -1113,7 +1113,7 @@ public class Pad_MainGUI : PadBase
                 // reused on later calls.
                 while (branchstory.Count > BranchStoryList.childCount)
                 {
-                    GameObject mission = UnityEngine.Object.Instantiate(_missionTemplate) as GameObject;
+                    GameObject mission = UnityEngine.Object.Instantiate(_missionTemplate);
                     mission.transform.gameObject.layer = 23;
                     mission.name = "mission";
                     mission.transform.parent = BranchStoryList.transform;
