@@ -689,7 +689,7 @@ public class Pad_MainGUI : PadBase
                     teammsg = "[u]" + "[url=openui_checkTip_" + msg.nm + "_" + msg.cid + "]" + msg.nm + "[/url]" + "[/u]";
                 }
             }
-            string mainchat = string.Empty;
+            string mainchat;
             // A message carrying "yy=" is shown as a short marker plus the integer after "yy="
             // divided by 1000. The division is integer, so 4500 shows as 4.
             if (msg.msg.Contains("yy="))
@@ -1162,8 +1162,7 @@ public class Pad_MainGUI : PadBase
             int endIndex = tempUrl.IndexOf("]", startIndex);
             if (endIndex > startIndex)
             {
-                var str = tempUrl.Substring(startIndex, endIndex - startIndex);
-                UrlTrigger.Linkfun(str);
+                UrlTrigger.Linkfun(tempUrl.Substring(startIndex, endIndex - startIndex));
             }
         }
 
@@ -1268,8 +1267,7 @@ public class Pad_MainGUI : PadBase
         {
             // A localized popup holds keys in both its items and its value, so the value's index is
             // looked up as it is. The index is sent as the PK state.
-            string val = UIPopupList.current.value;
-            pkIndex = (uint)(UIPopupList.current.items.IndexOf(val));
+            pkIndex = (uint)(UIPopupList.current.items.IndexOf(UIPopupList.current.value));
         }
         GameDataManager.generalData.SendPKState(pkIndex, 1);
     }
@@ -1318,27 +1316,24 @@ public class Pad_MainGUI : PadBase
         }
 
         //公告的滚动条
-        Vector3 temppos = hornLabel.transform.localPosition;
         // The ticker uses x == 160 as its idle marker. Only at rest does it take the next queued
         // horn message. It then moves the label to 159, so the scroll step below starts on this
         // same frame and this branch does not run again until the label is reset.
-        if (temppos.x == 160)
+        if (hornLabel.transform.localPosition.x == 160)
         {
             if (hornList.Count > 0)
             {
                 hornBox.SetActive(true);
-                string str = hornList[0].str;
-                hornLabel.SetText(str);
+                hornLabel.SetText(hornList[0].str);
                 hornList.RemoveAt(0);
 
                 hornLabel.transform.localPosition = new Vector3(159f, 95f, 0f);
             }
         }
 
-        Vector3 temppos1 = hornLabel.transform.localPosition;
         // While a message is playing, x stays below 160 and never equals it. That blocks a new
         // message from replacing the one already on screen.
-        if (temppos1.x < 160)
+        if (hornLabel.transform.localPosition.x < 160)
         {
             // Scrolling is one unit per frame with no deltaTime, so the crawl speed follows the
             // frame rate.
@@ -2264,8 +2259,7 @@ public class Pad_MainGUI : PadBase
         Variant mapTable = LoadConfigManager.svrGeneralConfig.get_entermaplvl(mapid);
         if (mapTable.ContainsKey("camp"))
         {
-            uint camp_factor = mapTable["camp"]._uint;
-            return camp_factor;
+            return mapTable["camp"]._uint;
         }
 
         return 0;
@@ -2291,8 +2285,7 @@ public class Pad_MainGUI : PadBase
     }
     public void OnClickArrbtnQingli()
     {
-        string sShow = DebugTrace.Printf(SystemManager.database.GetLanguagePark("newpanel", "kickPlayer"), CurrentInfo.data.name);
-        UIToolTipManager.Instance.ShowDialogTip(sShow, _kickyes, null, true, "確 定", "取 消");
+        UIToolTipManager.Instance.ShowDialogTip(DebugTrace.Printf(SystemManager.database.GetLanguagePark("newpanel", "kickPlayer"), CurrentInfo.data.name), _kickyes, null, true, "確 定", "取 消");
     }
 
     public void OnClickArrbtnFasong()
@@ -2404,8 +2397,7 @@ public class Pad_MainGUI : PadBase
     {
         if (IsShow)
         {
-            Vector3 pos = (FsvJoy.transform.localPosition);
-            if (pos.x != 0)
+            if (FsvJoy.transform.localPosition.x != 0)
             {
                 FsvJoy.transform.localPosition = Vector3.zero;
             }
@@ -2446,8 +2438,7 @@ public class Pad_MainGUI : PadBase
             return;
         }
 
-        string spriteName = "head_" + ro.carr + "_" + ro.sex + "_" + ro.camp;
-        otherPlayerHeadSp.spriteName = spriteName;
+        otherPlayerHeadSp.spriteName = "head_" + ro.carr + "_" + ro.sex + "_" + ro.camp;
         otherPlayerName.text = ro.name;
         otherPlayerHp.text = ro.hp + "/" + ro.max_hp;
         otherLvl.text = "LV: " + ro.level.ToString();
@@ -2878,8 +2869,7 @@ public class Pad_MainGUI : PadBase
         }
         else if (t == 19)//facebook分享
         {
-            string _myurl = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("facebook_url");
-            PlatformSdkManager.Instance.ShareInterface(_myurl);
+            PlatformSdkManager.Instance.ShareInterface((string)LoadConfigManager.clientGeneralConfig.GetCommonConf("facebook_url"));
             titleShow1 = 0;
         }
     }
