@@ -308,10 +308,10 @@ public class Pad_MainGUI : PadBase
                     {
                         if ((PlayerManager.characterInfo.level - bossLevel) >= 10)
                         {
-                            string langKey = SystemManager.database.GetLanguagePark("target", "boss_drop_waring");
-                            if (!string.IsNullOrEmpty(langKey))
+                            string dropWarning = SystemManager.database.GetLanguagePark("target", "boss_drop_waring");
+                            if (!string.IsNullOrEmpty(dropWarning))
                             {
-                                BossKillTipLable.text = langKey;
+                                BossKillTipLable.text = dropWarning;
 
                                 if (!BossKillTipLable.gameObject.activeSelf)
                                 {
@@ -533,11 +533,11 @@ public class Pad_MainGUI : PadBase
     {
         for (int i = 0; i < 20; i++)
         {
-            template_main_buff newtask = Instantiate(this.template_buff);
-            newtask.transform.parent = this.buffParent;
-            newtask.transform.localPosition = Vector3.zero;
-            newtask.transform.localScale = Vector3.one;
-            this.buffs.Add(newtask);
+            template_main_buff newBuff = Instantiate(this.template_buff);
+            newBuff.transform.parent = this.buffParent;
+            newBuff.transform.localPosition = Vector3.zero;
+            newBuff.transform.localScale = Vector3.one;
+            this.buffs.Add(newBuff);
         }
     }
 
@@ -545,11 +545,11 @@ public class Pad_MainGUI : PadBase
     {
         for (int i = 0; i < 10; i++)
         {
-            template_main_buff newtask = Instantiate(this.lit_buff);
-            newtask.transform.parent = this.litBuffParent;
-            newtask.transform.localPosition = Vector3.zero;
-            newtask.transform.localScale = Vector3.one;
-            this.litBuffs.Add(newtask);
+            template_main_buff newBuff = Instantiate(this.lit_buff);
+            newBuff.transform.parent = this.litBuffParent;
+            newBuff.transform.localPosition = Vector3.zero;
+            newBuff.transform.localScale = Vector3.one;
+            this.litBuffs.Add(newBuff);
         }
     }
 
@@ -676,17 +676,17 @@ public class Pad_MainGUI : PadBase
         //第一个是世界
         if (msg.tp == 2)
         {
-            string tempmsg0 = string.Empty;
-            string teammsg = string.Empty;
+            string hornText = string.Empty;
+            string senderText = string.Empty;
             if (msg.cid > 0)
             {
                 if (msg.cid == PlayerManager.characterInfo.cid)
                 {
-                    teammsg = "[u] " + SystemManager.database.GetLanguagePark("chat", "text_me") + "[/u]";
+                    senderText = "[u] " + SystemManager.database.GetLanguagePark("chat", "text_me") + "[/u]";
                 }
                 else
                 {
-                    teammsg = "[u]" + "[url=openui_checkTip_" + msg.nm + "_" + msg.cid + "]" + msg.nm + "[/url]" + "[/u]";
+                    senderText = "[u]" + "[url=openui_checkTip_" + msg.nm + "_" + msg.cid + "]" + msg.nm + "[/url]" + "[/u]";
                 }
             }
             string mainchat;
@@ -694,8 +694,8 @@ public class Pad_MainGUI : PadBase
             // divided by 1000. The division is integer, so 4500 shows as 4.
             if (msg.msg.Contains("yy="))
             {
-                string[] templiaotian = msg.msg.split("yy=");
-                mainchat = "@ef99 " + (templiaotian[1].ToInt() / 1000) + "\"";
+                string[] msgParts = msg.msg.split("yy=");
+                mainchat = "@ef99 " + (msgParts[1].ToInt() / 1000) + "\"";
             }
             else
             {
@@ -706,15 +706,15 @@ public class Pad_MainGUI : PadBase
             // This gives one ticker message a long enough run to scroll.
             for (int i = 0; i < 3; i++)
             {
-                tempmsg0 += "[28e7f8]" + teammsg + "：[ffaf46]" + mainchat + Halfblank;
+                hornText += "[28e7f8]" + senderText + "：[ffaf46]" + mainchat + Halfblank;
             }
-            HornStruct newstruct = new HornStruct();
-            newstruct.str = tempmsg0;
+            HornStruct horn = new HornStruct();
+            horn.str = hornText;
             // The server time is divided by 1000 before the cast, so the stored time is in the
             // server time's unit divided by 1000.
-            newstruct.time = (uint)NetSocket.Connection.cur_server_tm / 1000;
+            horn.time = (uint)NetSocket.Connection.cur_server_tm / 1000;
 
-            hornList.Add(newstruct);
+            hornList.Add(horn);
         }
 
         // The chat row pool is built once, on the first message that reaches this point. Types 11
@@ -905,7 +905,7 @@ public class Pad_MainGUI : PadBase
         List<Variant> clanTaskList = new List<Variant>();
         List<Variant> clanLimit = new List<Variant>();
 
-        Variant v = new Variant();
+        Variant mainMission = new Variant();
         if (_taskList != null && _missionTemplate != null)
         {
             for (int i = 0; i < content.Count; i++)
@@ -926,7 +926,7 @@ public class Pad_MainGUI : PadBase
                         {
                             GUIManager.MainGUIPanel.SetMissionEffFalse();
                         });
-                        v = content[i];
+                        mainMission = content[i];
                     }
                     else if (content[i]["type"]._int32 == 6)
                     {
@@ -983,14 +983,14 @@ public class Pad_MainGUI : PadBase
                 }
             }
 
-            // v starts as an empty Variant, so without a type 2 entry it has no "str" and the main
+            // mainMission starts as an empty Variant, so without a type 2 entry it has no "str" and the main
             // slot is left as it was.
-            if (v != null && v.ContainsKey("str"))
+            if (mainMission != null && mainMission.ContainsKey("str"))
             {
                 missionTemplate mt = _taskList.transform.GetChild(0).GetComponent<missionTemplate>();
                 mt.gameObject.SetActive(true);
-                mt.desc.text = v["str"]._str.Trim();
-                tempUrl = v["str"]._str.Trim();
+                mt.desc.text = mainMission["str"]._str.Trim();
+                tempUrl = mainMission["str"]._str.Trim();
                 mt.desc.ResizeCollider();
 
                 // With no current mission id, the id is seeded from the line 1 config. It comes
@@ -1001,15 +1001,15 @@ public class Pad_MainGUI : PadBase
                     Variant mistask = LoadConfigManager.svrMissionConfig.get_mis_by_line(1);
                     if (mistask != null && mistask.Count > 0)
                     {
-                        if (mistask.ContainsKey(v["tp"]._int))
+                        if (mistask.ContainsKey(mainMission["tp"]._int))
                         {
-                            if (mistask[v["tp"]._int].ContainsKey("camp"))
+                            if (mistask[mainMission["tp"]._int].ContainsKey("camp"))
                             {
-                                PlayerManager.characterInfo.cur_mission_id = mistask[v["tp"]._int]["camp"][(int)PlayerManager.characterInfo.camp]["accept"]["premis"]._int;
+                                PlayerManager.characterInfo.cur_mission_id = mistask[mainMission["tp"]._int]["camp"][(int)PlayerManager.characterInfo.camp]["accept"]["premis"]._int;
                             }
                             else
                             {
-                                PlayerManager.characterInfo.cur_mission_id = mistask[v["tp"]._int]["accept"]["premis"]._int;
+                                PlayerManager.characterInfo.cur_mission_id = mistask[mainMission["tp"]._int]["accept"]["premis"]._int;
                             }
                             GUIManager.MainGUIPanel.CheckLevelOrMission();
                             GUIManager.BagPanel.SetTransShow();
@@ -1044,10 +1044,10 @@ public class Pad_MainGUI : PadBase
                             + "(" + GUIManager.ClanPanel._clanTask.hasFinishNum + "/8)"
                             + "[/url]";
                     }
-                    Variant v10 = new Variant();
-                    v10.setToDct();
-                    v10["str"] = myClanTask;
-                    clanLimit.Add(v10);
+                    Variant clanDailyEntry = new Variant();
+                    clanDailyEntry.setToDct();
+                    clanDailyEntry["str"] = myClanTask;
+                    clanLimit.Add(clanDailyEntry);
                 }
             }
 
@@ -1424,18 +1424,18 @@ public class Pad_MainGUI : PadBase
 
     public void SetMoveFinished(GameObject go, bool isUp)
     {
-        SpringPanel s = go.GetComponent<SpringPanel>();
-        if (s == null)
+        SpringPanel spring = go.GetComponent<SpringPanel>();
+        if (spring == null)
         {
             return;
         }
         if (isUp)
         {
-            s.onFinished = () => { AllIconMoveDownOver(); };
+            spring.onFinished = () => { AllIconMoveDownOver(); };
         }
         else
         {
-            s.onFinished = () => { return; };
+            spring.onFinished = () => { return; };
         }
     }
 
@@ -1715,12 +1715,12 @@ public class Pad_MainGUI : PadBase
     public void ShowUIRemind()
     {
         // Assumes the dictionary keys run 0..Count-1. A missing key in that range would throw.
-        Dictionary<int, int> temp = GameDataManager.newActivityData.cntKfCanGets;
+        Dictionary<int, int> canGetCounts = GameDataManager.newActivityData.cntKfCanGets;
         int sevenTips = 0;
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < canGetCounts.Count; i++)
         {
-            GUIManager.NewServerActive.SetSevenDayTips(i, temp[i]);
-            sevenTips += temp[i];
+            GUIManager.NewServerActive.SetSevenDayTips(i, canGetCounts[i]);
+            sevenTips += canGetCounts[i];
         }
 
         int backinfoTips = 0;
@@ -2290,9 +2290,9 @@ public class Pad_MainGUI : PadBase
 
     public void OnClickArrbtnFasong()
     {
-        MapInfoConfig _configData = SystemManager.database.GetMapInfo((int)PlayerManager.characterInfo.map_id);
+        MapInfoConfig mapInfo = SystemManager.database.GetMapInfo((int)PlayerManager.characterInfo.map_id);
         string msg = "[00ff00][url=gotomap_" + PlayerManager.characterInfo.map_id + "_" + (int)(PlayController.Instance.GetReadyBc().transform.position.x) + "_" + (int)(PlayController.Instance.GetReadyBc().transform.position.z) + "]<"
-            + _configData.name
+            + mapInfo.name
             + "(" + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.x) + "," + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.z) + ")>[/url][-]"
             + SystemManager.database.GetLanguagePark("newpanel", "iAmHere");
         GameDataManager.chatData.chat_msg(3, msg);
@@ -2326,7 +2326,7 @@ public class Pad_MainGUI : PadBase
     {
         if (TempList != null && TempList.Count > 0)
         {
-            bool hadBig = false;
+            bool hadLeader = false;
             for (int i = 0; i < TempList.Count; i++)
             {
                 team_teammate tm = TempList[i];
@@ -2338,11 +2338,11 @@ public class Pad_MainGUI : PadBase
                 }
                 if (GameDataManager.teamData.team_leader == tm.cid)
                 {
-                    hadBig = true;
+                    hadLeader = true;
                 }
                 else
                 {
-                    if (hadBig)
+                    if (hadLeader)
                     {
                         tm.idx = i;
                     }
@@ -2553,15 +2553,15 @@ public class Pad_MainGUI : PadBase
         // IconAllClick compare against these numbers.
         for (int i = 0; i < FirstIcons.Length; ++i)
         {
-            UIEventListener temp = UIEventListener.Get(FirstIcons[i].gameObject);
-            temp.onClick = FistIconClick;
-            temp.parameter = i + 1;
+            UIEventListener listener = UIEventListener.Get(FirstIcons[i].gameObject);
+            listener.onClick = FistIconClick;
+            listener.parameter = i + 1;
         }
         for (int i = 0; i < IconAllBtn.Length; ++i)
         {
-            UIEventListener temp = UIEventListener.Get(IconAllBtn[i].gameObject);
-            temp.onClick = IconAllClick;
-            temp.parameter = i + 1;
+            UIEventListener listener = UIEventListener.Get(IconAllBtn[i].gameObject);
+            listener.onClick = IconAllClick;
+            listener.parameter = i + 1;
         }
         UIEventListener.Get(MapShowBtn.gameObject).onClick = delegate(GameObject go) { ShowMiniMap(true); };
         UIEventListener.Get(MapHideBtn.gameObject).onClick = delegate(GameObject go) { ShowMiniMap(false); };
@@ -2581,31 +2581,31 @@ public class Pad_MainGUI : PadBase
     void refreshPk()
     {
         string color = "[FFFFFFFF]";
-        string str = string.Empty;
+        string pkText = string.Empty;
         switch (PlayerManager.characterInfo.pk_state)
         {
             case 0:
                 color = "[5BFF2FFF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "peace");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "peace");
                 break;
             case 1:
                 color = "[FF4141FF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "All");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "All");
                 break;
             case 2:
                 color = "[FFE200FF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "Team");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "Team");
                 break;
             case 3:
                 color = "[3BCEFFFF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "Clan");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "Clan");
                 break;
             case 4:
                 color = "[CA5E23FF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "influence");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "influence");
                 break;
         }
-        pkstateclone.text = color + str;
+        pkstateclone.text = color + pkText;
     }
 
     /// <summary>
@@ -3660,11 +3660,11 @@ public class Pad_MainGUI : PadBase
             AdSprite.MakePixelPerfect();
             // The ad content is split on "&". The part before it goes in the level label and the
             // rest, if any, in the content label.
-            string[] temp = tips.split("&");
-            AdLevelLabel.text = temp[0];
-            if (temp.Length >=2)
+            string[] tipParts = tips.split("&");
+            AdLevelLabel.text = tipParts[0];
+            if (tipParts.Length >=2)
             {
-                AdContentLabel.text = temp[1];
+                AdContentLabel.text = tipParts[1];
             }
             else
             {
@@ -3904,8 +3904,8 @@ public class Pad_MainGUI : PadBase
         if (flag && canShowCollect)
         {
             _pickItem = pickItem;
-            Vector3 vec = PlayerManager.Instance.cameraCurrent.WorldToScreenPoint(trs);
-            Vector3 pos = UICamera.currentCamera.ScreenToWorldPoint(vec);
+            Vector3 screenPos = PlayerManager.Instance.cameraCurrent.WorldToScreenPoint(trs);
+            Vector3 pos = UICamera.currentCamera.ScreenToWorldPoint(screenPos);
             pos.z = CollectIcon.transform.localPosition.z;
             CollectIcon.transform.position = pos;
             CollectIcon.SetActive(true);
