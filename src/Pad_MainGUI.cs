@@ -709,7 +709,7 @@ public class Pad_MainGUI : PadBase
                 hornText += "[28e7f8]" + senderText + "：[ffaf46]" + mainchat + Halfblank;
             }
             HornStruct horn = new HornStruct();
-            horn.str = hornText;
+            horn.text = hornText;
             // The server time is divided by 1000 before the cast, so the stored time is in the
             // server time's unit divided by 1000.
             horn.time = (uint)NetSocket.Connection.cur_server_tm / 1000;
@@ -778,7 +778,7 @@ public class Pad_MainGUI : PadBase
 
     struct HornStruct
     {
-        public string str;
+        public string text;
         public uint time;
     }
 
@@ -790,7 +790,7 @@ public class Pad_MainGUI : PadBase
     #region 采集进度计算
     private float collectTime = 0;
     private float collectLastTime = 0;
-    private Action colletDo;
+    private Action collectDo;
     //进度
     public UISprite collectBar;
 
@@ -812,7 +812,7 @@ public class Pad_MainGUI : PadBase
         {
             collectTime = time;
             collectLastTime = time;
-            colletDo = Do;
+            collectDo = Do;
             // IsInTesurelvl is called twice. The first call's result is unused.
             IsInTesurelvl();
             if (IsInTesurelvl())
@@ -841,7 +841,7 @@ public class Pad_MainGUI : PadBase
     {
         collectTime = 0;
         collectLastTime = 0;
-        colletDo = null;
+        collectDo = null;
         if (IsInTesurelvl())
         {
             CollectIcon.transform.GetChild(0).GetComponent<UISprite>().fillAmount = 0f;
@@ -1324,7 +1324,7 @@ public class Pad_MainGUI : PadBase
             if (hornList.Count > 0)
             {
                 hornBox.SetActive(true);
-                hornLabel.SetText(hornList[0].str);
+                hornLabel.SetText(hornList[0].text);
                 hornList.RemoveAt(0);
 
                 hornLabel.transform.localPosition = new Vector3(159f, 95f, 0f);
@@ -1366,9 +1366,9 @@ public class Pad_MainGUI : PadBase
             {
                 // The completion callback runs before StopCollect, which clears it and hides the bar,
                 // with or without a callback.
-                if (colletDo != null)
+                if (collectDo != null)
                 {
-                    colletDo();
+                    collectDo();
                 }
                 StopCollect();
                 collectTime = 0;
