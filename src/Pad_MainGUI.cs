@@ -2191,17 +2191,17 @@ public class Pad_MainGUI : PadBase
         if (isGenSui)
         {
             RemotePlayerManager.Instance.SetFollowTarget(0);
-            if (CurrentGenShuiInfo != null)
+            if (CurrentGenSuiInfo != null)
             {
-                CurrentGenShuiInfo.SetGenSui(false);
+                CurrentGenSuiInfo.SetGenSui(false);
             }
             genzhanzhong.SetActive(false);
-            CurrentGenShuiInfo = null;
+            CurrentGenSuiInfo = null;
             CurrentInfo = null;
         }
     }
 
-    template_main_team CurrentGenShuiInfo;
+    template_main_team CurrentGenSuiInfo;
     bool isGenSui = false;
 
     void _genSui(uint iid)
@@ -2210,8 +2210,8 @@ public class Pad_MainGUI : PadBase
         {
             hasTeamList[i].SetGenSui(false);
         }
-        CurrentGenShuiInfo = CurrentInfo;
-        CurrentGenShuiInfo.SetGenSui(true);
+        CurrentGenSuiInfo = CurrentInfo;
+        CurrentGenSuiInfo.SetGenSui(true);
         genzhanzhong.SetActive(true);
         isGenSui = true;
         RemotePlayerManager.Instance.SetFollowTarget(iid);
