@@ -308,10 +308,10 @@ public class Pad_MainGUI : PadBase
                     {
                         if ((PlayerManager.characterInfo.level - bossLevel) >= 10)
                         {
-                            string langKey = SystemManager.database.GetLanguagePark("target", "boss_drop_waring");
-                            if (!string.IsNullOrEmpty(langKey))
+                            string dropWarning = SystemManager.database.GetLanguagePark("target", "boss_drop_waring");
+                            if (!string.IsNullOrEmpty(dropWarning))
                             {
-                                BossKillTipLable.text = langKey;
+                                BossKillTipLable.text = dropWarning;
 
                                 if (!BossKillTipLable.gameObject.activeSelf)
                                 {
@@ -428,7 +428,7 @@ public class Pad_MainGUI : PadBase
 
     public void UpdateSheildValue()
     {
-        sheildSlider.value = (float)PlayerManager.characterInfo.shield * 1.0f / (float)PlayerManager.characterInfo.max_shield;
+        sheildSlider.value = PlayerManager.characterInfo.shield * 1.0f / PlayerManager.characterInfo.max_shield;
         sheildLable.text = PlayerManager.characterInfo.shield + "/" + PlayerManager.characterInfo.max_shield;
     }
 
@@ -533,11 +533,11 @@ public class Pad_MainGUI : PadBase
     {
         for (int i = 0; i < 20; i++)
         {
-            template_main_buff newtask = Instantiate(this.template_buff) as template_main_buff;
-            newtask.transform.parent = this.buffParent;
-            newtask.transform.localPosition = Vector3.zero;
-            newtask.transform.localScale = Vector3.one;
-            this.buffs.Add(newtask);
+            template_main_buff newBuff = Instantiate(this.template_buff);
+            newBuff.transform.parent = this.buffParent;
+            newBuff.transform.localPosition = Vector3.zero;
+            newBuff.transform.localScale = Vector3.one;
+            this.buffs.Add(newBuff);
         }
     }
 
@@ -545,11 +545,11 @@ public class Pad_MainGUI : PadBase
     {
         for (int i = 0; i < 10; i++)
         {
-            template_main_buff newtask = Instantiate(this.lit_buff) as template_main_buff;
-            newtask.transform.parent = this.litBuffParent;
-            newtask.transform.localPosition = Vector3.zero;
-            newtask.transform.localScale = Vector3.one;
-            this.litBuffs.Add(newtask);
+            template_main_buff newBuff = Instantiate(this.lit_buff);
+            newBuff.transform.parent = this.litBuffParent;
+            newBuff.transform.localPosition = Vector3.zero;
+            newBuff.transform.localScale = Vector3.one;
+            this.litBuffs.Add(newBuff);
         }
     }
 
@@ -676,26 +676,26 @@ public class Pad_MainGUI : PadBase
         //第一个是世界
         if (msg.tp == 2)
         {
-            string tempmsg0 = string.Empty;
-            string teammsg = string.Empty;
+            string hornText = string.Empty;
+            string senderText = string.Empty;
             if (msg.cid > 0)
             {
                 if (msg.cid == PlayerManager.characterInfo.cid)
                 {
-                    teammsg = "[u] " + SystemManager.database.GetLanguagePark("chat", "text_me") + "[/u]";
+                    senderText = "[u] " + SystemManager.database.GetLanguagePark("chat", "text_me") + "[/u]";
                 }
                 else
                 {
-                    teammsg = "[u]" + "[url=openui_checkTip_" + msg.nm + "_" + msg.cid + "]" + msg.nm + "[/url]" + "[/u]";
+                    senderText = "[u]" + "[url=openui_checkTip_" + msg.nm + "_" + msg.cid + "]" + msg.nm + "[/url]" + "[/u]";
                 }
             }
-            string mainchat = string.Empty;
+            string mainchat;
             // A message carrying "yy=" is shown as a short marker plus the integer after "yy="
             // divided by 1000. The division is integer, so 4500 shows as 4.
             if (msg.msg.Contains("yy="))
             {
-                string[] templiaotian = msg.msg.split("yy=");
-                mainchat = "@ef99 " + (templiaotian[1].ToInt() / 1000) + "\"";
+                string[] msgParts = msg.msg.split("yy=");
+                mainchat = "@ef99 " + (msgParts[1].ToInt() / 1000) + "\"";
             }
             else
             {
@@ -706,15 +706,15 @@ public class Pad_MainGUI : PadBase
             // This gives one ticker message a long enough run to scroll.
             for (int i = 0; i < 3; i++)
             {
-                tempmsg0 += "[28e7f8]" + teammsg + "：[ffaf46]" + mainchat + Halfblank;
+                hornText += "[28e7f8]" + senderText + "：[ffaf46]" + mainchat + Halfblank;
             }
-            HornStruct newstruct = new HornStruct();
-            newstruct.str = tempmsg0;
+            HornStruct horn = new HornStruct();
+            horn.text = hornText;
             // The server time is divided by 1000 before the cast, so the stored time is in the
             // server time's unit divided by 1000.
-            newstruct.time = (uint)NetSocket.Connection.cur_server_tm / 1000;
+            horn.time = (uint)NetSocket.Connection.cur_server_tm / 1000;
 
-            hornList.Add(newstruct);
+            hornList.Add(horn);
         }
 
         // The chat row pool is built once, on the first message that reaches this point. Types 11
@@ -723,7 +723,7 @@ public class Pad_MainGUI : PadBase
         {
             for (int i = 0; i < 10; i++)
             {
-                template_main_chat newtalk = Instantiate(this.template_chat) as template_main_chat;
+                template_main_chat newtalk = Instantiate(this.template_chat);
                 newtalk.transform.parent = _talkTable.transform;
                 newtalk.transform.localPosition = Vector3.zero;
                 newtalk.transform.localScale = Vector3.one;
@@ -778,7 +778,7 @@ public class Pad_MainGUI : PadBase
 
     struct HornStruct
     {
-        public string str;
+        public string text;
         public uint time;
     }
 
@@ -790,7 +790,7 @@ public class Pad_MainGUI : PadBase
     #region 采集进度计算
     private float collectTime = 0;
     private float collectLastTime = 0;
-    private Action colletDo;
+    private Action collectDo;
     //进度
     public UISprite collectBar;
 
@@ -812,7 +812,7 @@ public class Pad_MainGUI : PadBase
         {
             collectTime = time;
             collectLastTime = time;
-            colletDo = Do;
+            collectDo = Do;
             // IsInTesurelvl is called twice. The first call's result is unused.
             IsInTesurelvl();
             if (IsInTesurelvl())
@@ -841,7 +841,7 @@ public class Pad_MainGUI : PadBase
     {
         collectTime = 0;
         collectLastTime = 0;
-        colletDo = null;
+        collectDo = null;
         if (IsInTesurelvl())
         {
             CollectIcon.transform.GetChild(0).GetComponent<UISprite>().fillAmount = 0f;
@@ -905,7 +905,7 @@ public class Pad_MainGUI : PadBase
         List<Variant> clanTaskList = new List<Variant>();
         List<Variant> clanLimit = new List<Variant>();
 
-        Variant v = new Variant();
+        Variant mainMission = new Variant();
         if (_taskList != null && _missionTemplate != null)
         {
             for (int i = 0; i < content.Count; i++)
@@ -926,7 +926,7 @@ public class Pad_MainGUI : PadBase
                         {
                             GUIManager.MainGUIPanel.SetMissionEffFalse();
                         });
-                        v = content[i];
+                        mainMission = content[i];
                     }
                     else if (content[i]["type"]._int32 == 6)
                     {
@@ -983,14 +983,14 @@ public class Pad_MainGUI : PadBase
                 }
             }
 
-            // v starts as an empty Variant, so without a type 2 entry it has no "str" and the main
+            // mainMission starts as an empty Variant, so without a type 2 entry it has no "str" and the main
             // slot is left as it was.
-            if (v != null && v.ContainsKey("str"))
+            if (mainMission != null && mainMission.ContainsKey("str"))
             {
                 missionTemplate mt = _taskList.transform.GetChild(0).GetComponent<missionTemplate>();
                 mt.gameObject.SetActive(true);
-                mt.desc.text = v["str"]._str.Trim();
-                tempUrl = v["str"]._str.Trim();
+                mt.desc.text = mainMission["str"]._str.Trim();
+                tempUrl = mainMission["str"]._str.Trim();
                 mt.desc.ResizeCollider();
 
                 // With no current mission id, the id is seeded from the line 1 config. It comes
@@ -1001,15 +1001,15 @@ public class Pad_MainGUI : PadBase
                     Variant mistask = LoadConfigManager.svrMissionConfig.get_mis_by_line(1);
                     if (mistask != null && mistask.Count > 0)
                     {
-                        if (mistask.ContainsKey(v["tp"]._int))
+                        if (mistask.ContainsKey(mainMission["tp"]._int))
                         {
-                            if (mistask[v["tp"]._int].ContainsKey("camp"))
+                            if (mistask[mainMission["tp"]._int].ContainsKey("camp"))
                             {
-                                PlayerManager.characterInfo.cur_mission_id = mistask[v["tp"]._int]["camp"][(int)PlayerManager.characterInfo.camp]["accept"]["premis"]._int;
+                                PlayerManager.characterInfo.cur_mission_id = mistask[mainMission["tp"]._int]["camp"][(int)PlayerManager.characterInfo.camp]["accept"]["premis"]._int;
                             }
                             else
                             {
-                                PlayerManager.characterInfo.cur_mission_id = mistask[v["tp"]._int]["accept"]["premis"]._int;
+                                PlayerManager.characterInfo.cur_mission_id = mistask[mainMission["tp"]._int]["accept"]["premis"]._int;
                             }
                             GUIManager.MainGUIPanel.CheckLevelOrMission();
                             GUIManager.BagPanel.SetTransShow();
@@ -1044,10 +1044,10 @@ public class Pad_MainGUI : PadBase
                             + "(" + GUIManager.ClanPanel._clanTask.hasFinishNum + "/8)"
                             + "[/url]";
                     }
-                    Variant v10 = new Variant();
-                    v10.setToDct();
-                    v10["str"] = myClanTask;
-                    clanLimit.Add(v10);
+                    Variant clanDailyEntry = new Variant();
+                    clanDailyEntry.setToDct();
+                    clanDailyEntry["str"] = myClanTask;
+                    clanLimit.Add(clanDailyEntry);
                 }
             }
 
@@ -1113,7 +1113,7 @@ public class Pad_MainGUI : PadBase
                 // reused on later calls.
                 while (branchstory.Count > BranchStoryList.childCount)
                 {
-                    GameObject mission = UnityEngine.Object.Instantiate(_missionTemplate) as GameObject;
+                    GameObject mission = UnityEngine.Object.Instantiate(_missionTemplate);
                     mission.transform.gameObject.layer = 23;
                     mission.name = "mission";
                     mission.transform.parent = BranchStoryList.transform;
@@ -1162,8 +1162,7 @@ public class Pad_MainGUI : PadBase
             int endIndex = tempUrl.IndexOf("]", startIndex);
             if (endIndex > startIndex)
             {
-                var str = tempUrl.Substring(startIndex, endIndex - startIndex);
-                UrlTrigger.Linkfun(str);
+                UrlTrigger.Linkfun(tempUrl.Substring(startIndex, endIndex - startIndex));
             }
         }
 
@@ -1268,8 +1267,7 @@ public class Pad_MainGUI : PadBase
         {
             // A localized popup holds keys in both its items and its value, so the value's index is
             // looked up as it is. The index is sent as the PK state.
-            string val = UIPopupList.current.value;
-            pkIndex = (uint)(UIPopupList.current.items.IndexOf(val));
+            pkIndex = (uint)(UIPopupList.current.items.IndexOf(UIPopupList.current.value));
         }
         GameDataManager.generalData.SendPKState(pkIndex, 1);
     }
@@ -1318,27 +1316,24 @@ public class Pad_MainGUI : PadBase
         }
 
         //公告的滚动条
-        Vector3 temppos = hornLabel.transform.localPosition;
         // The ticker uses x == 160 as its idle marker. Only at rest does it take the next queued
         // horn message. It then moves the label to 159, so the scroll step below starts on this
         // same frame and this branch does not run again until the label is reset.
-        if (temppos.x == 160)
+        if (hornLabel.transform.localPosition.x == 160)
         {
             if (hornList.Count > 0)
             {
                 hornBox.SetActive(true);
-                string str = hornList[0].str;
-                hornLabel.SetText(str);
+                hornLabel.SetText(hornList[0].text);
                 hornList.RemoveAt(0);
 
                 hornLabel.transform.localPosition = new Vector3(159f, 95f, 0f);
             }
         }
 
-        Vector3 temppos1 = hornLabel.transform.localPosition;
         // While a message is playing, x stays below 160 and never equals it. That blocks a new
         // message from replacing the one already on screen.
-        if (temppos1.x < 160)
+        if (hornLabel.transform.localPosition.x < 160)
         {
             // Scrolling is one unit per frame with no deltaTime, so the crawl speed follows the
             // frame rate.
@@ -1371,9 +1366,9 @@ public class Pad_MainGUI : PadBase
             {
                 // The completion callback runs before StopCollect, which clears it and hides the bar,
                 // with or without a callback.
-                if (colletDo != null)
+                if (collectDo != null)
                 {
-                    colletDo();
+                    collectDo();
                 }
                 StopCollect();
                 collectTime = 0;
@@ -1429,18 +1424,18 @@ public class Pad_MainGUI : PadBase
 
     public void SetMoveFinished(GameObject go, bool isUp)
     {
-        SpringPanel s = go.GetComponent<SpringPanel>();
-        if (s == null)
+        SpringPanel spring = go.GetComponent<SpringPanel>();
+        if (spring == null)
         {
             return;
         }
         if (isUp)
         {
-            s.onFinished = () => { AllIconMoveDownOver(); };
+            spring.onFinished = () => { AllIconMoveDownOver(); };
         }
         else
         {
-            s.onFinished = () => { return; };
+            spring.onFinished = () => { return; };
         }
     }
 
@@ -1720,12 +1715,12 @@ public class Pad_MainGUI : PadBase
     public void ShowUIRemind()
     {
         // Assumes the dictionary keys run 0..Count-1. A missing key in that range would throw.
-        Dictionary<int, int> temp = GameDataManager.newActivityData.cntKfCanGets;
+        Dictionary<int, int> canGetCounts = GameDataManager.newActivityData.cntKfCanGets;
         int sevenTips = 0;
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < canGetCounts.Count; i++)
         {
-            GUIManager.NewServerActive.SetSevenDayTips(i, temp[i]);
-            sevenTips += temp[i];
+            GUIManager.NewServerActive.SetSevenDayTips(i, canGetCounts[i]);
+            sevenTips += canGetCounts[i];
         }
 
         int backinfoTips = 0;
@@ -2196,17 +2191,17 @@ public class Pad_MainGUI : PadBase
         if (isGenSui)
         {
             RemotePlayerManager.Instance.SetFollowTarget(0);
-            if (CurrentGenShuiInfo != null)
+            if (CurrentGenSuiInfo != null)
             {
-                CurrentGenShuiInfo.SetGenSui(false);
+                CurrentGenSuiInfo.SetGenSui(false);
             }
             genzhanzhong.SetActive(false);
-            CurrentGenShuiInfo = null;
+            CurrentGenSuiInfo = null;
             CurrentInfo = null;
         }
     }
 
-    template_main_team CurrentGenShuiInfo;
+    template_main_team CurrentGenSuiInfo;
     bool isGenSui = false;
 
     void _genSui(uint iid)
@@ -2215,8 +2210,8 @@ public class Pad_MainGUI : PadBase
         {
             hasTeamList[i].SetGenSui(false);
         }
-        CurrentGenShuiInfo = CurrentInfo;
-        CurrentGenShuiInfo.SetGenSui(true);
+        CurrentGenSuiInfo = CurrentInfo;
+        CurrentGenSuiInfo.SetGenSui(true);
         genzhanzhong.SetActive(true);
         isGenSui = true;
         RemotePlayerManager.Instance.SetFollowTarget(iid);
@@ -2264,8 +2259,7 @@ public class Pad_MainGUI : PadBase
         Variant mapTable = LoadConfigManager.svrGeneralConfig.get_entermaplvl(mapid);
         if (mapTable.ContainsKey("camp"))
         {
-            uint camp_factor = mapTable["camp"]._uint;
-            return camp_factor;
+            return mapTable["camp"]._uint;
         }
 
         return 0;
@@ -2291,15 +2285,14 @@ public class Pad_MainGUI : PadBase
     }
     public void OnClickArrbtnQingli()
     {
-        string sShow = DebugTrace.Printf(SystemManager.database.GetLanguagePark("newpanel", "kickPlayer"), CurrentInfo.data.name);
-        UIToolTipManager.Instance.ShowDialogTip(sShow, _kickyes, null, true, "確 定", "取 消");
+        UIToolTipManager.Instance.ShowDialogTip(DebugTrace.Printf(SystemManager.database.GetLanguagePark("newpanel", "kickPlayer"), CurrentInfo.data.name), _kickyes, null, true, "確 定", "取 消");
     }
 
     public void OnClickArrbtnFasong()
     {
-        MapInfoConfig _configData = SystemManager.database.GetMapInfo((int)PlayerManager.characterInfo.map_id);
+        MapInfoConfig mapInfo = SystemManager.database.GetMapInfo((int)PlayerManager.characterInfo.map_id);
         string msg = "[00ff00][url=gotomap_" + PlayerManager.characterInfo.map_id + "_" + (int)(PlayController.Instance.GetReadyBc().transform.position.x) + "_" + (int)(PlayController.Instance.GetReadyBc().transform.position.z) + "]<"
-            + _configData.name
+            + mapInfo.name
             + "(" + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.x) + "," + (int)(PlayController.Instance.GetReadyBc().CacheTrans.position.z) + ")>[/url][-]"
             + SystemManager.database.GetLanguagePark("newpanel", "iAmHere");
         GameDataManager.chatData.chat_msg(3, msg);
@@ -2333,7 +2326,7 @@ public class Pad_MainGUI : PadBase
     {
         if (TempList != null && TempList.Count > 0)
         {
-            bool hadBig = false;
+            bool hadLeader = false;
             for (int i = 0; i < TempList.Count; i++)
             {
                 team_teammate tm = TempList[i];
@@ -2345,11 +2338,11 @@ public class Pad_MainGUI : PadBase
                 }
                 if (GameDataManager.teamData.team_leader == tm.cid)
                 {
-                    hadBig = true;
+                    hadLeader = true;
                 }
                 else
                 {
-                    if (hadBig)
+                    if (hadLeader)
                     {
                         tm.idx = i;
                     }
@@ -2404,8 +2397,7 @@ public class Pad_MainGUI : PadBase
     {
         if (IsShow)
         {
-            Vector3 pos = (FsvJoy.transform.localPosition);
-            if (pos.x != 0)
+            if (FsvJoy.transform.localPosition.x != 0)
             {
                 FsvJoy.transform.localPosition = Vector3.zero;
             }
@@ -2446,8 +2438,7 @@ public class Pad_MainGUI : PadBase
             return;
         }
 
-        string spriteName = "head_" + ro.carr + "_" + ro.sex + "_" + ro.camp;
-        otherPlayerHeadSp.spriteName = spriteName;
+        otherPlayerHeadSp.spriteName = "head_" + ro.carr + "_" + ro.sex + "_" + ro.camp;
         otherPlayerName.text = ro.name;
         otherPlayerHp.text = ro.hp + "/" + ro.max_hp;
         otherLvl.text = "LV: " + ro.level.ToString();
@@ -2562,15 +2553,15 @@ public class Pad_MainGUI : PadBase
         // IconAllClick compare against these numbers.
         for (int i = 0; i < FirstIcons.Length; ++i)
         {
-            UIEventListener temp = UIEventListener.Get(FirstIcons[i].gameObject);
-            temp.onClick = FistIconClick;
-            temp.parameter = i + 1;
+            UIEventListener listener = UIEventListener.Get(FirstIcons[i].gameObject);
+            listener.onClick = FistIconClick;
+            listener.parameter = i + 1;
         }
         for (int i = 0; i < IconAllBtn.Length; ++i)
         {
-            UIEventListener temp = UIEventListener.Get(IconAllBtn[i].gameObject);
-            temp.onClick = IconAllClick;
-            temp.parameter = i + 1;
+            UIEventListener listener = UIEventListener.Get(IconAllBtn[i].gameObject);
+            listener.onClick = IconAllClick;
+            listener.parameter = i + 1;
         }
         UIEventListener.Get(MapShowBtn.gameObject).onClick = delegate(GameObject go) { ShowMiniMap(true); };
         UIEventListener.Get(MapHideBtn.gameObject).onClick = delegate(GameObject go) { ShowMiniMap(false); };
@@ -2590,31 +2581,31 @@ public class Pad_MainGUI : PadBase
     void refreshPk()
     {
         string color = "[FFFFFFFF]";
-        string str = string.Empty;
+        string pkText = string.Empty;
         switch (PlayerManager.characterInfo.pk_state)
         {
             case 0:
                 color = "[5BFF2FFF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "peace");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "peace");
                 break;
             case 1:
                 color = "[FF4141FF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "All");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "All");
                 break;
             case 2:
                 color = "[FFE200FF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "Team");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "Team");
                 break;
             case 3:
                 color = "[3BCEFFFF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "Clan");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "Clan");
                 break;
             case 4:
                 color = "[CA5E23FF]";
-                str = SystemManager.database.GetLanguagePark("newpanel", "influence");
+                pkText = SystemManager.database.GetLanguagePark("newpanel", "influence");
                 break;
         }
-        pkstateclone.text = color + str;
+        pkstateclone.text = color + pkText;
     }
 
     /// <summary>
@@ -2878,8 +2869,7 @@ public class Pad_MainGUI : PadBase
         }
         else if (t == 19)//facebook分享
         {
-            string _myurl = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("facebook_url");
-            PlatformSdkManager.Instance.ShareInterface(_myurl);
+            PlatformSdkManager.Instance.ShareInterface((string)LoadConfigManager.clientGeneralConfig.GetCommonConf("facebook_url"));
             titleShow1 = 0;
         }
     }
@@ -3670,11 +3660,11 @@ public class Pad_MainGUI : PadBase
             AdSprite.MakePixelPerfect();
             // The ad content is split on "&". The part before it goes in the level label and the
             // rest, if any, in the content label.
-            string[] temp = tips.split("&");
-            AdLevelLabel.text = temp[0];
-            if (temp.Length >=2)
+            string[] tipParts = tips.split("&");
+            AdLevelLabel.text = tipParts[0];
+            if (tipParts.Length >=2)
             {
-                AdContentLabel.text = temp[1];
+                AdContentLabel.text = tipParts[1];
             }
             else
             {
@@ -3914,8 +3904,8 @@ public class Pad_MainGUI : PadBase
         if (flag && canShowCollect)
         {
             _pickItem = pickItem;
-            Vector3 vec = PlayerManager.Instance.cameraCurrent.WorldToScreenPoint(trs);
-            Vector3 pos = UICamera.currentCamera.ScreenToWorldPoint(vec);
+            Vector3 screenPos = PlayerManager.Instance.cameraCurrent.WorldToScreenPoint(trs);
+            Vector3 pos = UICamera.currentCamera.ScreenToWorldPoint(screenPos);
             pos.z = CollectIcon.transform.localPosition.z;
             CollectIcon.transform.position = pos;
             CollectIcon.SetActive(true);
