@@ -394,7 +394,7 @@ public class ActivityData
 		Cross.Variant data = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_RANKACT, (int)ractid);
 		bool mRet = GameDataManager.newActivityData.IsActOver(data);
 
-		first_mode mf = null;
+		first_mode mf;
 		if (data.ContainsKey("finawds"))
 		{
 			for (int i = 0; i < data["finawds"]._arr.Count; i ++)
@@ -448,7 +448,7 @@ public class ActivityData
 		}
 		List<first_mode> finalArr = new List<first_mode>();
 
-		first_mode mf = null;
+		first_mode mf;
 		if (data.ContainsKey("encourage_awd"))
 		{
 			for (int i = 0; i < data["encourage_awd"]._arr.Count; i ++)
@@ -542,7 +542,7 @@ public class ActivityData
 		
 		if (data.ContainsKey("finawds"))
 		{
-			first_mode mf = null;
+			first_mode mf;
 			for (int i = 0; i < data["finawds"]._arr.Count; i ++)
 			{
 				Cross.Variant cv = data["finawds"]._arr[i];
@@ -581,10 +581,10 @@ public class ActivityData
 		
 		// -9999999 stands for "not sent". In that case self_ybs sits below any rnkv, so no tier is
 		// reached.
-		int self_ybs = (int)-9999999;
+		int self_ybs = -9999999;
 		if (data.self_ybs > -9999999) 
 		{
-			self_ybs = (int)data.self_ybs;
+			self_ybs = data.self_ybs;
 		}
 		
 		bool allReach = false;
@@ -598,7 +598,7 @@ public class ActivityData
 		}
 		List<first_mode> finalArr = new List<first_mode>();
 		
-		first_mode mf = null;
+		first_mode mf;
 		if (cvdata.ContainsKey("encourage_awd"))
 		{
 			for (int i = 0; i < cvdata["encourage_awd"]._arr.Count; i ++)
@@ -741,7 +741,7 @@ public class ActivityData
 		if (data!=null && data.ContainsKey("tmchk"))
 		{
 			astr = new act_tm_str();
-			Cross.Variant tmchke = null;
+			Cross.Variant tmchke;
 			if (data["tmchk"].isArr)
 			{
 				// When tmchk is an array, only its first entry is used.
@@ -749,7 +749,7 @@ public class ActivityData
 			}
 			else
 			{
-				tmchke = (Cross.Variant)data["tmchk"];
+				tmchke = data["tmchk"];
 			}
 			if (tmchke == null) return null;
 			if(tmchke.ContainsKey("optm"))
@@ -824,7 +824,7 @@ public class ActivityData
             msg.begin_idx = begin_idx;
             msg.end_idx = cnt;
         }
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void refreshChallengePlayerInfo(s2c_olarena_ladder data)
@@ -846,7 +846,7 @@ public class ActivityData
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = tp;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void refreshSelfInfo(s2c_olarena_ladder data)
@@ -867,7 +867,7 @@ public class ActivityData
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = tp;
         msg.count = count;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void refreshMaxChallengeTimesMsg(s2c_olarena_ladder data)
@@ -882,14 +882,14 @@ public class ActivityData
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = (int)E_ListOption.E_ClearInfo;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void sendGetChallengeLogMsg()
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = (int)E_ListOption.E_GetLogInfo;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void ManageChallengeLogs(s2c_olarena_ladder data)
@@ -936,7 +936,7 @@ public class ActivityData
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = (int)E_ListOption.E_GetAward;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void IsGetAwards(s2c_olarena_ladder data)
