@@ -31,7 +31,7 @@ public class ActivityData
 	protected bool _isHaveGetFirstTm = false;
 	protected bool _isHaveGetCombActTm = false;
 
-	private List<msg_olarena_logs> _mangerArray = new List<msg_olarena_logs>();
+	private List<msg_olarena_logs> _challengeLogs = new List<msg_olarena_logs>();
 
 	/// <summary>
 	/// Entry point for every activity reply. Per-type handling runs first, then the opening and
@@ -126,8 +126,8 @@ public class ActivityData
 	{
 		_awdActInfo = new Dictionary<int, re_obj_class>();
 
-		Cross.Variant array = LoadConfigManager.svrGeneralConfig.GetActConfByType(TYPE_AWDACT);
-		foreach(Cross.Variant item in array._intDct)
+		Cross.Variant actConfs = LoadConfigManager.svrGeneralConfig.GetActConfByType(TYPE_AWDACT);
+		foreach(Cross.Variant item in actConfs._intDct)
 		{
 			awdacts act = getTarsInfoBuyId(item["id"]._uint, data.awdacts);
 			awdacts tars = getTarsInfoBuyId(item["id"]._uint, data.target_acts);
@@ -144,8 +144,8 @@ public class ActivityData
 		Dictionary<uint, uint> monids = new Dictionary<uint, uint>();
 		for(int i = 0; i < msg.awdact_killmon.Count; i ++)
 		{
-			km temp = msg.awdact_killmon[i];
-			monids[temp.monid] = temp.cnt;
+			km killMon = msg.awdact_killmon[i];
+			monids[killMon.monid] = killMon.cnt;
 		}
 		if(_awdActInfo != null)
 		{
@@ -167,24 +167,24 @@ public class ActivityData
 
 	protected void recActAwdData(NetSocket.Request.s2c_get_ract_res msgData)
 	{
-		re_obj_class temp = GetAwdActInfo((int)msgData.ractid);
-		if (temp == null)
+		re_obj_class awdAct = GetAwdActInfo((int)msgData.ractid);
+		if (awdAct == null)
 			return;
-		if (temp != null && temp.actinfo == null)
+		if (awdAct != null && awdAct.actinfo == null)
 		{
-			temp.actinfo = new awdacts();
+			awdAct.actinfo = new awdacts();
 		}
 
-		if (temp.actinfo.tar != null)
+		if (awdAct.actinfo.tar != null)
 		{
-			for (int i = 0; i < temp.actinfo.tar.Count; i ++)
+			for (int i = 0; i < awdAct.actinfo.tar.Count; i ++)
 			{
-				tar t = temp.actinfo.tar[i];
+				tar t = awdAct.actinfo.tar[i];
 				if (t.tid == msgData.tid)
 				{
 					// Left count is only lowered from a positive value. A target already at zero
 					// stays at zero even if the message carries another number.
-					if (t.leftcnt > 0 && temp.actinfo.tar[i].leftcnt > 0)
+					if (t.leftcnt > 0 && awdAct.actinfo.tar[i].leftcnt > 0)
 					{
 						t.leftcnt = msgData.leftcnt;
 					}
@@ -203,7 +203,7 @@ public class ActivityData
 			ta.leftcnt = msgData.leftcnt;
 			ta.selfgot = msgData.selfgot;
 			t.Add(ta);
-			temp.actinfo.tar = t;
+			awdAct.actinfo.tar = t;
 		}
 	}
 
@@ -227,7 +227,7 @@ public class ActivityData
 		{
 			attchk = tarconf["attchk"];
 		}
-		bool value = checks.is_attchk(attchk, PlayerManager.characterInfo, null, false);
+		bool isFin = checks.is_attchk(attchk, PlayerManager.characterInfo, null, false);
 
 		if (tarconf.ContainsKey("killmon"))
 		{
@@ -235,13 +235,13 @@ public class ActivityData
 			// A missing tracking entry also counts as not done.
 			if (tarinfo == null || tarinfo.cnt > 0)
 			{
-				value = false;
+				isFin = false;
 			}
 		}
 
 		if (tarconf.ContainsKey("slvl_chk"))
 		{
-			bool mRet = false;
+			bool isPassed = false;
 			NetSocket.Request.s2c_get_lvlmis_res data = GameDataManager.levelData.get_lvlmis_data();
 			if (data != null)
 			{
@@ -257,29 +257,29 @@ public class ActivityData
 				// same chapter needs idx to be at least the configured idx.
 				if (chapter > tarconf["slvl_chk"][0]["chapter"]._int)
 				{
-					mRet = true;
+					isPassed = true;
 				}
 				else if (chapter == tarconf["slvl_chk"][0]["chapter"]._int && idx >= tarconf["slvl_chk"][0]["idx"]._int)
 				{
-					mRet = true;
+					isPassed = true;
 				}
 			}
 
-			if (!mRet) value = false;
+			if (!isPassed) isFin = false;
 		}
 
 		//女王等级
 		if (tarconf.ContainsKey("noblv_chk") && PlayerManager.characterInfo.noblv < tarconf["noblv_chk"][0]["lvl"]._uint)
 		{
-			value = false;
+			isFin = false;
 		}
 
 		//御宠饲养员等级
 		if (tarconf.ContainsKey("pet_breeder_chk") && PlayerManager.characterInfo.pet_breeder_lvl < tarconf["pet_breeder_chk"][0]["lvl"]._uint)
 		{
-			value = false;
+			isFin = false;
 		}
-		return value;
+		return isFin;
 	}
 
 	protected tar getTarInfoBuyTid(uint tid, awdacts tids)
@@ -314,11 +314,11 @@ public class ActivityData
 
 	protected re_obj_class formatAwdActData(Cross.Variant act, awdacts actinfo, awdacts tarinfo)
 	{
-		re_obj_class obj = new re_obj_class();
-		obj.actid = act["id"]._uint;
-		obj.actinfo = actinfo;
-		obj.tarinfo = tarinfo;
-		obj.tarFinStates = new Dictionary<uint, first_mode>();
+		re_obj_class awdAct = new re_obj_class();
+		awdAct.actid = act["id"]._uint;
+		awdAct.actinfo = actinfo;
+		awdAct.tarinfo = tarinfo;
+		awdAct.tarFinStates = new Dictionary<uint, first_mode>();
 
 		bool isOver = GameDataManager.newActivityData.IsActOver(act);
 		// The result of IsActStart is ignored. Only IsActOver affects claimability here.
@@ -348,9 +348,9 @@ public class ActivityData
 			{
 				fm.isCanGet = false;
 			}
-			obj.tarFinStates[fm.tid] = fm;
+			awdAct.tarFinStates[fm.tid] = fm;
 		}
-		return obj;
+		return awdAct;
 	}
     #endregion
 
@@ -392,7 +392,7 @@ public class ActivityData
 		List<first_mode> finalArr = new List<first_mode>();
 
 		Cross.Variant data = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_RANKACT, (int)ractid);
-		bool mRet = GameDataManager.newActivityData.IsActOver(data);
+		bool isOver = GameDataManager.newActivityData.IsActOver(data);
 
 		first_mode mf;
 		if (data.ContainsKey("finawds"))
@@ -413,7 +413,7 @@ public class ActivityData
 				}
 
 				// Rank rewards are only shown as reached or claimable after the activity is over.
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -433,7 +433,7 @@ public class ActivityData
 			return null;
 		Cross.Variant data = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_RANKACT, (int)ractid);
 
-		bool mRet = GameDataManager.newActivityData.IsActOver(data);
+		bool isOver = GameDataManager.newActivityData.IsActOver(data);
 
 		// If any rank reward is reached, every encourage reward is marked unreached, so a player
 		// gets one or the other.
@@ -472,7 +472,7 @@ public class ActivityData
 				{
 					mf.isCanGet = false;
 				}
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -538,7 +538,7 @@ public class ActivityData
 		
 		Cross.Variant data = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_YBACT, (int)ractid);
 		
-		bool mRet = GameDataManager.newActivityData.IsActOver(data);
+		bool isOver = GameDataManager.newActivityData.IsActOver(data);
 		
 		if (data.ContainsKey("finawds"))
 		{
@@ -555,7 +555,7 @@ public class ActivityData
 					mf.isCanGet = false;
 				}
 				
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -577,7 +577,7 @@ public class ActivityData
 		
 		Cross.Variant cvdata = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_YBACT, (int)data.ractid);
 		
-		bool mRet = GameDataManager.newActivityData.IsActOver(cvdata);
+		bool isOver = GameDataManager.newActivityData.IsActOver(cvdata);
 		
 		// -9999999 stands for "not sent". In that case self_ybs sits below any rnkv, so no tier is
 		// reached.
@@ -622,7 +622,7 @@ public class ActivityData
 				}
 				mf.isCanGet = mf.isFin;
 
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -894,42 +894,42 @@ public class ActivityData
 
     public void ManageChallengeLogs(s2c_olarena_ladder data)
     {
-        List<msg_olarena_logs> arrayTemp = new List<msg_olarena_logs>();
+        List<msg_olarena_logs> logs = new List<msg_olarena_logs>();
 
         if (data.logs != null)
         {
             for (int i = 0; i < data.logs.Count; ++i)
             {
-                arrayTemp.Add(data.logs[i]);
+                logs.Add(data.logs[i]);
             }
         }
 
-        // This test never succeeds because arrayTemp was just created. An empty log list still
+        // This test never succeeds because logs was just created. An empty log list still
         // goes on to the panel.
-        if (arrayTemp == null)
+        if (logs == null)
         {
             return;
         }
         
-        refreshArray(arrayTemp);
+        refreshArray(logs);
 
-        // _mangerArray is replaced with the new logs first, so over 10 entries the oldest one is
+        // _challengeLogs is replaced with the new logs first, so over 10 entries the oldest one is
         // dropped. For example, 12 logs become 11.
-        if (_mangerArray.Count > 10)
+        if (_challengeLogs.Count > 10)
         {
-            _mangerArray.RemoveAt(0);
+            _challengeLogs.RemoveAt(0);
 
-            GUIManager.ActivityHallPanel.setlogInfo(_mangerArray);
+            GUIManager.ActivityHallPanel.setlogInfo(_challengeLogs);
         }
         else              
         {             
-            GUIManager.ActivityHallPanel.setlogInfo(arrayTemp);         
+            GUIManager.ActivityHallPanel.setlogInfo(logs);         
         }      
     }
 
-    protected void refreshArray(List<msg_olarena_logs> logs1)
+    protected void refreshArray(List<msg_olarena_logs> logs)
     {
-        _mangerArray = logs1;
+        _challengeLogs = logs;
     }
 
     public void SendGetAwards()
