@@ -42,7 +42,7 @@ public class ActivityData
 	{
 		// This only raises the flag for the item success panel. The item list is filled afterwards
 		// by each case that handles a reward type.
-		if (msgData.selfgot || msgData.fget == 1)
+		if (msgData.selfgot || msgData.fget == (int)E_fget.FGET_FGET)
 		{
 			 GUIManager.GetItmSuccessPanel.needshow = true;
 		}
@@ -407,7 +407,7 @@ public class ActivityData
 				// entry without rnk_begin is never finished.
 				mf.isFin = cv.ContainsKey("rnk_begin") ? (self_idx >= (uint)cv["rnk_begin"] && self_idx <= (uint)cv["rnk_end"]):false;
 				mf.isCanGet = mf.isFin;
-				if (fget > (int)E_fget.FGET_NOGET && fget == 1)
+				if (fget > (int)E_fget.FGET_NOGET && fget == (int)E_fget.FGET_FGET)
 				{
 					mf.isCanGet = false;
 				}
