@@ -674,9 +674,8 @@ public class ActivityData
 		// The stored time is truncated to local midnight of its day. Config day offsets count from
 		// that midnight.
 		DateTime dt = APP.Instance.timer.ConvertIntDateTime(_firstracttmt);
-		int time1 = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 
-		_firstracttmt = time1;
+		_firstracttmt = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 
 		
 		// The opening-server activity data loads only once, and only after the merge time has been
@@ -703,8 +702,7 @@ public class ActivityData
 		_combracttm = data.combracttm;
 
 		DateTime dt = APP.Instance.timer.ConvertIntDateTime(_combracttm);
-		int time1 = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
-		_combracttm = time1;
+		_combracttm = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 
 		// The first positive merge time marks the server as merged and loads the merge activities
 		// once.
