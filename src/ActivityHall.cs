@@ -441,7 +441,7 @@ public class ActivityHall : PadBase
         Vector3 pos = Vector3.zero;
         for (int n = 0; n < column; n ++)
         {
-            GameObject go = GameObject.Instantiate(templateBg.gameObject) as GameObject;
+            GameObject go = GameObject.Instantiate(templateBg.gameObject);
             go.transform.parent = tf;
             pos.x = width * n;
             go.transform.localPosition = pos;
@@ -456,9 +456,9 @@ public class ActivityHall : PadBase
     }
     public LogTemplate CreateGuiLogItems()
     {
-        LogTemplate ret = null;
+        LogTemplate ret;
 
-        GameObject go = GameObject.Instantiate(logPvp) as GameObject;
+        GameObject go = GameObject.Instantiate(logPvp);
         go.transform.parent = this.logPvpParent.transform;
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;
@@ -468,9 +468,9 @@ public class ActivityHall : PadBase
     }
     public TemplateReward CreateGuiRewardItems()
     {
-        TemplateReward ret = null;
+        TemplateReward ret;
 
-        GameObject go = GameObject.Instantiate(rewardItem) as GameObject;
+        GameObject go = GameObject.Instantiate(rewardItem);
         go.transform.parent = this.rewardParent.transform;
         go.transform.localPosition = Vector3.zero;
         go.transform.localScale = Vector3.one;
@@ -650,7 +650,7 @@ public class ActivityHall : PadBase
         {
             ret["showicon"] = (Variant)((bool)data["showicon"]);
         }
-        string tmStr = string.Empty;
+        string tmStr;
 
         if (data["allday"] != null && (int)data["allday"] == 1)
         {
@@ -665,10 +665,10 @@ public class ActivityHall : PadBase
         }
         else
         {
-            string start_h = string.Empty;
-            string start_min = string.Empty;
-            string end_h = string.Empty;
-            string end_min = string.Empty;
+            string start_h;
+            string start_min;
+            string end_h;
+            string end_min;
             // Prefixing "0" and keeping the last two characters pads to two digits: "5" becomes
             // "05", while "12" becomes "012" and then "12".
             start_h = ("0" + data["act_tmchk"][0]["dtb"]["h"]._str).Substring(("0" + data["act_tmchk"][0]["dtb"]["h"]._str).Length - 2);
@@ -787,7 +787,7 @@ public class ActivityHall : PadBase
         DateTime day_t = APP.Instance.timer.ConvertIntDateTime(curtm / 1000);
         long end_tm = APP.Instance.timer.createByYMDHMS(day_t.Year, day_t.Month, day_t.Day, tmchk["dte"]["h"]._int, tmchk["dte"]["min"]._int, 0, 0);
         long start_tm = APP.Instance.timer.createByYMDHMS(day_t.Year, day_t.Month, day_t.Day, tmchk["dtb"]["h"]._int, tmchk["dtb"]["min"]._int, 0, 0);
-        int sortnum = 0;
+        int sortnum;
         // The start minute itself falls in the running group here, while is_activity_st treats it
         // as not started.
         if (start_tm > now_tm)
@@ -892,7 +892,7 @@ public class ActivityHall : PadBase
 
         if (_campWarConf == null) _campWarConf = LoadConfigManager.clientGeneralConfig.GetCampWarConf();
 		
-		string time_txt = string.Empty;
+		string time_txt;
 		
 		if (lconf.ContainsKey("tmchk"))
 		{
@@ -938,8 +938,7 @@ public class ActivityHall : PadBase
             tempPlys = data.pt_plys_ary;
 
         //get the time to get award.
-        int awdtm = 0;
-        awdtm = data.pvp_pt_awdtm;
+        int awdtm = data.pvp_pt_awdtm;
         // For a ranked player (selfidx > 0), the button hides when the last award time is before
         // the ranking time. Otherwise it stays shown.
         if (data.selfidx > 0)
@@ -1085,7 +1084,7 @@ public class ActivityHall : PadBase
             list_clan_rank = new List<template_act_rank>();
             for (int i = 1; i < 7; i++)
             {
-                template_act_rank prefabItem = UnityEngine.Object.Instantiate(template_rank_school) as template_act_rank;
+                template_act_rank prefabItem = UnityEngine.Object.Instantiate(template_rank_school);
                 prefabItem.transform.parent = clanWarParent.transform;
                 prefabItem.transform.localPosition = Vector3.zero;
                 prefabItem.transform.localScale = Vector3.one;
@@ -1104,7 +1103,7 @@ public class ActivityHall : PadBase
             list_camp_rank = new List<template_act_rank>();
             for (int i = 1; i < 7; i++)
             {
-                template_act_rank prefabItem = UnityEngine.Object.Instantiate(template_act_rank_influence) as template_act_rank;
+                template_act_rank prefabItem = UnityEngine.Object.Instantiate(template_act_rank_influence);
                 prefabItem.transform.parent = campWarParent.transform;
                 prefabItem.transform.localPosition = Vector3.zero;
                 prefabItem.transform.localScale = Vector3.one;
@@ -1170,8 +1169,7 @@ public class ActivityHall : PadBase
     /// </summary>
     public void ShowCampBUFF()
     {
-        string ruleTxt = string.Empty;
-        ruleTxt = UIUtility.tansformTxt("script_activity", "campbuff");
+        string ruleTxt = UIUtility.tansformTxt("script_activity", "campbuff");
         UIToolTipManager.Instance.ShowHelpTip(ruleTxt);
         GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
@@ -1183,7 +1181,7 @@ public class ActivityHall : PadBase
 		// child count, so entries beyond the buttons get no button.
 		for (int i = 0; i < _actDatas.Count - 1; i++)
         {
-			GameObject go = GameObject.Instantiate(ActPrefab) as GameObject;
+			GameObject go = GameObject.Instantiate(ActPrefab);
 			go.name = i.ToString();
             go.transform.parent = OnlineList;
             go.transform.localScale = new Vector3(1, 1, 1);
@@ -1305,7 +1303,7 @@ public class ActivityHall : PadBase
                     }
                     else
                     {
-                        gbisBagItem[i].SetValue((BagItem)null);
+                        gbisBagItem[i].SetValue(null);
                     }
                 }
             }
@@ -1472,7 +1470,7 @@ public class ActivityHall : PadBase
 		if (npcinfo.ContainsKey ("lentry")) {
 
 			List < Variant > entry_arr = npcinfo ["lentry"]._arr;
-			Variant info = null;
+			Variant info;
 			for (int i = 0; i < entry_arr.Count; i ++) {
                 uint ltpid = entry_arr [i]._uint;
 				info = LoadConfigManager.svrLevelConfig.get_level_data (ltpid);
@@ -1550,7 +1548,7 @@ public class ActivityHall : PadBase
         c2s_clanter req = new c2s_clanter();
         req.tp = 1;
         req.clteid = _tercon["id"]._uint;
-        NetworkManager.ClientHandle.Send(req as Iclient_requst);
+        NetworkManager.ClientHandle.Send(req);
 
         if (_tercon != null)
         {
@@ -1633,7 +1631,7 @@ public class ActivityHall : PadBase
                     
                 }
                 
-                uint clanid = (uint)GameDataManager.levelData.IsClanHasClte(_tercon["id"]._uint32);
+                uint clanid = GameDataManager.levelData.IsClanHasClte(_tercon["id"]._uint32);
                 GameDataManager.clanData.get_claninfo_by_clanid(clanid, getInfo);
             }
             SetSchoolTime(time_txt);
@@ -1765,7 +1763,7 @@ public class ActivityHall : PadBase
             return string.Empty;
 
       
-        string time_txt = string.Empty;
+        string time_txt;
 
         if (lconf.ContainsKey("tmchk"))
         {
@@ -2115,7 +2113,7 @@ public class ActivityHall : PadBase
         if (Time.frameCount % 5 == 0)
         {
             long now_tm = NetSocket.Connection.cur_server_tm / 1000;
-            long left_tm = 0;
+            long left_tm;
             // cd is an absolute server time in seconds. The clear cost is whole minutes left: 150
             // s costs 2.
             left_tm = cd - now_tm;
@@ -2138,7 +2136,7 @@ public class ActivityHall : PadBase
 
     public void ShowCdTime(string str, bool isLock)
     {
-        string color = string.Empty;
+        string color;
         if (isLock)
         {
             if (!clerEff.activeSelf)
@@ -2236,7 +2234,7 @@ public class ActivityHall : PadBase
         {
             this.logPvps[i].gameObject.SetActive(i < this.logArray.Count);
             if (i < this.logArray.Count)
-                this.logPvps[i].SetValue(this.logArray[this.logArray.Count - 1 - i] as msg_olarena_logs);
+                this.logPvps[i].SetValue(this.logArray[this.logArray.Count - 1 - i]);
         }
         logGrid.repositionNow = true;
     }
