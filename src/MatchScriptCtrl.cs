@@ -23,7 +23,7 @@ public class MatchScriptCtrl : MonoBehaviour {
     int WaitTime = 10;
     float CurrentTime;
     bool isMatching;
-    int waifMatchTime = 0;
+    int waitMatchTime = 0;
 
     bool isSucc = false;
     int llid = 0;
@@ -41,7 +41,7 @@ public class MatchScriptCtrl : MonoBehaviour {
         isSucc = false;
         isMatching = true;
         CurrentTime = Time.time;
-        waifMatchTime = 0;
+        waitMatchTime = 0;
         CancelBtn.isEnabled = true;
 	}
 
@@ -83,7 +83,7 @@ public class MatchScriptCtrl : MonoBehaviour {
     public void setEnemyInfo(s2c_check_in_lvl_res data)
     {
         llid= data.llid;
-        m_ply othreData = data.m_ply;
+        m_ply otherData = data.m_ply;
         isMatching = false;
         SetTitleValue(SystemManager.database.GetLanguagePark("newpanel", "matchOK"));
         CancelBtn.isEnabled = false;
@@ -94,9 +94,9 @@ public class MatchScriptCtrl : MonoBehaviour {
         CurrentTime = Time.time;
         OtherInfo.SetActive(true);
         MatchEffect.SetActive(false);
-        string str = othreData.name + "\n\n";
-        str += othreData.fcnt + "\n";
-        if (othreData.fcnt == 0)
+        string str = otherData.name + "\n\n";
+        str += otherData.fcnt + "\n";
+        if (otherData.fcnt == 0)
         {
             str += "0%";
         }
@@ -104,15 +104,15 @@ public class MatchScriptCtrl : MonoBehaviour {
         {
             // Win rate as a percentage with one decimal, so 3 wins in 8 fights shows 37.5%; zero
             // fights is handled above to avoid dividing by zero.
-            str += (100f*othreData.win/othreData.fcnt).ToString("f1") + "%";
+            str += (100f*otherData.win/otherData.fcnt).ToString("f1") + "%";
         }
         OtherInfoLab.text = str;
         // The opponent's rank sprite comes from the config entry found for their points.
-        Cross.Variant CrossAwData = LoadConfigManager.clientGeneralConfig.GetCrossWarAchieve(othreData.pt);
+        Cross.Variant CrossAwData = LoadConfigManager.clientGeneralConfig.GetCrossWarAchieve(otherData.pt);
         OtherLvl.spriteName = (string)CrossAwData["lvl"];
-        OtherScoreLab.text = othreData.pt.ToString();
+        OtherScoreLab.text = otherData.pt.ToString();
 
-        string Cwin = othreData.cwin.ToString();
+        string Cwin = otherData.cwin.ToString();
         for (int i = 0; i < OtherWinTimes.Length; i++)
         {
             OtherWinTimes[i].spriteName = "0";
@@ -153,8 +153,8 @@ public class MatchScriptCtrl : MonoBehaviour {
             if ((Time.time - CurrentTime) >= 1f)
             {
                 CurrentTime = Time.time;
-                TimeLab.text = TimerManager.get_time_hms((uint)waifMatchTime++, true);
-                if (waifMatchTime >= 300)
+                TimeLab.text = TimerManager.get_time_hms((uint)waitMatchTime++, true);
+                if (waitMatchTime >= 300)
                 {
                     CancelMatch();
                 }
