@@ -101,8 +101,8 @@ public class ActivityHall : PadBase
     ///
     #region scrho world war;
     private List<uint> ltpids;
-    private string tempids1;
-    private string[] Ltpidcamp1;
+    private string wuxunEqpIdStr;
+    private string[] wuxunEqpIds;
     private bool _fstOpFace = true;
 
     #endregion
@@ -122,13 +122,13 @@ public class ActivityHall : PadBase
     protected int _CostYb = 0; // YB for buying once.
 
     protected int _buyCount;
-    private bool isClerTime = false;
+    private bool isClearingCd = false;
     private bool awdfetched = false;
     private int CostYbForClear = 0;
 
     private int curLeftPvpCount = 0;
     
-    private bool bol=true;
+    private bool firstWLModel=true;
     #endregion
     public UILabel pvpTime;
     public UILabel pvpCount;
@@ -162,7 +162,7 @@ public class ActivityHall : PadBase
     private List < msg_olarena_logs > logArray = new List < msg_olarena_logs > ();
     private List < LogTemplate > logPvps = new List < LogTemplate > ();
 
-    private TemplateReward[] tempRewar;
+    private TemplateReward[] rewardRows;
     private Variant rankAwd;
 
     public GameObject wuxunInfo;
@@ -209,7 +209,7 @@ public class ActivityHall : PadBase
     }
 
 	IEnumerator GetTitleAtlas(string titleAtlasName, UISprite item){
-        UIAtlas temp = null;
+        UIAtlas atlas = null;
         if (item.atlas != null) {
             // The previous atlas is unloaded by its lower-case name before the new one loads.
             LuaHelper.UnloadObject(item.atlas.name.ToLower(), false);
@@ -226,12 +226,12 @@ public class ActivityHall : PadBase
 						if (null == obj) {
 							Debug.LogError ("Download title name failed  !!!  ===  " + titleAtlasName.ToLower ());
 						}
-						temp = obj;
+						atlas = obj;
 					}
 				)
 			);
-			// temp stays null when the load fails, which leaves the sprite without an atlas.
-			item.atlas = temp;
+			// atlas stays null when the load fails, which leaves the sprite without an atlas.
+			item.atlas = atlas;
 
 			item.spriteName = "00";
 
@@ -590,31 +590,31 @@ public class ActivityHall : PadBase
 
         if (this._actDatas != null)
         {
-            List < Variant > tlac = new List < Variant > ();
-            List < Variant > te = new List < Variant > ();
+            List < Variant > shownActs = new List < Variant > ();
+            List < Variant > tmchks = new List < Variant > ();
             for (n = 0; n < this._actDatas.Count; n++)
             {
                 Variant act = this._actDatas[n];
                 if (act.ContainsKey("act_tmchk"))
-                    te = act["act_tmchk"]._arr;
+                    tmchks = act["act_tmchk"]._arr;
                 else if (act.ContainsKey("tmchk"))
-                    te = act["tmchk"]._arr;
+                    tmchks = act["tmchk"]._arr;
 
                 // act_place must contain "_". The part after it is read as a uint and checked
                 // against the player's camp, and a non-number throws.
                 uint camp = System.Convert.ToUInt32(act["act_place"]._str.split("_")[1]);
                 // Entries closed by level, or whose place belongs to another camp, are dropped
                 // before translation.
-                if (te != null && UIUtility.IsLvlClosed(te) 
+                if (tmchks != null && UIUtility.IsLvlClosed(tmchks) 
                     || !UIUtility.IsNpcSameCamp(camp) )
                 {
                     continue;
                 }
                 
-                tlac.Add(translateData(act));
+                shownActs.Add(translateData(act));
             }
             
-            this._actDatas = tlac;
+            this._actDatas = shownActs;
             long day_t = NetSocket.Connection.cur_server_tm;
             for (n = 0; n < this._actDatas.Count; n++)
             {
@@ -691,15 +691,15 @@ public class ActivityHall : PadBase
         if (data.ContainsKey("act_place") && data["act_place"]._str != string.Empty)
         {
 
-            string[] temp = data["act_place"]._str.split("_");
-            if (temp[0] == "npc")
+            string[] place = data["act_place"]._str.split("_");
+            if (place[0] == "npc")
             {
-                uint p = System.Convert.ToUInt32(temp[1]);
-                ret["npcid"] = (Variant)p;
-                uint q = LoadConfigManager.svrMapConfig.get_npc_map_id(p);
-                ret["mapid"] = (Variant)q;
-                Map_npcInfo info =  MapManager.Instance.get_NPC((int)p);
-                ret["trans"] = (Variant)string.Format("transnpc:{0}", p);
+                uint npcid = System.Convert.ToUInt32(place[1]);
+                ret["npcid"] = (Variant)npcid;
+                uint mapid = LoadConfigManager.svrMapConfig.get_npc_map_id(npcid);
+                ret["mapid"] = (Variant)mapid;
+                Map_npcInfo info =  MapManager.Instance.get_NPC((int)npcid);
+                ret["trans"] = (Variant)string.Format("transnpc:{0}", npcid);
             }
             else
             {
@@ -1805,12 +1805,12 @@ public class ActivityHall : PadBase
     }
     private bool isWxEqp(string id)
     {
-        if (tempids1 == null)
+        if (wuxunEqpIdStr == null)
         {
-            tempids1 = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("wuxunequipid");
-            Ltpidcamp1 = tempids1.split(",");
+            wuxunEqpIdStr = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("wuxunequipid");
+            wuxunEqpIds = wuxunEqpIdStr.split(",");
         }
-        if (System.Array.IndexOf(Ltpidcamp1, id) >= 0)
+        if (System.Array.IndexOf(wuxunEqpIds, id) >= 0)
         {
             return true;
         }
@@ -1877,12 +1877,12 @@ public class ActivityHall : PadBase
     public void initWLModel()
     {
         // The placeholder model is spawned only once, on the first world-level view.
-        if (bol == true)
+        if (firstWLModel)
         {
             modelParent.SpawnNuiModel(modelParent.transform, 7057, 300f, 0f, null, 0f, 0f, false, false);
             modelParent.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
             modelParent.GetComponentInChildren<Transform>().localScale = new Vector3(150f, 150f, 150f);
-            bol = false;
+            firstWLModel = false;
         }
     }
 
@@ -1997,11 +1997,11 @@ public class ActivityHall : PadBase
     {
         // A reply to clearing the cooldown updates only the cooldown and lock, then reports the
         // cost.
-        if (isClerTime)
+        if (isClearingCd)
         {
             cd = data.cd;
             cd_lock = (bool)data.cd_lock;
-            isClerTime = false;
+            isClearingCd = false;
             string msg = DebugTrace.Printf(SystemManager.database.GetLanguagePark("newpanel", "clearCd"), new string[] { CostYbForClear.ToString() });
             UIToolTipManager.Instance.ShowPopTipMessage(msg, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0, false);
         }
@@ -2188,7 +2188,7 @@ public class ActivityHall : PadBase
 
     private void _onClerTime()
     {
-        isClerTime = true;
+        isClearingCd = true;
         GameDataManager.activityData.sendClearCdTimeMsg();
     }
 
@@ -2277,11 +2277,11 @@ public class ActivityHall : PadBase
         if (rankAwd == null)
         {
             rankAwd = LoadConfigManager.svrGeneralConfig.GetCurRank_awd();
-            tempRewar = new TemplateReward[rankAwd.Length];
+            rewardRows = new TemplateReward[rankAwd.Length];
             for (int num = 0; num < rankAwd.Length; num++)
             {
-                tempRewar[num] = this.CreateGuiRewardItems();
-                tempRewar[num].SetValue(rankAwd[num]);
+                rewardRows[num] = this.CreateGuiRewardItems();
+                rewardRows[num].SetValue(rankAwd[num]);
             }
         }
         // myNowRank is 1-based while the reward table is 0-based, hence the minus one.
@@ -2306,10 +2306,10 @@ public class ActivityHall : PadBase
             for (int i = 0; i < myAwd["itm"].Length; i++)
             {
                 MyRankReward[i].SetValue((int)myAwd["itm"][i]["id"]);
-                Variant arr = LoadConfigManager.svrItemConfig.get_item_conf((uint)myAwd["itm"][i]["id"]);
-                if (arr["conf"].ContainsKey("modatt"))
+                Variant itemConf = LoadConfigManager.svrItemConfig.get_item_conf((uint)myAwd["itm"][i]["id"]);
+                if (itemConf["conf"].ContainsKey("modatt"))
                 {
-                    Variant modatt = arr["conf"]["modatt"][0];
+                    Variant modatt = itemConf["conf"]["modatt"][0];
                     if (modatt.ContainsKey("nobpt"))
                     {
                         // The shown amount is count times the item's nobpt, or else count times
