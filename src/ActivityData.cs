@@ -31,7 +31,7 @@ public class ActivityData
 	protected bool _isHaveGetFirstTm = false;
 	protected bool _isHaveGetCombActTm = false;
 
-	private List<msg_olarena_logs> _mangerArray = new List<msg_olarena_logs>();
+	private List<msg_olarena_logs> _challengeLogs = new List<msg_olarena_logs>();
 
 	/// <summary>
 	/// Entry point for every activity reply. Per-type handling runs first, then the opening and
@@ -42,7 +42,7 @@ public class ActivityData
 	{
 		// This only raises the flag for the item success panel. The item list is filled afterwards
 		// by each case that handles a reward type.
-		if (msgData.selfgot || msgData.fget == 1)
+		if (msgData.selfgot || msgData.fget == (int)E_fget.FGET_FGET)
 		{
 			 GUIManager.GetItmSuccessPanel.needshow = true;
 		}
@@ -126,8 +126,8 @@ public class ActivityData
 	{
 		_awdActInfo = new Dictionary<int, re_obj_class>();
 
-		Cross.Variant array = LoadConfigManager.svrGeneralConfig.GetActConfByType(TYPE_AWDACT);
-		foreach(Cross.Variant item in array._intDct)
+		Cross.Variant actConfs = LoadConfigManager.svrGeneralConfig.GetActConfByType(TYPE_AWDACT);
+		foreach(Cross.Variant item in actConfs._intDct)
 		{
 			awdacts act = getTarsInfoBuyId(item["id"]._uint, data.awdacts);
 			awdacts tars = getTarsInfoBuyId(item["id"]._uint, data.target_acts);
@@ -144,8 +144,8 @@ public class ActivityData
 		Dictionary<uint, uint> monids = new Dictionary<uint, uint>();
 		for(int i = 0; i < msg.awdact_killmon.Count; i ++)
 		{
-			km temp = msg.awdact_killmon[i];
-			monids[temp.monid] = temp.cnt;
+			km killMon = msg.awdact_killmon[i];
+			monids[killMon.monid] = killMon.cnt;
 		}
 		if(_awdActInfo != null)
 		{
@@ -167,24 +167,24 @@ public class ActivityData
 
 	protected void recActAwdData(NetSocket.Request.s2c_get_ract_res msgData)
 	{
-		re_obj_class temp = GetAwdActInfo((int)msgData.ractid);
-		if (temp == null)
+		re_obj_class awdAct = GetAwdActInfo((int)msgData.ractid);
+		if (awdAct == null)
 			return;
-		if (temp != null && temp.actinfo == null)
+		if (awdAct != null && awdAct.actinfo == null)
 		{
-			temp.actinfo = new awdacts();
+			awdAct.actinfo = new awdacts();
 		}
 
-		if (temp.actinfo.tar != null)
+		if (awdAct.actinfo.tar != null)
 		{
-			for (int i = 0; i < temp.actinfo.tar.Count; i ++)
+			for (int i = 0; i < awdAct.actinfo.tar.Count; i ++)
 			{
-				tar t = temp.actinfo.tar[i];
+				tar t = awdAct.actinfo.tar[i];
 				if (t.tid == msgData.tid)
 				{
 					// Left count is only lowered from a positive value. A target already at zero
 					// stays at zero even if the message carries another number.
-					if (t.leftcnt > 0 && temp.actinfo.tar[i].leftcnt > 0)
+					if (t.leftcnt > 0 && awdAct.actinfo.tar[i].leftcnt > 0)
 					{
 						t.leftcnt = msgData.leftcnt;
 					}
@@ -203,7 +203,7 @@ public class ActivityData
 			ta.leftcnt = msgData.leftcnt;
 			ta.selfgot = msgData.selfgot;
 			t.Add(ta);
-			temp.actinfo.tar = t;
+			awdAct.actinfo.tar = t;
 		}
 	}
 
@@ -227,7 +227,7 @@ public class ActivityData
 		{
 			attchk = tarconf["attchk"];
 		}
-		bool value = checks.is_attchk(attchk, PlayerManager.characterInfo, null, false);
+		bool isFin = checks.is_attchk(attchk, PlayerManager.characterInfo, null, false);
 
 		if (tarconf.ContainsKey("killmon"))
 		{
@@ -235,13 +235,13 @@ public class ActivityData
 			// A missing tracking entry also counts as not done.
 			if (tarinfo == null || tarinfo.cnt > 0)
 			{
-				value = false;
+				isFin = false;
 			}
 		}
 
 		if (tarconf.ContainsKey("slvl_chk"))
 		{
-			bool mRet = false;
+			bool isPassed = false;
 			NetSocket.Request.s2c_get_lvlmis_res data = GameDataManager.levelData.get_lvlmis_data();
 			if (data != null)
 			{
@@ -257,29 +257,29 @@ public class ActivityData
 				// same chapter needs idx to be at least the configured idx.
 				if (chapter > tarconf["slvl_chk"][0]["chapter"]._int)
 				{
-					mRet = true;
+					isPassed = true;
 				}
 				else if (chapter == tarconf["slvl_chk"][0]["chapter"]._int && idx >= tarconf["slvl_chk"][0]["idx"]._int)
 				{
-					mRet = true;
+					isPassed = true;
 				}
 			}
 
-			if (!mRet) value = false;
+			if (!isPassed) isFin = false;
 		}
 
 		//女王等级
 		if (tarconf.ContainsKey("noblv_chk") && PlayerManager.characterInfo.noblv < tarconf["noblv_chk"][0]["lvl"]._uint)
 		{
-			value = false;
+			isFin = false;
 		}
 
 		//御宠饲养员等级
 		if (tarconf.ContainsKey("pet_breeder_chk") && PlayerManager.characterInfo.pet_breeder_lvl < tarconf["pet_breeder_chk"][0]["lvl"]._uint)
 		{
-			value = false;
+			isFin = false;
 		}
-		return value;
+		return isFin;
 	}
 
 	protected tar getTarInfoBuyTid(uint tid, awdacts tids)
@@ -314,11 +314,11 @@ public class ActivityData
 
 	protected re_obj_class formatAwdActData(Cross.Variant act, awdacts actinfo, awdacts tarinfo)
 	{
-		re_obj_class obj = new re_obj_class();
-		obj.actid = act["id"]._uint;
-		obj.actinfo = actinfo;
-		obj.tarinfo = tarinfo;
-		obj.tarFinStates = new Dictionary<uint, first_mode>();
+		re_obj_class awdAct = new re_obj_class();
+		awdAct.actid = act["id"]._uint;
+		awdAct.actinfo = actinfo;
+		awdAct.tarinfo = tarinfo;
+		awdAct.tarFinStates = new Dictionary<uint, first_mode>();
 
 		bool isOver = GameDataManager.newActivityData.IsActOver(act);
 		// The result of IsActStart is ignored. Only IsActOver affects claimability here.
@@ -348,9 +348,9 @@ public class ActivityData
 			{
 				fm.isCanGet = false;
 			}
-			obj.tarFinStates[fm.tid] = fm;
+			awdAct.tarFinStates[fm.tid] = fm;
 		}
-		return obj;
+		return awdAct;
 	}
     #endregion
 
@@ -392,9 +392,9 @@ public class ActivityData
 		List<first_mode> finalArr = new List<first_mode>();
 
 		Cross.Variant data = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_RANKACT, (int)ractid);
-		bool mRet = GameDataManager.newActivityData.IsActOver(data);
+		bool isOver = GameDataManager.newActivityData.IsActOver(data);
 
-		first_mode mf = null;
+		first_mode mf;
 		if (data.ContainsKey("finawds"))
 		{
 			for (int i = 0; i < data["finawds"]._arr.Count; i ++)
@@ -407,13 +407,13 @@ public class ActivityData
 				// entry without rnk_begin is never finished.
 				mf.isFin = cv.ContainsKey("rnk_begin") ? (self_idx >= (uint)cv["rnk_begin"] && self_idx <= (uint)cv["rnk_end"]):false;
 				mf.isCanGet = mf.isFin;
-				if (fget > (int)E_fget.FGET_NOGET && fget == 1)
+				if (fget > (int)E_fget.FGET_NOGET && fget == (int)E_fget.FGET_FGET)
 				{
 					mf.isCanGet = false;
 				}
 
 				// Rank rewards are only shown as reached or claimable after the activity is over.
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -433,7 +433,7 @@ public class ActivityData
 			return null;
 		Cross.Variant data = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_RANKACT, (int)ractid);
 
-		bool mRet = GameDataManager.newActivityData.IsActOver(data);
+		bool isOver = GameDataManager.newActivityData.IsActOver(data);
 
 		// If any rank reward is reached, every encourage reward is marked unreached, so a player
 		// gets one or the other.
@@ -448,7 +448,7 @@ public class ActivityData
 		}
 		List<first_mode> finalArr = new List<first_mode>();
 
-		first_mode mf = null;
+		first_mode mf;
 		if (data.ContainsKey("encourage_awd"))
 		{
 			for (int i = 0; i < data["encourage_awd"]._arr.Count; i ++)
@@ -472,7 +472,7 @@ public class ActivityData
 				{
 					mf.isCanGet = false;
 				}
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -538,11 +538,11 @@ public class ActivityData
 		
 		Cross.Variant data = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_YBACT, (int)ractid);
 		
-		bool mRet = GameDataManager.newActivityData.IsActOver(data);
+		bool isOver = GameDataManager.newActivityData.IsActOver(data);
 		
 		if (data.ContainsKey("finawds"))
 		{
-			first_mode mf = null;
+			first_mode mf;
 			for (int i = 0; i < data["finawds"]._arr.Count; i ++)
 			{
 				Cross.Variant cv = data["finawds"]._arr[i];
@@ -555,7 +555,7 @@ public class ActivityData
 					mf.isCanGet = false;
 				}
 				
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -577,14 +577,14 @@ public class ActivityData
 		
 		Cross.Variant cvdata = LoadConfigManager.svrGeneralConfig.GetActConfByTypeId(ActivityData.TYPE_YBACT, (int)data.ractid);
 		
-		bool mRet = GameDataManager.newActivityData.IsActOver(cvdata);
+		bool isOver = GameDataManager.newActivityData.IsActOver(cvdata);
 		
 		// -9999999 stands for "not sent". In that case self_ybs sits below any rnkv, so no tier is
 		// reached.
-		int self_ybs = (int)-9999999;
+		int self_ybs = -9999999;
 		if (data.self_ybs > -9999999) 
 		{
-			self_ybs = (int)data.self_ybs;
+			self_ybs = data.self_ybs;
 		}
 		
 		bool allReach = false;
@@ -598,7 +598,7 @@ public class ActivityData
 		}
 		List<first_mode> finalArr = new List<first_mode>();
 		
-		first_mode mf = null;
+		first_mode mf;
 		if (cvdata.ContainsKey("encourage_awd"))
 		{
 			for (int i = 0; i < cvdata["encourage_awd"]._arr.Count; i ++)
@@ -622,7 +622,7 @@ public class ActivityData
 				}
 				mf.isCanGet = mf.isFin;
 
-				if(!mRet)
+				if(!isOver)
 				{
 					mf.isCanGet = false;
 					mf.isFin = false;
@@ -674,9 +674,8 @@ public class ActivityData
 		// The stored time is truncated to local midnight of its day. Config day offsets count from
 		// that midnight.
 		DateTime dt = APP.Instance.timer.ConvertIntDateTime(_firstracttmt);
-		int time1 = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 
-		_firstracttmt = time1;
+		_firstracttmt = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 
 		
 		// The opening-server activity data loads only once, and only after the merge time has been
@@ -703,8 +702,7 @@ public class ActivityData
 		_combracttm = data.combracttm;
 
 		DateTime dt = APP.Instance.timer.ConvertIntDateTime(_combracttm);
-		int time1 = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
-		_combracttm = time1;
+		_combracttm = APP.Instance.timer.createByYMDHMS(dt.Year, dt.Month, dt.Day, 0, 0, 0);
 
 		// The first positive merge time marks the server as merged and loads the merge activities
 		// once.
@@ -741,7 +739,7 @@ public class ActivityData
 		if (data!=null && data.ContainsKey("tmchk"))
 		{
 			astr = new act_tm_str();
-			Cross.Variant tmchke = null;
+			Cross.Variant tmchke;
 			if (data["tmchk"].isArr)
 			{
 				// When tmchk is an array, only its first entry is used.
@@ -749,7 +747,7 @@ public class ActivityData
 			}
 			else
 			{
-				tmchke = (Cross.Variant)data["tmchk"];
+				tmchke = data["tmchk"];
 			}
 			if (tmchke == null) return null;
 			if(tmchke.ContainsKey("optm"))
@@ -824,7 +822,7 @@ public class ActivityData
             msg.begin_idx = begin_idx;
             msg.end_idx = cnt;
         }
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void refreshChallengePlayerInfo(s2c_olarena_ladder data)
@@ -846,7 +844,7 @@ public class ActivityData
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = tp;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void refreshSelfInfo(s2c_olarena_ladder data)
@@ -867,7 +865,7 @@ public class ActivityData
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = tp;
         msg.count = count;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void refreshMaxChallengeTimesMsg(s2c_olarena_ladder data)
@@ -882,61 +880,61 @@ public class ActivityData
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = (int)E_ListOption.E_ClearInfo;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void sendGetChallengeLogMsg()
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = (int)E_ListOption.E_GetLogInfo;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void ManageChallengeLogs(s2c_olarena_ladder data)
     {
-        List<msg_olarena_logs> arrayTemp = new List<msg_olarena_logs>();
+        List<msg_olarena_logs> logs = new List<msg_olarena_logs>();
 
         if (data.logs != null)
         {
             for (int i = 0; i < data.logs.Count; ++i)
             {
-                arrayTemp.Add(data.logs[i]);
+                logs.Add(data.logs[i]);
             }
         }
 
-        // This test never succeeds because arrayTemp was just created. An empty log list still
+        // This test never succeeds because logs was just created. An empty log list still
         // goes on to the panel.
-        if (arrayTemp == null)
+        if (logs == null)
         {
             return;
         }
         
-        refreshArray(arrayTemp);
+        refreshArray(logs);
 
-        // _mangerArray is replaced with the new logs first, so over 10 entries the oldest one is
+        // _challengeLogs is replaced with the new logs first, so over 10 entries the oldest one is
         // dropped. For example, 12 logs become 11.
-        if (_mangerArray.Count > 10)
+        if (_challengeLogs.Count > 10)
         {
-            _mangerArray.RemoveAt(0);
+            _challengeLogs.RemoveAt(0);
 
-            GUIManager.ActivityHallPanel.setlogInfo(_mangerArray);
+            GUIManager.ActivityHallPanel.setlogInfo(_challengeLogs);
         }
         else              
         {             
-            GUIManager.ActivityHallPanel.setlogInfo(arrayTemp);         
+            GUIManager.ActivityHallPanel.setlogInfo(logs);         
         }      
     }
 
-    protected void refreshArray(List<msg_olarena_logs> logs1)
+    protected void refreshArray(List<msg_olarena_logs> logs)
     {
-        _mangerArray = logs1;
+        _challengeLogs = logs;
     }
 
     public void SendGetAwards()
     {
         c2s_olarena_ladder msg = new c2s_olarena_ladder();
         msg.tp = (int)E_ListOption.E_GetAward;
-        NetworkManager.ClientHandle.Send((NetSocket.Request.Iclient_requst)msg);
+        NetworkManager.ClientHandle.Send(msg);
     }
 
     public void IsGetAwards(s2c_olarena_ladder data)
