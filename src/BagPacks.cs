@@ -112,7 +112,7 @@ public class BagPacks
                 AddBagItem(msg.add[i]);
                 init_tm_prompt_itms(msg.add[i]);
 
-                GameDataManager.missionData.item_change((uint)(msg.add[i].tpid), 0);
+                GameDataManager.missionData.item_change(msg.add[i].tpid, 0);
             }
         }
         if (msg.modcnts != null)
@@ -1042,7 +1042,7 @@ public class BagPacks
     public BagItem pkg_remove_items(uint id) {
         ChangeItemCount(BagItemPackIndexs[id].info.tpid, -(int)BagItemPackIndexs[id].info.cnt);
 		BagItem item = BagItem.Create (BagItemType.Generic);
-        item.Init ((BaseItemInfo)BagItemPackIndexs [id].info);
+        item.Init (BagItemPackIndexs [id].info);
         BagItemPackIndexs.Remove(id);
         GUIManager.BagPanel.RemoveBagItem(id);
 
@@ -1074,7 +1074,7 @@ public class BagPacks
 		}
 
 		GUIManager.BagPanel.UpdateBagItems(id,false);
-		GameDataManager.missionData.item_change ((uint)tempTp, 0);
+		GameDataManager.missionData.item_change (tempTp, 0);
     }
 	string[] autoUseIds;
 	public void canAutoUseItem(BaseItemInfo iteminfo){
@@ -1296,7 +1296,7 @@ public class BagPacks
             mktp = 1;
         }
         PlayController.Instance.components.aiMgr.SetAiStateParam("autoBuy", (uint)tpid);
-        buy_item((uint)1, (uint)tpid, cnt, (uint)mktp);
+        buy_item(1, (uint)tpid, cnt, (uint)mktp);
         return 0;
     }
     public void buy_item(uint npcid, uint tpid, uint cnt, uint mktp, int gift_cid = -1)
@@ -1479,7 +1479,7 @@ public class BagPacks
             return;
         List<SisterNoticeData> dataArr = new List<SisterNoticeData>();
        
-       EquipInfo itm = items as EquipInfo;
+       EquipInfo itm = items;
        SisterNoticeData sndata = new SisterNoticeData ();
        Cross.Variant item_conf = LoadConfigManager.svrItemConfig.get_item_conf(itm.tpid);
        if (item_conf == null)
