@@ -376,7 +376,6 @@ public class BagPacks
 	}
     public void WhenEqpForgeRes(NetSocket.Request.s2c_eqp_forge_res msgData)
     {
-        bool isFailed = true;
         switch (msgData.tp)
         {
             case 1:
@@ -715,13 +714,10 @@ public class BagPacks
 
 			GUIManager.ForgePanel.WhenEquipAttachedChange (msgData.id);
 			GameManager.audioManager.PlayAndCacheSoundWithName ("jm_fs_1");
-			isFailed = false;
 			break;
 		case 11:
-			uint equipmentId = msgData.id;
 			if (msgData.succ != null) {
 				int idx = msgData.succ.idx;
-				bool isActive = msgData.succ.is_active;
 				int i;
 				if (EquipmentPackIndexs.ContainsKey (msgData.id)) {
 					if (EquipmentPackIndexs [msgData.id].info.stn.Count <= idx) {
@@ -825,12 +821,6 @@ public class BagPacks
 				UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetSystemErrorMsg(msgData.res), PopTipMsgType.SYSMSG_TYPE_RB1, 0);
 
 			break;
-		}
-
-
-		bool isSucc = false;
-		if (msgData.succ != null) {
-			isSucc = true;
 		}
 	}
 	//镶嵌结果
@@ -1152,7 +1142,6 @@ public class BagPacks
 		List<BagItem> itemarry = new List<BagItem>();
 		if (BagItemPackIndexs != null) {
 			foreach (KeyValuePair<uint,BagItem> s in BagItemPackIndexs) {
-				uint key = s.Key;
 				BagItem item = s.Value;
 				if (item.info.tpid == tpid) {
 					itemarry.Add (item);
@@ -1164,7 +1153,7 @@ public class BagPacks
 	}
     public void OnItemMergeRes(NetSocket.Request.s2c_itm_merge_res msgData)
     {
-		string str = string.Empty;
+		string str;
 
 		if (msgData.succ_flag)
 		{
@@ -1174,7 +1163,6 @@ public class BagPacks
 					GUIManager.CloakConvertPanel.exchangePanel.Close();
                     GUIManager.CloakConvertPanel.RefreshPanel();
 				}
-				string remindMsg = ConstStrings.FORGING_SUCCESS_1;
 				if (LoadConfigManager.clientGeneralConfig.isCloakRecipe(cur_recipe)){
 					str = SystemManager.database.GetLanguagePark("compose","cloak_convert_succ");
 	                UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
@@ -1867,8 +1855,6 @@ public class BagPacks
     {
         Cross.Variant itm = itemConf;
         Cross.Variant psvEffect = itm["conf"];
-
-        Cross.Variant isBind = true;
 
         ChangeEqp(true, data.id);
     }
