@@ -91,9 +91,9 @@ public class BagPacks
 		if (item_conf != null && item_conf["conf"]["mul"] != null) {
 			int mul = item_conf["conf"]["mul"];
 
-			foreach(KeyValuePair<uint,BagItem> bas in BagItemPackIndexs){
-				BagItem bag = bas.Value;
-				if(bag.info.tpid == tpid && mul > bag.info.cnt + cnt){
+			foreach(KeyValuePair<uint,BagItem> pair in BagItemPackIndexs){
+				BagItem item = pair.Value;
+				if(item.info.tpid == tpid && mul > item.info.cnt + cnt){
 					return true;
 				}
 			}
@@ -359,16 +359,16 @@ public class BagPacks
         }
     }
 
-    string []Ltpidcamp1;
-	string tempids1;
+    string []wuxunEquipIds;
+	string wuxunEquipIdText;
     private bool isWxEqp(string id){
 		// The "wuxunequipid" list is read once and then cached. Ids are compared as decimal
 		// strings.
-		if (tempids1 == null) {
-			tempids1 = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf ("wuxunequipid");
-			Ltpidcamp1 = tempids1.split (",");
+		if (wuxunEquipIdText == null) {
+			wuxunEquipIdText = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf ("wuxunequipid");
+			wuxunEquipIds = wuxunEquipIdText.split (",");
 		}
-        if (System.Array.IndexOf(Ltpidcamp1, id) >= 0)
+        if (System.Array.IndexOf(wuxunEquipIds, id) >= 0)
         {
             return true;
         }
@@ -1086,11 +1086,11 @@ public class BagPacks
     public void UseItem(uint id, int idx = -9999999, int batch = -9999999)
     {
 		
-		NetSocket.Request.c2s_use_uitem temp = new NetSocket.Request.c2s_use_uitem();
-		temp.id = id;
-		temp.idx = idx;
-		temp.batch = batch;
-		NetworkManager.ClientHandle.Send(temp);
+		NetSocket.Request.c2s_use_uitem msg = new NetSocket.Request.c2s_use_uitem();
+		msg.id = id;
+		msg.idx = idx;
+		msg.batch = batch;
+		NetworkManager.ClientHandle.Send(msg);
     }
     public Dictionary<uint, BagItem> GetAllItems()
     {
@@ -1139,17 +1139,17 @@ public class BagPacks
         return null;
     }
     public List<BagItem> getItemarrByTpid(uint tpid){
-		List<BagItem> itemarry = new List<BagItem>();
+		List<BagItem> items = new List<BagItem>();
 		if (BagItemPackIndexs != null) {
 			foreach (KeyValuePair<uint,BagItem> s in BagItemPackIndexs) {
 				BagItem item = s.Value;
 				if (item.info.tpid == tpid) {
-					itemarry.Add (item);
+					items.Add (item);
 				}
 				
 			}
 		}
-		return itemarry;
+		return items;
 	}
     public void OnItemMergeRes(NetSocket.Request.s2c_itm_merge_res msgData)
     {
@@ -1385,21 +1385,21 @@ public class BagPacks
 		return ret;
 	}
 
-    List<int> colitStr;
+    List<int> collectTpids;
     public bool IsNotColotItm(Cross.Variant item){
-        if (colitStr == null)
+        if (collectTpids == null)
         {
-            colitStr = new List<int>();
+            collectTpids = new List<int>();
             string[] tempArr = LoadConfigManager.clientGeneralConfig.GetCommonConf("missCloitm")._str.split(",");
             for (int i = 0; i < tempArr.Length; i++)
             {
-                colitStr.Add(tempArr[i].ToInt());
+                collectTpids.Add(tempArr[i].ToInt());
             }
         }
 
-        for (int i = 0; i < colitStr.Count; i++)
+        for (int i = 0; i < collectTpids.Count; i++)
         {
-            int value = colitStr[i];
+            int value = collectTpids[i];
             // Only tpids listed in "missCloitm" are checked. The method returns true when the
             // mission does not count the item, and false for any tpid not in the list.
             if ((int)item["tpid"] == value)
@@ -1472,8 +1472,8 @@ public class BagPacks
        Cross.Variant item_conf = LoadConfigManager.svrItemConfig.get_item_conf(itm.tpid);
        if (item_conf == null)
            return;
-       Cross.Variant remId = LoadConfigManager.clientGeneralConfig.GetRemindItem(itm.tpid);
-       if (remId != null) {
+       Cross.Variant remindConf = LoadConfigManager.clientGeneralConfig.GetRemindItem(itm.tpid);
+       if (remindConf != null) {
            sndata.label = "btn_use";
            sndata.desc = "msg_batch";
            sndata.data.data = itm;
@@ -1529,8 +1529,8 @@ public class BagPacks
 			
 				for(int j =0;j<_oldShowRemid.Count;j++){
 					SisterNoticeData oldData =_oldShowRemid[j];
-					Cross.Variant csv = oldData.data.itemConf;
-					if(data.data.data == oldData.data.data && csv && csv["tp"] == 3){
+					Cross.Variant oldConf = oldData.data.itemConf;
+					if(data.data.data == oldData.data.data && oldConf && oldConf["tp"] == 3){
 						isAdd =false;
 					}
 				}
@@ -1716,8 +1716,8 @@ public class BagPacks
         }
 
         int equS0 = UIUtility.GetCombpt(equip, conf);
-        int n, fS = 0;
-        EquipInfo fughtEqu = null;
+        int n, minScore = 0;
+        EquipInfo weakestEqu = null;
         // This picks the lowest-scoring worn item, using the same minimum rule as checkEqpScore.
         // That item is the one the hint offers to replace. equS0 is computed but does not take
         // part in the choice.
@@ -1725,12 +1725,12 @@ public class BagPacks
         {
             EquipInfo item = current[n];
             int a = UIUtility.GetCombpt(item, null);
-            if (fS != 0 && fS < a)
+            if (minScore != 0 && minScore < a)
                 continue;
-            fS = a;
-            fughtEqu = item;
+            minScore = a;
+            weakestEqu = item;
         }
-        return fughtEqu;
+        return weakestEqu;
     }
 
     public bool is_valid_skill_book(EquipInfo uitem, RoleInfo detail_info, Cross.Variant conf)
@@ -1747,10 +1747,10 @@ public class BagPacks
         List<Cross.Variant> skills = conf["skillbk"]._arr;
         // A skill book counts as useful only when none of its listed skills is already learned.
         // One known skill makes the whole book not useful.
-        for (int fcnt = 0; fcnt < skills.Count; fcnt++)
+        for (int groupIdx = 0; groupIdx < skills.Count; groupIdx++)
         {
-            Cross.Variant missFloor = skills[fcnt];
-            List<Cross.Variant> skillList = missFloor["skill"]._arr;
+            Cross.Variant skillGroup = skills[groupIdx];
+            List<Cross.Variant> skillList = skillGroup["skill"]._arr;
             for (int i = 0; i < skillList.Count; i++)
             {
                 Cross.Variant obj = skillList[i];
@@ -1771,9 +1771,9 @@ public class BagPacks
 			
 			// This reads and splits the "batch" config on every call, comparing tpid as a decimal
 			// string.
-			string s0= LoadConfigManager.clientGeneralConfig.GetCommonConf("batch")._str;
-			string[] ss = s0.Split(new char[]{','});
-			foreach (string s in ss) {
+			string batchConf= LoadConfigManager.clientGeneralConfig.GetCommonConf("batch")._str;
+			string[] batchIds = batchConf.Split(new char[]{','});
+			foreach (string s in batchIds) {
 				if (s.Equals(tpid.ToString())){
 					return true;
 				}
@@ -1791,8 +1791,8 @@ public class BagPacks
 
         // Items that have a one-click-use entry are left to that handler and are not used from
         // here.
-        Cross.Variant onekeyM = LoadConfigManager.clientGeneralConfig.GetClkUseItemConf(conf["id"]);
-        if (onekeyM != null)
+        Cross.Variant oneClickConf = LoadConfigManager.clientGeneralConfig.GetClkUseItemConf(conf["id"]);
+        if (oneClickConf != null)
         {            
             return;
         }
@@ -1952,15 +1952,15 @@ public class BagPacks
 		// Only items with a positive expire are watched. An expire of 0 means the item never runs
 		// out.
 		if (eqp.expire>0) {
-			TmPrompt tmPromt = new TmPrompt();
-			tmPromt.item = eqp;
-			if(isEquiped(tmPromt.item) || eqp.tpid == 44655){
-				tmPromt.pos = ItemPos.body;
+			TmPrompt tmPrompt = new TmPrompt();
+			tmPrompt.item = eqp;
+			if(isEquiped(tmPrompt.item) || eqp.tpid == 44655){
+				tmPrompt.pos = ItemPos.body;
 			}
-			_tm_prompt_items.Add (tmPromt);
+			_tm_prompt_items.Add (tmPrompt);
 			for(int i=0;i<_tm_prompt_items.Count;i++){
 				if(_tm_prompt_items[i].item.id == eqp.id){
-					_tm_prompt_items[i].pos  = tmPromt.pos;
+					_tm_prompt_items[i].pos  = tmPrompt.pos;
 				}
 			}
 			// One loop timer, every 5 seconds, serves every tracked item. CheckItem clears it once
