@@ -119,7 +119,7 @@ public class BagPacks
         {
             for (int i = 0; i < msg.modcnts.Count; i++)
             {
-                // The gain popup uses the old stored count, so it must run before line 120
+                // The gain popup uses the old stored count, so it must run before the assignment below
                 // overwrites it. Example: stored 3, new 5 shows a gain of 2. A drop from 5 to 3
                 // shows nothing.
                 if (msg.modcnts[i].cnt > BagItemPackIndexs[msg.modcnts[i].id].info.cnt)
@@ -129,7 +129,7 @@ public class BagPacks
 				uint tempTp = BagItemPackIndexs[msg.modcnts[i].id].info.tpid;
 				// The delta is computed in uint and then cast to int, so a decrease still comes
 				// out negative. Example: new 3 minus old 5 wraps in uint, and the cast turns it
-				// back into -2. This must run before line 120 replaces the old count.
+				// back into -2. This must run before the assignment below replaces the old count.
 				ChangeItemCount(BagItemPackIndexs[msg.modcnts[i].id].info.tpid, (int)(msg.modcnts[i].cnt - BagItemPackIndexs[msg.modcnts[i].id].info.cnt));
 
                 BagItemPackIndexs[msg.modcnts[i].id].info.cnt = msg.modcnts[i].cnt;
@@ -253,7 +253,7 @@ public class BagPacks
                         }
                         else if (EquipmentPackIndexs.ContainsKey(msg.rmv[i].id))
                         {
-							// Line 236 reads BagItemPackIndexs for an id that line 225 showed was
+							// The code below reads BagItemPackIndexs for an id that the check above showed was
 							// not in the bag. It therefore depends on this panel call having added
 							// the entry, so these calls must keep their order.
 							GUIManager.BagPanel.AddBagItemForEquipmentPack(msg.rmv[i].id);
@@ -262,7 +262,7 @@ public class BagPacks
 
                             GUIManager.ComposePanel.InitPartSign(BagItemPackIndexs[msg.rmv[i].id].info.tpid);
                             // ItemCount counts bag items only. Taking an item off the body adds 1
-                            // here, and putting one on subtracts 1 at line 252.
+                            // here, and putting one on subtracts 1 in the add branch below.
                             ChangeItemCount(BagItemPackIndexs[msg.rmv[i].id].info.tpid, 1);
 
 							GUIManager.BagPanel.CheckBagItemScore();
@@ -278,8 +278,8 @@ public class BagPacks
 			}
             if (msg.add != null)
             {
-                // The bag entry is read here and at line 254 before it is removed at line 258.
-                // Line 260 reads EquipmentPackIndexs for the same id, so it depends on
+                // The bag entry is read here and in the try block before it is removed below.
+                // The InitPartSign below reads EquipmentPackIndexs for the same id, so it depends on
                 // UpdateEquipments having put the item on the body.
                 ChangeItemCount(BagItemPackIndexs[msg.add.id].info.tpid, -1);
                 GUIManager.BagPanel.UpdateEquipments(msg.add.id);
@@ -307,7 +307,7 @@ public class BagPacks
             UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetSystemErrorMsg(msg.res), PopTipMsgType.SYSMSG_TYPE_RB1, 0);
         }
         // _eqpBack fires once, on both success and failure, and is then cleared. The early return
-        // at line 228 skips it and leaves it set.
+        // for an item already in the bag skips it and leaves it set.
         if (null != _eqpBack) {
             _eqpBack ();
             _eqpBack = null;
@@ -430,7 +430,7 @@ public class BagPacks
 						}
 						tempFlvl.Sort();
 						// The old particle is removed using the lowest level as it was before this
-						// result is written. If this moved below line 392, the minimum would
+						// result is written. If this moved below the flvl assignment, the minimum would
 						// already include the new level and the wrong effect would be targeted.
 						if(tempFlvl.Count>=15){
 							PlayerManager.Instance.RemoveForgeParticle(PlayController.Instance,tempFlvl[0],PlayerManager.characterInfo.camp);
@@ -658,7 +658,7 @@ public class BagPacks
 				GUIManager.effectManager.ShowEffect("强化转移成功", true);
 
 				GameManager.audioManager.PlayAndCacheSoundWithName ("jm_qh_1"); //播放铁匠的音效
-				// On success both items are refreshed in the bag panel. On failure, line 519
+				// On success both items are refreshed in the bag panel. On failure, the branch above
 				// refreshes msgData.id instead.
 				GUIManager.BagPanel.UpdateBagItems (msgData.old_eqp.id, true);
 				GUIManager.BagPanel.UpdateBagItems (msgData.new_eqp.id, true);
