@@ -182,7 +182,7 @@ public class BagLinkTips : MonoBehaviour {
         // check. When locked, the formatted notice is passed as plain text and no BagLinkInfo is
         // built.
         if (_notopen)
-            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], null, true, (int)tile.needlvl, strText);
+            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], null, true, tile.needlvl, strText);
         else
         {
             BagLinkInfo _info = new BagLinkInfo();
@@ -193,7 +193,7 @@ public class BagLinkTips : MonoBehaviour {
             _info.curAtt = Search_string(strText, "curAtt", "next");
             _info.nextlevel = Search_string(strText, "next", "nextAtt");
             _info.nextAtt = Search_string(strText, "nextAtt", "end");
-            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], _info, true, (int)tile.needlvl, string.Empty);
+            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], _info, true, tile.needlvl, string.Empty);
         }
     }
 
@@ -245,14 +245,14 @@ public class BagLinkTips : MonoBehaviour {
         }
         _notopen = false;
 
-        string strDescTemp = string.Empty;
-        string _titleDesc = string.Empty;			//title
+        string strDescTemp;
+        string _titleDesc;			//title
         string strTipCurLvl = string.Empty;		//描述“当前XX等级属性”
         string strTipCurLvlValue = string.Empty;	//自己当前属性等级
         string strTipCurLvlAttrib = string.Empty;	//自己当前属性
-        string strTipNextAttrib = string.Empty;	//自己下级属性
+        string strTipNextAttrib;	//自己下级属性
         string strTipNextLvl = string.Empty;		//自己下级属性等级
-        string strTipStr = string.Empty;
+        string strTipStr;
         string _descType = SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_type_" + tiledata.name);//文本中替换的属性文字，如：强化，镶嵌...
 
 
@@ -376,7 +376,7 @@ public class BagLinkTips : MonoBehaviour {
     Cross.Variant getChainServerConfig(RoleInfo selfplayer, string type)
     {
         Cross.Variant nextConfig = null;
-        Cross.Variant currentConfig = null;
+        Cross.Variant currentConfig;
 
         if (selfplayer == null)
             selfplayer = PlayerManager.characterInfo;
@@ -429,9 +429,9 @@ public class BagLinkTips : MonoBehaviour {
         if (type == null || typeName == null || selfPlayer == null || serverConf == null)
             return string.Empty;
 
-        uint iLevel = 0;
-        string chOrder = string.Empty;
-        string _result = string.Empty;
+        uint iLevel;
+        string chOrder;
+        string _result;
 
         string _range = SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_desc_cur");
         string _goto = SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_desc_reach");
@@ -471,7 +471,7 @@ public class BagLinkTips : MonoBehaviour {
             return string.Empty;
         }
 
-        string _result = string.Empty;
+        string _result;
         List<string> _array = new List<string>();
         // Localized digit strings 0 through 10 are loaded, and entry 10 is the "ten" word.
         for (int i = 0; i < 11; i++)
@@ -517,7 +517,7 @@ public class BagLinkTips : MonoBehaviour {
             // the config after the first call are not picked up.
             cacheorderStr = LoadConfigManager.clientGeneralConfig.GetCommonConf("chain_att_order")._str.split(",");
         }
-        string attrib = string.Empty;
+        string attrib;
         for (int i = 0; i < cacheorderStr.Length; i++)
         {
             attrib = cacheorderStr[i];
