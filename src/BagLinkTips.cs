@@ -203,13 +203,13 @@ public class BagLinkTips : MonoBehaviour {
         // "curAtt" contains "cur" and "nextAtt" contains "next", so each search must start at the
         // first occurrence. This works only because "cur" and "next" are always written before
         // their longer forms.
-        int index = s.IndexOf(s1, 0) + s1.Length;
-        int end = s.IndexOf(s2, index);
+        int start = s.IndexOf(s1, 0) + s1.Length;
+        int end = s.IndexOf(s2, start);
         // When either marker is missing, the whole input comes back unchanged rather than an empty
         // string, so a missing marker puts the full text into that field.
         if (s.IndexOf(s1, 0) == -1 || end == -1)
             return s;
-        result = s.Substring(index, end - index);
+        result = s.Substring(start, end - start);
         return result;
     }
 
@@ -472,30 +472,30 @@ public class BagLinkTips : MonoBehaviour {
         }
 
         string _result;
-        List<string> _array = new List<string>();
+        List<string> _digits = new List<string>();
         // Localized digit strings 0 through 10 are loaded, and entry 10 is the "ten" word.
         for (int i = 0; i < 11; i++)
         {
-            _array.Add(SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_level_" + i));
+            _digits.Add(SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_level_" + i));
         }
 
         // For example, 7 gives digit 7; 13 gives ten+3; 30 gives 3+ten; 45 gives 4+ten+5. Values
         // of 110 or more index past the array, so tier ids must stay under 110.
         if (num <= 10)
         {
-            _result = _array[num];
+            _result = _digits[num];
         }
         else if (num < 20 && num > 0)
         {
-            _result = _array[10] + _array[num % 10];
+            _result = _digits[10] + _digits[num % 10];
         }
         else if (num % 10 == 0)
         {
-            _result = _array[num / 10] + _array[10];
+            _result = _digits[num / 10] + _digits[10];
         }
         else
         {
-            _result = _array[num / 10] + _array[10] + _array[num % 10];
+            _result = _digits[num / 10] + _digits[10] + _digits[num % 10];
         }
         return _result;
     }
@@ -525,9 +525,8 @@ public class BagLinkTips : MonoBehaviour {
             // on its own line with a trailing newline.
             if (servConf["att"][0].ContainsKey(attrib))
             {
-                string tempSave = SystemManager.database.GetLanguagePark("base_attr_name", attrib);
-                string temp = DebugTrace.Printf(tempSave, "+" + (string)servConf["att"][0][attrib]);
-                _result = _result + temp + "\n";
+                string attrName = SystemManager.database.GetLanguagePark("base_attr_name", attrib);
+                _result = _result + DebugTrace.Printf(attrName, "+" + (string)servConf["att"][0][attrib]) + "\n";
             }
         }
 
