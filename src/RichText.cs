@@ -103,9 +103,8 @@ public class RichText : UILabel
 		}
 
 		m_newEmotionText = string.Empty;
-		string temp_text = text;
 		
-		CutAndShowEmotionLabel(temp_text);
+		CutAndShowEmotionLabel(text);
 
 		text = m_newEmotionText;
 		UpdateNGUIText();
@@ -212,8 +211,8 @@ public class RichText : UILabel
 	{
 		int curIndex = startIndex;
 		
-		BetterList<Vector3> vertList = new BetterList<Vector3>();
-		BetterList<int> indexList = new BetterList<int>();
+		BetterList<Vector3> vertList;
+		BetterList<int> indexList;
 		
 		string tramStr = str.Substring(startIndex);
 		
@@ -236,9 +235,7 @@ public class RichText : UILabel
 			UpdateCharacterPosition(str, out vertList, out indexList);
 		}
 		
-		int IncreaseIndexAmount = GenCarriageReturn(vertList, indexList, ref str, curIndex, spriteHeight, isWrap);
-
-		curIndex += IncreaseIndexAmount;
+		curIndex += GenCarriageReturn(vertList, indexList, ref str, curIndex, spriteHeight, isWrap);
 		
 		m_newEmotionText = str;
 		
@@ -247,7 +244,7 @@ public class RichText : UILabel
 		// The line count is lowered by the breaks just added for this line.
 		m_spriteList[m_spriteList.Count - 1].line_index = CalcuLineIndex(vertList, indexList, startIndex) - lastScale;
 		
-		Vector3 posi = new Vector3();
+		Vector3 posi;
 		
 		if (isWrap)
 		{
@@ -290,9 +287,6 @@ public class RichText : UILabel
 	
 	void PlaceEmotionSprite(GameObject go, Vector3 position)
 	{
-		float fu = fontSize * this.gameObject.transform.localScale.x;
-		
-		float xOffset = fu * go.transform.localScale.x / 2;
 		// The pivot is bottom-left, so it moves down by half the scaled height from the glyph
 		// position.
 		float yOffset = go.GetComponent<UISprite>().height * go.transform.localScale.y / 2;
