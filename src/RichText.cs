@@ -157,10 +157,10 @@ public class RichText : UILabel
 
 	int GenCarriageReturn(BetterList<Vector3> vectList, BetterList<int> indexList, ref string str, int startIndex, float spriteHeight, bool isWrap)
 	{   
-		float fu = fontSize * this.gameObject.transform.localScale.x;
+		float scaledFontSize = fontSize * this.gameObject.transform.localScale.x;
 		// Extra line breaks so a tall picture gets room above it. For example, height 45 with a
 		// scaled font of 20 gives ceil(2.25) - 1 = 2 breaks.
-		int count = Mathf.CeilToInt(spriteHeight / fu) - 1;
+		int count = Mathf.CeilToInt(spriteHeight / scaledFontSize) - 1;
 		// lastScale holds how many breaks this line already got from an earlier picture, so a
 		// second picture on the same line adds only the difference.
 		if (CheckIfSameLine(vectList, indexList, startIndex, lastIndex))
@@ -214,13 +214,13 @@ public class RichText : UILabel
 		BetterList<Vector3> vertList;
 		BetterList<int> indexList;
 		
-		string tramStr = str.Substring(startIndex);
+		string emotionCode = str.Substring(startIndex);
 		
 		// The picture's width is turned into a count of spaces, each taken as a fifth of the
 		// scaled font size. For example, fontSize 20 at scale 1 gives 4-unit spaces, so a 36-wide
 		// sprite reserves 9 spaces.
 		int blankCount = CaculateBlankNeed(spriteWidth);
-		str = str.Replace(tramStr, GenBlank(blankCount));
+		str = str.Replace(emotionCode, GenBlank(blankCount));
 		
 		UpdateCharacterPosition(str, out vertList, out indexList);
 		
@@ -275,9 +275,9 @@ public class RichText : UILabel
 		sprite.pivot = Pivot.BottomLeft;
 		
 		// Divides out the label's scale so the picture ends up at 0.9 of the label's own space.
-		float fu = 0.9f / this.gameObject.transform.localScale.x;
+		float spriteScale = 0.9f / this.gameObject.transform.localScale.x;
 		
-		go.transform.localScale = new Vector3(fu, fu, fu);
+		go.transform.localScale = new Vector3(spriteScale, spriteScale, spriteScale);
 		
 		// Kept far away until PlaceEmotionSprite sets the real position.
 		go.transform.localPosition = new Vector3(1000, 1000, 0);
