@@ -182,7 +182,7 @@ public class BagLinkTips : MonoBehaviour {
         // check. When locked, the formatted notice is passed as plain text and no BagLinkInfo is
         // built.
         if (_notopen)
-            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], null, true, (int)tile.needlvl, strText);
+            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], null, true, tile.needlvl, strText);
         else
         {
             BagLinkInfo _info = new BagLinkInfo();
@@ -193,7 +193,7 @@ public class BagLinkTips : MonoBehaviour {
             _info.curAtt = Search_string(strText, "curAtt", "next");
             _info.nextlevel = Search_string(strText, "next", "nextAtt");
             _info.nextAtt = Search_string(strText, "nextAtt", "end");
-            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], _info, true, (int)tile.needlvl, string.Empty);
+            UIToolTipManager.Instance.ShowBagLinkInfos(index, TitleStrs[index], _info, true, tile.needlvl, string.Empty);
         }
     }
 
@@ -203,13 +203,13 @@ public class BagLinkTips : MonoBehaviour {
         // "curAtt" contains "cur" and "nextAtt" contains "next", so each search must start at the
         // first occurrence. This works only because "cur" and "next" are always written before
         // their longer forms.
-        int index = s.IndexOf(s1, 0) + s1.Length;
-        int end = s.IndexOf(s2, index);
+        int start = s.IndexOf(s1, 0) + s1.Length;
+        int end = s.IndexOf(s2, start);
         // When either marker is missing, the whole input comes back unchanged rather than an empty
         // string, so a missing marker puts the full text into that field.
         if (s.IndexOf(s1, 0) == -1 || end == -1)
             return s;
-        result = s.Substring(index, end - index);
+        result = s.Substring(start, end - start);
         return result;
     }
 
@@ -245,14 +245,14 @@ public class BagLinkTips : MonoBehaviour {
         }
         _notopen = false;
 
-        string strDescTemp = string.Empty;
-        string _titleDesc = string.Empty;			//title
+        string strDescTemp;
+        string _titleDesc;			//title
         string strTipCurLvl = string.Empty;		//描述“当前XX等级属性”
         string strTipCurLvlValue = string.Empty;	//自己当前属性等级
         string strTipCurLvlAttrib = string.Empty;	//自己当前属性
-        string strTipNextAttrib = string.Empty;	//自己下级属性
+        string strTipNextAttrib;	//自己下级属性
         string strTipNextLvl = string.Empty;		//自己下级属性等级
-        string strTipStr = string.Empty;
+        string strTipStr;
         string _descType = SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_type_" + tiledata.name);//文本中替换的属性文字，如：强化，镶嵌...
 
 
@@ -376,7 +376,7 @@ public class BagLinkTips : MonoBehaviour {
     Cross.Variant getChainServerConfig(RoleInfo selfplayer, string type)
     {
         Cross.Variant nextConfig = null;
-        Cross.Variant currentConfig = null;
+        Cross.Variant currentConfig;
 
         if (selfplayer == null)
             selfplayer = PlayerManager.characterInfo;
@@ -429,9 +429,9 @@ public class BagLinkTips : MonoBehaviour {
         if (type == null || typeName == null || selfPlayer == null || serverConf == null)
             return string.Empty;
 
-        uint iLevel = 0;
-        string chOrder = string.Empty;
-        string _result = string.Empty;
+        uint iLevel;
+        string chOrder;
+        string _result;
 
         string _range = SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_desc_cur");
         string _goto = SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_desc_reach");
@@ -471,31 +471,31 @@ public class BagLinkTips : MonoBehaviour {
             return string.Empty;
         }
 
-        string _result = string.Empty;
-        List<string> _array = new List<string>();
+        string _result;
+        List<string> _digits = new List<string>();
         // Localized digit strings 0 through 10 are loaded, and entry 10 is the "ten" word.
         for (int i = 0; i < 11; i++)
         {
-            _array.Add(SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_level_" + i));
+            _digits.Add(SystemManager.database.GetLanguagePark("mdlg_chainfo", "tips_level_" + i));
         }
 
         // For example, 7 gives digit 7; 13 gives ten+3; 30 gives 3+ten; 45 gives 4+ten+5. Values
         // of 110 or more index past the array, so tier ids must stay under 110.
         if (num <= 10)
         {
-            _result = _array[num];
+            _result = _digits[num];
         }
         else if (num < 20 && num > 0)
         {
-            _result = _array[10] + _array[num % 10];
+            _result = _digits[10] + _digits[num % 10];
         }
         else if (num % 10 == 0)
         {
-            _result = _array[num / 10] + _array[10];
+            _result = _digits[num / 10] + _digits[10];
         }
         else
         {
-            _result = _array[num / 10] + _array[10] + _array[num % 10];
+            _result = _digits[num / 10] + _digits[10] + _digits[num % 10];
         }
         return _result;
     }
@@ -517,7 +517,7 @@ public class BagLinkTips : MonoBehaviour {
             // the config after the first call are not picked up.
             cacheorderStr = LoadConfigManager.clientGeneralConfig.GetCommonConf("chain_att_order")._str.split(",");
         }
-        string attrib = string.Empty;
+        string attrib;
         for (int i = 0; i < cacheorderStr.Length; i++)
         {
             attrib = cacheorderStr[i];
@@ -525,9 +525,8 @@ public class BagLinkTips : MonoBehaviour {
             // on its own line with a trailing newline.
             if (servConf["att"][0].ContainsKey(attrib))
             {
-                string tempSave = SystemManager.database.GetLanguagePark("base_attr_name", attrib);
-                string temp = DebugTrace.Printf(tempSave, "+" + (string)servConf["att"][0][attrib]);
-                _result = _result + temp + "\n";
+                string attrName = SystemManager.database.GetLanguagePark("base_attr_name", attrib);
+                _result = _result + DebugTrace.Printf(attrName, "+" + (string)servConf["att"][0][attrib]) + "\n";
             }
         }
 

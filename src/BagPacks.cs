@@ -91,9 +91,9 @@ public class BagPacks
 		if (item_conf != null && item_conf["conf"]["mul"] != null) {
 			int mul = item_conf["conf"]["mul"];
 
-			foreach(KeyValuePair<uint,BagItem> bas in BagItemPackIndexs){
-				BagItem bag = bas.Value;
-				if(bag.info.tpid == tpid && mul > bag.info.cnt + cnt){
+			foreach(KeyValuePair<uint,BagItem> pair in BagItemPackIndexs){
+				BagItem item = pair.Value;
+				if(item.info.tpid == tpid && mul > item.info.cnt + cnt){
 					return true;
 				}
 			}
@@ -112,14 +112,14 @@ public class BagPacks
                 AddBagItem(msg.add[i]);
                 init_tm_prompt_itms(msg.add[i]);
 
-                GameDataManager.missionData.item_change((uint)(msg.add[i].tpid), 0);
+                GameDataManager.missionData.item_change(msg.add[i].tpid, 0);
             }
         }
         if (msg.modcnts != null)
         {
             for (int i = 0; i < msg.modcnts.Count; i++)
             {
-                // The gain popup uses the old stored count, so it must run before line 120
+                // The gain popup uses the old stored count, so it must run before the assignment below
                 // overwrites it. Example: stored 3, new 5 shows a gain of 2. A drop from 5 to 3
                 // shows nothing.
                 if (msg.modcnts[i].cnt > BagItemPackIndexs[msg.modcnts[i].id].info.cnt)
@@ -129,7 +129,7 @@ public class BagPacks
 				uint tempTp = BagItemPackIndexs[msg.modcnts[i].id].info.tpid;
 				// The delta is computed in uint and then cast to int, so a decrease still comes
 				// out negative. Example: new 3 minus old 5 wraps in uint, and the cast turns it
-				// back into -2. This must run before line 120 replaces the old count.
+				// back into -2. This must run before the assignment below replaces the old count.
 				ChangeItemCount(BagItemPackIndexs[msg.modcnts[i].id].info.tpid, (int)(msg.modcnts[i].cnt - BagItemPackIndexs[msg.modcnts[i].id].info.cnt));
 
                 BagItemPackIndexs[msg.modcnts[i].id].info.cnt = msg.modcnts[i].cnt;
@@ -253,7 +253,7 @@ public class BagPacks
                         }
                         else if (EquipmentPackIndexs.ContainsKey(msg.rmv[i].id))
                         {
-							// Line 236 reads BagItemPackIndexs for an id that line 225 showed was
+							// The code below reads BagItemPackIndexs for an id that the check above showed was
 							// not in the bag. It therefore depends on this panel call having added
 							// the entry, so these calls must keep their order.
 							GUIManager.BagPanel.AddBagItemForEquipmentPack(msg.rmv[i].id);
@@ -262,7 +262,7 @@ public class BagPacks
 
                             GUIManager.ComposePanel.InitPartSign(BagItemPackIndexs[msg.rmv[i].id].info.tpid);
                             // ItemCount counts bag items only. Taking an item off the body adds 1
-                            // here, and putting one on subtracts 1 at line 252.
+                            // here, and putting one on subtracts 1 in the add branch below.
                             ChangeItemCount(BagItemPackIndexs[msg.rmv[i].id].info.tpid, 1);
 
 							GUIManager.BagPanel.CheckBagItemScore();
@@ -278,8 +278,8 @@ public class BagPacks
 			}
             if (msg.add != null)
             {
-                // The bag entry is read here and at line 254 before it is removed at line 258.
-                // Line 260 reads EquipmentPackIndexs for the same id, so it depends on
+                // The bag entry is read here and in the try block before it is removed below.
+                // The InitPartSign below reads EquipmentPackIndexs for the same id, so it depends on
                 // UpdateEquipments having put the item on the body.
                 ChangeItemCount(BagItemPackIndexs[msg.add.id].info.tpid, -1);
                 GUIManager.BagPanel.UpdateEquipments(msg.add.id);
@@ -307,7 +307,7 @@ public class BagPacks
             UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetSystemErrorMsg(msg.res), PopTipMsgType.SYSMSG_TYPE_RB1, 0);
         }
         // _eqpBack fires once, on both success and failure, and is then cleared. The early return
-        // at line 228 skips it and leaves it set.
+        // for an item already in the bag skips it and leaves it set.
         if (null != _eqpBack) {
             _eqpBack ();
             _eqpBack = null;
@@ -359,16 +359,16 @@ public class BagPacks
         }
     }
 
-    string []Ltpidcamp1;
-	string tempids1;
+    string []wuxunEquipIds;
+	string wuxunEquipIdText;
     private bool isWxEqp(string id){
 		// The "wuxunequipid" list is read once and then cached. Ids are compared as decimal
 		// strings.
-		if (tempids1 == null) {
-			tempids1 = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf ("wuxunequipid");
-			Ltpidcamp1 = tempids1.split (",");
+		if (wuxunEquipIdText == null) {
+			wuxunEquipIdText = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf ("wuxunequipid");
+			wuxunEquipIds = wuxunEquipIdText.split (",");
 		}
-        if (System.Array.IndexOf(Ltpidcamp1, id) >= 0)
+        if (System.Array.IndexOf(wuxunEquipIds, id) >= 0)
         {
             return true;
         }
@@ -376,7 +376,6 @@ public class BagPacks
 	}
     public void WhenEqpForgeRes(NetSocket.Request.s2c_eqp_forge_res msgData)
     {
-        bool isFailed = true;
         switch (msgData.tp)
         {
             case 1:
@@ -431,7 +430,7 @@ public class BagPacks
 						}
 						tempFlvl.Sort();
 						// The old particle is removed using the lowest level as it was before this
-						// result is written. If this moved below line 392, the minimum would
+						// result is written. If this moved below the flvl assignment, the minimum would
 						// already include the new level and the wrong effect would be targeted.
 						if(tempFlvl.Count>=15){
 							PlayerManager.Instance.RemoveForgeParticle(PlayController.Instance,tempFlvl[0],PlayerManager.characterInfo.camp);
@@ -659,7 +658,7 @@ public class BagPacks
 				GUIManager.effectManager.ShowEffect("强化转移成功", true);
 
 				GameManager.audioManager.PlayAndCacheSoundWithName ("jm_qh_1"); //播放铁匠的音效
-				// On success both items are refreshed in the bag panel. On failure, line 519
+				// On success both items are refreshed in the bag panel. On failure, the branch above
 				// refreshes msgData.id instead.
 				GUIManager.BagPanel.UpdateBagItems (msgData.old_eqp.id, true);
 				GUIManager.BagPanel.UpdateBagItems (msgData.new_eqp.id, true);
@@ -715,13 +714,10 @@ public class BagPacks
 
 			GUIManager.ForgePanel.WhenEquipAttachedChange (msgData.id);
 			GameManager.audioManager.PlayAndCacheSoundWithName ("jm_fs_1");
-			isFailed = false;
 			break;
 		case 11:
-			uint equipmentId = msgData.id;
 			if (msgData.succ != null) {
 				int idx = msgData.succ.idx;
-				bool isActive = msgData.succ.is_active;
 				int i;
 				if (EquipmentPackIndexs.ContainsKey (msgData.id)) {
 					if (EquipmentPackIndexs [msgData.id].info.stn.Count <= idx) {
@@ -825,12 +821,6 @@ public class BagPacks
 				UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetSystemErrorMsg(msgData.res), PopTipMsgType.SYSMSG_TYPE_RB1, 0);
 
 			break;
-		}
-
-
-		bool isSucc = false;
-		if (msgData.succ != null) {
-			isSucc = true;
 		}
 	}
 	//镶嵌结果
@@ -1042,7 +1032,7 @@ public class BagPacks
     public BagItem pkg_remove_items(uint id) {
         ChangeItemCount(BagItemPackIndexs[id].info.tpid, -(int)BagItemPackIndexs[id].info.cnt);
 		BagItem item = BagItem.Create (BagItemType.Generic);
-        item.Init ((BaseItemInfo)BagItemPackIndexs [id].info);
+        item.Init (BagItemPackIndexs [id].info);
         BagItemPackIndexs.Remove(id);
         GUIManager.BagPanel.RemoveBagItem(id);
 
@@ -1074,7 +1064,7 @@ public class BagPacks
 		}
 
 		GUIManager.BagPanel.UpdateBagItems(id,false);
-		GameDataManager.missionData.item_change ((uint)tempTp, 0);
+		GameDataManager.missionData.item_change (tempTp, 0);
     }
 	string[] autoUseIds;
 	public void canAutoUseItem(BaseItemInfo iteminfo){
@@ -1096,11 +1086,11 @@ public class BagPacks
     public void UseItem(uint id, int idx = -9999999, int batch = -9999999)
     {
 		
-		NetSocket.Request.c2s_use_uitem temp = new NetSocket.Request.c2s_use_uitem();
-		temp.id = id;
-		temp.idx = idx;
-		temp.batch = batch;
-		NetworkManager.ClientHandle.Send(temp);
+		NetSocket.Request.c2s_use_uitem msg = new NetSocket.Request.c2s_use_uitem();
+		msg.id = id;
+		msg.idx = idx;
+		msg.batch = batch;
+		NetworkManager.ClientHandle.Send(msg);
     }
     public Dictionary<uint, BagItem> GetAllItems()
     {
@@ -1149,22 +1139,21 @@ public class BagPacks
         return null;
     }
     public List<BagItem> getItemarrByTpid(uint tpid){
-		List<BagItem> itemarry = new List<BagItem>();
+		List<BagItem> items = new List<BagItem>();
 		if (BagItemPackIndexs != null) {
 			foreach (KeyValuePair<uint,BagItem> s in BagItemPackIndexs) {
-				uint key = s.Key;
 				BagItem item = s.Value;
 				if (item.info.tpid == tpid) {
-					itemarry.Add (item);
+					items.Add (item);
 				}
 				
 			}
 		}
-		return itemarry;
+		return items;
 	}
     public void OnItemMergeRes(NetSocket.Request.s2c_itm_merge_res msgData)
     {
-		string str = string.Empty;
+		string str;
 
 		if (msgData.succ_flag)
 		{
@@ -1174,7 +1163,6 @@ public class BagPacks
 					GUIManager.CloakConvertPanel.exchangePanel.Close();
                     GUIManager.CloakConvertPanel.RefreshPanel();
 				}
-				string remindMsg = ConstStrings.FORGING_SUCCESS_1;
 				if (LoadConfigManager.clientGeneralConfig.isCloakRecipe(cur_recipe)){
 					str = SystemManager.database.GetLanguagePark("compose","cloak_convert_succ");
 	                UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
@@ -1296,7 +1284,7 @@ public class BagPacks
             mktp = 1;
         }
         PlayController.Instance.components.aiMgr.SetAiStateParam("autoBuy", (uint)tpid);
-        buy_item((uint)1, (uint)tpid, cnt, (uint)mktp);
+        buy_item(1, (uint)tpid, cnt, (uint)mktp);
         return 0;
     }
     public void buy_item(uint npcid, uint tpid, uint cnt, uint mktp, int gift_cid = -1)
@@ -1397,21 +1385,21 @@ public class BagPacks
 		return ret;
 	}
 
-    List<int> colitStr;
+    List<int> collectTpids;
     public bool IsNotColotItm(Cross.Variant item){
-        if (colitStr == null)
+        if (collectTpids == null)
         {
-            colitStr = new List<int>();
+            collectTpids = new List<int>();
             string[] tempArr = LoadConfigManager.clientGeneralConfig.GetCommonConf("missCloitm")._str.split(",");
             for (int i = 0; i < tempArr.Length; i++)
             {
-                colitStr.Add(tempArr[i].ToInt());
+                collectTpids.Add(tempArr[i].ToInt());
             }
         }
 
-        for (int i = 0; i < colitStr.Count; i++)
+        for (int i = 0; i < collectTpids.Count; i++)
         {
-            int value = colitStr[i];
+            int value = collectTpids[i];
             // Only tpids listed in "missCloitm" are checked. The method returns true when the
             // mission does not count the item, and false for any tpid not in the list.
             if ((int)item["tpid"] == value)
@@ -1479,13 +1467,13 @@ public class BagPacks
             return;
         List<SisterNoticeData> dataArr = new List<SisterNoticeData>();
        
-       EquipInfo itm = items as EquipInfo;
+       EquipInfo itm = items;
        SisterNoticeData sndata = new SisterNoticeData ();
        Cross.Variant item_conf = LoadConfigManager.svrItemConfig.get_item_conf(itm.tpid);
        if (item_conf == null)
            return;
-       Cross.Variant remId = LoadConfigManager.clientGeneralConfig.GetRemindItem(itm.tpid);
-       if (remId != null) {
+       Cross.Variant remindConf = LoadConfigManager.clientGeneralConfig.GetRemindItem(itm.tpid);
+       if (remindConf != null) {
            sndata.label = "btn_use";
            sndata.desc = "msg_batch";
            sndata.data.data = itm;
@@ -1541,8 +1529,8 @@ public class BagPacks
 			
 				for(int j =0;j<_oldShowRemid.Count;j++){
 					SisterNoticeData oldData =_oldShowRemid[j];
-					Cross.Variant csv = oldData.data.itemConf;
-					if(data.data.data == oldData.data.data && csv && csv["tp"] == 3){
+					Cross.Variant oldConf = oldData.data.itemConf;
+					if(data.data.data == oldData.data.data && oldConf && oldConf["tp"] == 3){
 						isAdd =false;
 					}
 				}
@@ -1728,8 +1716,8 @@ public class BagPacks
         }
 
         int equS0 = UIUtility.GetCombpt(equip, conf);
-        int n, fS = 0;
-        EquipInfo fughtEqu = null;
+        int n, minScore = 0;
+        EquipInfo weakestEqu = null;
         // This picks the lowest-scoring worn item, using the same minimum rule as checkEqpScore.
         // That item is the one the hint offers to replace. equS0 is computed but does not take
         // part in the choice.
@@ -1737,12 +1725,12 @@ public class BagPacks
         {
             EquipInfo item = current[n];
             int a = UIUtility.GetCombpt(item, null);
-            if (fS != 0 && fS < a)
+            if (minScore != 0 && minScore < a)
                 continue;
-            fS = a;
-            fughtEqu = item;
+            minScore = a;
+            weakestEqu = item;
         }
-        return fughtEqu;
+        return weakestEqu;
     }
 
     public bool is_valid_skill_book(EquipInfo uitem, RoleInfo detail_info, Cross.Variant conf)
@@ -1759,10 +1747,10 @@ public class BagPacks
         List<Cross.Variant> skills = conf["skillbk"]._arr;
         // A skill book counts as useful only when none of its listed skills is already learned.
         // One known skill makes the whole book not useful.
-        for (int fcnt = 0; fcnt < skills.Count; fcnt++)
+        for (int groupIdx = 0; groupIdx < skills.Count; groupIdx++)
         {
-            Cross.Variant missFloor = skills[fcnt];
-            List<Cross.Variant> skillList = missFloor["skill"]._arr;
+            Cross.Variant skillGroup = skills[groupIdx];
+            List<Cross.Variant> skillList = skillGroup["skill"]._arr;
             for (int i = 0; i < skillList.Count; i++)
             {
                 Cross.Variant obj = skillList[i];
@@ -1783,9 +1771,9 @@ public class BagPacks
 			
 			// This reads and splits the "batch" config on every call, comparing tpid as a decimal
 			// string.
-			string s0= LoadConfigManager.clientGeneralConfig.GetCommonConf("batch")._str;
-			string[] ss = s0.Split(new char[]{','});
-			foreach (string s in ss) {
+			string batchConf= LoadConfigManager.clientGeneralConfig.GetCommonConf("batch")._str;
+			string[] batchIds = batchConf.Split(new char[]{','});
+			foreach (string s in batchIds) {
 				if (s.Equals(tpid.ToString())){
 					return true;
 				}
@@ -1803,8 +1791,8 @@ public class BagPacks
 
         // Items that have a one-click-use entry are left to that handler and are not used from
         // here.
-        Cross.Variant onekeyM = LoadConfigManager.clientGeneralConfig.GetClkUseItemConf(conf["id"]);
-        if (onekeyM != null)
+        Cross.Variant oneClickConf = LoadConfigManager.clientGeneralConfig.GetClkUseItemConf(conf["id"]);
+        if (oneClickConf != null)
         {            
             return;
         }
@@ -1867,8 +1855,6 @@ public class BagPacks
     {
         Cross.Variant itm = itemConf;
         Cross.Variant psvEffect = itm["conf"];
-
-        Cross.Variant isBind = true;
 
         ChangeEqp(true, data.id);
     }
@@ -1966,15 +1952,15 @@ public class BagPacks
 		// Only items with a positive expire are watched. An expire of 0 means the item never runs
 		// out.
 		if (eqp.expire>0) {
-			TmPrompt tmPromt = new TmPrompt();
-			tmPromt.item = eqp;
-			if(isEquiped(tmPromt.item) || eqp.tpid == 44655){
-				tmPromt.pos = ItemPos.body;
+			TmPrompt tmPrompt = new TmPrompt();
+			tmPrompt.item = eqp;
+			if(isEquiped(tmPrompt.item) || eqp.tpid == 44655){
+				tmPrompt.pos = ItemPos.body;
 			}
-			_tm_prompt_items.Add (tmPromt);
+			_tm_prompt_items.Add (tmPrompt);
 			for(int i=0;i<_tm_prompt_items.Count;i++){
 				if(_tm_prompt_items[i].item.id == eqp.id){
-					_tm_prompt_items[i].pos  = tmPromt.pos;
+					_tm_prompt_items[i].pos  = tmPrompt.pos;
 				}
 			}
 			// One loop timer, every 5 seconds, serves every tracked item. CheckItem clears it once
