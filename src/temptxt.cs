@@ -26,13 +26,12 @@ public class temptxt : MonoBehaviour
 		if (!(str == string.Empty) && str != null && _limitSendClanMsgEndTm == 0)
 		{
 			uint clanid = PlayerManager.characterInfo._clanid;
-			string text = string.Empty;
+			string joinLink;
 			clan_base_info clanBaseInfo = GameDataManager.clanData.GetClanBaseInfo();
 			uint direct_join = clanBaseInfo.direct_join;
 			// Appends a join link built from the guild id and its join setting.
-			text = "{clkpar=joinClanLink_" + clanid + "_" + direct_join + "}";
-			string str2 = str + text;
-			GameDataManager.chatData.chat_msg(7, str2, 0, false, 0, null);
+			joinLink = "{clkpar=joinClanLink_" + clanid + "_" + direct_join + "}";
+			GameDataManager.chatData.chat_msg(7, str + joinLink, 0, false, 0, null);
 			// cur_server_tm is in milliseconds, so 60000 gives 60 seconds.
 			_limitSendClanMsgEndTm = NetSocket.Connection.cur_server_tm + 60000;
 			_setSendClanBtn();
@@ -43,20 +42,20 @@ public class temptxt : MonoBehaviour
 	private void _setSendClanBtn()
 	{
 		long cur_server_tm = NetSocket.Connection.cur_server_tm;
-		string empty = string.Empty;
+		string btnText;
 		if (cur_server_tm < _limitSendClanMsgEndTm)
 		{
-			empty = SystemManager.database.GetLanguagePark("LGUIClanImpl", "sendMsgTm");
+			btnText = SystemManager.database.GetLanguagePark("LGUIClanImpl", "sendMsgTm");
 			// The remaining time is shown in whole seconds, for example 59500 ms becomes 59.
-			empty = DebugTrace.Printf(empty, ((int)((_limitSendClanMsgEndTm - cur_server_tm) / 1000)).ToString());
+			btnText = DebugTrace.Printf(btnText, ((int)((_limitSendClanMsgEndTm - cur_server_tm) / 1000)).ToString());
 		}
 		else
 		{
-			empty = SystemManager.database.GetLanguagePark("LGUIClanImpl", "sendMsgTxt");
+			btnText = SystemManager.database.GetLanguagePark("LGUIClanImpl", "sendMsgTxt");
 			_limitSendClanMsgEndTm = 0L;
 			CancelInvoke("_setSendClanBtn");
 		}
-		btnLabel.text = empty;
+		btnLabel.text = btnText;
 	}
 
 	public void close()
