@@ -480,7 +480,7 @@ public class TeamScript : PadBase {
                 timer.text = "[ff0000]" + leastTime + "S[-]";
                 timer.gameObject.SetActive(true);
                 APP.Instance.timer.clearTimer(_timerHandle);
-                _timerHandle = APP.Instance.timer.doLoop(1000, _updateTeampopTime) as TimerHandler;
+                _timerHandle = APP.Instance.timer.doLoop(1000, _updateTeampopTime);
             }
         }
         else {
@@ -1111,7 +1111,7 @@ public class TeamScript : PadBase {
         GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     private void SetRefrshGret(System.Action fun) {
-        _timerHandle = APP.Instance.timer.doLoop(1000, fun) as TimerHandler;
+        _timerHandle = APP.Instance.timer.doLoop(1000, fun);
     }
     /// <summary>
     /// 发送聊天
