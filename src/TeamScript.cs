@@ -276,8 +276,8 @@ public class TeamScript : PadBase {
                     }
                 }
                 else {
-                    int lb = 0;
-                    int hb = 0;
+                    int lb;
+                    int hb;
                     if (ldata["diff_lvl"]._arr[0]["attchk"]._arr[0].ContainsKey("chkok")) {
                         if (ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["chkok"]._int == 2) {
                             lb = ldata["diff_lvl"]._arr[0]["attchk"]._arr[1]["min"]._int;
@@ -317,8 +317,8 @@ public class TeamScript : PadBase {
                     }
                 }
                 else {
-                    int lb = 0;
-                    int hb = 0;
+                    int lb;
+                    int hb;
                     if (ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0].ContainsKey("chkok")) {
                         if (ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["chkok"]._int == 2) {
                             lb = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[1]["min"]._int;
@@ -697,8 +697,8 @@ public class TeamScript : PadBase {
                     }
                 }
                 else {
-                    int lb = 0;
-                    int hb = 0;
+                    int lb;
+                    int hb;
                     // When chkok is 2, a second attchk entry gives a carrlvl range that must hold
                     // as well as the level range. Any other chkok value matches nothing in this
                     // branch.
