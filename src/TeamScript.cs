@@ -11,7 +11,7 @@ public class TeamScript : PadBase {
     /// <summary>
     /// 是否是刚进来的
     /// </summary>
-    private bool isFistClick = true;
+    private bool isFirstClick = true;
     /// <summary>
     /// 主背景
     /// </summary>
@@ -230,7 +230,7 @@ public class TeamScript : PadBase {
         // The first-open help and level check run only for players without a team. Team members
         // keep the dungeon the server reports.
         if (GameDataManager.teamData.team_id == 0) {
-            SvrLevelData(1, isFistClick);
+            SvrLevelData(1, isFirstClick);
 
         }
         setTitleMsg();
@@ -250,9 +250,9 @@ public class TeamScript : PadBase {
         SetTeamTeamData();
     }
     public void SetFbLv() {
-        Variant a = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(1);//经验本
-        string[] b = ExtensionMethods.split(a[0]["ltpid"]._str, ",");
-        Variant ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(b[0]));
+        Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(1);//经验本
+        string[] svrInfoArr = ExtensionMethods.split(levelInfos[0]["ltpid"]._str, ",");
+        Variant ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[0]));
         int min = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
         int max = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
         if (ldata["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
@@ -262,8 +262,8 @@ public class TeamScript : PadBase {
         // shown. If the player's level is not above the first entry's min, that first entry is
         // kept.
         if (PlayerManager.characterInfo.level > min) {
-            for (int j = 0; j < b.Length; j++) {
-                ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(b[j]));
+            for (int j = 0; j < svrInfoArr.Length; j++) {
+                ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[j]));
                 min = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
                 max = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
                 if (ldata["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
@@ -294,17 +294,17 @@ public class TeamScript : PadBase {
                 }
             }
         }
-        Variant b1 = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(2);//宝石本
-        string[] c = ExtensionMethods.split(b1[1]["ltpid"]._str, ",");
-        Variant ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(c[0]));
+        Variant levelInfos2 = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(2);//宝石本
+        string[] svrInfoArr2 = ExtensionMethods.split(levelInfos2[1]["ltpid"]._str, ",");
+        Variant ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr2[0]));
         int min1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
         int max1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
         if (ldata1["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
             max1 = ldata1["diff_lvl"]._arr[0]["showlvl"]._arr[0]["max"]._int;
         }
         if (PlayerManager.characterInfo.level > min1) {
-            for (int j = 0; j < c.Length; j++) {
-                ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(c[j]));
+            for (int j = 0; j < svrInfoArr2.Length; j++) {
+                ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr2[j]));
                 min1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
                 max1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
                 if (ldata1["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
@@ -494,10 +494,10 @@ public class TeamScript : PadBase {
         }
     }
     private void enterLevel() {
-        int num = GameDataManager.teamData.TeamPlayNum();
+        int teamSize = GameDataManager.teamData.TeamPlayNum();
         // minPly comes from the dungeon entry chosen in SvrLevelData. If no entry has matched yet
         // it is still 0, so any team size passes.
-        if (num >= minPly) {
+        if (teamSize >= minPly) {
             if (GameDataManager.teamData.team_leader == PlayerManager.characterInfo.cid) {
                 teamCreat();
                 string str = string.Empty;
@@ -651,7 +651,7 @@ public class TeamScript : PadBase {
             }
         }
     }
-    private void SvrLevelData(int type, bool fist = false) {
+    private void SvrLevelData(int type, bool isFirst = false) {
         Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(type);
         // Index type - 1 maps type 1 to entry 0 and type 2 to entry 1. SetFbLv, SetNowLevelCosttp
         // and _openPanlLogic read the same entries, so all of them must change together.
@@ -665,8 +665,8 @@ public class TeamScript : PadBase {
                 UIToolTipManager.Instance.ShowPopTipMessage(DebugTrace.Printf(SystemManager.database.GetLanguagePark("lan_panel", "team9"), cmin.ToString()), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
                 return;
             }
-            if (fist) {
-                isFistClick = false;
+            if (isFirst) {
+                isFirstClick = false;
                 helpTips.SetActive(true);
             }
             // Takes the first ltpid whose level or class range fits the player. If none fits,
@@ -1029,53 +1029,53 @@ public class TeamScript : PadBase {
         Dictionary<uint, RemotePlayerInfo> infos = RemotePlayerManager.Instance.RemotePlayerInfos;
         //推队人数目
         string strRes;
-        string tempStr2 = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "curTeamNum");
-        tempStr2 = DebugTrace.Printf(tempStr2, _selfTeamMates.Count.ToString());
-        strRes = tempStr2;
+        string teamNumStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "curTeamNum");
+        teamNumStr = DebugTrace.Printf(teamNumStr, _selfTeamMates.Count.ToString());
+        strRes = teamNumStr;
         //队长
-        string tempStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamLeader");
-        string tempStr1 = string.Empty;
+        string leaderStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamLeader");
+        string leaderName = string.Empty;
         //推队员
-        string tempStr4 = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamMember");
-        string tempStr5 = string.Empty;
+        string memberTitleStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamMember");
+        string memberName;
         string memberStr = string.Empty;
-        string tempStr6 = string.Empty;
+        string memberOfflineStr = string.Empty;
         string offlineStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "away");
         //计算 推队长和推队员
         for (int i = 0; i < _selfTeamMates.Count; i++) {
             var temp = _selfTeamMates[i];
             if (temp.cid == GameDataManager.teamData.team_leader) {
-                tempStr1 = temp.name;
+                leaderName = temp.name;
                 //不在离队中就提示【离队中】
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     uint k = pair.Key;
                     if (pair.Value.cid == temp.cid) {
                         break;
                     }
-                    tempStr1 += offlineStr;
+                    leaderName += offlineStr;
                 }
             }
             else {
-                tempStr5 = temp.name;
+                memberName = temp.name;
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     RemotePlayerInfo info = pair.Value;
                     if (info.cid == temp.cid) {
-                        tempStr6 = string.Empty;
+                        memberOfflineStr = string.Empty;
                         break;
                     }
                     else {
-                        tempStr6 = offlineStr;
+                        memberOfflineStr = offlineStr;
                     }
                 }
-                memberStr += tempStr4 + tempStr5 + tempStr6 + "{br}";
+                memberStr += memberTitleStr + memberName + memberOfflineStr + "{br}";
             }
         }
         // With no other members, a lone line break keeps the tip's line layout.
         if (memberStr == string.Empty) {
             memberStr = "{br}";
         }
-        tempStr = DebugTrace.Printf(tempStr, tempStr1);
-        strRes += tempStr;
+        leaderStr = DebugTrace.Printf(leaderStr, leaderName);
+        strRes += leaderStr;
         strRes += memberStr;
         // The closing text key depends on the member count, so each possible count needs its own
         // language entry.
@@ -1136,15 +1136,15 @@ public class TeamScript : PadBase {
         if (msg == string.Empty || msg == null) {
             return;
         }
-        int isfirstplay;
+        int dirJoin;
         if (GameDataManager.teamData.CheckBoxInvStatus)
-            isfirstplay = 1;
-        else isfirstplay = 0;
+            dirJoin = 1;
+        else dirJoin = 0;
 
         // Prefixes the chat text with an ApplyTeam link carrying team id, auto-join flag, dungeon
         // id and difficulty. The member count is shown against a fixed 5, while _maxTeamMemberNum
         // is 10. _selfTeamMates must already be set.
-        msg = "[url=ApplyTeam_" + GameDataManager.teamData.team_id + "_" + isfirstplay + "_" + NowServCopyTpid + "_" + diff_lvl + "][u][00ff00]" + "<" + SystemManager.database.GetLanguagePark("lan_panel", "team16") + "(" + (_selfTeamMates.Count) + "/5)>" + "[-][/u][/url]" + msg;
+        msg = "[url=ApplyTeam_" + GameDataManager.teamData.team_id + "_" + dirJoin + "_" + NowServCopyTpid + "_" + diff_lvl + "][u][00ff00]" + "<" + SystemManager.database.GetLanguagePark("lan_panel", "team16") + "(" + (_selfTeamMates.Count) + "/5)>" + "[-][/u][/url]" + msg;
         GameDataManager.chatData.chat_msg(7, msg, 0, false, 0, null);
     }
 
