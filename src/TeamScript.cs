@@ -126,7 +126,7 @@ public class TeamScript : PadBase {
     //即时面板数据经验地图
     private int CopyTpid = 0;
     //即时面板数据宝石地图
-    private int ctop = 0;
+    private int costTp = 0;
     //难度等级
     private uint diff_lvl = 1;
     //是否退队
@@ -404,7 +404,7 @@ public class TeamScript : PadBase {
         UIToolTipManager.Instance.ShowDialogTip(SystemManager.database.GetLanguagePark("lan_panel", "team1") + SystemManager.database.GetLanguagePark("zuduifuben", "zuduifuben_" + CopyTpid) + "？", _yesChanger, null, true, "確 定", "取 消");
     }
     private void _yesChanger() {
-        GameDataManager.teamData.change_teamType((uint)CopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.change_teamType((uint)CopyTpid, (uint)costTp, diff_lvl);
     }
     /// <summary>
     /// 查找队伍
@@ -451,13 +451,13 @@ public class TeamScript : PadBase {
     ///进入副本
     /// </summary>
     public void OnClickEnterLevel() {
-        GameDataManager.teamData.AskTeamCondition((uint)NowServCopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.AskTeamCondition((uint)NowServCopyTpid, (uint)costTp, diff_lvl);
     }
     public void SetAskTeamCondition() {
-        // Re-derives ctop and diff_lvl from the running dungeon before asking to enter, because
+        // Re-derives costTp and diff_lvl from the running dungeon before asking to enter, because
         // the view may have been switched to another dungeon since.
         SetNowLevelCosttp();
-        GameDataManager.teamData.AskEnterCondition((uint)NowServCopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.AskEnterCondition((uint)NowServCopyTpid, (uint)costTp, diff_lvl);
     }
     public void SetShowCentPly(s2c_create_team_res data) {
         ShowPad(false);
@@ -526,8 +526,8 @@ public class TeamScript : PadBase {
         c.ltpid = (uint)NowServCopyTpid;
         c.diff_lvl = diff_lvl;
         // cost_tp is sent only when a cost type is known. A value of 0 leaves the field unset.
-        if (ctop != 0) {
-            c.cost_tp = ctop;
+        if (costTp != 0) {
+            c.cost_tp = costTp;
         }
         NetworkManager.ClientHandle.Send(c);
     }
@@ -659,7 +659,7 @@ public class TeamScript : PadBase {
         if (svrInfoArr != null && svrInfoArr.Length > 0) {
             LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[0]));
             int cmin = LvlDataSvr["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
-            // Returns before the loop, so CopyTpid, minPly, diff_lvl and ctop keep their earlier
+            // Returns before the loop, so CopyTpid, minPly, diff_lvl and costTp keep their earlier
             // values when the player is below the first entry's minimum level.
             if (cmin > PlayerManager.characterInfo.level) {
                 UIToolTipManager.Instance.ShowPopTipMessage(DebugTrace.Printf(SystemManager.database.GetLanguagePark("lan_panel", "team9"), cmin.ToString()), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
@@ -670,7 +670,7 @@ public class TeamScript : PadBase {
                 helpTips.SetActive(true);
             }
             // Takes the first ltpid whose level or class range fits the player. If none fits,
-            // CopyTpid and minPly stay unchanged, while min, max, diff_lvl, ctop and uimax hold
+            // CopyTpid and minPly stay unchanged, while min, max, diff_lvl, costTp and uimax hold
             // the values of the last entry checked.
             for (int j = 0; j < svrInfoArr.Length; j++) {
                 LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[j]));
@@ -682,7 +682,7 @@ public class TeamScript : PadBase {
                     max = LvlDataSvr["diff_lvl"]._arr[0]["showlvl"]._arr[0]["max"]._int;
                 }
                 diff_lvl = LvlDataSvr["diff_lvl"]._arr[0]["lv"]._uint;
-                ctop = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
+                costTp = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
                 uimax = (int)autolvl["maxlvl"];
                 Variant attchk = checks.ChkToObj(LvlDataSvr["diff_lvl"]._arr[0]["attchk"]._arr[0]);
                 if (attchk.ContainsKey("carrlvl")) {
@@ -746,12 +746,12 @@ public class TeamScript : PadBase {
     private void SetNowLevelCosttp() {
         Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(1);//经验本
         string[] svrInfoArr = ExtensionMethods.split(levelInfos[0]["ltpid"]._str, ",");
-        // Searches the experience list first, then the gem list. If the id is in neither, ctop and
+        // Searches the experience list first, then the gem list. If the id is in neither, costTp and
         // diff_lvl keep their old values.
         for (int i = 0; i < svrInfoArr.Length; i++) {
             if (NowServCopyTpid == int.Parse(svrInfoArr[i])) {
                 LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data((uint)NowServCopyTpid);
-                ctop = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
+                costTp = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
                 diff_lvl = LvlDataSvr["diff_lvl"]._arr[0]["lv"]._uint;
                 return;
             }
@@ -761,7 +761,7 @@ public class TeamScript : PadBase {
         for (int j = 0; j < svrInfoArr2.Length; j++) {
             if (NowServCopyTpid == int.Parse(svrInfoArr2[j])) {
                 LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data((uint)NowServCopyTpid);
-                ctop = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
+                costTp = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
                 diff_lvl = LvlDataSvr["diff_lvl"]._arr[0]["lv"]._uint;
                 return;
             }
@@ -1086,7 +1086,7 @@ public class TeamScript : PadBase {
     ///组队
     /// </summary>
     public void creatTeam() {
-        GameDataManager.teamData.create_teamToLtpid((uint)CopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.create_teamToLtpid((uint)CopyTpid, (uint)costTp, diff_lvl);
         // The auto-join setting is sent right after the create request, using the current checkbox
         // state.
         GameDataManager.teamData.msg_set_dir_join(GameDataManager.teamData.CheckBoxInvStatus);
@@ -1479,7 +1479,7 @@ public class TeamScript : PadBase {
         // change or entry does not reuse stale values.
         NowServCopyTpid = 0;
         CopyTpid = 0;
-        ctop = 0;
+        costTp = 0;
     }
     /// <summary>
     /// 改变队伍
