@@ -510,13 +510,11 @@ public class TeamScript : PadBase {
                 GameDataManager.chatData.chat_msg(7, str, 0, false, 0, null);
             }
             else {
-                string str = SystemManager.database.GetLanguagePark("lan_panel", "team6");
-                UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
+                UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "team6"), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
             }
         }
         else {
-            string str = SystemManager.database.GetLanguagePark("lan_panel", "team7");
-            UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
+            UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "team7"), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
         }
     }
 
@@ -1079,8 +1077,7 @@ public class TeamScript : PadBase {
         strRes += memberStr;
         // The closing text key depends on the member count, so each possible count needs its own
         // language entry.
-        string str = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "tips_memnum_" + _selfTeamMates.Count);
-        strRes += str;
+        strRes += SystemManager.database.GetLanguagePark("UIMUTeaminfo", "tips_memnum_" + _selfTeamMates.Count);
     }
     /// <summary>
     ///组队
