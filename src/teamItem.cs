@@ -112,32 +112,32 @@ public class teamItem : MonoBehaviour
     }
 
 
-    void _setteamMuBiao(int txt)
+    void _setteamMuBiao(int tpid)
     {
         if (null != teamMuBiao)
         {
             // ltpid 0 means the team has no target dungeon.
-            if (txt == 0)
+            if (tpid == 0)
             {
                 teamMuBiao.text = "目标：[e9c793]无[-]";
             }
             else
             {
-                teamMuBiao.text = "目标：[e9c793]" + SystemManager.database.GetLanguagePark("zuduifuben", "zuduifuben_"+txt) + "[-]";
+                teamMuBiao.text = "目标：[e9c793]" + SystemManager.database.GetLanguagePark("zuduifuben", "zuduifuben_"+tpid) + "[-]";
             }
         }
     }
 
-    void _setteamNumber(uint text)
+    void _setteamNumber(uint count)
     {
         if (null != teamNum)
         {
             string str = string.Empty;
-            if (text < 5)
+            if (count < 5)
             {
                 str = "[f90808]";
             }
-            teamNum.text = "队伍人数：" + str + text + "[-]/5";
+            teamNum.text = "队伍人数：" + str + count + "[-]/5";
         }
     }
 
