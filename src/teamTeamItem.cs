@@ -106,16 +106,16 @@ public class teamTeamItem : MonoBehaviour
         }
     }
 
-    void _setteamNumber(uint text)
+    void _setteamNumber(uint count)
     {
         if (null != teamNum)
         {
             string str = string.Empty;
-            if (text < 5)
+            if (count < 5)
             {
                 str = "[f90808]";
             }
-            teamNum.text = "队伍人数：" + str + text + "[-]/5";
+            teamNum.text = "队伍人数：" + str + count + "[-]/5";
         }
     }
 
@@ -123,11 +123,11 @@ public class teamTeamItem : MonoBehaviour
     /// Not called by SetData; the slider is only filled if this is called elsewhere. 5 members give
     /// 1.0, 3 give 0.6.
     /// </summary>
-    void _setSlider(uint text)
+    void _setSlider(uint count)
     {
 
         // teamSlider must be assigned, since there is no null check.
-        teamSlider.value = text / 5f;
+        teamSlider.value = count / 5f;
     }
 
     /// <summary>
