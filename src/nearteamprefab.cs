@@ -40,19 +40,19 @@ public class nearteamprefab : MonoBehaviour
         }
     }
 
-    void _setteamNumber(uint text)
+    void _setteamNumber(uint count)
     {
         if (null != teamNumber)
         {
             string str = string.Empty;
             // Teams under 5 members get the count coloured red; the [-] closes that colour, and
             // with no colour open it simply follows the plain count.
-            if (text < 5)
+            if (count < 5)
             {
                 str = "[f90808]";
             }
             
-            teamNumber.text = str + text + "[-]/5";
+            teamNumber.text = str + count + "[-]/5";
         }
     }
 
