@@ -11,7 +11,7 @@ public class TeamScript : PadBase {
     /// <summary>
     /// 是否是刚进来的
     /// </summary>
-    private bool isFistClick = true;
+    private bool isFirstClick = true;
     /// <summary>
     /// 主背景
     /// </summary>
@@ -126,7 +126,7 @@ public class TeamScript : PadBase {
     //即时面板数据经验地图
     private int CopyTpid = 0;
     //即时面板数据宝石地图
-    private int ctop = 0;
+    private int costTp = 0;
     //难度等级
     private uint diff_lvl = 1;
     //是否退队
@@ -230,7 +230,7 @@ public class TeamScript : PadBase {
         // The first-open help and level check run only for players without a team. Team members
         // keep the dungeon the server reports.
         if (GameDataManager.teamData.team_id == 0) {
-            SvrLevelData(1, isFistClick);
+            SvrLevelData(1, isFirstClick);
 
         }
         setTitleMsg();
@@ -250,9 +250,9 @@ public class TeamScript : PadBase {
         SetTeamTeamData();
     }
     public void SetFbLv() {
-        Variant a = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(1);//经验本
-        string[] b = ExtensionMethods.split(a[0]["ltpid"]._str, ",");
-        Variant ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(b[0]));
+        Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(1);//经验本
+        string[] svrInfoArr = ExtensionMethods.split(levelInfos[0]["ltpid"]._str, ",");
+        Variant ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[0]));
         int min = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
         int max = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
         if (ldata["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
@@ -262,8 +262,8 @@ public class TeamScript : PadBase {
         // shown. If the player's level is not above the first entry's min, that first entry is
         // kept.
         if (PlayerManager.characterInfo.level > min) {
-            for (int j = 0; j < b.Length; j++) {
-                ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(b[j]));
+            for (int j = 0; j < svrInfoArr.Length; j++) {
+                ldata = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[j]));
                 min = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
                 max = ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
                 if (ldata["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
@@ -276,8 +276,8 @@ public class TeamScript : PadBase {
                     }
                 }
                 else {
-                    int lb = 0;
-                    int hb = 0;
+                    int lb;
+                    int hb;
                     if (ldata["diff_lvl"]._arr[0]["attchk"]._arr[0].ContainsKey("chkok")) {
                         if (ldata["diff_lvl"]._arr[0]["attchk"]._arr[0]["chkok"]._int == 2) {
                             lb = ldata["diff_lvl"]._arr[0]["attchk"]._arr[1]["min"]._int;
@@ -294,17 +294,17 @@ public class TeamScript : PadBase {
                 }
             }
         }
-        Variant b1 = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(2);//宝石本
-        string[] c = ExtensionMethods.split(b1[1]["ltpid"]._str, ",");
-        Variant ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(c[0]));
+        Variant levelInfos2 = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(2);//宝石本
+        string[] svrInfoArr2 = ExtensionMethods.split(levelInfos2[1]["ltpid"]._str, ",");
+        Variant ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr2[0]));
         int min1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
         int max1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
         if (ldata1["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
             max1 = ldata1["diff_lvl"]._arr[0]["showlvl"]._arr[0]["max"]._int;
         }
         if (PlayerManager.characterInfo.level > min1) {
-            for (int j = 0; j < c.Length; j++) {
-                ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(c[j]));
+            for (int j = 0; j < svrInfoArr2.Length; j++) {
+                ldata1 = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr2[j]));
                 min1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
                 max1 = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["max"]._int;
                 if (ldata1["diff_lvl"]._arr[0].ContainsKey("showlvl")) {
@@ -317,8 +317,8 @@ public class TeamScript : PadBase {
                     }
                 }
                 else {
-                    int lb = 0;
-                    int hb = 0;
+                    int lb;
+                    int hb;
                     if (ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0].ContainsKey("chkok")) {
                         if (ldata1["diff_lvl"]._arr[0]["attchk"]._arr[0]["chkok"]._int == 2) {
                             lb = ldata1["diff_lvl"]._arr[0]["attchk"]._arr[1]["min"]._int;
@@ -404,7 +404,7 @@ public class TeamScript : PadBase {
         UIToolTipManager.Instance.ShowDialogTip(SystemManager.database.GetLanguagePark("lan_panel", "team1") + SystemManager.database.GetLanguagePark("zuduifuben", "zuduifuben_" + CopyTpid) + "？", _yesChanger, null, true, "確 定", "取 消");
     }
     private void _yesChanger() {
-        GameDataManager.teamData.change_teamType((uint)CopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.change_teamType((uint)CopyTpid, (uint)costTp, diff_lvl);
     }
     /// <summary>
     /// 查找队伍
@@ -451,13 +451,13 @@ public class TeamScript : PadBase {
     ///进入副本
     /// </summary>
     public void OnClickEnterLevel() {
-        GameDataManager.teamData.AskTeamCondition((uint)NowServCopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.AskTeamCondition((uint)NowServCopyTpid, (uint)costTp, diff_lvl);
     }
     public void SetAskTeamCondition() {
-        // Re-derives ctop and diff_lvl from the running dungeon before asking to enter, because
+        // Re-derives costTp and diff_lvl from the running dungeon before asking to enter, because
         // the view may have been switched to another dungeon since.
         SetNowLevelCosttp();
-        GameDataManager.teamData.AskEnterCondition((uint)NowServCopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.AskEnterCondition((uint)NowServCopyTpid, (uint)costTp, diff_lvl);
     }
     public void SetShowCentPly(s2c_create_team_res data) {
         ShowPad(false);
@@ -480,7 +480,7 @@ public class TeamScript : PadBase {
                 timer.text = "[ff0000]" + leastTime + "S[-]";
                 timer.gameObject.SetActive(true);
                 APP.Instance.timer.clearTimer(_timerHandle);
-                _timerHandle = APP.Instance.timer.doLoop(1000, _updateTeampopTime) as TimerHandler;
+                _timerHandle = APP.Instance.timer.doLoop(1000, _updateTeampopTime);
             }
         }
         else {
@@ -494,10 +494,10 @@ public class TeamScript : PadBase {
         }
     }
     private void enterLevel() {
-        int num = GameDataManager.teamData.TeamPlayNum();
+        int teamSize = GameDataManager.teamData.TeamPlayNum();
         // minPly comes from the dungeon entry chosen in SvrLevelData. If no entry has matched yet
         // it is still 0, so any team size passes.
-        if (num >= minPly) {
+        if (teamSize >= minPly) {
             if (GameDataManager.teamData.team_leader == PlayerManager.characterInfo.cid) {
                 teamCreat();
                 string str = string.Empty;
@@ -510,13 +510,11 @@ public class TeamScript : PadBase {
                 GameDataManager.chatData.chat_msg(7, str, 0, false, 0, null);
             }
             else {
-                string str = SystemManager.database.GetLanguagePark("lan_panel", "team6");
-                UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
+                UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "team6"), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
             }
         }
         else {
-            string str = SystemManager.database.GetLanguagePark("lan_panel", "team7");
-            UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
+            UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "team7"), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
         }
     }
 
@@ -526,8 +524,8 @@ public class TeamScript : PadBase {
         c.ltpid = (uint)NowServCopyTpid;
         c.diff_lvl = diff_lvl;
         // cost_tp is sent only when a cost type is known. A value of 0 leaves the field unset.
-        if (ctop != 0) {
-            c.cost_tp = ctop;
+        if (costTp != 0) {
+            c.cost_tp = costTp;
         }
         NetworkManager.ClientHandle.Send(c);
     }
@@ -651,7 +649,7 @@ public class TeamScript : PadBase {
             }
         }
     }
-    private void SvrLevelData(int type, bool fist = false) {
+    private void SvrLevelData(int type, bool isFirst = false) {
         Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(type);
         // Index type - 1 maps type 1 to entry 0 and type 2 to entry 1. SetFbLv, SetNowLevelCosttp
         // and _openPanlLogic read the same entries, so all of them must change together.
@@ -659,18 +657,18 @@ public class TeamScript : PadBase {
         if (svrInfoArr != null && svrInfoArr.Length > 0) {
             LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[0]));
             int cmin = LvlDataSvr["diff_lvl"]._arr[0]["attchk"]._arr[0]["min"]._int;
-            // Returns before the loop, so CopyTpid, minPly, diff_lvl and ctop keep their earlier
+            // Returns before the loop, so CopyTpid, minPly, diff_lvl and costTp keep their earlier
             // values when the player is below the first entry's minimum level.
             if (cmin > PlayerManager.characterInfo.level) {
                 UIToolTipManager.Instance.ShowPopTipMessage(DebugTrace.Printf(SystemManager.database.GetLanguagePark("lan_panel", "team9"), cmin.ToString()), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
                 return;
             }
-            if (fist) {
-                isFistClick = false;
+            if (isFirst) {
+                isFirstClick = false;
                 helpTips.SetActive(true);
             }
             // Takes the first ltpid whose level or class range fits the player. If none fits,
-            // CopyTpid and minPly stay unchanged, while min, max, diff_lvl, ctop and uimax hold
+            // CopyTpid and minPly stay unchanged, while min, max, diff_lvl, costTp and uimax hold
             // the values of the last entry checked.
             for (int j = 0; j < svrInfoArr.Length; j++) {
                 LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[j]));
@@ -682,7 +680,7 @@ public class TeamScript : PadBase {
                     max = LvlDataSvr["diff_lvl"]._arr[0]["showlvl"]._arr[0]["max"]._int;
                 }
                 diff_lvl = LvlDataSvr["diff_lvl"]._arr[0]["lv"]._uint;
-                ctop = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
+                costTp = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
                 uimax = (int)autolvl["maxlvl"];
                 Variant attchk = checks.ChkToObj(LvlDataSvr["diff_lvl"]._arr[0]["attchk"]._arr[0]);
                 if (attchk.ContainsKey("carrlvl")) {
@@ -697,8 +695,8 @@ public class TeamScript : PadBase {
                     }
                 }
                 else {
-                    int lb = 0;
-                    int hb = 0;
+                    int lb;
+                    int hb;
                     // When chkok is 2, a second attchk entry gives a carrlvl range that must hold
                     // as well as the level range. Any other chkok value matches nothing in this
                     // branch.
@@ -746,12 +744,12 @@ public class TeamScript : PadBase {
     private void SetNowLevelCosttp() {
         Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(1);//经验本
         string[] svrInfoArr = ExtensionMethods.split(levelInfos[0]["ltpid"]._str, ",");
-        // Searches the experience list first, then the gem list. If the id is in neither, ctop and
+        // Searches the experience list first, then the gem list. If the id is in neither, costTp and
         // diff_lvl keep their old values.
         for (int i = 0; i < svrInfoArr.Length; i++) {
             if (NowServCopyTpid == int.Parse(svrInfoArr[i])) {
                 LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data((uint)NowServCopyTpid);
-                ctop = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
+                costTp = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
                 diff_lvl = LvlDataSvr["diff_lvl"]._arr[0]["lv"]._uint;
                 return;
             }
@@ -761,7 +759,7 @@ public class TeamScript : PadBase {
         for (int j = 0; j < svrInfoArr2.Length; j++) {
             if (NowServCopyTpid == int.Parse(svrInfoArr2[j])) {
                 LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data((uint)NowServCopyTpid);
-                ctop = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
+                costTp = (int)LvlDataSvr["diff_lvl"]._arr[0]["cost_ch"]._arr[0]["tp"];
                 diff_lvl = LvlDataSvr["diff_lvl"]._arr[0]["lv"]._uint;
                 return;
             }
@@ -1029,64 +1027,63 @@ public class TeamScript : PadBase {
         Dictionary<uint, RemotePlayerInfo> infos = RemotePlayerManager.Instance.RemotePlayerInfos;
         //推队人数目
         string strRes;
-        string tempStr2 = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "curTeamNum");
-        tempStr2 = DebugTrace.Printf(tempStr2, _selfTeamMates.Count.ToString());
-        strRes = tempStr2;
+        string teamNumStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "curTeamNum");
+        teamNumStr = DebugTrace.Printf(teamNumStr, _selfTeamMates.Count.ToString());
+        strRes = teamNumStr;
         //队长
-        string tempStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamLeader");
-        string tempStr1 = string.Empty;
+        string leaderStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamLeader");
+        string leaderName = string.Empty;
         //推队员
-        string tempStr4 = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamMember");
-        string tempStr5 = string.Empty;
+        string memberTitleStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "teamMember");
+        string memberName;
         string memberStr = string.Empty;
-        string tempStr6 = string.Empty;
+        string memberOfflineStr = string.Empty;
         string offlineStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "away");
         //计算 推队长和推队员
         for (int i = 0; i < _selfTeamMates.Count; i++) {
             var temp = _selfTeamMates[i];
             if (temp.cid == GameDataManager.teamData.team_leader) {
-                tempStr1 = temp.name;
+                leaderName = temp.name;
                 //不在离队中就提示【离队中】
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     uint k = pair.Key;
                     if (pair.Value.cid == temp.cid) {
                         break;
                     }
-                    tempStr1 += offlineStr;
+                    leaderName += offlineStr;
                 }
             }
             else {
-                tempStr5 = temp.name;
+                memberName = temp.name;
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     RemotePlayerInfo info = pair.Value;
                     if (info.cid == temp.cid) {
-                        tempStr6 = string.Empty;
+                        memberOfflineStr = string.Empty;
                         break;
                     }
                     else {
-                        tempStr6 = offlineStr;
+                        memberOfflineStr = offlineStr;
                     }
                 }
-                memberStr += tempStr4 + tempStr5 + tempStr6 + "{br}";
+                memberStr += memberTitleStr + memberName + memberOfflineStr + "{br}";
             }
         }
         // With no other members, a lone line break keeps the tip's line layout.
         if (memberStr == string.Empty) {
             memberStr = "{br}";
         }
-        tempStr = DebugTrace.Printf(tempStr, tempStr1);
-        strRes += tempStr;
+        leaderStr = DebugTrace.Printf(leaderStr, leaderName);
+        strRes += leaderStr;
         strRes += memberStr;
         // The closing text key depends on the member count, so each possible count needs its own
         // language entry.
-        string str = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "tips_memnum_" + _selfTeamMates.Count);
-        strRes += str;
+        strRes += SystemManager.database.GetLanguagePark("UIMUTeaminfo", "tips_memnum_" + _selfTeamMates.Count);
     }
     /// <summary>
     ///组队
     /// </summary>
     public void creatTeam() {
-        GameDataManager.teamData.create_teamToLtpid((uint)CopyTpid, (uint)ctop, diff_lvl);
+        GameDataManager.teamData.create_teamToLtpid((uint)CopyTpid, (uint)costTp, diff_lvl);
         // The auto-join setting is sent right after the create request, using the current checkbox
         // state.
         GameDataManager.teamData.msg_set_dir_join(GameDataManager.teamData.CheckBoxInvStatus);
@@ -1111,7 +1108,7 @@ public class TeamScript : PadBase {
         GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     private void SetRefrshGret(System.Action fun) {
-        _timerHandle = APP.Instance.timer.doLoop(1000, fun) as TimerHandler;
+        _timerHandle = APP.Instance.timer.doLoop(1000, fun);
     }
     /// <summary>
     /// 发送聊天
@@ -1136,15 +1133,15 @@ public class TeamScript : PadBase {
         if (msg == string.Empty || msg == null) {
             return;
         }
-        int isfirstplay;
+        int dirJoin;
         if (GameDataManager.teamData.CheckBoxInvStatus)
-            isfirstplay = 1;
-        else isfirstplay = 0;
+            dirJoin = 1;
+        else dirJoin = 0;
 
         // Prefixes the chat text with an ApplyTeam link carrying team id, auto-join flag, dungeon
         // id and difficulty. The member count is shown against a fixed 5, while _maxTeamMemberNum
         // is 10. _selfTeamMates must already be set.
-        msg = "[url=ApplyTeam_" + GameDataManager.teamData.team_id + "_" + isfirstplay + "_" + NowServCopyTpid + "_" + diff_lvl + "][u][00ff00]" + "<" + SystemManager.database.GetLanguagePark("lan_panel", "team16") + "(" + (_selfTeamMates.Count) + "/5)>" + "[-][/u][/url]" + msg;
+        msg = "[url=ApplyTeam_" + GameDataManager.teamData.team_id + "_" + dirJoin + "_" + NowServCopyTpid + "_" + diff_lvl + "][u][00ff00]" + "<" + SystemManager.database.GetLanguagePark("lan_panel", "team16") + "(" + (_selfTeamMates.Count) + "/5)>" + "[-][/u][/url]" + msg;
         GameDataManager.chatData.chat_msg(7, msg, 0, false, 0, null);
     }
 
@@ -1479,7 +1476,7 @@ public class TeamScript : PadBase {
         // change or entry does not reuse stale values.
         NowServCopyTpid = 0;
         CopyTpid = 0;
-        ctop = 0;
+        costTp = 0;
     }
     /// <summary>
     /// 改变队伍
