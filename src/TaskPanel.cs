@@ -263,7 +263,7 @@ public class TaskPanel : PadBase
     public void UpdateMainMis()
     {
         NGUITools.DestroyChildren(misParent.transform);
-        GameObject g = GameObject.Instantiate(Template_mis) as GameObject;
+        GameObject g = GameObject.Instantiate(Template_mis);
         g.SetActive(true);
         g.transform.parent = misParent.transform;
         g.transform.localScale = Vector3.one;
@@ -288,7 +288,7 @@ public class TaskPanel : PadBase
     public void UpdateDaily(int rmistype =0)
     {
         NGUITools.DestroyChildren(misParent.transform);
-        GameObject dailyg = GameObject.Instantiate(Template_mis) as GameObject;
+        GameObject dailyg = GameObject.Instantiate(Template_mis);
         dailyg.SetActive(true);
         dailyg.transform.parent = misParent.transform;
         dailyg.transform.localScale = Vector3.one;
@@ -303,7 +303,7 @@ public class TaskPanel : PadBase
     public void UpdateExt()
     {
         NGUITools.DestroyChildren(misParent.transform);
-        GameObject g = GameObject.Instantiate(Template_mis) as GameObject;
+        GameObject g = GameObject.Instantiate(Template_mis);
         g.SetActive(true);
         g.transform.parent = misParent.transform;
         g.transform.localScale = Vector3.one;
@@ -406,7 +406,7 @@ public class TaskPanel : PadBase
             }
             else
             {
-                reData["qual"] = (int)5;
+                reData["qual"] = 5;
             }
             reData["qual"] = LoadConfigManager.clientGeneralConfig.GetDailyQual((int)misid, randid, (int)reData["qual"]);
             // Remaining count is the daily cap minus finished. dalycnt 10 with fincnt 3 gives 7. A
@@ -478,10 +478,10 @@ public class TaskPanel : PadBase
             }
             else
             {
-                reData["qual"] = (int)1;
+                reData["qual"] = 1;
             }
             // Saves the raw quality and quest id in _lastData for later use by the mission side.
-            PlayerManager.Instance.mission._lastData["goalqual"] = (int)qual;
+            PlayerManager.Instance.mission._lastData["goalqual"] = qual;
             PlayerManager.Instance.mission._lastData["misid"] = misid;
         }
         SetRmisAppGoalInfo(reData);
@@ -552,9 +552,9 @@ public class TaskPanel : PadBase
             }
             else
             {
-                reData["qual"] = (int)5;
+                reData["qual"] = 5;
             }
-            PlayerManager.Instance.mission._lastRjData["awdqual"] = (int)qual;
+            PlayerManager.Instance.mission._lastRjData["awdqual"] = qual;
             reData["qual"] = LoadConfigManager.clientGeneralConfig.GetDailyQual((int)misid, randid, (int)reData["qual"]);
             reData["misnum"] = (int)fincnt["dalycnt"] - (int)PlayerManager.Instance.mission._playerRjRmisInfo["fincnt"];
         }
@@ -614,13 +614,13 @@ public class TaskPanel : PadBase
             {
                 // Computed as uint, so a stored quality above _max_qual + 1 wraps around instead
                 // of going negative.
-                reData["qual"] = (uint)(PlayerManager.Instance.mission._max_qual + 1 - (uint)reData["qual"]);
+                reData["qual"] = PlayerManager.Instance.mission._max_qual + 1 - (uint)reData["qual"];
             }
             else
             {
-                reData["qual"] = (int)1;
+                reData["qual"] = 1;
             }
-            PlayerManager.Instance.mission._lastRjData["goalqual"] = (int)qual;
+            PlayerManager.Instance.mission._lastRjData["goalqual"] = qual;
             PlayerManager.Instance.mission._lastRjData["misid"] = misid;
         }
 
@@ -668,7 +668,7 @@ public class TaskPanel : PadBase
             return;
         Variant detail = PlayerManager.Instance.mission.get_goal_detail(misCfg, null, "#c1472b", "onMissTrackClick",true,"onMissTrackOver","onMissTrackOut");
         int state = GameDataManager.missionData.get_mis_state(mid);
-        string destNpc = string.Empty;
+        string destNpc;
         uint npcid = (uint)misCfg["awards"]["npc"];
 
         if ((bool)detail["complete"])
