@@ -45,7 +45,7 @@ public class TaskPanel : PadBase
     /// Action for the go button on the daily tab: 1 accepts, 2 goes to the quest, 3 hands it in. It
     /// is set by changeLabel or changeRjLabel.
     /// </summary>
-    int currRtpye=0;
+    int currRtype=0;
 
     public UIButton btn_reFresh;
 
@@ -339,15 +339,15 @@ public class TaskPanel : PadBase
             }
             int randid = (int)PlayerManager.Instance.mission._playerRmisInfo["appgoal"]["id"];
 
-            Variant DalyData;
+            Variant acceptedAwd;
    
             if (PlayerManager.Instance.mission.curMisAccept)
             {
-                DalyData = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
-                if (DalyData != null)
+                acceptedAwd = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
+                if (acceptedAwd != null)
                 {
-                    qual = DalyData["awd"]["qual"]._int;
-                    randid = DalyData["awd"]["id"]._int;
+                    qual = acceptedAwd["awd"]["qual"]._int;
+                    randid = acceptedAwd["awd"]["id"]._int;
                 }
             }
 
@@ -518,15 +518,15 @@ public class TaskPanel : PadBase
             }
 
 
-            Variant DalyData;
+            Variant acceptedAwd;
 
             if (PlayerManager.Instance.mission.curRjMisAccept)
             {
-                DalyData = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
-                if (DalyData != null)
+                acceptedAwd = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
+                if (acceptedAwd != null)
                 {
-                    qual = (int)DalyData["awd"]["qual"];
-                    randid = (int)DalyData["awd"]["id"];
+                    qual = (int)acceptedAwd["awd"]["qual"];
+                    randid = (int)acceptedAwd["awd"]["id"];
                 }
             }
 
@@ -871,8 +871,8 @@ public class TaskPanel : PadBase
 
             // Star sprites are named "star<n>". Star n lights when n <= qual, so qual 0 shows all
             // stars empty.
-            int num = ((star.transform.name).Replace("star", string.Empty)).ToInt();
-            if (num <= data["qual"]._int)
+            int starNum = ((star.transform.name).Replace("star", string.Empty)).ToInt();
+            if (starNum <= data["qual"]._int)
             {
                 star.spriteName = "星星1";
             }
@@ -884,7 +884,7 @@ public class TaskPanel : PadBase
         }
     }
     /// <summary>
-    /// Sets the go button and currRtpye for the role daily. Accepted and ready to hand in gives
+    /// Sets the go button and currRtype for the role daily. Accepted and ready to hand in gives
     /// commit (3), accepted gives go (2), not accepted gives accept plus refresh (1). When
     /// everything is complete the button is hidden.
     /// </summary>
@@ -907,14 +907,14 @@ public class TaskPanel : PadBase
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "commit_mis");
                     starCont.SetActive(true);
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 3;
+                    currRtype = 3;
                 }
                 else
                 {
                     starCont.SetActive(true);
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "gotomis");
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 2;
+                    currRtype = 2;
                 }
             }
             else
@@ -924,7 +924,7 @@ public class TaskPanel : PadBase
                 btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "accept");
                 btn_reFresh.gameObject.SetActive(true);
                 btn_reFresh.GetComponentInChildren<UILabel>().text = SystemManager.database.GetLanguagePark("newpanel", "refresh");
-                currRtpye = 1;
+                currRtype = 1;
             }
         }
     }
@@ -947,14 +947,14 @@ public class TaskPanel : PadBase
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "commit_mis");
                     starCont.SetActive(true);
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 3;
+                    currRtype = 3;
                 }
                 else
                 {
                     starCont.SetActive(true);
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "gotomis");
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 2;
+                    currRtype = 2;
                 }
             }
             else
@@ -966,14 +966,14 @@ public class TaskPanel : PadBase
                 // The Rj refresh label shows the appgoal "rgld" cost, so _playerRjRmisInfo must be
                 // set before this runs.
                 btn_reFresh.GetComponentInChildren<UILabel>().text = "(" + (string)PlayerManager.Instance.mission._playerRjRmisInfo["appgoal"]["rgld"] + SystemManager.database.GetLanguagePark("newpanel", "goldrefresh") + " )";
-                currRtpye = 1;
+                currRtype = 1;
             }
         }
     }
 
 
     /// <summary>
-    /// The daily tab acts by currRtpye and currType. Other tabs follow an "openui" link in
+    /// The daily tab acts by currRtype and currType. Other tabs follow an "openui" link in
     /// cacheString when one exists, and otherwise auto-run misId.
     /// </summary>
     public void OnClickGoTo()
@@ -981,7 +981,7 @@ public class TaskPanel : PadBase
         if (currTab == "btn_toggle_3")
         {
 
-            if (currRtpye == 1)
+            if (currRtype == 1)
             {
                 if (currType == 1)
                 {
@@ -993,7 +993,7 @@ public class TaskPanel : PadBase
                 }
 
             }
-            else if (currRtpye == 2)
+            else if (currRtype == 2)
             {
                 if (currType == 1)
                 {
@@ -1008,7 +1008,7 @@ public class TaskPanel : PadBase
                 ShowPad(true, 1);
                 ShowPad(false);
             }
-            else if (currRtpye == 3)
+            else if (currRtype == 3)
             {
                 if (currType == 1)
                 {
@@ -1026,11 +1026,11 @@ public class TaskPanel : PadBase
             {
                 // Takes the text between "[url=" (5 characters) and the next "]". "[url=openui_x]"
                 // gives "openui_x".
-                int starIndex = cacheString.IndexOf("[url=") + 5;
-                int endIndex = cacheString.IndexOf("]", starIndex);
-                if (endIndex > starIndex)
+                int startIndex = cacheString.IndexOf("[url=") + 5;
+                int endIndex = cacheString.IndexOf("]", startIndex);
+                if (endIndex > startIndex)
                 {
-                    string url = cacheString.Substring(starIndex, endIndex - starIndex);
+                    string url = cacheString.Substring(startIndex, endIndex - startIndex);
                     UrlTrigger.Linkfun(url);
                 }
             }
