@@ -12,7 +12,7 @@ public class template_mis : MonoBehaviour
 
     public UILabel name;
 
-    public void UpdateMis(List<Cross.Variant> data,int type,int rmmistype=0)
+    public void UpdateMis(List<Cross.Variant> data,int type,int rmistype=0)
     {
         // DestroyChildren empties lineParent, so misLines may still hold objects waiting to be
         // destroyed. Indexing it by data index i assumes it matches.
@@ -45,7 +45,7 @@ public class template_mis : MonoBehaviour
                 }
                 else
                 {
-                    GameObject g = GameObject.Instantiate(template_line) as GameObject;
+                    GameObject g = GameObject.Instantiate(template_line);
 
 
                     g.transform.parent = lineParent.transform;
@@ -58,11 +58,11 @@ public class template_mis : MonoBehaviour
 
                 // The matching daily line is selected after 500 ms, presumably so the new toggles
                 // are in place first. Other lines are turned off straight away.
-                if (rmmistype > 0)
+                if (rmistype > 0)
                 {
                     if (tml.misData.ContainsKey("rmistype"))
                     {
-                        if ((int)tml.misData["rmistype"] == rmmistype)
+                        if ((int)tml.misData["rmistype"] == rmistype)
                         {
 
                             APP.Instance.timer.doOnce(500, () =>
