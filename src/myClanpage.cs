@@ -274,10 +274,9 @@ public class myClanpage : MonoBehaviour
 
 	public void SetMemberNum(uint max, uint mumber)
 	{
-		string empty = string.Empty;
 		// Shows current over max, for example 12 and 30 give "12[-]/30"; "[-]" closes any NGUI
 		// colour that comes before it.
-		Member.text = empty + mumber + "[-]/" + max;
+		Member.text = mumber + "[-]/" + max;
 	}
 
 	public void OpenLeagueNotice()
@@ -342,7 +341,7 @@ public class myClanpage : MonoBehaviour
 		// If the leader is not found or lastlogoff is 0, num stays 0 and the request is refused.
 		if (clan_plysC != null && clan_plysC.lastlogoff > 0)
 		{
-			num = (long)((double)NetSocket.Connection.cur_server_tm * 0.001) - (long)clan_plysC.lastlogoff;
+			num = (long)(NetSocket.Connection.cur_server_tm * 0.001) - clan_plysC.lastlogoff;
 		}
 		if (num <= 259200)
 		{
