@@ -135,7 +135,7 @@ public class myClanpage : MonoBehaviour
 	/// </summary>
 	public void setHonour(List<clan_plysC> data)
 	{
-		string empty = string.Empty;
+		string jobText = string.Empty;
 		for (int i = 0; i < honourlist.transform.childCount; i++)
 		{
 			honourlist.transform.GetChild(i).gameObject.SetActive(false);
@@ -146,26 +146,26 @@ public class myClanpage : MonoBehaviour
 			// slot's old sprite.
 			if (data[j].clanc == ClanData.PRESBYTER)
 			{
-				empty = UIUtility.GetHtmlText("UITileClanLog", "Presbyter");
+				jobText = UIUtility.GetHtmlText("UITileClanLog", "Presbyter");
 				honourlist.transform.GetChild(j).Find("picture").GetComponent<UISprite>().spriteName = "副首领";
 			}
 			else if (data[j].clanc == ClanData.LEADER)
 			{
-				empty = UIUtility.GetHtmlText("UITileClanLog", "Leader");
+				jobText = UIUtility.GetHtmlText("UITileClanLog", "Leader");
 				honourlist.transform.GetChild(j).Find("picture").GetComponent<UISprite>().spriteName = "首领";
 			}
 			else if (data[j].clanc == ClanData.HUFA)
 			{
-				empty = UIUtility.GetHtmlText("UITileClanLog", "Hufa");
+				jobText = UIUtility.GetHtmlText("UITileClanLog", "Hufa");
 				honourlist.transform.GetChild(j).Find("picture").GetComponent<UISprite>().spriteName = "护法";
 			}
 			else if (data[j].clanc == ClanData.ZHANGLAO)
 			{
-				empty = UIUtility.GetHtmlText("UITileClanLog", "Zhanglao");
+				jobText = UIUtility.GetHtmlText("UITileClanLog", "Zhanglao");
 				honourlist.transform.GetChild(j).Find("picture").GetComponent<UISprite>().spriteName = "长老";
 			}
 			honourlist.transform.GetChild(j).gameObject.SetActive(true);
-			honourlist.transform.GetChild(j).Find("job").GetComponent<UILabel>().text = empty;
+			honourlist.transform.GetChild(j).Find("job").GetComponent<UILabel>().text = jobText;
 			if (data[j].cid == PlayerManager.characterInfo.cid)
 			{
 				honourlist.transform.GetChild(j).Find("name").GetComponent<UILabel>().text = PlayerManager.characterInfo.name;
@@ -221,8 +221,8 @@ public class myClanpage : MonoBehaviour
 		}
 		else
 		{
-			string text2 = SystemManager.database.GetLanguagePark("LGUIClanImpl", "dismissClan");
-			UIToolTipManager.Instance.ShowDialogTip(text2, _dismisClan, UIToolTipManager.Instance.SetToolTipsHide, true, "確 定", "取 消");
+			string confirmText = SystemManager.database.GetLanguagePark("LGUIClanImpl", "dismissClan");
+			UIToolTipManager.Instance.ShowDialogTip(confirmText, _dismisClan, UIToolTipManager.Instance.SetToolTipsHide, true, "確 定", "取 消");
 			GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 		}
 	}
@@ -249,8 +249,8 @@ public class myClanpage : MonoBehaviour
 		}
 		else
 		{
-			string text2 = SystemManager.database.GetLanguagePark("LGUIClanImpl", "leave_clan");
-			UIToolTipManager.Instance.ShowDialogTip(text2, _leaveClan, UIToolTipManager.Instance.SetToolTipsHide, true, "確 定", "取 消");
+			string confirmText = SystemManager.database.GetLanguagePark("LGUIClanImpl", "leave_clan");
+			UIToolTipManager.Instance.ShowDialogTip(confirmText, _leaveClan, UIToolTipManager.Instance.SetToolTipsHide, true, "確 定", "取 消");
 		}
 	}
 
@@ -272,11 +272,11 @@ public class myClanpage : MonoBehaviour
 		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
-	public void SetMemberNum(uint max, uint mumber)
+	public void SetMemberNum(uint max, uint number)
 	{
 		// Shows current over max, for example 12 and 30 give "12[-]/30"; "[-]" closes any NGUI
 		// colour that comes before it.
-		Member.text = mumber + "[-]/" + max;
+		Member.text = number + "[-]/" + max;
 	}
 
 	public void OpenLeagueNotice()
@@ -302,15 +302,15 @@ public class myClanpage : MonoBehaviour
 		// after trimming, and on success the edit is sent as info type 2.
 		if (str != null && !(str.Trim() == string.Empty))
 		{
-			string text = str.Trim();
-			if (UIUtility.mbcs_length(text) > Const.MAX_BOARD_CHARS)
+			string notice = str.Trim();
+			if (UIUtility.mbcs_length(notice) > Const.MAX_BOARD_CHARS)
 			{
-				string text2 = SystemManager.database.GetLanguagePark("clientError", Const.MESG_TOO_LOOG.ToString());
-				UIToolTipManager.Instance.ShowPopTipMessage(text2, PopTipMsgType.SYSMSG_TYPE_MSGBOX, 0, false);
+				string errorText = SystemManager.database.GetLanguagePark("clientError", Const.MESG_TOO_LOOG.ToString());
+				UIToolTipManager.Instance.ShowPopTipMessage(errorText, PopTipMsgType.SYSMSG_TYPE_MSGBOX, 0, false);
 			}
 			else
 			{
-				GameDataManager.clanData.change_clan_info(2u, text);
+				GameDataManager.clanData.change_clan_info(2u, notice);
 				WritePage.SetActive(false);
 			}
 		}
@@ -334,16 +334,16 @@ public class myClanpage : MonoBehaviour
 	public void _fireClanLeader()
 	{
 		Cross.Variant marketSellItemByProp = UIUtility.GetMarketSellItemByProp("cclanl");
-		long num = 0L;
+		long offlineSeconds = 0L;
 		// Called for its effect of refreshing pcid with the leader's id before the member lookup.
 		GUIManager.ClanPanel.getleaderpcid();
-		clan_plysC clan_plysC = _get_member_by_cid(pcid);
-		// If the leader is not found or lastlogoff is 0, num stays 0 and the request is refused.
-		if (clan_plysC != null && clan_plysC.lastlogoff > 0)
+		clan_plysC leader = _get_member_by_cid(pcid);
+		// If the leader is not found or lastlogoff is 0, offlineSeconds stays 0 and the request is refused.
+		if (leader != null && leader.lastlogoff > 0)
 		{
-			num = (long)(NetSocket.Connection.cur_server_tm * 0.001) - clan_plysC.lastlogoff;
+			offlineSeconds = (long)(NetSocket.Connection.cur_server_tm * 0.001) - leader.lastlogoff;
 		}
-		if (num <= 259200)
+		if (offlineSeconds <= 259200)
 		{
 			string text = SystemManager.database.GetLanguagePark("clientError", Const.NO_FIRE_CLAN_LEADER.ToString());
 			UIToolTipManager.Instance.ShowPopTipMessage(text, PopTipMsgType.SYSMSG_TYPE_MSGBOX, 0, false);
@@ -379,12 +379,12 @@ public class myClanpage : MonoBehaviour
 		Cross.Variant marketSellItemByProp = UIUtility.GetMarketSellItemByProp("cclanl");
 		if (marketSellItemByProp != null)
 		{
-			int value = marketSellItemByProp["conf"]["id"]._int;
+			int itemId = marketSellItemByProp["conf"]["id"]._int;
 			// One item of the market entry, sent to no gift target (gift_cid -1); the purchase
 			// callback goes on to impeach.
 			TempShop temp_info = new TempShop();
 			temp_info.buyType = "shop";
-			temp_info.tpid = (uint)value;
+			temp_info.tpid = (uint)itemId;
 			temp_info.npcid = 0u;
 			temp_info.mktp = 1u;
 			temp_info.buydata = null;
