@@ -45,9 +45,9 @@ public class template_clan_shop : MonoBehaviour
 			Cross.Variant item_conf = LoadConfigManager.svrItemConfig.get_item_conf(tpid);
 			if (item_conf != null && item_conf["conf"] != null)
 			{
-				Cross.Variant variant = item_conf["conf"];
-				string itemColorbyQual = UIUtility.GetItemColorbyQual((int)variant["qual"], false);
-				attrName.text = itemColorbyQual + SystemManager.database.GetLanguagePark("itemname", (string)variant["id"]);
+				Cross.Variant conf = item_conf["conf"];
+				string itemColorbyQual = UIUtility.GetItemColorbyQual((int)conf["qual"], false);
+				attrName.text = itemColorbyQual + SystemManager.database.GetLanguagePark("itemname", (string)conf["id"]);
 				btn_up.enabled = true;
 				self_clan_infoC selfInfo = GameDataManager.clanData.GetSelfInfo();
 				// Without self info the tile stays half-filled and the collider is disabled.
@@ -69,27 +69,27 @@ public class template_clan_shop : MonoBehaviour
 						cost.text = "[ff0000]" + (string)data["clang"];
 					}
 				}
-				int num = 0;
+				int leftCount;
 				// left_cnt is preferred when present; otherwise daycanbuy is the remaining count.
 				// A count of 0 turns the number red.
 				if (data.ContainsKey("left_cnt"))
 				{
 					state.text = (((int)data["left_cnt"] == 0) ? ("[693719]剩余数量：[F02B2B]" + (string)data["left_cnt"]) : ("[693719]剩余数量：[693719]" + (string)data["left_cnt"]));
-					num = (int)data["left_cnt"];
+					leftCount = (int)data["left_cnt"];
 				}
 				else
 				{
 					state.text = "[693719]剩余数量：[693719]" + (string)data["daycanbuy"];
-					num = (int)data["daycanbuy"];
+					leftCount = (int)data["daycanbuy"];
 				}
 				clan_base_info clanBaseInfo = GameDataManager.clanData.GetClanBaseInfo();
-				bool flag = clanBaseInfo.lvl < data["clanlvl"]._int;
-				if (flag)
+				bool isLocked = clanBaseInfo.lvl < data["clanlvl"]._int;
+				if (isLocked)
 				{
 					state.text = "[C7BA9C]" + data["clanlvl"]._int + "[693719]级军团解锁[-]";
 				}
 				// Buying needs both the required guild level and stock above 0.
-				btn_up.enabled = (!flag && num > 0);
+				btn_up.enabled = (!isLocked && leftCount > 0);
 				// The object is toggled off and on so NGUI redraws the button in its new state.
 				btn_up.gameObject.SetActive(false);
 				btn_up.gameObject.SetActive(true);
