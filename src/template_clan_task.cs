@@ -22,12 +22,12 @@ public class template_clan_task : MonoBehaviour
 			taskData = data;
 			if (data.ContainsKey("playRmisInfo"))
 			{
-				Cross.Variant variant = data["playRmisInfo"]["appgoal"];
+				Cross.Variant appgoal = data["playRmisInfo"]["appgoal"];
 				// When appgoal is null the stars are left as they were.
-				int qual = 1;
-				if (variant != null)
+				int qual;
+				if (appgoal != null)
 				{
-					qual = (int)variant["qual"];
+					qual = (int)appgoal["qual"];
 					SetStar(qual);
 				}
 				_desc.text = "[00ff00]" + (string)data["misinfo"]["str"];
@@ -98,18 +98,18 @@ public class template_clan_task : MonoBehaviour
 
 	private void SetStar(int qual)
 	{
-		UISprite[] componentsInChildren = stars.GetComponentsInChildren<UISprite>(true);
+		UISprite[] starSprites = stars.GetComponentsInChildren<UISprite>(true);
 		// Exactly five star sprites are expected; with qual 3, stars 0 to 2 are filled and 3 to 4
 		// are empty.
 		for (int i = 0; i < 5; i++)
 		{
 			if (i <= qual - 1)
 			{
-				componentsInChildren[i].spriteName = "星星1";
+				starSprites[i].spriteName = "星星1";
 			}
 			else
 			{
-				componentsInChildren[i].spriteName = "星星1空";
+				starSprites[i].spriteName = "星星1空";
 			}
 		}
 	}
