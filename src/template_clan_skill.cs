@@ -145,7 +145,7 @@ public class template_clan_skill : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only the text for the last key of atts is returned. num, the sort position, is computed but
+	/// Only the text for the last key of atts is returned. sortIndex, the sort position, is computed but
 	/// never used to order anything.
 	/// </summary>
 	protected string getAtt(Cross.Variant atts)
@@ -155,22 +155,22 @@ public class template_clan_skill : MonoBehaviour
 			// The sort list is read once and cached for the life of the tile.
 			cacheatts_sort = LoadConfigManager.clientGeneralConfig.GetCommonConf("att_sort")._str.split(",");
 		}
-		int num = 0;
-		string text;
-		string text2 = string.Empty;
+		int sortIndex;
+		string valueText;
+		string tipText = string.Empty;
 		foreach (string strKey in atts.StrKeys)
 		{
-			num = Array.IndexOf(cacheatts_sort, strKey);
-			if (num == -1)
+			sortIndex = Array.IndexOf(cacheatts_sort, strKey);
+			if (sortIndex == -1)
 			{
-				num = cacheatts_sort.Length + 1;
+				sortIndex = cacheatts_sort.Length + 1;
 			}
-			text = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(strKey, (int)atts[strKey]).ToString();
-			text = "[00ff00]" + text + "[-]";
-			text2 = SystemManager.database.GetLanguagePark("skill_tips", strKey);
-			text2 = DebugTrace.Printf(text2, text);
+			valueText = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(strKey, (int)atts[strKey]).ToString();
+			valueText = "[00ff00]" + valueText + "[-]";
+			tipText = SystemManager.database.GetLanguagePark("skill_tips", strKey);
+			tipText = DebugTrace.Printf(tipText, valueText);
 		}
-		return text2;
+		return tipText;
 	}
 
 	private string getAttStr(Cross.Variant atts)
@@ -179,7 +179,7 @@ public class template_clan_skill : MonoBehaviour
 		{
 			cacheatts_sort = LoadConfigManager.clientGeneralConfig.GetCommonConf("att_sort")._str.split(",");
 		}
-		int num = 0;
+		int num;
 		string text = string.Empty;
 		foreach (Cross.Variant item in atts._arr)
 		{
