@@ -127,8 +127,7 @@ public class pad_Wuxun : PadBase
 
 	public void OnClickBtnRemark()
 	{
-		string text = string.Empty;
-		text = SystemManager.database.GetLanguagePark("taitan", "question");
+		string text = SystemManager.database.GetLanguagePark("taitan", "question");
 		UIToolTipManager.Instance.ShowHelpTip(text);
 		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
@@ -691,8 +690,8 @@ public class pad_Wuxun : PadBase
 					dictionary[text] += variant[text]._int;
 				}
 			}
-			int num2 = 0;
-			int num3 = 0;
+			int num2;
+			int num3;
 			if (variant.ContainsKey("add_att_grp"))
 			{
 				List<Variant> add_attArray = LoadConfigManager.svrItemConfig.get_add_attArray(variant);
@@ -1213,8 +1212,8 @@ public class pad_Wuxun : PadBase
 
 	public void SetCondition()
 	{
-		string empty = string.Empty;
-		string empty2 = string.Empty;
+		string empty;
+		string empty2;
 		int num = (int)PlayerManager.characterInfo.noblv;
 		// The last row means maximum rank. There it shows a fixed text and a disabled button
 		// instead of requirements.
@@ -1496,10 +1495,9 @@ public class pad_Wuxun : PadBase
 		string text2 = UIUtility.GetAttToCombpt(TempNowATTlist[(int)PlayerManager.characterInfo.noblv]).ToString();
 		for (int i = 0; i < text2.Length; i++)
 		{
-			string text3 = text;
 			// Each digit becomes an "[zN]" markup token for the label's digit sprites. For
 			// example, 305 becomes [z3][z0][z5].
-			text = string.Concat(text3, "[z", text2[i], "]");
+			text = string.Concat(text, "[z", text2[i], "]");
 		}
 		Zdl.text = text;
 		TempNowATTlist.Clear();
