@@ -690,28 +690,28 @@ public class pad_Wuxun : PadBase
 					dictionary[text] += variant[text]._int;
 				}
 			}
-			int num2;
-			int num3;
+			int addAttLvl;
+			int addValue;
 			if (variant.ContainsKey("add_att_grp"))
 			{
 				List<Variant> add_attArray = LoadConfigManager.svrItemConfig.get_add_attArray(variant);
-				num2 = LoadConfigManager.svrItemConfig.get_add_att_lvl_by_id(variant["add_att_grp"]._int);
+				addAttLvl = LoadConfigManager.svrItemConfig.get_add_att_lvl_by_id(variant["add_att_grp"]._int);
 				for (int l = 0; l < add_attArray.Count; l++)
 				{
 					Variant variant3 = add_attArray[l]["att"][0];
 					// The enhancement value grows linearly with level. For example, add 5, level
 					// 3, base 10 gives 25.
-					num3 = variant3["add"]._int * num2 + variant3["base"]._int;
+					addValue = variant3["add"]._int * addAttLvl + variant3["base"]._int;
 					string key4 = variant3["name"]._str;
 					if (dictionary.ContainsKey(key4))
 					{
-						dictionary[key4] += num3;
+						dictionary[key4] += addValue;
 					}
 					else
 					{
 						// Unlike the base attributes, enhancement attributes can add keys that
 						// were not seeded.
-						dictionary[key4] = num3;
+						dictionary[key4] = addValue;
 					}
 				}
 			}
@@ -901,10 +901,10 @@ public class pad_Wuxun : PadBase
 
 	public void OnClick_btn()
 	{
-		int num = (int)PlayerManager.characterInfo.noblv;
+		int noblv = (int)PlayerManager.characterInfo.noblv;
 		// Checks the same rules as SetCondition, but with a hard cap of rank 40. The check is done
 		// locally before sending, and the server applies the upgrade.
-		if (num < 40 && (int)PlayerManager.characterInfo.level >= _nobilityData[num + 1].needlvl && (int)PlayerManager.characterInfo.nobpt >= _nobilityData[num + 1].nobpt)
+		if (noblv < 40 && (int)PlayerManager.characterInfo.level >= _nobilityData[noblv + 1].needlvl && (int)PlayerManager.characterInfo.nobpt >= _nobilityData[noblv + 1].nobpt)
 		{
 			IsCanUpgrade = true;
 		}
@@ -1076,20 +1076,20 @@ public class pad_Wuxun : PadBase
 				AttList.transform.GetChild(j).gameObject.SetActive(true);
 			}
 		}
-		int num;
+		int bgCount;
 		// There is one background per two stat rows, rounded up. For example, 5 stats need 3
 		// backgrounds.
 		if (nobdata.atts.Count % 2 != 0)
 		{
-			num = (nobdata.atts.Count + 1) / 2;
+			bgCount = (nobdata.atts.Count + 1) / 2;
 		}
 		else
 		{
-			num = nobdata.atts.Count / 2;
+			bgCount = nobdata.atts.Count / 2;
 		}
 		for (int k = 0; k < BgList.transform.childCount; k++)
 		{
-			if (k + 1 > num)
+			if (k + 1 > bgCount)
 			{
 				BgList.transform.GetChild(k).gameObject.SetActive(false);
 			}
@@ -1212,30 +1212,30 @@ public class pad_Wuxun : PadBase
 
 	public void SetCondition()
 	{
-		string empty;
-		string empty2;
-		int num = (int)PlayerManager.characterInfo.noblv;
+		string lvlColor;
+		string nobptColor;
+		int noblv = (int)PlayerManager.characterInfo.noblv;
 		// The last row means maximum rank. There it shows a fixed text and a disabled button
 		// instead of requirements.
-		if (num < _nobilityData.Count - 1)
+		if (noblv < _nobilityData.Count - 1)
 		{
-			if (PlayerManager.characterInfo.level < _nobilityData[num + 1].needlvl)
+			if (PlayerManager.characterInfo.level < _nobilityData[noblv + 1].needlvl)
 			{
-				empty = "[FF0000]";
+				lvlColor = "[FF0000]";
 			}
 			else
 			{
-				empty = "[00ff00]";
+				lvlColor = "[00ff00]";
 			}
-			if (PlayerManager.characterInfo.nobpt < _nobilityData[num + 1].nobpt)
+			if (PlayerManager.characterInfo.nobpt < _nobilityData[noblv + 1].nobpt)
 			{
-				empty2 = "[FF0000]";
+				nobptColor = "[FF0000]";
 			}
 			else
 			{
-				empty2 = "[00ff00]";
+				nobptColor = "[00ff00]";
 			}
-			if (PlayerManager.characterInfo.nobpt < _nobilityData[num + 1].nobpt || PlayerManager.characterInfo.level < _nobilityData[num + 1].needlvl)
+			if (PlayerManager.characterInfo.nobpt < _nobilityData[noblv + 1].nobpt || PlayerManager.characterInfo.level < _nobilityData[noblv + 1].needlvl)
 			{
 				btn_UpGrade.SetActive(false);
 				btn_UpGradeGr.SetActive(true);
@@ -1245,8 +1245,8 @@ public class pad_Wuxun : PadBase
 				btn_UpGrade.SetActive(true);
 				btn_UpGradeGr.SetActive(false);
 			}
-			NeedLvl.text = empty + PlayerManager.characterInfo.level.ToString() + "/" + _nobilityData[num + 1].needlvl;
-			NeedNob.text = empty2 + PlayerManager.characterInfo.nobpt.ToString() + "/" + _nobilityData[num + 1].nobpt;
+			NeedLvl.text = lvlColor + PlayerManager.characterInfo.level.ToString() + "/" + _nobilityData[noblv + 1].needlvl;
+			NeedNob.text = nobptColor + PlayerManager.characterInfo.nobpt.ToString() + "/" + _nobilityData[noblv + 1].nobpt;
 		}
 		else
 		{
@@ -1257,8 +1257,8 @@ public class pad_Wuxun : PadBase
 		}
 		// There are five stars per tier. A rank that is an exact multiple of 5 (not 0) shows all
 		// five as full. For example, rank 7 shows 2 stars and rank 10 shows 5.
-		int num3 = (int)(PlayerManager.characterInfo.noblv % 5u);
-		if (PlayerManager.characterInfo.noblv > 0 && num3 == 0)
+		int starCount = (int)(PlayerManager.characterInfo.noblv % 5u);
+		if (PlayerManager.characterInfo.noblv > 0 && starCount == 0)
 		{
 			for (int i = 0; i < StarList.Length; i++)
 			{
@@ -1269,7 +1269,7 @@ public class pad_Wuxun : PadBase
 		{
 			for (int j = 0; j < StarList.Length; j++)
 			{
-				if (j < num3)
+				if (j < starCount)
 				{
 					StarList[j].spriteName = "星星1";
 				}
@@ -1292,8 +1292,8 @@ public class pad_Wuxun : PadBase
 		{
 			return;
 		}
-		int num = equip.GetBaseItemTempValue("pos")._int32;
-		switch (num)
+		int pos = equip.GetBaseItemTempValue("pos")._int32;
+		switch (pos)
 		{
 		case 16:
 			WxEquipmentItemsLeft[0].SetValue(equip);
@@ -1418,8 +1418,8 @@ public class pad_Wuxun : PadBase
 		{
 			return;
 		}
-		int num = equip.GetBaseItemTempValue("pos")._int32;
-		switch (num)
+		int pos = equip.GetBaseItemTempValue("pos")._int32;
+		switch (pos)
 		{
 		case 16:
 			WxEquipmentItemsLeft[0].SetValue(null);
@@ -1489,17 +1489,17 @@ public class pad_Wuxun : PadBase
 
 	public void GetForce()
 	{
-		string text = string.Empty;
+		string zdlText = string.Empty;
 		// Depends on TempNowATTlist from the nobilityShow that ran just before it. The list is
 		// cleared afterwards, so calling this again without a rebuild throws.
-		string text2 = UIUtility.GetAttToCombpt(TempNowATTlist[(int)PlayerManager.characterInfo.noblv]).ToString();
-		for (int i = 0; i < text2.Length; i++)
+		string combpt = UIUtility.GetAttToCombpt(TempNowATTlist[(int)PlayerManager.characterInfo.noblv]).ToString();
+		for (int i = 0; i < combpt.Length; i++)
 		{
 			// Each digit becomes an "[zN]" markup token for the label's digit sprites. For
 			// example, 305 becomes [z3][z0][z5].
-			text = string.Concat(text, "[z", text2[i], "]");
+			zdlText = string.Concat(zdlText, "[z", combpt[i], "]");
 		}
-		Zdl.text = text;
+		Zdl.text = zdlText;
 		TempNowATTlist.Clear();
 	}
 
@@ -1558,8 +1558,8 @@ public class pad_Wuxun : PadBase
 	public override bool CheckRedPoint()
 	{
 		nobilityShowTest();
-		int num = (int)PlayerManager.characterInfo.noblv;
-		if (num < 40 && PlayerManager.characterInfo.level >= _nobilityData[num + 1].needlvl && PlayerManager.characterInfo.nobpt >= _nobilityData[num + 1].nobpt)
+		int noblv = (int)PlayerManager.characterInfo.noblv;
+		if (noblv < 40 && PlayerManager.characterInfo.level >= _nobilityData[noblv + 1].needlvl && PlayerManager.characterInfo.nobpt >= _nobilityData[noblv + 1].nobpt)
 		{
 			return true;
 		}
