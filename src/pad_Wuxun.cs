@@ -12,8 +12,7 @@ using UnityEngine;
 public class pad_Wuxun : PadBase
 {
 	/// <summary>
-	/// Ranks per model tier. The code below repeats 5 as a literal instead of using this constant,
-	/// so a change here alone does not move the tier boundaries.
+	/// Ranks per model tier.
 	/// </summary>
 	private const int sublvl = 5;
 
@@ -422,9 +421,9 @@ public class pad_Wuxun : PadBase
 				TaitanModels.Add(i, nobilitySkillListByCarr[0]);
 				TaitanDatas.Add(i, nobilitySkillListByCarr[0]);
 			}
-			else if (i % 5 == 0)
+			else if (i % sublvl == 0)
 			{
-				TaitanModels.Add(i / 5, nobilitySkillListByCarr[i]);
+				TaitanModels.Add(i / sublvl, nobilitySkillListByCarr[i]);
 				TaitanDatas.Add(i, nobilitySkillListByCarr[i]);
 			}
 			else
@@ -438,10 +437,10 @@ public class pad_Wuxun : PadBase
 	{
 		// Integer division gives the tier: rank 7 / 5 = tier 1. An empty string is returned when
 		// that tier has no model row.
-		int num = (int)PlayerManager.characterInfo.noblv / 5;
-		if (TaitanModels.ContainsKey(num))
+		int tier = (int)PlayerManager.characterInfo.noblv / sublvl;
+		if (TaitanModels.ContainsKey(tier))
 		{
-			return TaitanModels[num]["icon"]._str;
+			return TaitanModels[tier]["icon"]._str;
 		}
 		return string.Empty;
 	}
@@ -1148,7 +1147,7 @@ public class pad_Wuxun : PadBase
 
 	private void SetCurSkill()
 	{
-		Variant nobilitySkillListByPanel = LoadConfigManager.svrGeneralConfig.GetNobilitySkillListByPanel(PlayerManager.characterInfo.noblv, (uint)PlayerManager.characterInfo.carr, 5u);
+		Variant nobilitySkillListByPanel = LoadConfigManager.svrGeneralConfig.GetNobilitySkillListByPanel(PlayerManager.characterInfo.noblv, (uint)PlayerManager.characterInfo.carr, sublvl);
 		TaianSkillPage.SetSkills(nobilitySkillListByPanel);
 	}
 
@@ -1257,7 +1256,7 @@ public class pad_Wuxun : PadBase
 		}
 		// There are five stars per tier. A rank that is an exact multiple of 5 (not 0) shows all
 		// five as full. For example, rank 7 shows 2 stars and rank 10 shows 5.
-		int starCount = (int)(PlayerManager.characterInfo.noblv % 5u);
+		int starCount = (int)(PlayerManager.characterInfo.noblv % sublvl);
 		if (PlayerManager.characterInfo.noblv > 0 && starCount == 0)
 		{
 			for (int i = 0; i < StarList.Length; i++)
