@@ -45,7 +45,7 @@ public class TaskPanel : PadBase
     /// Action for the go button on the daily tab: 1 accepts, 2 goes to the quest, 3 hands it in. It
     /// is set by changeLabel or changeRjLabel.
     /// </summary>
-    int currRtpye=0;
+    int currRtype=0;
 
     public UIButton btn_reFresh;
 
@@ -263,7 +263,7 @@ public class TaskPanel : PadBase
     public void UpdateMainMis()
     {
         NGUITools.DestroyChildren(misParent.transform);
-        GameObject g = GameObject.Instantiate(Template_mis) as GameObject;
+        GameObject g = GameObject.Instantiate(Template_mis);
         g.SetActive(true);
         g.transform.parent = misParent.transform;
         g.transform.localScale = Vector3.one;
@@ -288,7 +288,7 @@ public class TaskPanel : PadBase
     public void UpdateDaily(int rmistype =0)
     {
         NGUITools.DestroyChildren(misParent.transform);
-        GameObject dailyg = GameObject.Instantiate(Template_mis) as GameObject;
+        GameObject dailyg = GameObject.Instantiate(Template_mis);
         dailyg.SetActive(true);
         dailyg.transform.parent = misParent.transform;
         dailyg.transform.localScale = Vector3.one;
@@ -303,7 +303,7 @@ public class TaskPanel : PadBase
     public void UpdateExt()
     {
         NGUITools.DestroyChildren(misParent.transform);
-        GameObject g = GameObject.Instantiate(Template_mis) as GameObject;
+        GameObject g = GameObject.Instantiate(Template_mis);
         g.SetActive(true);
         g.transform.parent = misParent.transform;
         g.transform.localScale = Vector3.one;
@@ -339,15 +339,15 @@ public class TaskPanel : PadBase
             }
             int randid = (int)PlayerManager.Instance.mission._playerRmisInfo["appgoal"]["id"];
 
-            Variant DalyData;
+            Variant acceptedAwd;
    
             if (PlayerManager.Instance.mission.curMisAccept)
             {
-                DalyData = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
-                if (DalyData != null)
+                acceptedAwd = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
+                if (acceptedAwd != null)
                 {
-                    qual = DalyData["awd"]["qual"]._int;
-                    randid = DalyData["awd"]["id"]._int;
+                    qual = acceptedAwd["awd"]["qual"]._int;
+                    randid = acceptedAwd["awd"]["id"]._int;
                 }
             }
 
@@ -406,7 +406,7 @@ public class TaskPanel : PadBase
             }
             else
             {
-                reData["qual"] = (int)5;
+                reData["qual"] = 5;
             }
             reData["qual"] = LoadConfigManager.clientGeneralConfig.GetDailyQual((int)misid, randid, (int)reData["qual"]);
             // Remaining count is the daily cap minus finished. dalycnt 10 with fincnt 3 gives 7. A
@@ -478,10 +478,10 @@ public class TaskPanel : PadBase
             }
             else
             {
-                reData["qual"] = (int)1;
+                reData["qual"] = 1;
             }
             // Saves the raw quality and quest id in _lastData for later use by the mission side.
-            PlayerManager.Instance.mission._lastData["goalqual"] = (int)qual;
+            PlayerManager.Instance.mission._lastData["goalqual"] = qual;
             PlayerManager.Instance.mission._lastData["misid"] = misid;
         }
         SetRmisAppGoalInfo(reData);
@@ -518,15 +518,15 @@ public class TaskPanel : PadBase
             }
 
 
-            Variant DalyData;
+            Variant acceptedAwd;
 
             if (PlayerManager.Instance.mission.curRjMisAccept)
             {
-                DalyData = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
-                if (DalyData != null)
+                acceptedAwd = GameDataManager.rmissionData.GetAppawdRmis((int)misid);//奖励的质量等级
+                if (acceptedAwd != null)
                 {
-                    qual = (int)DalyData["awd"]["qual"];
-                    randid = (int)DalyData["awd"]["id"];
+                    qual = (int)acceptedAwd["awd"]["qual"];
+                    randid = (int)acceptedAwd["awd"]["id"];
                 }
             }
 
@@ -552,9 +552,9 @@ public class TaskPanel : PadBase
             }
             else
             {
-                reData["qual"] = (int)5;
+                reData["qual"] = 5;
             }
-            PlayerManager.Instance.mission._lastRjData["awdqual"] = (int)qual;
+            PlayerManager.Instance.mission._lastRjData["awdqual"] = qual;
             reData["qual"] = LoadConfigManager.clientGeneralConfig.GetDailyQual((int)misid, randid, (int)reData["qual"]);
             reData["misnum"] = (int)fincnt["dalycnt"] - (int)PlayerManager.Instance.mission._playerRjRmisInfo["fincnt"];
         }
@@ -614,13 +614,13 @@ public class TaskPanel : PadBase
             {
                 // Computed as uint, so a stored quality above _max_qual + 1 wraps around instead
                 // of going negative.
-                reData["qual"] = (uint)(PlayerManager.Instance.mission._max_qual + 1 - (uint)reData["qual"]);
+                reData["qual"] = PlayerManager.Instance.mission._max_qual + 1 - (uint)reData["qual"];
             }
             else
             {
-                reData["qual"] = (int)1;
+                reData["qual"] = 1;
             }
-            PlayerManager.Instance.mission._lastRjData["goalqual"] = (int)qual;
+            PlayerManager.Instance.mission._lastRjData["goalqual"] = qual;
             PlayerManager.Instance.mission._lastRjData["misid"] = misid;
         }
 
@@ -668,7 +668,7 @@ public class TaskPanel : PadBase
             return;
         Variant detail = PlayerManager.Instance.mission.get_goal_detail(misCfg, null, "#c1472b", "onMissTrackClick",true,"onMissTrackOver","onMissTrackOut");
         int state = GameDataManager.missionData.get_mis_state(mid);
-        string destNpc = string.Empty;
+        string destNpc;
         uint npcid = (uint)misCfg["awards"]["npc"];
 
         if ((bool)detail["complete"])
@@ -871,8 +871,8 @@ public class TaskPanel : PadBase
 
             // Star sprites are named "star<n>". Star n lights when n <= qual, so qual 0 shows all
             // stars empty.
-            int num = ((star.transform.name).Replace("star", string.Empty)).ToInt();
-            if (num <= data["qual"]._int)
+            int starNum = ((star.transform.name).Replace("star", string.Empty)).ToInt();
+            if (starNum <= data["qual"]._int)
             {
                 star.spriteName = "星星1";
             }
@@ -884,7 +884,7 @@ public class TaskPanel : PadBase
         }
     }
     /// <summary>
-    /// Sets the go button and currRtpye for the role daily. Accepted and ready to hand in gives
+    /// Sets the go button and currRtype for the role daily. Accepted and ready to hand in gives
     /// commit (3), accepted gives go (2), not accepted gives accept plus refresh (1). When
     /// everything is complete the button is hidden.
     /// </summary>
@@ -907,14 +907,14 @@ public class TaskPanel : PadBase
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "commit_mis");
                     starCont.SetActive(true);
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 3;
+                    currRtype = 3;
                 }
                 else
                 {
                     starCont.SetActive(true);
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "gotomis");
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 2;
+                    currRtype = 2;
                 }
             }
             else
@@ -924,7 +924,7 @@ public class TaskPanel : PadBase
                 btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "accept");
                 btn_reFresh.gameObject.SetActive(true);
                 btn_reFresh.GetComponentInChildren<UILabel>().text = SystemManager.database.GetLanguagePark("newpanel", "refresh");
-                currRtpye = 1;
+                currRtype = 1;
             }
         }
     }
@@ -947,14 +947,14 @@ public class TaskPanel : PadBase
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "commit_mis");
                     starCont.SetActive(true);
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 3;
+                    currRtype = 3;
                 }
                 else
                 {
                     starCont.SetActive(true);
                     btn_go_label.text = SystemManager.database.GetLanguagePark("mission", "gotomis");
                     btn_reFresh.gameObject.SetActive(false);
-                    currRtpye = 2;
+                    currRtype = 2;
                 }
             }
             else
@@ -966,14 +966,14 @@ public class TaskPanel : PadBase
                 // The Rj refresh label shows the appgoal "rgld" cost, so _playerRjRmisInfo must be
                 // set before this runs.
                 btn_reFresh.GetComponentInChildren<UILabel>().text = "(" + (string)PlayerManager.Instance.mission._playerRjRmisInfo["appgoal"]["rgld"] + SystemManager.database.GetLanguagePark("newpanel", "goldrefresh") + " )";
-                currRtpye = 1;
+                currRtype = 1;
             }
         }
     }
 
 
     /// <summary>
-    /// The daily tab acts by currRtpye and currType. Other tabs follow an "openui" link in
+    /// The daily tab acts by currRtype and currType. Other tabs follow an "openui" link in
     /// cacheString when one exists, and otherwise auto-run misId.
     /// </summary>
     public void OnClickGoTo()
@@ -981,7 +981,7 @@ public class TaskPanel : PadBase
         if (currTab == "btn_toggle_3")
         {
 
-            if (currRtpye == 1)
+            if (currRtype == 1)
             {
                 if (currType == 1)
                 {
@@ -993,7 +993,7 @@ public class TaskPanel : PadBase
                 }
 
             }
-            else if (currRtpye == 2)
+            else if (currRtype == 2)
             {
                 if (currType == 1)
                 {
@@ -1008,7 +1008,7 @@ public class TaskPanel : PadBase
                 ShowPad(true, 1);
                 ShowPad(false);
             }
-            else if (currRtpye == 3)
+            else if (currRtype == 3)
             {
                 if (currType == 1)
                 {
@@ -1026,11 +1026,11 @@ public class TaskPanel : PadBase
             {
                 // Takes the text between "[url=" (5 characters) and the next "]". "[url=openui_x]"
                 // gives "openui_x".
-                int starIndex = cacheString.IndexOf("[url=") + 5;
-                int endIndex = cacheString.IndexOf("]", starIndex);
-                if (endIndex > starIndex)
+                int startIndex = cacheString.IndexOf("[url=") + 5;
+                int endIndex = cacheString.IndexOf("]", startIndex);
+                if (endIndex > startIndex)
                 {
-                    string url = cacheString.Substring(starIndex, endIndex - starIndex);
+                    string url = cacheString.Substring(startIndex, endIndex - startIndex);
                     UrlTrigger.Linkfun(url);
                 }
             }
