@@ -184,7 +184,7 @@ public class ActivityHall : PadBase
         _Single.SetActive(true);
         _Pvp.SetActive(false);
 
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 
 
 		if (null != title){            
@@ -205,7 +205,7 @@ public class ActivityHall : PadBase
         _Single.SetActive(false);
         _Pvp.SetActive(true);
         GameDataManager.activityData.GetSelfChallengeInfoMsg();
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
 
 	IEnumerator GetTitleAtlas(string titleAtlasName, UISprite item){
@@ -276,7 +276,7 @@ public class ActivityHall : PadBase
 
 		}
 
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
     public void ChangeToSchool()
@@ -293,7 +293,7 @@ public class ActivityHall : PadBase
         // list_clan_rank.
         InitClanWar();
         reflushPageData(currPanelId);
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
 
     public void ChangeToInfluence()
@@ -310,7 +310,7 @@ public class ActivityHall : PadBase
         // list_camp_rank.
         InitCampWar();
         reflushPageData(currPanelId);
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
 
     /// <summary>
@@ -1162,7 +1162,7 @@ public class ActivityHall : PadBase
 
         UIToolTipManager.Instance.ShowHelpTip(ruleTxt);
 
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     /// <summary>
     /// to show the tips of camp buff.
@@ -1171,7 +1171,7 @@ public class ActivityHall : PadBase
     {
         string ruleTxt = UIUtility.tansformTxt("script_activity", "campbuff");
         UIToolTipManager.Instance.ShowHelpTip(ruleTxt);
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     /// <summary>
     /// call to generate the max count of the activities button.
@@ -1318,7 +1318,7 @@ public class ActivityHall : PadBase
     {
         changeCurLtpId();
         GUIManager.ScriptEnter.EnterScript(501, 201);
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     /// <summary>
     /// Get the camp office award.
@@ -1349,7 +1349,7 @@ public class ActivityHall : PadBase
 
             GUIManager.ScriptEnter.EnterScript(ltpid, cacheNPCid);
 
-            GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+            GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 
         }else
         {
@@ -1364,7 +1364,7 @@ public class ActivityHall : PadBase
     {
         // The clanter office key is camp * 2; setAwdState reads the same key.
         GameDataManager.levelData.get_clter_office_awd(PlayerManager.characterInfo.camp * 2);
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     public void GotoBattle()
     {
@@ -1449,7 +1449,7 @@ public class ActivityHall : PadBase
 				{
 					GUIManager.ScriptEnter.EnterScript(_curLtpId, _curNpcId);
 
-					GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+					GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 				}else
 				{
 					string sMsg = SystemManager.database.GetLanguagePark ("scriptenter", "needEnterLevel");

@@ -7,7 +7,7 @@ public class AudioManager
 {
     public readonly List<string> played = new List<string>();
 
-    public void PlayPeristSoundWithName(string name, string name2, bool loop = false, bool persist = false)
+    public void PlayPersistSoundWithName(string name, string name2, bool loop = false, bool persist = false)
     {
         played.Add(name);
     }

@@ -781,7 +781,7 @@ public class BagPacks
 					BagItemPackIndexs [(uint)msgData.succ.id].info.t_lvl = (uint)msgData.succ.t_lvl;
 				}
 				GUIManager.ForgePanel.WhenPetChange((uint)msgData.succ.id);
-				GameManager.audioManager.PlayPeristSoundWithName("jm_ls_1", "jm_ls_1",false,true);
+				GameManager.audioManager.PlayPersistSoundWithName("jm_ls_1", "jm_ls_1",false,true);
 				GUIManager.effectManager.ShowEffect("转职成功", true, true);
 			}
 			break;

@@ -1675,7 +1675,7 @@ public partial class Pad_CopyMap : PadBase
 				}
 			}
 		}
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
 	}
     public void OnGetPlyData(NetSocket.Request.s2c_query_ply_info_res data)
     {
@@ -1977,7 +1977,7 @@ public partial class Pad_CopyMap : PadBase
         {
             GUIManager.ScriptEnter.ToEnterScript(_lvlData["tpid"]._uint, (int)_npcid, (int)_curlvl, true);
         }
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
     }
 
     //单人购买道具
@@ -1996,7 +1996,7 @@ public partial class Pad_CopyMap : PadBase
             RefreshSingleLvlInfo(0);
         };
         UIToolTipManager.Instance.ShowShopSecondPad(true, buyData);
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         
     }
 
@@ -2057,7 +2057,7 @@ public partial class Pad_CopyMap : PadBase
         {
             UIToggle.current.GetComponent<UISprite>().enabled = true;
         }
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
     }
 
 
@@ -2128,7 +2128,7 @@ public partial class Pad_CopyMap : PadBase
 		_singleRadioIdx = type;
 		RefreshSingleLvlInfo(0);
 		InitContentScrollIn();
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
 	}
 
 
@@ -2801,7 +2801,7 @@ public partial class Pad_CopyMap : PadBase
             PadBase.cachePb = null;
             PadBase.callback = null;
             GUIManager.ScriptEnter.ToEnterScript(_towerLvlData["tpid"]._uint, (int)_npcid, _towerLvlData["diff_lvl"]._int32, false);
-            GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+            GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         }
         else
 		{
@@ -2890,7 +2890,7 @@ public partial class Pad_CopyMap : PadBase
 	{
 		nineSweepPanel.gameObject.SetActive(true);
         sweepUIOpenCallBack();
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         if (GUIManager.pad_CopyMap._NineContent.ModelTrans.gameObject.activeSelf)
         {
             GUIManager.pad_CopyMap._NineContent.ModelTrans.gameObject.SetActive(false);

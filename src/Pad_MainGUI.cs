@@ -2269,7 +2269,7 @@ public class Pad_MainGUI : PadBase
         arrBtnGo.SetActive(false);
         GameDataManager.teamData.change_team_leader(CurrentInfo.data.cid);
         UIToolTipManager.Instance.SetToolTipsHide();
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
     }
     public void OnClickArrbtnYijiao()
     {
@@ -2281,7 +2281,7 @@ public class Pad_MainGUI : PadBase
         arrBtnGo.SetActive(false);
         GameDataManager.teamData.kick_team_member(CurrentInfo.data.cid);
         UIToolTipManager.Instance.SetToolTipsHide();
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
     }
     public void OnClickArrbtnQingli()
     {
@@ -2302,7 +2302,7 @@ public class Pad_MainGUI : PadBase
     {
         arrBtnGo.SetActive(false);
         GameDataManager.teamData.leave_team();
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
     }
     public void OnClickArrbtnLikai()
     {

@@ -82,7 +82,7 @@ public class SweepPrefab : MonoBehaviour {
     public void sweep()
     {
         GUIManager.pad_CopyMap.buycntAndSweep(cha);  
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         if(GUIManager.pad_CopyMap._NineContent.gameObject.activeSelf)
         {
           GUIManager.pad_CopyMap._NineContent.ModelTrans.gameObject.SetActive(false);

@@ -808,7 +808,7 @@ public class TaskPanel : PadBase
                     PlayerManager.Instance.mission.refreshStarByYb();//角色日常
             }
         }
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
 
     public void ClearAward()
@@ -1041,7 +1041,7 @@ public class TaskPanel : PadBase
             ShowPad(true, 1);
             ShowPad(false);
         }
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
 
     /// <summary>

@@ -979,7 +979,7 @@ public class TeamScript : PadBase {
         else {
             GameDataManager.teamData.CheckBoxApplyStatus = true;
         }
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     /// <summary>
     /// 接收邀请
@@ -993,7 +993,7 @@ public class TeamScript : PadBase {
         else {
             GameDataManager.teamData.msg_set_dir_join(true);
         }
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     //设置离线状态
     public void SetInviteTeamPlayer(teamprefab itemdata) {
@@ -1096,7 +1096,7 @@ public class TeamScript : PadBase {
     }
     public void _yesLeave() {
         GameDataManager.teamData.leave_team();
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     /// <summary>
     ///  刷新
@@ -1105,7 +1105,7 @@ public class TeamScript : PadBase {
         if (_CurPageIndex == 3) {
             _refreshPubedTeamData();
         }
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     private void SetRefrshGret(System.Action fun) {
         _timerHandle = APP.Instance.timer.doLoop(1000, fun);
@@ -1126,7 +1126,7 @@ public class TeamScript : PadBase {
         }
         // Only the first opening of the write tip passes true for isFirstInput.
         isFirstInput = false;
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
     public void _sendTeamMsg(string msg) {
         // Empty or null input sends nothing.

@@ -254,7 +254,7 @@ public class TemCardCtr : MonoBehaviour
         GUIManager.pad_CopyMap.InitDownContent(isOpen, UpText.text, starNum);
         // The level info request uses a 1-based index.
         GUIManager.pad_CopyMap.RefreshSingleLvlInfo((uint)(CurrentIndex + 1));
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1"); 
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1"); 
     }
 
 
@@ -263,7 +263,7 @@ public class TemCardCtr : MonoBehaviour
         GUIManager.pad_CopyMap.MoveScrollView(CurrentIndex);
         ClickMessage();
         GUIManager.pad_CopyMap.ShowAwardItemWindow(CurrentIndex);
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1"); 
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1"); 
         
     }
 }

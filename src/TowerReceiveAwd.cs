@@ -41,7 +41,7 @@ public class TowerReceiveAwd : MonoBehaviour {
             GUIManager.pad_CopyMap.getTowerSweepAwd();
         }
 
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         this.gameObject.SetActive(false);
     }
 }

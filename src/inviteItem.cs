@@ -134,7 +134,7 @@ public class inviteItem : MonoBehaviour
             // outcome.
             UIToolTipManager.Instance.ShowPopTipMessage("已发送邀请", PopTipMsgType.SYSMSG_TYPE_MIDMSG);
             GameDataManager.teamData.invite_join_team(cid, string.Empty);
-            GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+            GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
        }
     }
 }

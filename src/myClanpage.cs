@@ -223,7 +223,7 @@ public class myClanpage : MonoBehaviour
 		{
 			string confirmText = SystemManager.database.GetLanguagePark("LGUIClanImpl", "dismissClan");
 			UIToolTipManager.Instance.ShowDialogTip(confirmText, _dismisClan, UIToolTipManager.Instance.SetToolTipsHide, true, "確 定", "取 消");
-			GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+			GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 		}
 	}
 
@@ -235,7 +235,7 @@ public class myClanpage : MonoBehaviour
 	public void quitClan()
 	{
 		_onLeaveClan();
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
 	protected void _onLeaveClan()
@@ -269,7 +269,7 @@ public class myClanpage : MonoBehaviour
 		{
 			GameDataManager.clanData.ChangeClanDirectJoin(0);
 		}
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
 	public void SetMemberNum(uint max, uint number)
@@ -282,7 +282,7 @@ public class myClanpage : MonoBehaviour
 	public void OpenLeagueNotice()
 	{
 		WritePage.SetActive(true);
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
 	public void SaveNotice()
@@ -324,7 +324,7 @@ public class myClanpage : MonoBehaviour
 	public void OpenLeagueFire()
 	{
 		FireLeaderPage.SetActive(true);
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
 	/// <summary>

@@ -94,7 +94,7 @@ public class nearplayerrefab : MonoBehaviour
         if (cid > 0)
         {
             GameDataManager.teamData.invite_join_team(cid, string.Empty);
-            GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+            GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         }
     }
 }

@@ -60,6 +60,6 @@ public class nearteamprefab : MonoBehaviour
     {
         // Unlike teamItem, this passes the team's ltpid instead of 0.
         GameDataManager.teamData.join_team_req(Tid,  ltpid, 0,diff);
-        GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+        GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
     }
 }

@@ -128,7 +128,7 @@ public class pad_Wuxun : PadBase
 	{
 		string text = SystemManager.database.GetLanguagePark("taitan", "question");
 		UIToolTipManager.Instance.ShowHelpTip(text);
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
 	/// <summary>
@@ -211,7 +211,7 @@ public class pad_Wuxun : PadBase
 			}
 		}
 		SelectedItem();
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
 	public void CheckBagItemScore()
@@ -917,7 +917,7 @@ public class pad_Wuxun : PadBase
 			// Message type 10 asks the server to raise the rank.
 			c2s_ply_msg.tp = 10;
 			NetworkManager.ClientHandle.Send(c2s_ply_msg);
-			GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+			GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 		}
 	}
 
@@ -1547,7 +1547,7 @@ public class pad_Wuxun : PadBase
 		_temp.gift_cid = -1;
 		_temp.cnt = 1u;
 		UIToolTipManager.Instance.ShowShopSecondPad(true, _temp);
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 
 	/// <summary>

@@ -252,7 +252,7 @@ public class teamItem : MonoBehaviour
             }
 
             // The sound plays whether or not the request was sent.
-            GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+            GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         }
     }
 }

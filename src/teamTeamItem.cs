@@ -230,7 +230,7 @@ public class teamTeamItem : MonoBehaviour
                 GameDataManager.teamData.join_team_req(Tid, 0, 0, diff);
             }
             // The sound plays even when a check blocked the join.
-            GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1");
+            GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1");
         }
     }
 }

@@ -117,7 +117,7 @@ public class template_clan_shop : MonoBehaviour
 		if (GameDataManager.clanData.GetSelfInfo().clang >= (uint)_shopData["clang"])
 		{
 			PlayerManager.bagPacks.BuyItemNormal(0u, item_tpid, 1u, 4u, -1);
-			GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+			GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 		}
 		else
 		{

@@ -199,6 +199,6 @@ public class template_clan_skill : MonoBehaviour
 	{
 		GameDataManager.skillData.isCanSendMsg = true;
 		GameDataManager.skillData.SendSkillUpMsg((uint)_skillData["skid"], 1);
-		GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+		GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 	}
 }

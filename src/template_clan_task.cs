@@ -83,7 +83,7 @@ public class template_clan_task : MonoBehaviour
 		if (gameObject.GetComponent<UIToggle>().value)
 		{
 			GUIManager.ClanPanel._clanTask.OnClick(taskData);
-			GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+			GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 		}
 	}
 
@@ -92,7 +92,7 @@ public class template_clan_task : MonoBehaviour
 		if (UIToggle.current.value)
 		{
 			GUIManager.ClanPanel._clanTask.OnClick(taskData);
-			GameManager.audioManager.PlayPeristSoundWithName("jm_ty_1", "jm_ty_1", false, true);
+			GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 		}
 	}
 
