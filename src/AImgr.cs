@@ -389,7 +389,7 @@ public class AImgr : MonoBehaviour
     public dropItem GetNearItemDrop(int distance = -1)
     {
         // Loot is cached. A new scan happens only when the cache is empty, and the caller always
-        // gets the first cached entry. Entries must be removed through RemovItemDrop or
+        // gets the first cached entry. Entries must be removed through RemoveItemDrop or
         // PickDropItm, or the same drop is returned again.
         if (_currLootItem.Count == 0)
         {
@@ -470,7 +470,7 @@ public class AImgr : MonoBehaviour
         }
     }
 
-    public void RemovItemDrop(uint id)
+    public void RemoveItemDrop(uint id)
     {
         for (int i = 0; i < _currLootItem.Count; i++)
         {
@@ -1731,7 +1731,7 @@ public class AImgr : MonoBehaviour
             uint npcid = (uint)data["npcid"];
             uint mlvlid = (uint)data["ltpid"];
             int difficult = (int)data["lvldiff"];
-            GameDataManager.levelData.enter_scritp(mlvlid, npcid, difficult, false);
+            GameDataManager.levelData.enter_script(mlvlid, npcid, difficult, false);
         }
         else if (atype == 6)
         {

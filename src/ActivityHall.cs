@@ -177,7 +177,7 @@ public class ActivityHall : PadBase
         if (this.currPanelId == 4)
             return ;
         this.currPanelId = 4;
-        reflushPageData(currPanelId);
+        refreshPageData(currPanelId);
         _Online.SetActive(false);
         _School.SetActive(false);
         _Influence.SetActive(false);
@@ -198,7 +198,7 @@ public class ActivityHall : PadBase
     public void ChangeToPVP()
     {
         currPanelId = 5;
-        reflushPageData(currPanelId);
+        refreshPageData(currPanelId);
         _Online.SetActive(false);
         _School.SetActive(false);
         _Influence.SetActive(false);
@@ -289,10 +289,10 @@ public class ActivityHall : PadBase
         _Influence.SetActive(false);
         _Single.SetActive(false);
         _Pvp.SetActive(false);
-        // The rank templates must exist before reflushPageData, because the update paths index
+        // The rank templates must exist before refreshPageData, because the update paths index
         // list_clan_rank.
         InitClanWar();
-        reflushPageData(currPanelId);
+        refreshPageData(currPanelId);
         GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
 
@@ -306,10 +306,10 @@ public class ActivityHall : PadBase
         _Influence.SetActive(true);
         _Single.SetActive(false);
         _Pvp.SetActive(false);
-        // The rank templates must exist before reflushPageData, because GetPlayerInfoRes indexes
+        // The rank templates must exist before refreshPageData, because GetPlayerInfoRes indexes
         // list_camp_rank.
         InitCampWar();
-        reflushPageData(currPanelId);
+        refreshPageData(currPanelId);
         GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
 
@@ -1145,19 +1145,19 @@ public class ActivityHall : PadBase
         }
         else if (currPanelId == 2)
         {
-            ruleTxt = UIUtility.tansformTxt("city_war", "city_war_rule");
+            ruleTxt = UIUtility.transformTxt("city_war", "city_war_rule");
         }
         else if (currPanelId == 3)
         {
-            ruleTxt = UIUtility.tansformTxt("city_war", "camp_rule");
+            ruleTxt = UIUtility.transformTxt("city_war", "camp_rule");
         }
         else if (currPanelId == 4)
         {
-            ruleTxt = UIUtility.tansformTxt("city_war", "WL_rule");
+            ruleTxt = UIUtility.transformTxt("city_war", "WL_rule");
         }
         else if (currPanelId == 5)
         {
-            ruleTxt = UIUtility.tansformTxt("city_war", "arena");
+            ruleTxt = UIUtility.transformTxt("city_war", "arena");
         }
 
         UIToolTipManager.Instance.ShowHelpTip(ruleTxt);
@@ -1169,7 +1169,7 @@ public class ActivityHall : PadBase
     /// </summary>
     public void ShowCampBUFF()
     {
-        string ruleTxt = UIUtility.tansformTxt("script_activity", "campbuff");
+        string ruleTxt = UIUtility.transformTxt("script_activity", "campbuff");
         UIToolTipManager.Instance.ShowHelpTip(ruleTxt);
         GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
     }
@@ -1508,7 +1508,7 @@ public class ActivityHall : PadBase
     #endregion
 
     #region panel reflush;
-    private void reflushPageData(int idx)
+    private void refreshPageData(int idx)
     {
         if (idx == 2)
         {
@@ -1677,7 +1677,7 @@ public class ActivityHall : PadBase
                     _clanWarConf._arr[n]["idx"]._str == ((idx + 1)+"_"+camp) )
                 {
                     // list_clan_rank must already hold six templates. InitClanWar runs before
-                    // reflushPageData for this reason.
+                    // refreshPageData for this reason.
                     template_act_rank rank_temp = list_clan_rank[(int)idx];
                     Variant item = _clanWarConf._arr[n];
                     for (int i = 0; i < arr_clone.Count; i++)

@@ -336,7 +336,7 @@ public class BagPacks
 			GUIManager.ComposePanel.InitPartSign (tempTp);
 			GUIManager.ComposePanel.UpdatePanelSign ();
             if (GUIManager.PlayerShopPanel != null && GUIManager.PlayerShopPanel.gameObject.activeSelf) {
-                GUIManager.PlayerShopPanel.OnCLickShowMySaleOperate();
+                GUIManager.PlayerShopPanel.OnClickShowMySaleOperate();
             }
 		}
 		else{
@@ -1546,7 +1546,7 @@ public class BagPacks
 		// against the last hints that were actually shown.
 		if (newShowRemid.Count > 0) {
 			_oldShowRemid = newShowRemid;
-			UIToolTipManager.Instance.ShowRightBottonTip (newShowRemid);
+			UIToolTipManager.Instance.ShowRightBottomTip (newShowRemid);
 		}
     }
 

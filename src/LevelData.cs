@@ -89,7 +89,7 @@ public class LevelData
     }
 
     /// <summary>Enters a dungeon through an npc at a difficulty; costTp is the entry cost type.</summary>
-    public void enter_scritp(uint ltpid, uint npcid, int diff, bool buy, int costTp = 0)
+    public void enter_script(uint ltpid, uint npcid, int diff, bool buy, int costTp = 0)
     {
         c2s_create_lvl req = new c2s_create_lvl();
         req.npcid = npcid;

@@ -44,7 +44,7 @@ public class PlayerSkillUseController : MonoBehaviour
         Instance = this;
     }
 
-    public void InitialAngrySKill()
+    public void InitialAngrySkill()
     {
         angrySkillReady = true;
     }

@@ -509,7 +509,7 @@ public partial class Pad_CopyMap : PadBase
     {
 		_curRadio = data;
 		initTileLvl();
-        reflushPageData(_curRadio);
+        refreshPageData(_curRadio);
     }
 
     protected void initTileLvl()
@@ -695,7 +695,7 @@ public partial class Pad_CopyMap : PadBase
     /// 刷新界面数据
     /// </summary>
     /// <param name="idx"></param>
-    public void reflushPageData(int idx)
+    public void refreshPageData(int idx)
     {
         if (!IsShow()) return;
         _curRadio = idx;
@@ -1638,7 +1638,7 @@ public partial class Pad_CopyMap : PadBase
 			}
 			else
 			{
-				GameDataManager.levelData.enter_scritp(_lvlData["tpid"]._uint, _npcid, (int)_curlvl, false, (int)_curCostTp);
+				GameDataManager.levelData.enter_script(_lvlData["tpid"]._uint, _npcid, (int)_curlvl, false, (int)_curCostTp);
 			}
 		}
 		else
@@ -1697,7 +1697,7 @@ public partial class Pad_CopyMap : PadBase
 	public void OnTeamBtnClick()
 	{
 		ShowPad(false);
-		GUIManager.Teampanel.SetSelectCopMap(CurrentType,true);
+		GUIManager.Teampanel.SetSelectCopyMap(CurrentType,true);
 		GUIManager.Teampanel.ShowPad(true, 1);
 	}
 

@@ -205,7 +205,7 @@ public class Pad_MainGUI : PadBase
         GUIManager.CopyEndPanel.clearLeveExp();
     }
 
-    public void ShowSheildSlider()
+    public void ShowShieldSlider()
     {
         // Only moves the bars into the shield layout. It never hides the shield bar again for
         // lower levels.
@@ -267,7 +267,7 @@ public class Pad_MainGUI : PadBase
     public GameObject BossLevelGo;
     public UILabel BossLevelLable;
     public UILabel BossKillTipLable;
-    public void OnBossHpInfoCHanged(uint mid, bool isHide)
+    public void OnBossHpInfoChanged(uint mid, bool isHide)
     {
         if (isHide)
         {
@@ -598,7 +598,7 @@ public class Pad_MainGUI : PadBase
     }
     
     //更改组队状态改变图片
-    public void ChanegeAutoffSpriteWhenTidChanege(bool hasteam)
+    public void ChangeAutoffSpriteWhenTidChange(bool hasteam)
     {
         // The sprite is changed only while it is visible in the hierarchy. SetAutoEffect resets it
         // when it is shown again.
@@ -1403,7 +1403,7 @@ public class Pad_MainGUI : PadBase
         }
         else
         {
-            if (UIToolTipManager.Instance != null && UIToolTipManager.Instance.GetTipSpite2State())
+            if (UIToolTipManager.Instance != null && UIToolTipManager.Instance.GetTipSprite2State())
             {
                 UIToolTipManager.Instance.SetTipSprite2(false, string.Empty);
             }
@@ -3306,7 +3306,7 @@ public class Pad_MainGUI : PadBase
             {
                 if (PlayerSkillUseController.Instance != null)
                 {
-                    PlayerSkillUseController.Instance.InitialAngrySKill();
+                    PlayerSkillUseController.Instance.InitialAngrySkill();
                 }
                 if (isCanOpen)
                 {

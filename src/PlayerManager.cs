@@ -75,7 +75,7 @@ public class PlayerManager
             return;
         }
         GUIManager.MainGUIPanel.SetCharacterInfo();
-        GUIManager.MainGUIPanel.ShowSheildSlider();
+        GUIManager.MainGUIPanel.ShowShieldSlider();
         GUIManager.MainGUIPanel.ShowSign();
         GUIManager.WuxunPanel.refrshpanel();
     }

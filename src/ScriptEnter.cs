@@ -9,13 +9,13 @@ public class ScriptEnter : PadBase
     /// <summary>Enters an activity level through its npc, at the normal difficulty.</summary>
     public void EnterScript(uint ltpid, uint npcid)
     {
-        GameDataManager.levelData.enter_scritp(ltpid, npcid, 1, false);
+        GameDataManager.levelData.enter_script(ltpid, npcid, 1, false);
     }
 
     /// <summary>Enters a dungeon at a difficulty; buy enters on a bought entry.</summary>
     public void ToEnterScript(uint ltpid, int npcid, int diff, bool buy)
     {
-        GameDataManager.levelData.enter_scritp(ltpid, (uint)npcid, diff, buy);
+        GameDataManager.levelData.enter_script(ltpid, (uint)npcid, diff, buy);
     }
 }
 

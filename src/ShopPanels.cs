@@ -18,7 +18,7 @@ public class PlayerShopPanel : PadBase
 {
     public GameObject mySale;
 
-    public void OnCLickShowMySaleOperate()
+    public void OnClickShowMySaleOperate()
     {
         mySale.SetActive(true);
     }

@@ -47,7 +47,7 @@ public class TeamData
         GUIManager.Teampanel.SetNowServCopyltpid((int)msg.ltpid);
         GUIManager.MainGUIPanel.set_Team_reqs(teammates);
         GUIManager.MainGUIPanel.JoinTeam(true);
-        GUIManager.MainGUIPanel.ChanegeAutoffSpriteWhenTidChanege(true);
+        GUIManager.MainGUIPanel.ChangeAutoffSpriteWhenTidChange(true);
         RemotePlayerManager.Instance.UpdateAlliance();
     }
 
@@ -72,7 +72,7 @@ public class TeamData
         if (self)
         {
             GUIManager.MainGUIPanel.JoinTeam(false);
-            GUIManager.MainGUIPanel.ChanegeAutoffSpriteWhenTidChanege(false);
+            GUIManager.MainGUIPanel.ChangeAutoffSpriteWhenTidChange(false);
         }
     }
 
@@ -112,7 +112,7 @@ public class TeamData
         {
             foreach (team_join_reqs req in join_reqs.ToArray())
             {
-                cofirm_join_team_req(req.cid, true);
+                confirm_join_team_req(req.cid, true);
             }
         }
         GUIManager.Teampanel.set_join_reqs(join_reqs);
@@ -162,7 +162,7 @@ public class TeamData
     }
 
     /// <summary>Answers a join request; the request is answered and leaves the list.</summary>
-    public void cofirm_join_team_req(uint cid, bool accept)
+    public void confirm_join_team_req(uint cid, bool accept)
     {
         c2s_confirm_join_team_req req = new c2s_confirm_join_team_req();
         req.cid = cid;

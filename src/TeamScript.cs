@@ -144,7 +144,7 @@ public class TeamScript : PadBase {
     string sendStrmsg = string.Empty;
     List<int> ltpidsint = null;
     bool isFirstInput = true;
-    bool SelectCopMap = false;
+    bool SelectCopyMap = false;
     /// <summary>
     /// 本公会成员信息。
     /// </summary>
@@ -909,17 +909,17 @@ public class TeamScript : PadBase {
             }
         }
     }
-    public void SetSelectCopMap(int type, bool bl) {
-        SelectCopMap = bl;
+    public void SetSelectCopyMap(int type, bool bl) {
+        SelectCopyMap = bl;
         SelectCurrentType = type;
     }
     /// <summary>
     ///开啟邏輯提取
     /// </summary>
     void _openPanlLogic() {
-        // A dungeon pre-selected through SetSelectCopMap overrides the normal opening logic once,
+        // A dungeon pre-selected through SetSelectCopyMap overrides the normal opening logic once,
         // and the flag is cleared so later opens behave normally.
-        if (SelectCopMap) {
+        if (SelectCopyMap) {
             if (SelectCurrentType == 0) {
                 OnClickExpfbChangeMsg();
             }
@@ -929,7 +929,7 @@ public class TeamScript : PadBase {
             if (list2Tween.activeSelf == false) {
                 list2Tween.SetActive(true);
             }
-            SelectCopMap = false;
+            SelectCopyMap = false;
         }
         else {
             // With no team, or a team with no running dungeon, the view falls back to the first

@@ -130,7 +130,7 @@ public class UIToolTipManager : MonoBehaviour
         bagLinkTip.gameObject.SetActive(show);
     }
 
-    public void ShowRightBottonTip(List<SisterNoticeData> list)
+    public void ShowRightBottomTip(List<SisterNoticeData> list)
     {
         rightBottomTip.Show(list);
     }
@@ -158,7 +158,7 @@ public class UIToolTipManager : MonoBehaviour
         TipSprite2.gameObject.SetActive(show);
     }
 
-    public bool GetTipSpite2State()
+    public bool GetTipSprite2State()
     {
         return TipSprite2.gameObject.activeSelf;
     }

@@ -19,7 +19,7 @@ public static class UIUtility
     }
 
     /// <summary>A language text with its written line breaks made real.</summary>
-    public static string tansformTxt(string table, string key)
+    public static string transformTxt(string table, string key)
     {
         return SystemManager.database.GetLanguagePark(table, key).Replace("\\n", "\n");
     }
@@ -195,7 +195,7 @@ public static class ConstStrings
 public static class Const
 {
     public const int MAX_BOARD_CHARS = 120;
-    public const int MESG_TOO_LOOG = 1001;
+    public const int MESG_TOO_LONG = 1001;
     public const int NO_FIRE_CLAN_LEADER = 1002;
     public const int NO_USE_ITEM = 1003;
 }

@@ -112,13 +112,13 @@ public class applyItem : MonoBehaviour
 
     public void _yes(GameObject go)
     {
-        GameDataManager.teamData.cofirm_join_team_req(cid, true);
+        GameDataManager.teamData.confirm_join_team_req(cid, true);
         // Only acceptance refreshes the apply tip panel; refusing does not.
         UIToolTipManager.Instance.ToolApplyPanelTip.SetApplyData();
     }
 
     public void _no(GameObject go)
     {
-        GameDataManager.teamData.cofirm_join_team_req(cid, false);
+        GameDataManager.teamData.confirm_join_team_req(cid, false);
     }
 }

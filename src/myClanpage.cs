@@ -305,7 +305,7 @@ public class myClanpage : MonoBehaviour
 			string notice = str.Trim();
 			if (UIUtility.mbcs_length(notice) > Const.MAX_BOARD_CHARS)
 			{
-				string errorText = SystemManager.database.GetLanguagePark("clientError", Const.MESG_TOO_LOOG.ToString());
+				string errorText = SystemManager.database.GetLanguagePark("clientError", Const.MESG_TOO_LONG.ToString());
 				UIToolTipManager.Instance.ShowPopTipMessage(errorText, PopTipMsgType.SYSMSG_TYPE_MSGBOX, 0, false);
 			}
 			else

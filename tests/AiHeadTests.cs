@@ -191,7 +191,7 @@ public class AiHeadTests
         Assert.Null(Ai.GetNearItemDrop());
         Assert.Equal(2u, Ai.GetNearItemDrop(20).dpid);
         // A full bag keeps gold and items that stack only.
-        Ai.RemovItemDrop(2);
+        Ai.RemoveItemDrop(2);
         server.Push(new s2c_get_items_res { info = new msg_pkg_info { maxi = 0 } });
         server.Push(new s2c_drop_items { items = { new dropItem { dpid = 3, x = 14, y = 0, gold = new msg_itm { cnt = 9 } } } });
         Assert.Equal(3u, Ai.GetNearItemDrop(20).dpid);

@@ -152,7 +152,7 @@ public class MainHudTests
         Assert.Equal("组队有经验加成", Hud.autoffSprite.spriteName);
         Hud.ShowFindEff(true);
         Off(Hud.FindEff);
-        Hud.ChanegeAutoffSpriteWhenTidChanege(true);
+        Hud.ChangeAutoffSpriteWhenTidChange(true);
         Assert.Equal("组队经验加成中", Hud.autoffSprite.spriteName);
 
         server.Push(new s2c_team_info { tid = 5 });
@@ -895,13 +895,13 @@ public class MainHudTests
     public void Boss_drop_warning_needs_a_drop_boss_far_below()
     {
         TestGame.Start(m => m.level = 45);
-        Hud.OnBossHpInfoCHanged(2002, false);
+        Hud.OnBossHpInfoChanged(2002, false);
         Assert.Equal("LV: 40", Hud.BossLevelLable.text);
         Off(Hud.BossKillTipLable.gameObject);
         TestGame.Self(m => m.level = 39);
-        Hud.OnBossHpInfoCHanged(2001, false);
+        Hud.OnBossHpInfoChanged(2001, false);
         Off(Hud.BossKillTipLable.gameObject);
-        Hud.OnBossHpInfoCHanged(9999, false);
+        Hud.OnBossHpInfoChanged(9999, false);
         Off(Hud.BossLevelGo);
     }
 }

@@ -489,13 +489,13 @@ public class TeamPanelTests
         Assert.Equal(new[] { true, false, true }, Shown(panel.select1, panel.select2, panel.list2Tween));
 
         TestGame.Click(panel, "close");
-        panel.SetSelectCopMap(1, true);
+        panel.SetSelectCopyMap(1, true);
         panel.ShowPad(true, 1);
         Assert.Equal("宝石副本一", panel.copyName.text);
         Assert.Equal(new[] { false, true }, Shown(panel.select1, panel.select2));
 
         TestGame.Click(panel, "close");
-        panel.SetSelectCopMap(2, true);
+        panel.SetSelectCopyMap(2, true);
         panel.ShowPad(true, 1);
         Assert.Equal(new[] { false, true, true }, Shown(panel.select1, panel.select2, panel.list2Tween));
     }

@@ -20,7 +20,7 @@ namespace Nordarix
             _last = msg;
             CurrentBossBloodGuid = msg.guid;
             UpdateBossBlood(msg.guid, msg.hp > 0);
-            GUIManager.MainGUIPanel.OnBossHpInfoCHanged(msg.mid, msg.hp <= 0);
+            GUIManager.MainGUIPanel.OnBossHpInfoChanged(msg.mid, msg.hp <= 0);
         }
 
         /// <summary>Shows (or hides) the health bar of the boss with that guid.</summary>
