@@ -101,8 +101,8 @@ public class ActivityHall : PadBase
     ///
     #region scrho world war;
     private List<uint> ltpids;
-    private string wuxunEqpIdStr;
-    private string[] wuxunEqpIds;
+    private string wuxunEquipIdText;
+    private string[] wuxunEquipIds;
     private bool _fstOpFace = true;
 
     #endregion
@@ -1631,7 +1631,7 @@ public class ActivityHall : PadBase
                     
                 }
                 
-                uint clanid = GameDataManager.levelData.IsClanHasClte(_tercon["id"]._uint32);
+                uint clanid = GameDataManager.levelData.GetClteOwnerClanId(_tercon["id"]._uint32);
                 GameDataManager.clanData.get_claninfo_by_clanid(clanid, getInfo);
             }
             SetSchoolTime(time_txt);
@@ -1805,12 +1805,12 @@ public class ActivityHall : PadBase
     }
     private bool isWxEqp(string id)
     {
-        if (wuxunEqpIdStr == null)
+        if (wuxunEquipIdText == null)
         {
-            wuxunEqpIdStr = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("wuxunequipid");
-            wuxunEqpIds = wuxunEqpIdStr.split(",");
+            wuxunEquipIdText = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("wuxunequipid");
+            wuxunEquipIds = wuxunEquipIdText.split(",");
         }
-        if (System.Array.IndexOf(wuxunEqpIds, id) >= 0)
+        if (System.Array.IndexOf(wuxunEquipIds, id) >= 0)
         {
             return true;
         }
@@ -2214,11 +2214,11 @@ public class ActivityHall : PadBase
     }
     #endregion
     #region PVP log
-    public void setlogInfo(List < msg_olarena_logs > mangerArray)
+    public void setlogInfo(List < msg_olarena_logs > logs)
     {
-        if (mangerArray != null)
+        if (logs != null)
         {
-            this.logArray = mangerArray;
+            this.logArray = logs;
         }
 
         // Log rows are only ever added and never removed; rows past the logs are hidden. Logs fill

@@ -165,7 +165,7 @@ public class BagPacks
                 else if (EquipmentPackIndexs.ContainsKey(msg.rmvids[i]))//清除当前身上装备
                 {
                     uint tempTp = EquipmentPackIndexs[msg.rmvids[i]].info.tpid;
-					GUIManager.WuxunPanel.ResfreshPanel(msg.rmvids[i]);
+					GUIManager.WuxunPanel.RefreshWithoutItem(msg.rmvids[i]);
 
 					GUIManager.BagPanel.RemoveEquipments(msg.rmvids[i]);
 
@@ -258,7 +258,7 @@ public class BagPacks
 							// the entry, so these calls must keep their order.
 							GUIManager.BagPanel.AddBagItemForEquipmentPack(msg.rmv[i].id);
                             GUIManager.BagPanel.RemoveEquipments(msg.rmv[i].id);
-							GUIManager.WuxunPanel.ResfreshPanel(msg.rmv[i].id);
+							GUIManager.WuxunPanel.RefreshWithoutItem(msg.rmv[i].id);
 
                             GUIManager.ComposePanel.InitPartSign(BagItemPackIndexs[msg.rmv[i].id].info.tpid);
                             // ItemCount counts bag items only. Taking an item off the body adds 1

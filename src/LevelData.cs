@@ -232,7 +232,7 @@ public class LevelData
     }
 
     /// <summary>The id of the guild holding the territory; 0 when none does.</summary>
-    public uint IsClanHasClte(uint clteid)
+    public uint GetClteOwnerClanId(uint clteid)
     {
         uint clanid;
         _clterOwners.TryGetValue(clteid, out clanid);
@@ -241,7 +241,7 @@ public class LevelData
 
     public bool IsCltNotOwn(uint clteid)
     {
-        return IsClanHasClte(clteid) == 0;
+        return GetClteOwnerClanId(clteid) == 0;
     }
 }
 

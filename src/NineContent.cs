@@ -49,7 +49,7 @@ public class NineContent : MonoBehaviour
     }
 
     /// <summary>The texture name of a chapter's art.</summary>
-    public static string ReturnChaperIndex(int chapter)
+    public static string ChapterTextureName(int chapter)
     {
         return "tower_chapter_" + chapter;
     }
@@ -80,7 +80,7 @@ public class NineContent : MonoBehaviour
     public void SetChapter(int chapter)
     {
         chapterLab.text = chapter.ToString();
-        chapterTex.LoadTextureNow(ReturnChaperIndex(chapter));
+        chapterTex.LoadTextureNow(ChapterTextureName(chapter));
     }
 
     /// <summary>Shows the floor tiles (name, boss, locked unless enterable) and opens the selected one.</summary>

@@ -77,7 +77,7 @@ public class PlayerManager
         GUIManager.MainGUIPanel.SetCharacterInfo();
         GUIManager.MainGUIPanel.ShowShieldSlider();
         GUIManager.MainGUIPanel.ShowSign();
-        GUIManager.WuxunPanel.refrshpanel();
+        GUIManager.WuxunPanel.refreshPanel();
     }
 
     /// <summary>Keeps the states on the player and shows them on the HUD.</summary>

@@ -63,7 +63,7 @@ public class SweepPrefab : MonoBehaviour {
     {
         if(DayIndex != null)
         {
-            DayIndex.LoadTextureNow(NineContent.ReturnChaperIndex(chapter));
+            DayIndex.LoadTextureNow(NineContent.ChapterTextureName(chapter));
         }
     }
 

@@ -18,8 +18,8 @@ public class Nobdata
 /// <summary>A stat line: its name, its value text and its sort key.</summary>
 public class ArrDescr
 {
-    public string str;
-    public string str2;
+    public string name;
+    public string value;
     public int index;
 }
 

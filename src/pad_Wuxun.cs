@@ -102,7 +102,7 @@ public class pad_Wuxun : PadBase
 
 	/// <summary>
 	/// Per-rank stat dictionaries that run parallel to _nobilityData. GetForce reads [noblv] and
-	/// then clears the list, so refrshpanel must call nobilityShow before GetForce each time.
+	/// then clears the list, so refreshPanel must call nobilityShow before GetForce each time.
 	/// </summary>
 	private List<Dictionary<string, int>> TempNowATTlist = new List<Dictionary<string, int>>();
 
@@ -771,17 +771,17 @@ public class pad_Wuxun : PadBase
 				string arg2 = ((int)num4 + num2).ToString();
 				str = arg2 + "~" + arg;
 				string languagePark = SystemManager.database.GetLanguagePark("wuxun_att_name", "atk_in_add");
-				arrDescr.str = languagePark;
+				arrDescr.name = languagePark;
 				// A language string ending in % moves the percent sign from the label to the
 				// value.
 				if (languagePark.Substring(languagePark.Length - 1, 1) == "%")
 				{
-					arrDescr.str = languagePark.Substring(0, languagePark.Length - 1);
-					arrDescr.str2 = str + "%";
+					arrDescr.name = languagePark.Substring(0, languagePark.Length - 1);
+					arrDescr.value = str + "%";
 				}
 				else
 				{
-					arrDescr.str2 = str;
+					arrDescr.value = str;
 				}
 				arrDescr.index = num;
 				list.Add(arrDescr);
@@ -794,15 +794,15 @@ public class pad_Wuxun : PadBase
 			}
 			str = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, atts[key]).ToString();
 			string languagePark2 = SystemManager.database.GetLanguagePark("wuxun_att_name", key);
-			arrDescr.str = languagePark2;
+			arrDescr.name = languagePark2;
 			if (languagePark2.EndsWith("%"))
 			{
-				arrDescr.str = languagePark2.Substring(0, languagePark2.Length - 1);
-				arrDescr.str2 = str + "%";
+				arrDescr.name = languagePark2.Substring(0, languagePark2.Length - 1);
+				arrDescr.value = str + "%";
 			}
 			else
 			{
-				arrDescr.str2 = str;
+				arrDescr.value = str;
 			}
 			arrDescr.index = num;
 			list.Add(arrDescr);
@@ -855,15 +855,15 @@ public class pad_Wuxun : PadBase
 				string arg2 = ((int)num4 + num2).ToString();
 				str = arg2 + "~" + arg;
 				string languagePark = SystemManager.database.GetLanguagePark("wuxun_att_name", "atk_in_add");
-				arrDescr.str = languagePark;
+				arrDescr.name = languagePark;
 				if (languagePark.Substring(languagePark.Length - 1, 1) == "%")
 				{
-					arrDescr.str = languagePark.Substring(0, languagePark.Length - 1);
-					arrDescr.str2 = str + "%";
+					arrDescr.name = languagePark.Substring(0, languagePark.Length - 1);
+					arrDescr.value = str + "%";
 				}
 				else
 				{
-					arrDescr.str2 = str;
+					arrDescr.value = str;
 				}
 				arrDescr.index = num;
 				list.Add(arrDescr);
@@ -876,15 +876,15 @@ public class pad_Wuxun : PadBase
 			}
 			str = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, dictionary[key]).ToString();
 			string languagePark2 = SystemManager.database.GetLanguagePark("wuxun_att_name", key);
-			arrDescr.str = languagePark2;
+			arrDescr.name = languagePark2;
 			if (languagePark2.EndsWith("%"))
 			{
-				arrDescr.str = languagePark2.Substring(0, languagePark2.Length - 1);
-				arrDescr.str2 = str + "%";
+				arrDescr.name = languagePark2.Substring(0, languagePark2.Length - 1);
+				arrDescr.value = str + "%";
 			}
 			else
 			{
-				arrDescr.str2 = str;
+				arrDescr.value = str;
 			}
 			arrDescr.index = num;
 			list.Add(arrDescr);
@@ -928,14 +928,14 @@ public class pad_Wuxun : PadBase
 		{
 			if (PlayerManager.characterInfo != null)
 			{
-				// The equipment is refreshed before refrshpanel, because getwhEqpAtt reads the
+				// The equipment is refreshed before refreshPanel, because getwhEqpAtt reads the
 				// equipped list.
 				PlayerManager.characterInfo.UpdateEqp();
 			}
 			// The rank-equipment tab is only available from level 90, the same threshold
 			// SetEquipments uses.
 			EqpBtn.SetActive(PlayerManager.characterInfo.level >= 90);
-			refrshpanel();
+			refreshPanel();
 		}
 	}
 
@@ -949,7 +949,7 @@ public class pad_Wuxun : PadBase
 			{
 				Taitan.gameObject.SetActive(true);
 				TaitanEqp.gameObject.SetActive(false);
-				refrshpanel();
+				refreshPanel();
 			}
 			else if (UIToggle.current.name == "Btneqp")
 			{
@@ -1049,13 +1049,13 @@ public class pad_Wuxun : PadBase
 		Nobdata nobdata = _nobilityData[(int)noblv];
 		for (int i = 0; i < nobdata.atts.Count; i++)
 		{
-			AttList.transform.GetChild(i).GetChild(0).GetComponent<UILabel>().text = nobdata.atts[i].str;
-			AttList.transform.GetChild(i).GetChild(1).GetComponent<UILabel>().text = nobdata.atts[i].str2;
+			AttList.transform.GetChild(i).GetChild(0).GetComponent<UILabel>().text = nobdata.atts[i].name;
+			AttList.transform.GetChild(i).GetChild(1).GetComponent<UILabel>().text = nobdata.atts[i].value;
 			if (nobdata.nextatts != null)
 			{
 				// nextatts[i] is paired with atts[i] by position. This only lines up when both
 				// lists have the same keys in the same sort order.
-				AttList.transform.GetChild(i).GetChild(2).GetComponent<UILabel>().text = string.Format("[00ff00]（" + SystemManager.database.GetLanguagePark("lan_panel", "wuxun2") + "↑：{0})", nobdata.nextatts[i].str2);
+				AttList.transform.GetChild(i).GetChild(2).GetComponent<UILabel>().text = string.Format("[00ff00]（" + SystemManager.database.GetLanguagePark("lan_panel", "wuxun2") + "↑：{0})", nobdata.nextatts[i].value);
 			}
 			else
 			{
@@ -1112,7 +1112,7 @@ public class pad_Wuxun : PadBase
 			SkillPage.SetActive(false);
 			PreviewPage.SetActive(false);
 			// The first UpGradeBtn event comes from the initial toggle state. It skips the model
-			// refresh, because refrshpanel already did one.
+			// refresh, because refreshPanel already did one.
 			if (!isfirstChange)
 			{
 				refreshmodel();
@@ -1469,7 +1469,7 @@ public class pad_Wuxun : PadBase
 	/// The item is removed from the equipment slots whether it is now in the bag or still equipped,
 	/// and then the whole panel is rebuilt.
 	/// </summary>
-	public void ResfreshPanel(uint id)
+	public void RefreshWithoutItem(uint id)
 	{
 		if (PlayerManager.bagPacks.BagItemPackIndexs.ContainsKey(id))
 		{
@@ -1479,7 +1479,7 @@ public class pad_Wuxun : PadBase
 		{
 			DelEquipments(PlayerManager.bagPacks.EquipmentPackIndexs[id]);
 		}
-		refrshpanel();
+		refreshPanel();
 	}
 
 	public void ReSetlist()
@@ -1502,7 +1502,7 @@ public class pad_Wuxun : PadBase
 		TempNowATTlist.Clear();
 	}
 
-	public void refrshpanel()
+	public void refreshPanel()
 	{
 		if (IsShow())
 		{
@@ -1552,7 +1552,7 @@ public class pad_Wuxun : PadBase
 
 	/// <summary>
 	/// Rebuilds the rank rows without stats just to evaluate the red dot. It overwrites
-	/// _nobilityData, so the next refrshpanel must rebuild it.
+	/// _nobilityData, so the next refreshPanel must rebuild it.
 	/// </summary>
 	public override bool CheckRedPoint()
 	{
