@@ -129,8 +129,8 @@ public class ActivityData
 		Cross.Variant actConfs = LoadConfigManager.svrGeneralConfig.GetActConfByType(TYPE_AWDACT);
 		foreach(Cross.Variant item in actConfs._intDct)
 		{
-			awdacts act = getTarsInfoBuyId(item["id"]._uint, data.awdacts);
-			awdacts tars = getTarsInfoBuyId(item["id"]._uint, data.target_acts);
+			awdacts act = getTarsInfoById(item["id"]._uint, data.awdacts);
+			awdacts tars = getTarsInfoById(item["id"]._uint, data.target_acts);
 			_awdActInfo[item["id"]._int] = formatAwdActData(item, act, tars);
 		}
 	}
@@ -220,7 +220,7 @@ public class ActivityData
 	/// The attchk result is the starting value. Every further check present in config can only turn
 	/// it false, never back to true.
 	/// </summary>
-	protected bool isTarFIn(Cross.Variant tarconf, tar tarinfo)
+	protected bool isTarFin(Cross.Variant tarconf, tar tarinfo)
 	{
 		Cross.Variant attchk = null;
 		if (tarconf.ContainsKey("attchk") && tarconf["attchk"].isArr)
@@ -282,7 +282,7 @@ public class ActivityData
 		return isFin;
 	}
 
-	protected tar getTarInfoBuyTid(uint tid, awdacts tids)
+	protected tar getTarInfoByTid(uint tid, awdacts tids)
 	{
 		if(tids==null || tids.tar==null)
 		{
@@ -299,7 +299,7 @@ public class ActivityData
 		return null;
 	}
 
-	protected awdacts getTarsInfoBuyId(uint actid, List<awdacts> tarinfos)
+	protected awdacts getTarsInfoById(uint actid, List<awdacts> tarinfos)
 	{
 		for (int i = 0; i < tarinfos.Count; i ++)
 		{
@@ -327,11 +327,11 @@ public class ActivityData
 		for (int i = 0; i < act["target"]._arr.Count; i ++)
 		{
 			Cross.Variant tarconf = act["target"]._arr[i];
-			tar info = getTarInfoBuyTid(tarconf["tid"]._uint, actinfo);
-			tar target = getTarInfoBuyTid(tarconf["tid"]._uint, tarinfo);
+			tar info = getTarInfoByTid(tarconf["tid"]._uint, actinfo);
+			tar target = getTarInfoByTid(tarconf["tid"]._uint, tarinfo);
 			first_mode fm = new first_mode();
 			fm.tid = tarconf["tid"]._uint;
-			fm.isFin = isTarFIn(tarconf, target);
+			fm.isFin = isTarFin(tarconf, target);
 			fm.isCanGet = fm.isFin;
 			if (info != null && info.leftcnt <= 0)
 			{

@@ -316,7 +316,7 @@ public class ActivityHall : PadBase
     /// <summary>
     /// Select the toggle that belongs to the current panel.
     /// </summary>
-    public void ChangeToogle()
+    public void ChangeToggle()
     {
         string togName = string.Empty;
         switch (currPanelId)
@@ -361,16 +361,16 @@ public class ActivityHall : PadBase
                 ChangeToSingleTog();
             else if (id == 5)
                 ChangeToPVP();
-            ChangeToogle();
+            ChangeToggle();
         }
     }
 
     protected override void OnEnable()
     {
         base.OnEnable();
-        LuaHelper.LoadTexture("ol_activity_bg", _setOLBGTexeutre);
-        LuaHelper.LoadTexture("activity_slz", _setSLZ_BGTexeutre);
-        LuaHelper.LoadTexture("activity_jjc", _setJJC_BGTexeutre);
+        LuaHelper.LoadTexture("ol_activity_bg", _setOLBGTexture);
+        LuaHelper.LoadTexture("activity_slz", _setSLZ_BGTexture);
+        LuaHelper.LoadTexture("activity_jjc", _setJJC_BGTexture);
     }
 
     protected override void OnDisable()
@@ -381,19 +381,19 @@ public class ActivityHall : PadBase
         LuaHelper.UnloadObject("activity_jjc", false);
     }
 
-    private void _setOLBGTexeutre(Texture2D txt)
+    private void _setOLBGTexture(Texture2D txt)
     {
         if (txt != null)
             olBG.mainTexture = txt;
     }
 
-    private void _setSLZ_BGTexeutre(Texture2D txt)
+    private void _setSLZ_BGTexture(Texture2D txt)
     {
         if (txt != null)
             slzbg.mainTexture = txt;
     }
 
-    private void _setJJC_BGTexeutre(Texture2D txt)
+    private void _setJJC_BGTexture(Texture2D txt)
     {
         if (txt != null)
             jjcbg.mainTexture = txt;
@@ -2178,7 +2178,7 @@ public class ActivityHall : PadBase
         if (CostYbForClear > 0)
         {
             UIToolTipManager.Instance.ShowDialogTip(DebugTrace.Printf(SystemManager.database.GetLanguagePark("newpanel", "CloseAllCD"), new string[] { CostYbForClear.ToString() }),
-                                                    _onClerTime, null, true, "確 定", "取 消");
+                                                    _onClearTime, null, true, "確 定", "取 消");
         }
         else
         {
@@ -2186,7 +2186,7 @@ public class ActivityHall : PadBase
         }
     }
 
-    private void _onClerTime()
+    private void _onClearTime()
     {
         isClearingCd = true;
         GameDataManager.activityData.sendClearCdTimeMsg();

@@ -1386,7 +1386,7 @@ public class BagPacks
 	}
 
     List<int> collectTpids;
-    public bool IsNotColotItm(Cross.Variant item){
+    public bool IsNotCollectItem(Cross.Variant item){
         if (collectTpids == null)
         {
             collectTpids = new List<int>();
@@ -1514,39 +1514,39 @@ public class BagPacks
            sndata.type = "batchuse";
            dataArr.Add(sndata);
        }
-       showRemid (dataArr);
+       showRemind (dataArr);
      
     }
-	List<SisterNoticeData> _oldShowRemid;
-    private void showRemid(List<SisterNoticeData> dataArr){
-		List<SisterNoticeData> newShowRemid = new List<SisterNoticeData>();
+	List<SisterNoticeData> _oldShowRemind;
+    private void showRemind(List<SisterNoticeData> dataArr){
+		List<SisterNoticeData> newShowRemind = new List<SisterNoticeData>();
 		// An item with tp 3 (equipment) that was already shown in the last hint set is skipped.
 		// The match is by object reference, not by id. Non-equipment hints always show again.
-		if (_oldShowRemid != null && _oldShowRemid.Count>0) {
+		if (_oldShowRemind != null && _oldShowRemind.Count>0) {
 			for (int i=0;i<dataArr.Count;i++) {
 				SisterNoticeData data = dataArr[i];
 				bool isAdd = true;
 			
-				for(int j =0;j<_oldShowRemid.Count;j++){
-					SisterNoticeData oldData =_oldShowRemid[j];
+				for(int j =0;j<_oldShowRemind.Count;j++){
+					SisterNoticeData oldData =_oldShowRemind[j];
 					Cross.Variant oldConf = oldData.data.itemConf;
 					if(data.data.data == oldData.data.data && oldConf && oldConf["tp"] == 3){
 						isAdd =false;
 					}
 				}
 				if(isAdd){
-					newShowRemid.Add(data);
+					newShowRemind.Add(data);
 				}
 			}
 		} else {
-			newShowRemid = dataArr;
+			newShowRemind = dataArr;
 		}
 		
-		// An empty result leaves _oldShowRemid unchanged, so the next comparison is still made
+		// An empty result leaves _oldShowRemind unchanged, so the next comparison is still made
 		// against the last hints that were actually shown.
-		if (newShowRemid.Count > 0) {
-			_oldShowRemid = newShowRemid;
-			UIToolTipManager.Instance.ShowRightBottomTip (newShowRemid);
+		if (newShowRemind.Count > 0) {
+			_oldShowRemind = newShowRemind;
+			UIToolTipManager.Instance.ShowRightBottomTip (newShowRemind);
 		}
     }
 
@@ -1825,7 +1825,7 @@ public class BagPacks
         }
         else if (data.itemConf["tp"] == 1)//道具
         {
-            if (use_item_jugde(conf, APP.createGroup("id", data.data.id, "tpid", data.data.tpid)))
+            if (use_item_judge(conf, APP.createGroup("id", data.data.id, "tpid", data.data.tpid)))
             {
                 GameDataManager.itemData.UseItemById((int)data.data.id, (int)data.data.tpid);
             }
@@ -1859,7 +1859,7 @@ public class BagPacks
         ChangeEqp(true, data.id);
     }
 
-    public bool use_item_jugde(Cross.Variant item_conf, Cross.Variant funData = null)
+    public bool use_item_judge(Cross.Variant item_conf, Cross.Variant funData = null)
     {
         if (item_conf.ContainsKey("attchk"))
         {
@@ -1954,7 +1954,7 @@ public class BagPacks
 		if (eqp.expire>0) {
 			TmPrompt tmPrompt = new TmPrompt();
 			tmPrompt.item = eqp;
-			if(isEquiped(tmPrompt.item) || eqp.tpid == 44655){
+			if(isEquipped(tmPrompt.item) || eqp.tpid == 44655){
 				tmPrompt.pos = ItemPos.body;
 			}
 			_tm_prompt_items.Add (tmPrompt);
@@ -1971,7 +1971,7 @@ public class BagPacks
 
 	}
 
-	private bool isEquiped(BaseItemInfo item){
+	private bool isEquipped(BaseItemInfo item){
 		var eqpList = EquipmentPackIndexs;
 		if (eqpList.ContainsKey (item.id)) {
 			return true;
@@ -2028,7 +2028,7 @@ public class BagPacks
 		GUIManager.ExperiencePanel.notifytimeReminder (item);
 	}
 
-	public void DeleteTypeExprieItems(uint id){
+	public void DeleteTypeExpireItems(uint id){
 		GameDataManager.itemData.delete_item (id);
 	}
 

@@ -572,7 +572,7 @@ public class HeadsDisplay : MonoBehaviour
         if (titleidstrings != null && titleidstrings.Count != 0)
         {
             mHeadInfos[index].TitleNum++;
-            RefeshTitle(mHeadInfos[index], titleidstrings);
+            RefreshTitle(mHeadInfos[index], titleidstrings);
         }
 
         mHeadInfos[index].mLableSpeak.enabled = false;
@@ -896,7 +896,7 @@ public class HeadsDisplay : MonoBehaviour
                     Debug.LogError("no such a tile");
                 }
             }
-            RefeshTitle(tmpheadinfo, tmpheadinfo.ownedtitles);
+            RefreshTitle(tmpheadinfo, tmpheadinfo.ownedtitles);
         }
         else
         {
@@ -908,7 +908,7 @@ public class HeadsDisplay : MonoBehaviour
     /// <summary>
     /// Fills title icons in order from the list; icons beyond the list are hidden.
     /// </summary>
-    private void RefeshTitle(HeadTexInfo headinfo, List<string> titles)
+    private void RefreshTitle(HeadTexInfo headinfo, List<string> titles)
     {
         if (headinfo == null || titles == null)
         {

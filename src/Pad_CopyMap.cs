@@ -831,22 +831,22 @@ public partial class Pad_CopyMap : PadBase
 			switch (index)
 			{
 				case 0:
-					LuaHelper.LoadTexture("fb_jymj", _setZDTexeutre);
+					LuaHelper.LoadTexture("fb_jymj", _setZDTexture);
 					break;
 				case 1:
-					LuaHelper.LoadTexture("fb_bsmj", _setZDTexeutre);
+					LuaHelper.LoadTexture("fb_bsmj", _setZDTexture);
 					break;
 				case 2:
-					LuaHelper.LoadTexture("fb_zwkf", _setZDTexeutre);
+					LuaHelper.LoadTexture("fb_zwkf", _setZDTexture);
 					break;
 				case 3:
-					LuaHelper.LoadTexture("fb_zwkf", _setZDTexeutre);
+					LuaHelper.LoadTexture("fb_zwkf", _setZDTexture);
 					break;
 				case 4:
-					LuaHelper.LoadTexture("fb_zwkf", _setZDTexeutre);
+					LuaHelper.LoadTexture("fb_zwkf", _setZDTexture);
 					break;
 				case 5:
-					LuaHelper.LoadTexture("fb_zwkf", _setZDTexeutre);
+					LuaHelper.LoadTexture("fb_zwkf", _setZDTexture);
 					break;
 
 				default:
@@ -859,22 +859,22 @@ public partial class Pad_CopyMap : PadBase
 			switch (index)
 			{
 				case 0:
-					LuaHelper.LoadTexture("copymap_jy", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_jy", _setBGTexture);
 					break;
 				case 1:
-					LuaHelper.LoadTexture("copymap_zb", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_zb", _setBGTexture);
 					break;
 				case 2:
-					LuaHelper.LoadTexture("copymap_zj", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_zj", _setBGTexture);
 					break;
 				case 3:
-					LuaHelper.LoadTexture("copymap_nj", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_nj", _setBGTexture);
 					break;
 				case 4:
-					LuaHelper.LoadTexture("copymap_xs", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_xs", _setBGTexture);
 					break;
 				case 5:
-					LuaHelper.LoadTexture("copymap_aq", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_aq", _setBGTexture);
 					break;
 				default:
 					Debug.Log("idx:" + index);
@@ -884,7 +884,7 @@ public partial class Pad_CopyMap : PadBase
      
     }
 
-	private void _setZDTexeutre(Texture2D txt)
+	private void _setZDTexture(Texture2D txt)
 	{
 		if (txt != null)
 		{
@@ -907,7 +907,7 @@ public partial class Pad_CopyMap : PadBase
 		}
 
 	}
-	private void _setBGTexeutre(Texture2D txt)
+	private void _setBGTexture(Texture2D txt)
 	{
 		if (txt != null)
 		{
@@ -1010,7 +1010,7 @@ public partial class Pad_CopyMap : PadBase
         Variant lvlinfo1 = msgToVariant(GameDataManager.levelData.get_lvl_cnt((uint)_curltpid));
         Variant thediff = GetDiff(_lvlData, lvlinfo1);
         _curlvl = selectdif > 0 && _singleRadioIdx >= 2 ? selectdif : (uint)thediff["lv"];
-		singleCopyOpenCallBac();
+		singleCopyOpenCallBack();
         
 		if (_singleRadioIdx < 2)
 		{
@@ -1127,7 +1127,7 @@ public partial class Pad_CopyMap : PadBase
 		}
         SweepClose();
     }
-	protected void singleCopyOpenCallBac()
+	protected void singleCopyOpenCallBack()
 	{
 
 
@@ -1309,7 +1309,7 @@ public partial class Pad_CopyMap : PadBase
             itemScroll.SetDragAmount(0f, 0f, false);
         }
     }
-    protected int _getCurSorce(Variant data, int diff_lvl = -1)
+    protected int _getCurScore(Variant data, int diff_lvl = -1)
     {
         if (_lvlData == null || data == null) return 0;
 
@@ -1441,7 +1441,7 @@ public partial class Pad_CopyMap : PadBase
 
 			string state;
 			string desc = string.Empty;
-			int score = _getCurSorce(lvlinfo, (int)cfglvlinfo["diff_lvl"]._arr[i]["lv"]);
+			int score = _getCurScore(lvlinfo, (int)cfglvlinfo["diff_lvl"]._arr[i]["lv"]);
 			//装备材料副本增加显示特殊图片id
 			string bcscript = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("scriptCompt");
 			string[] dscription = bcscript.split(",");
@@ -1512,7 +1512,7 @@ public partial class Pad_CopyMap : PadBase
             diffinfo = ltpleveldata["diff_lvl"]._arr[0];
             string state;
             string desc;
-            int score = _getCurSorce(msgsingle, (int)diffinfo["lv"]);
+            int score = _getCurScore(msgsingle, (int)diffinfo["lv"]);
 			string bcscript = (string)LoadConfigManager.clientGeneralConfig.GetCommonConf("scriptCompt");
 			string[] dscription = bcscript.split(",");
             desc = string.Empty;
@@ -1736,7 +1736,7 @@ public partial class Pad_CopyMap : PadBase
             if (PlayerManager.characterInfo.isVip || PlayerManager.characterInfo.level >= wipeneedlvl)
             {
                 SweepContent.SetActive(true);
-                singleCopyOpenCallBac();
+                singleCopyOpenCallBack();
             }
             else
             {
@@ -1850,13 +1850,13 @@ public partial class Pad_CopyMap : PadBase
     {
 
         _singleSweepCnt += 1;
-        singleCopyOpenCallBac();
+        singleCopyOpenCallBack();
     }
 
     public void MinusSweepNum()
     {
         _singleSweepCnt -= 1;
-        singleCopyOpenCallBac();
+        singleCopyOpenCallBack();
     }
 
 
@@ -2028,7 +2028,7 @@ public partial class Pad_CopyMap : PadBase
 				Group = 2;
 				SelectSet(Group, SmallGroup, Istrans);
 				OpenUI(1,SmallGroup);
-				singleCopyOpenCallBac();
+				singleCopyOpenCallBack();
 				everyRefresh();
 				
 			}
@@ -2046,7 +2046,7 @@ public partial class Pad_CopyMap : PadBase
 				Group = 4;
 				SelectSet(Group, SmallGroup, Istrans);
 				OpenUI(4, SmallGroup);
-				singleCopyOpenCallBac();
+				singleCopyOpenCallBack();
 				everyRefresh();
 
 			}
@@ -2207,16 +2207,16 @@ public partial class Pad_CopyMap : PadBase
             case 2:
                 if (NameStr.Contains("普通"))
                 {                   
-                    LuaHelper.LoadTexture("copymap_zjpt", _setBGTexeutre);
+                    LuaHelper.LoadTexture("copymap_zjpt", _setBGTexture);
                 }
                 else if (NameStr.Contains("精英"))
                 {
-                    LuaHelper.LoadTexture("copymap_zjjy", _setBGTexeutre);
+                    LuaHelper.LoadTexture("copymap_zjjy", _setBGTexture);
 
                 }
                 else if (NameStr.Contains("噩梦"))
                 {
-                    LuaHelper.LoadTexture("copymap_zjem", _setBGTexeutre);
+                    LuaHelper.LoadTexture("copymap_zjem", _setBGTexture);
                 }
                 else
                 {
@@ -2226,16 +2226,16 @@ public partial class Pad_CopyMap : PadBase
             case 3:
                 if (NameStr.Contains("普通"))
                 {
-                    LuaHelper.LoadTexture("copymap_njpt", _setBGTexeutre);
+                    LuaHelper.LoadTexture("copymap_njpt", _setBGTexture);
                 }
                 else if (NameStr.Contains("精英"))
                 {   
-					LuaHelper.LoadTexture("copymap_njjy", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_njjy", _setBGTexture);
                     
                 }
                 else if (NameStr.Contains("噩梦"))
                 {
-					LuaHelper.LoadTexture("copymap_njem", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_njem", _setBGTexture);
                 }
                 else
                 {
@@ -2245,17 +2245,17 @@ public partial class Pad_CopyMap : PadBase
             case 4:
                 if (NameStr.Contains("普通"))
                 {
-					LuaHelper.LoadTexture("copymap_xspt", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_xspt", _setBGTexture);
 
                 }
                 else if (NameStr.Contains("精英"))
                 {
-					LuaHelper.LoadTexture("copymap_xsjy", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_xsjy", _setBGTexture);
                     
                 }
                 else if (NameStr.Contains("噩梦"))
                 {
-					LuaHelper.LoadTexture("copymap_xsem", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_xsem", _setBGTexture);
                 }
                 else
                 {
@@ -2266,17 +2266,17 @@ public partial class Pad_CopyMap : PadBase
             case 5:
                 if (NameStr.Contains("普通"))
                 {
-					LuaHelper.LoadTexture("copymap_aqpt", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_aqpt", _setBGTexture);
 					
                 }
                 else if (NameStr.Contains("精英"))
                 {
-					LuaHelper.LoadTexture("copymap_aqjy", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_aqjy", _setBGTexture);
                     
                 }
                 else if (NameStr.Contains("噩梦"))
                 {
-					LuaHelper.LoadTexture("copymap_aqem", _setBGTexeutre);
+					LuaHelper.LoadTexture("copymap_aqem", _setBGTexture);
                 }
                 else
                 {

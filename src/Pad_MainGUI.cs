@@ -400,7 +400,7 @@ public class Pad_MainGUI : PadBase
 
         Lable_FramLevel.text = PlayerManager.characterInfo.level.ToString();
         UpdateRoleValue();
-        UpdateSheildValue();
+        UpdateShieldValue();
     }
 
     public void UpdateRoleValue()
@@ -419,14 +419,14 @@ public class Pad_MainGUI : PadBase
         // it to 0.
         MpSlider.value = PlayerManager.characterInfo.mp * 1.0f / PlayerManager.characterInfo.max_mp;
         UpdateRoleInfo();
-        UpdateSheildValue();
+        UpdateShieldValue();
     }
     public void UpdateMp()
     {
         MpSlider.value = PlayerManager.characterInfo.mp * 1.0f / PlayerManager.characterInfo.max_mp;
     }
 
-    public void UpdateSheildValue()
+    public void UpdateShieldValue()
     {
         sheildSlider.value = PlayerManager.characterInfo.shield * 1.0f / PlayerManager.characterInfo.max_shield;
         sheildLable.text = PlayerManager.characterInfo.shield + "/" + PlayerManager.characterInfo.max_shield;
@@ -813,9 +813,9 @@ public class Pad_MainGUI : PadBase
             collectTime = time;
             collectLastTime = time;
             collectDo = Do;
-            // IsInTesurelvl is called twice. The first call's result is unused.
-            IsInTesurelvl();
-            if (IsInTesurelvl())
+            // IsInTreasureLvl is called twice. The first call's result is unused.
+            IsInTreasureLvl();
+            if (IsInTreasureLvl())
             {
                 CollectIcon.transform.GetChild(0).GetComponent<UISprite>().fillAmount = 0f;
             }
@@ -827,7 +827,7 @@ public class Pad_MainGUI : PadBase
         }
     }
 
-    bool IsInTesurelvl()
+    bool IsInTreasureLvl()
     {
         // Gathering progress on map 794 is drawn on the floating collect icon. On every other map
         // it uses the bottom bar.
@@ -842,7 +842,7 @@ public class Pad_MainGUI : PadBase
         collectTime = 0;
         collectLastTime = 0;
         collectDo = null;
-        if (IsInTesurelvl())
+        if (IsInTreasureLvl())
         {
             CollectIcon.transform.GetChild(0).GetComponent<UISprite>().fillAmount = 0f;
             // Leaving gathering on map 794 allows the floating collect icon to be shown again.
@@ -1351,7 +1351,7 @@ public class Pad_MainGUI : PadBase
         if (collectTime > 0)
         {
             collectTime -= Time.deltaTime;
-            if (IsInTesurelvl())
+            if (IsInTreasureLvl())
             {
                 CollectIcon.transform.GetChild(0).GetComponent<UISprite>().fillAmount
                                                          = (collectLastTime - collectTime) / collectLastTime;
@@ -2028,7 +2028,7 @@ public class Pad_MainGUI : PadBase
         }
         // Sorting must come before filling, because slot 0 is marked as leader on the assumption
         // that the leader sorted to the front.
-        SotrTeamList(teamJoins);
+        SortTeamList(teamJoins);
         for (int i = 0; i < teamJoins.Count; i++)
         {
             if (hasTeamList[i] != null)
@@ -2322,7 +2322,7 @@ public class Pad_MainGUI : PadBase
     /// before the leader get i+1 and members after get i. For [A, L, B] this gives A=1, L=0, B=2,
     /// sorted to L, A, B.
     /// </summary>
-    void SotrTeamList(List<team_teammate> TempList)
+    void SortTeamList(List<team_teammate> TempList)
     {
         if (TempList != null && TempList.Count > 0)
         {
@@ -2549,12 +2549,12 @@ public class Pad_MainGUI : PadBase
         UIEventListener.Get(Sprite_HeadIcon.gameObject).onClick = HeadIconClick;
         UIEventListener.Get(btn_closeapp.gameObject).onClick = delegate(GameObject go) {MoveIconRight(this.gameObject, true); };
         UIEventListener.Get(btn_Openapp.gameObject).onClick = delegate(GameObject go) { TutorialSetHeadIcon1(false); };
-        // Listener parameters are 1-based, so FirstIcons[0] reports 1. FistIconClick and
+        // Listener parameters are 1-based, so FirstIcons[0] reports 1. FirstIconClick and
         // IconAllClick compare against these numbers.
         for (int i = 0; i < FirstIcons.Length; ++i)
         {
             UIEventListener listener = UIEventListener.Get(FirstIcons[i].gameObject);
-            listener.onClick = FistIconClick;
+            listener.onClick = FirstIconClick;
             listener.parameter = i + 1;
         }
         for (int i = 0; i < IconAllBtn.Length; ++i)
@@ -2708,7 +2708,7 @@ public class Pad_MainGUI : PadBase
     /// <summary>
     /// Menu numbers 8, 11 and 12 set titleShow1 to 1. All other menu numbers reset it to 0.
     /// </summary>
-    public void FistIconClick(GameObject go)
+    public void FirstIconClick(GameObject go)
     {
         int t = System.Convert.ToInt32(go.GetComponent<UIEventListener>().parameter);
         if (t == 1)//寻宝

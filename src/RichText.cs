@@ -219,7 +219,7 @@ public class RichText : UILabel
 		// The picture's width is turned into a count of spaces, each taken as a fifth of the
 		// scaled font size. For example, fontSize 20 at scale 1 gives 4-unit spaces, so a 36-wide
 		// sprite reserves 9 spaces.
-		int blankCount = CaculateBlankNeed(spriteWidth);
+		int blankCount = CalculateBlankNeed(spriteWidth);
 		str = str.Replace(emotionCode, GenBlank(blankCount));
 		
 		UpdateCharacterPosition(str, out vertList, out indexList);
@@ -248,11 +248,11 @@ public class RichText : UILabel
 		
 		if (isWrap)
 		{
-			posi = new Vector3(vertList[0].x, vertList[GetIndexFormIndices(curIndex, indexList)].y, vertList[0].z);
+			posi = new Vector3(vertList[0].x, vertList[GetIndexFromIndices(curIndex, indexList)].y, vertList[0].z);
 		}
 		else
 		{
-			posi = vertList[GetIndexFormIndices(curIndex, indexList)];
+			posi = vertList[GetIndexFromIndices(curIndex, indexList)];
 		}
 		
 		return posi;
@@ -320,7 +320,7 @@ public class RichText : UILabel
 	/// <summary>
 	/// Returns 0 when the index isn't found, so callers then read the first character's position.
 	/// </summary>
-	int GetIndexFormIndices(int index, BetterList<int> list)
+	int GetIndexFromIndices(int index, BetterList<int> list)
 	{
 		for (int i = 0; i < list.size; i++)
 		{
@@ -329,7 +329,7 @@ public class RichText : UILabel
 		return 0;
 	}
 	
-	int CaculateBlankNeed(float spriteWidth)
+	int CalculateBlankNeed(float spriteWidth)
 	{
 		int count = Mathf.CeilToInt(spriteWidth / (fontSize * this.gameObject.transform.localScale.x / 5));
 		return count;
@@ -347,8 +347,8 @@ public class RichText : UILabel
 	
 	bool NeedWrap(BetterList<Vector3> vecList, BetterList<int> indicList, int startIndex, int endIndex)
 	{
-		int startPosition = GetIndexFormIndices(startIndex, indicList);
-		int endPosition = GetIndexFormIndices(endIndex, indicList);
+		int startPosition = GetIndexFromIndices(startIndex, indicList);
+		int endPosition = GetIndexFromIndices(endIndex, indicList);
 		
 		Vector3 v1 = vecList[startPosition];
 		
@@ -360,8 +360,8 @@ public class RichText : UILabel
 	
 	bool CheckIfSameLine(BetterList<Vector3> vecList, BetterList<int> indicList, int firstIndex, int SecondIndex)
 	{
-		int firstPosition = GetIndexFormIndices(firstIndex, indicList);
-		int secondPosition = GetIndexFormIndices(SecondIndex, indicList);
+		int firstPosition = GetIndexFromIndices(firstIndex, indicList);
+		int secondPosition = GetIndexFromIndices(SecondIndex, indicList);
 		
 		Vector3 v1 = vecList[firstPosition];
 		Vector3 v2 = vecList[secondPosition];
@@ -374,7 +374,7 @@ public class RichText : UILabel
 	
 	int FindLineFirstIndex(BetterList<Vector3> vecList, BetterList<int> indicList, int index)
 	{
-		int pos = GetIndexFormIndices(index, indicList);
+		int pos = GetIndexFromIndices(index, indicList);
 		
 		if (pos > 1)
 		{
@@ -397,7 +397,7 @@ public class RichText : UILabel
 	
 	int CalcuLineIndex(BetterList<Vector3> vecList, BetterList<int> indicList, int index)
 	{
-		int pos = GetIndexFormIndices(index, indicList);
+		int pos = GetIndexFromIndices(index, indicList);
 		
 		int line = 0;
 		
@@ -417,7 +417,7 @@ public class RichText : UILabel
 	
 	bool CheckIfIsLineFirstCharacter(BetterList<Vector3> vecList, BetterList<int> indicList, int index)
 	{
-		int pos = GetIndexFormIndices(index, indicList);
+		int pos = GetIndexFromIndices(index, indicList);
 		
 		if (pos > 1)
 		{

@@ -435,7 +435,7 @@ public class TeamScript : PadBase {
         NowServCopyTpid = id;
         CopyTpid = NowServCopyTpid;
         //打開界面判定
-        _openPanlLogic();
+        _openPanelLogic();
     }
     /// <summary>
     /// 退出现在队伍
@@ -652,7 +652,7 @@ public class TeamScript : PadBase {
     private void SvrLevelData(int type, bool isFirst = false) {
         Variant levelInfos = LoadConfigManager.clientGeneralConfig.GetSinglelvlInfos(type);
         // Index type - 1 maps type 1 to entry 0 and type 2 to entry 1. SetFbLv, SetNowLevelCosttp
-        // and _openPanlLogic read the same entries, so all of them must change together.
+        // and _openPanelLogic read the same entries, so all of them must change together.
         string[] svrInfoArr = ExtensionMethods.split(levelInfos[type - 1]["ltpid"]._str, ",");
         if (svrInfoArr != null && svrInfoArr.Length > 0) {
             LvlDataSvr = LoadConfigManager.svrLevelConfig.get_level_data(uint.Parse(svrInfoArr[0]));
@@ -880,7 +880,7 @@ public class TeamScript : PadBase {
             _changeTog();
             //开启初始化队伍界面
             _setTeamPanelInfo();
-            _openPanlLogic();
+            _openPanelLogic();
             SetFbLv();
         }
     }
@@ -916,7 +916,7 @@ public class TeamScript : PadBase {
     /// <summary>
     ///开啟邏輯提取
     /// </summary>
-    void _openPanlLogic() {
+    void _openPanelLogic() {
         // A dungeon pre-selected through SetSelectCopyMap overrides the normal opening logic once,
         // and the flag is cleared so later opens behave normally.
         if (SelectCopyMap) {

@@ -164,16 +164,16 @@ public class TemCardCtr : MonoBehaviour
         {
             switch (InitType)
             {
-                case 0: LuaHelper.LoadTexture("copymap_jyfb", _setBGTexeutre); break;
-                case 1: LuaHelper.LoadTexture("copymap_zbfb", _setBGTexeutre); break;
+                case 0: LuaHelper.LoadTexture("copymap_jyfb", _setBGTexture); break;
+                case 1: LuaHelper.LoadTexture("copymap_zbfb", _setBGTexture); break;
             } 
         }
         else
         {
             switch (InitType)
             {
-                case 0: LuaHelper.LoadTexture("fb_jymjIn", _setBGTexeutre); break;
-                case 1: LuaHelper.LoadTexture("fb_bsmjIn", _setBGTexeutre); break;
+                case 0: LuaHelper.LoadTexture("fb_jymjIn", _setBGTexture); break;
+                case 1: LuaHelper.LoadTexture("fb_bsmjIn", _setBGTexture); break;
             }
         }
     }
@@ -189,7 +189,7 @@ public class TemCardCtr : MonoBehaviour
         LuaHelper.UnloadObject("fb_jymjIn");
     }
 
-    void _setBGTexeutre(Texture2D txt)
+    void _setBGTexture(Texture2D txt)
     {
         if (txt != null)
         {

@@ -222,12 +222,12 @@ public class myClanpage : MonoBehaviour
 		else
 		{
 			string confirmText = SystemManager.database.GetLanguagePark("LGUIClanImpl", "dismissClan");
-			UIToolTipManager.Instance.ShowDialogTip(confirmText, _dismisClan, UIToolTipManager.Instance.SetToolTipsHide, true, "確 定", "取 消");
+			UIToolTipManager.Instance.ShowDialogTip(confirmText, _dismissClan, UIToolTipManager.Instance.SetToolTipsHide, true, "確 定", "取 消");
 			GameManager.audioManager.PlayPersistSoundWithName("jm_ty_1", "jm_ty_1", false, true);
 		}
 	}
 
-	private void _dismisClan()
+	private void _dismissClan()
 	{
 		GameDataManager.clanData.dismis_clan();
 	}

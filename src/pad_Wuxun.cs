@@ -48,7 +48,7 @@ public class pad_Wuxun : PadBase
 
 	public Transform PreviewList;
 
-	private TaitanSkillPage TaianSkillPage;
+	private TaitanSkillPage taitanSkillPage;
 
 	private int lastModelID;
 
@@ -120,7 +120,7 @@ public class pad_Wuxun : PadBase
 		// Runs once in Awake. If the bag index is not loaded yet, the slots stay unconfigured
 		// until SetBagItems is called again.
 		SetBagItems();
-		TaianSkillPage = SkillPage.transform.GetComponent<TaitanSkillPage>();
+		taitanSkillPage = SkillPage.transform.GetComponent<TaitanSkillPage>();
 		GetTaitanModels((uint)PlayerManager.characterInfo.carr);
 	}
 
@@ -1003,10 +1003,10 @@ public class pad_Wuxun : PadBase
 				}
 			}
 		}
-		creatItemBg();
+		createItemBg();
 	}
 
-	private void creatItemBg()
+	private void createItemBg()
 	{
 		WxEquipmentItemsLeft[0].SetBackground("武器", roleAltas);
 		WxEquipmentItemsLeft[1].SetBackground("衣服", roleAltas);
@@ -1148,7 +1148,7 @@ public class pad_Wuxun : PadBase
 	private void SetCurSkill()
 	{
 		Variant nobilitySkillListByPanel = LoadConfigManager.svrGeneralConfig.GetNobilitySkillListByPanel(PlayerManager.characterInfo.noblv, (uint)PlayerManager.characterInfo.carr, sublvl);
-		TaianSkillPage.SetSkills(nobilitySkillListByPanel);
+		taitanSkillPage.SetSkills(nobilitySkillListByPanel);
 	}
 
 	private void InitTaitanPage()
@@ -1402,8 +1402,8 @@ public class pad_Wuxun : PadBase
 		WxEquipmentItemsRight[0].SetBackground("项链", roleAltas);
 		WxEquipmentItemsRight[1].SetBackground("耳环", roleAltas);
 		WxEquipmentItemsRight[2].SetBackground("耳环", roleAltas);
-		// The sprite name here differs from the ring sprite set in creatItemBg, so a re-add after
-		// creatItemBg uses this name.
+		// The sprite name here differs from the ring sprite set in createItemBg, so a re-add after
+		// createItemBg uses this name.
 		WxEquipmentItemsRight[3].SetBackground("戒子", roleAltas);
 		WxEquipmentItemsRight[4].SetBackground("戒子", roleAltas);
 	}
