@@ -18,6 +18,7 @@ public class GameManager : MonoBehaviour
         PlayerManager.Instance = new PlayerManager();
         PlayerManager.bagPacks = new BagPacks();
         RemotePlayerManager.Instance = new RemotePlayerManager();
+        MonsterManager.Instance = new MonsterManager();
         GameDataManager.chatData = new ChatData();
         GameDataManager.clanData = new ClanData();
         GameDataManager.teamData = new TeamData();
