@@ -47,36 +47,36 @@ public class MatchScriptCtrl : MonoBehaviour {
 
     public void SetSelfInfo(Cross.Variant info)
     {
-        string str = (string)info["name"] + "\n\n";
-        str += (string)info["plycnt"] + "\n";
-        str += (string)info["winrate"];
-        SelfInfoLab.text = str;
+        string infoText = (string)info["name"] + "\n\n";
+        infoText += (string)info["plycnt"] + "\n";
+        infoText += (string)info["winrate"];
+        SelfInfoLab.text = infoText;
         SelfLvl.spriteName = info["dw"]._str;
         SelfScoreLab.text = info["pt"]._str;
-        string Cwin = info["cwin"]._str;
+        string winStreak = info["cwin"]._str;
         for (int i = 0; i < SelfWinTimes.Length; i++)
         {
             SelfWinTimes[i].spriteName = "0";
         }
         // Win streaks above 99 show as 99. A single digit goes in the second sprite, and the first
         // sprite is made nearly see-through.
-        if (Cwin.Length > 2)
+        if (winStreak.Length > 2)
         {
             SelfWinTimes[0].alpha = 1;
             SelfWinTimes[0].spriteName = "9";
             SelfWinTimes[1].spriteName = "9";
         }
-        else if (Cwin.Length == 2)
+        else if (winStreak.Length == 2)
         {
             SelfWinTimes[0].alpha = 1;
-            SelfWinTimes[0].spriteName = Cwin[0].ToString();
-            SelfWinTimes[1].spriteName = Cwin[1].ToString();
+            SelfWinTimes[0].spriteName = winStreak[0].ToString();
+            SelfWinTimes[1].spriteName = winStreak[1].ToString();
         }
         else
         {
             SelfWinTimes[0].spriteName = "0"; 
             SelfWinTimes[0].alpha = 0.01f;
-            SelfWinTimes[1].spriteName = Cwin[0].ToString();
+            SelfWinTimes[1].spriteName = winStreak[0].ToString();
         }
     }
 
@@ -94,46 +94,46 @@ public class MatchScriptCtrl : MonoBehaviour {
         CurrentTime = Time.time;
         OtherInfo.SetActive(true);
         MatchEffect.SetActive(false);
-        string str = otherData.name + "\n\n";
-        str += otherData.fcnt + "\n";
+        string infoText = otherData.name + "\n\n";
+        infoText += otherData.fcnt + "\n";
         if (otherData.fcnt == 0)
         {
-            str += "0%";
+            infoText += "0%";
         }
         else
         {
             // Win rate as a percentage with one decimal, so 3 wins in 8 fights shows 37.5%; zero
             // fights is handled above to avoid dividing by zero.
-            str += (100f*otherData.win/otherData.fcnt).ToString("f1") + "%";
+            infoText += (100f*otherData.win/otherData.fcnt).ToString("f1") + "%";
         }
-        OtherInfoLab.text = str;
+        OtherInfoLab.text = infoText;
         // The opponent's rank sprite comes from the config entry found for their points.
         Cross.Variant CrossAwData = LoadConfigManager.clientGeneralConfig.GetCrossWarAchieve(otherData.pt);
         OtherLvl.spriteName = (string)CrossAwData["lvl"];
         OtherScoreLab.text = otherData.pt.ToString();
 
-        string Cwin = otherData.cwin.ToString();
+        string winStreak = otherData.cwin.ToString();
         for (int i = 0; i < OtherWinTimes.Length; i++)
         {
             OtherWinTimes[i].spriteName = "0";
         }
-        if (Cwin.Length > 2)
+        if (winStreak.Length > 2)
         {
             OtherWinTimes[0].alpha = 1;
             OtherWinTimes[0].spriteName = "9";
             OtherWinTimes[1].spriteName = "9";
         }
-        else if (Cwin.Length == 2)
+        else if (winStreak.Length == 2)
         {
             OtherWinTimes[0].alpha = 1;
-            OtherWinTimes[0].spriteName = Cwin[0].ToString();
-            OtherWinTimes[1].spriteName = Cwin[1].ToString();
+            OtherWinTimes[0].spriteName = winStreak[0].ToString();
+            OtherWinTimes[1].spriteName = winStreak[1].ToString();
         }
         else
         {
             OtherWinTimes[0].spriteName = "0"; 
             OtherWinTimes[0].alpha = 0.01f;
-            OtherWinTimes[1].spriteName = Cwin[0].ToString();
+            OtherWinTimes[1].spriteName = winStreak[0].ToString();
         }
     }
 
