@@ -73,7 +73,7 @@ public class ActivityHall : PadBase
     public List < Variant > _actDatas;
 
     //the day of today.
-    private long _Day_date = 0;
+    private long _day_tm = 0;
 
 
     private uint cacheNPCid = 0xffffffff;
@@ -82,7 +82,7 @@ public class ActivityHall : PadBase
 	protected Variant _campWarConf;
     private bool _is_first_update = true;
     private DateTime _day_date = new DateTime();
-    private int _num = 0;
+    private int _rnkIdx = 0;
     private List<msg_pt_plys_ary> _rnkary = new List<msg_pt_plys_ary>();
 
     private string _start = string.Empty;    // the start time of the city war.
@@ -499,17 +499,17 @@ public class ActivityHall : PadBase
         DateTime day_t = APP.Instance.timer.ConvertIntDateTime(now_date / 1000);
         if (_is_first_update)
         {
-            _Day_date = now_date;
+            _day_tm = now_date;
             _is_first_update = false;
         }
         else
         {
-            _day_date = APP.Instance.timer.ConvertIntDateTime(_Day_date / 1000);
+            _day_date = APP.Instance.timer.ConvertIntDateTime(_day_tm / 1000);
             // When the server date has moved past the stored day, the stored day is replaced by
             // now.
             if (_day_date.Year != day_t.Year || _day_date.Month != day_t.Month || _day_date.Day != day_t.Day)
             {
-                _Day_date = now_date;
+                _day_tm = now_date;
             }
         }
 
@@ -990,7 +990,7 @@ public class ActivityHall : PadBase
             campNum.text = "0";
         }
         _rnkary = _getWinSideRank(wins, tempPlys);
-        _num = 0;
+        _rnkIdx = 0;
         getValue();
     }
     /// <summary>
@@ -998,10 +998,10 @@ public class ActivityHall : PadBase
     /// </summary>
     private void getValue()
     {
-        // Players are requested one at a time. Each reply fills slot _num and then asks for the
-        // next, so _num always matches the reply being handled.
-        if (_num < _rnkary.Count)
-            RemotePlayerManager.Instance.GetPlayerInfoByCid(_rnkary[_num].cid
+        // Players are requested one at a time. Each reply fills slot _rnkIdx and then asks for the
+        // next, so _rnkIdx always matches the reply being handled.
+        if (_rnkIdx < _rnkary.Count)
+            RemotePlayerManager.Instance.GetPlayerInfoByCid(_rnkary[_rnkIdx].cid
                 , GetPlayerInfoRes, 1);
     }
 
@@ -1012,11 +1012,11 @@ public class ActivityHall : PadBase
     /// <param name="data">the returned data.</param>
     private void GetPlayerInfoRes(uint cid, s2c_query_ply_info_res data)
     {
-        // _num is at most 5, because _getWinSideRank keeps six players and list_camp_rank has six
+        // _rnkIdx is at most 5, because _getWinSideRank keeps six players and list_camp_rank has six
         // templates.
-        list_camp_rank[_num].name.text = data.name;
-        list_camp_rank[_num].head.spriteName = "head_" + data.carr + "_" + data.sex + "_" + data.camp;
-        _num++;
+        list_camp_rank[_rnkIdx].name.text = data.name;
+        list_camp_rank[_rnkIdx].head.spriteName = "head_" + data.carr + "_" + data.sex + "_" + data.camp;
+        _rnkIdx++;
         getValue();
         if (RemotePlayerManager.Instance.backActlist.ContainsKey(cid))
             RemotePlayerManager.Instance.backActlist.Remove(cid);
@@ -1200,9 +1200,9 @@ public class ActivityHall : PadBase
             {
 				return;
 			}
-			ActivityPrefab temp = OnlineList.transform.GetChild(i).GetChild(0).GetComponent<ActivityPrefab>();
+			ActivityPrefab actItem = OnlineList.transform.GetChild(i).GetChild(0).GetComponent<ActivityPrefab>();
 
-			temp.SetInfo((string)cur[i]["iconimg"],(string)cur[i]["timeStr"],(string)cur[i]["icon"],(string)cur[i]["show"],cur[i]);
+			actItem.SetInfo((string)cur[i]["iconimg"],(string)cur[i]["timeStr"],(string)cur[i]["icon"],(string)cur[i]["show"],cur[i]);
 
 			if (UIToolTipManager.Instance.TipSprite.isActiveAndEnabled)
             {
@@ -1213,7 +1213,7 @@ public class ActivityHall : PadBase
                 {
 					if (i == 0)
                     {
-						temp.OnClickAct();
+						actItem.OnClickAct();
 						UICenterOnClick ccc = OnlineList.transform.GetChild(i).GetChild(0).GetComponent<UICenterOnClick>();
 						ccc.OnClick();
 					}
@@ -1222,7 +1222,7 @@ public class ActivityHall : PadBase
                 {
                     if (i == 1)
 					{
-						temp.OnClickAct();
+						actItem.OnClickAct();
 						UICenterOnClick ccc = OnlineList.transform.GetChild(i).GetChild(0).GetComponent<UICenterOnClick>();
 						ccc.OnClick();
 					}
@@ -1232,7 +1232,7 @@ public class ActivityHall : PadBase
             {
                 if (i == 0)
                 {
-                    temp.OnClickAct();
+                    actItem.OnClickAct();
                     UICenterOnClick ccc = OnlineList.transform.GetChild(i).GetChild(0).GetComponent<UICenterOnClick>();
                     ccc.OnClick();
                 }
@@ -1257,9 +1257,9 @@ public class ActivityHall : PadBase
             ActIndex = 0;
         }
         
-        ActivityPrefab temp = OnlineList.transform.GetChild(ActIndex).GetChild(0).GetComponent<ActivityPrefab>();
+        ActivityPrefab actItem = OnlineList.transform.GetChild(ActIndex).GetChild(0).GetComponent<ActivityPrefab>();
         UICenterOnClick cclick = OnlineList.transform.GetChild(ActIndex).GetChild(0).GetComponent<UICenterOnClick>();
-        temp.OnClickAct();
+        actItem.OnClickAct();
         cclick.OnClick();
     }
 
@@ -1277,9 +1277,9 @@ public class ActivityHall : PadBase
         {
             ActIndex = total - 1;
         }
-        ActivityPrefab temp = OnlineList.transform.GetChild(ActIndex).GetChild(0).GetComponent<ActivityPrefab>();
+        ActivityPrefab actItem = OnlineList.transform.GetChild(ActIndex).GetChild(0).GetComponent<ActivityPrefab>();
         UICenterOnClick cclick = OnlineList.transform.GetChild(ActIndex).GetChild(0).GetComponent<UICenterOnClick>();
-        temp.OnClickAct();
+        actItem.OnClickAct();
         cclick.OnClick();
     }
 
