@@ -357,20 +357,20 @@ public class TaskPanel : PadBase
 
             Variant qualData = excfg["qual_grp"];
             Variant misdBasecfg = GameDataManager.missionData.get_mis_award(misid);
-            Variant data1 = new Variant();
+            Variant qualAward = new Variant();
             foreach (string k in misdBasecfg.StrKeys)
             {
-                data1[k] = misdBasecfg[k];
-                if (data1[k].isInteger)
+                qualAward[k] = misdBasecfg[k];
+                if (qualAward[k].isInteger)
 		        {
                     // Integer reward fields are raised by per percent of the quality. Integer
                     // division rounds down first: 250 with per 20 gives 250 + 2*20 = 290, and
                     // values under 100 get no bonus.
-                    data1[k] = (Int32)misdBasecfg[k] + (Int32)misdBasecfg[k] / 100 * (Int32)qualData[qual]["per"];
+                    qualAward[k] = (Int32)misdBasecfg[k] + (Int32)misdBasecfg[k] / 100 * (Int32)qualData[qual]["per"];
 		        }
             }
 
-            reData["award"] = UIUtility.GetAwardItems(data1);
+            reData["award"] = UIUtility.GetAwardItems(qualAward);
             if (qualData[qual].ContainsKey("awards"))
             {
                 if (qualData[qual]["awards"].ContainsKey("award"))
@@ -535,16 +535,16 @@ public class TaskPanel : PadBase
 
             Variant qualData = excfg["qual_grp"];
             Variant misdBasecfg = GameDataManager.missionData.get_mis_award(misid);
-            Variant data1 = new Variant();
+            Variant qualAward = new Variant();
             foreach (string k in misdBasecfg.StrKeys)
             {
-                data1[k] = misdBasecfg[k];
-                if (data1[k].isInteger)
+                qualAward[k] = misdBasecfg[k];
+                if (qualAward[k].isInteger)
                 {
-                    data1[k] = (Int32)misdBasecfg[k] + (Int32)misdBasecfg[k] / 100 * (Int32)qualData[qual]["per"];
+                    qualAward[k] = (Int32)misdBasecfg[k] + (Int32)misdBasecfg[k] / 100 * (Int32)qualData[qual]["per"];
                 }
             }
-            reData["award"] = UIUtility.GetAwardItems(data1);
+            reData["award"] = UIUtility.GetAwardItems(qualAward);
             reData["misid"] = misid;
             if (PlayerManager.Instance.mission._playerRjRmisInfo["appgoal"]["qual_grp"].Count > 2)
             {
@@ -731,13 +731,13 @@ public class TaskPanel : PadBase
         // rewards. For example, 150 with bonus 10 gives 160.
         if (misCfg.ContainsKey("rmis") && misCfg["rmis"]._int > 0)
         {
-            int num = GameDataManager.rmissionData.GetRmisAppwdExp(misCfg["rmis"]._int, mid);//奖励加成数
+            int bonusPercent = GameDataManager.rmissionData.GetRmisAppwdExp(misCfg["rmis"]._int, mid);//奖励加成数
             foreach (string k in awarddata.StrKeys)
             {
                 data[k] = awarddata[k];
                 if (data[k].isInteger)
                 {
-                    data[k] = awarddata[k]._int + awarddata[k]._int / 100 * num;
+                    data[k] = awarddata[k]._int + awarddata[k]._int / 100 * bonusPercent;
                 }
             }
             awardcfg = UIUtility.GetAwardItems(data);
