@@ -1153,7 +1153,7 @@ public class BagPacks
 	}
     public void OnItemMergeRes(NetSocket.Request.s2c_itm_merge_res msgData)
     {
-		string str;
+		string tipText;
 
 		if (msgData.succ_flag)
 		{
@@ -1164,11 +1164,11 @@ public class BagPacks
                     GUIManager.CloakConvertPanel.RefreshPanel();
 				}
 				if (LoadConfigManager.clientGeneralConfig.isCloakRecipe(cur_recipe)){
-					str = SystemManager.database.GetLanguagePark("compose","cloak_convert_succ");
-	                UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
+					tipText = SystemManager.database.GetLanguagePark("compose","cloak_convert_succ");
+	                UIToolTipManager.Instance.ShowPopTipMessage(tipText, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
 				} else {
-					str = SystemManager.database.GetLanguagePark("compose","compose_succ");
-					UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
+					tipText = SystemManager.database.GetLanguagePark("compose","compose_succ");
+					UIToolTipManager.Instance.ShowPopTipMessage(tipText, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
 					GUIManager.ComposePanel.CompSuccess();
 				}
 
@@ -1178,8 +1178,8 @@ public class BagPacks
 
 			if(!msgData.succ)
 			{
-				str = SystemManager.database.GetLanguagePark("compose","compose_fail");
-	            UIToolTipManager.Instance.ShowPopTipMessage(str, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
+				tipText = SystemManager.database.GetLanguagePark("compose","compose_fail");
+	            UIToolTipManager.Instance.ShowPopTipMessage(tipText, PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
 				GUIManager.ComposePanel.CompFail();
 			}
 			// SendMSG runs after both success and failure, as long as succ_flag is set.
@@ -1626,7 +1626,7 @@ public class BagPacks
 
 	private int checkEqpScore_clone(List<EquipInfo> current, EquipInfo equip, Cross.Variant conf){
 		int equipAtt = UIUtility.GetCombpt(equip, conf);
-		int p = 0;
+		int minScore = 0;
 		if (conf["pos"] == 1 || conf["pos"] == 7 ||  conf["pos"] == 9  ||
 		    conf["pos"] == 18 /*兵魂 二箭*/  ||  conf["pos"] == 21/*指环 二箭*/  ||  conf["pos"] == 22/*指环 二胜*/) {
 			// Positions 1, 7, 9, 18, 21 and 22 are compared against up to two worn items. With
@@ -1640,22 +1640,22 @@ public class BagPacks
 			// score.
 			if(isEqpTimeOut(item))
 				return 1;
-			int a = UIUtility.GetCombpt(item, null);
+			int score = UIUtility.GetCombpt(item, null);
 			// This keeps the lowest score among the worn items, because a higher later score is
-			// skipped and an equal or lower one replaces p. Example: scores 120, 90, 150 leave p =
-			// 90. A worn score of 0 resets the search, because p == 0 counts as "nothing picked
+			// skipped and an equal or lower one replaces minScore. Example: scores 120, 90, 150 leave minScore =
+			// 90. A worn score of 0 resets the search, because minScore == 0 counts as "nothing picked
 			// yet".
-			if (p != 0 && p < a)
+			if (minScore != 0 && minScore < score)
 				continue;
-			p = a;
+			minScore = score;
 		}
 
 		// The result is 1 when the new item beats the weakest worn one, 0 on a tie and -1 when it
 		// is worse. Example: new 100 against weakest 90 gives 1, and against 100 gives 0.
-		if(p < equipAtt)
+		if(minScore < equipAtt)
 			return 1;
 
-		if (p == equipAtt)
+		if (minScore == equipAtt)
 			return 0;
 
 		return -1;
@@ -1673,7 +1673,7 @@ public class BagPacks
 	}
     protected bool checkEqpScore(List<EquipInfo> current, EquipInfo equip, Cross.Variant conf){
 		int equipAtt = UIUtility.GetCombpt(equip, conf);
-		int p = 0;
+		int minScore = 0;
 		if (conf["pos"] == 1 || conf["pos"] == 7 ||  conf["pos"] == 9  ||
 		    conf["pos"] == 18 /*兵魂 二箭*/  ||  conf["pos"] == 21/*指环 二箭*/  ||  conf["pos"] == 22/*指环 二胜*/) {
 			// For the two-item positions, fewer than two worn items means a free slot, which
@@ -1686,14 +1686,14 @@ public class BagPacks
 			// An expired worn item makes any new item count as better, without comparing scores.
 			if(isEqpTimeOut(item))
 				return true;
-			int a = UIUtility.GetCombpt(item, null);
-			if (p != 0 && p < a)
+			int score = UIUtility.GetCombpt(item, null);
+			if (minScore != 0 && minScore < score)
 				continue;
-			p = a;
+			minScore = score;
 		}
 		// This is the same weakest-worn comparison as checkEqpScore_clone, but a tie counts as not
 		// better. Example: new 90 against weakest 90 returns false.
-		return p < equipAtt;
+		return minScore < equipAtt;
     }
 
     public EquipInfo NeedChangeEqp(EquipInfo equip, RoleInfo detail_info, Cross.Variant conf)
@@ -1724,10 +1724,10 @@ public class BagPacks
         for (n = 0; n < current.Count; n++)
         {
             EquipInfo item = current[n];
-            int a = UIUtility.GetCombpt(item, null);
-            if (minScore != 0 && minScore < a)
+            int score = UIUtility.GetCombpt(item, null);
+            if (minScore != 0 && minScore < score)
                 continue;
-            minScore = a;
+            minScore = score;
             weakestEqu = item;
         }
         return weakestEqu;
@@ -1753,8 +1753,8 @@ public class BagPacks
             List<Cross.Variant> skillList = skillGroup["skill"]._arr;
             for (int i = 0; i < skillList.Count; i++)
             {
-                Cross.Variant obj = skillList[i];
-                int idx = obj["skid"];
+                Cross.Variant skill = skillList[i];
+                int idx = skill["skid"];
                 skillsInfo sData = GameDataManager.skillData.GetSkillData((uint)idx);              
                 if(sData != null)
                 {
