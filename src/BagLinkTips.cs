@@ -58,12 +58,12 @@ public class BagLinkTips : MonoBehaviour {
         for (int i = 0; i < tileDataArray.Count; i++)
         {
             BagLinkTipInfo _info = new BagLinkTipInfo();
-            Cross.Variant _temp = tileDataArray[i];
-            _info.id = _temp["id"]._int;
-            _info.name = _temp["name"]._str;
-            _info.needlvl = _temp["needlvl"]._int;
-            _info.tipswidth = _temp["tipswidth"]._int;
-            _info.icon = _temp["icon"]._str;
+            Cross.Variant _tileData = tileDataArray[i];
+            _info.id = _tileData["id"]._int;
+            _info.name = _tileData["name"]._str;
+            _info.needlvl = _tileData["needlvl"]._int;
+            _info.tipswidth = _tileData["tipswidth"]._int;
+            _info.icon = _tileData["icon"]._str;
             _TipDatas.Add(_info);
         }
         otherinfo = selfPlayer;
