@@ -769,7 +769,7 @@ public class AImgr : MonoBehaviour
                         // A portal to another map never shortens a walk on this one.
                         int f = System.Math.Abs(curPos.x - destPos.x);
                         int f1 = System.Math.Abs(curPos.y - destPos.y);
-                        int range = f * f + f1 * f1;
+                        int directRange = f * f + f1 * f1;
                         int crossToX = _mapCrossPoint["to_x"]._int;
                         int crossToY = _mapCrossPoint["to_y"]._int;
                         // For a chained portal, follow one hop and use the exit coordinates of the
@@ -782,8 +782,8 @@ public class AImgr : MonoBehaviour
                         }
                         int f2 = System.Math.Abs(crossToX - destPos.x);
                         int f3 = System.Math.Abs(crossToY - destPos.y);
-                        int range1 = f2 * f2 + f3 * f3;
-                        if (range < range1 || _mapCrossPoint["to_map"]._uint != MapManager.Instance.currentId)
+                        int exitRange = f2 * f2 + f3 * f3;
+                        if (directRange < exitRange || _mapCrossPoint["to_map"]._uint != MapManager.Instance.currentId)
                         {
                             _curCrossPoint = null;
                         }
@@ -1028,7 +1028,7 @@ public class AImgr : MonoBehaviour
                     }
                     int f2 = System.Math.Abs(crossConf["to_x"]._int - end.x);
                     int f3 = System.Math.Abs(crossConf["to_y"]._int - end.y);
-                    int range1 = f2 * f2 + f3 * f3;
+                    int toEndRange = f2 * f2 + f3 * f3;
                     // Once portals have been recorded via _addFindCrossPoint, the candidate whose
                     // exit is farthest from the last recorded point is chosen. Otherwise the
                     // candidate whose exit is nearest the end is chosen.
@@ -1037,18 +1037,18 @@ public class AImgr : MonoBehaviour
                         int lastPtIndex = _hasFindCrossPointArr.Count - 1;
                         int f = System.Math.Abs(crossConf["to_x"]._int - _hasFindCrossPointArr[lastPtIndex].x);
                         int f1 = System.Math.Abs(crossConf["to_y"]._int - _hasFindCrossPointArr[lastPtIndex].y);
-                        int range = f * f + f1 * f1;
+                        int toLastRange = f * f + f1 * f1;
                         // A range of 0 marks "no candidate yet", so the first valid portal is
                         // always taken.
                         if (_toLastCrossRange == 0)
                         {
                             _crossPoint = tempPoint;
-                            _toLastCrossRange = range;
+                            _toLastCrossRange = toLastRange;
                         }
-                        else if (range > _toLastCrossRange)
+                        else if (toLastRange > _toLastCrossRange)
                         {
                             _crossPoint = tempPoint;
-                            _toLastCrossRange = range;
+                            _toLastCrossRange = toLastRange;
                         }
                     }
                     else
@@ -1056,12 +1056,12 @@ public class AImgr : MonoBehaviour
                         if (_toEndCrossRange == 0)
                         {
                             _crossPoint = tempPoint;
-                            _toEndCrossRange = range1;
+                            _toEndCrossRange = toEndRange;
                         }
-                        else if (range1 < _toEndCrossRange)
+                        else if (toEndRange < _toEndCrossRange)
                         {
                             _crossPoint = tempPoint;
-                            _toEndCrossRange = range1;
+                            _toEndCrossRange = toEndRange;
                         }
                     }
                 }
