@@ -1174,25 +1174,25 @@ public partial class Pad_CopyMap : PadBase
 	//计算单个副本的扫荡内容，也就是获得的物品
 	private string[] _setCalProfit(Variant data, int num)
 	{
-		List<string> temp = new List<string>();
+		List<string> profits = new List<string>();
 		// Gold and exp are shown in units of 10000 with integer division, and items are multiplied
 		// plainly. Example: gld 25000 × 3 sweeps = 75000 / 10000 → "7" plus the unit text.
 		int unitValue = 10000;
 		string tempUnit = SystemManager.database.GetLanguagePark("team_lvl", "teamlvl_profit");//万
 		if (data.ContainsKey("gld"))
 		{
-			temp.Add(((int)data["gld"] * num / unitValue) + tempUnit);
+			profits.Add(((int)data["gld"] * num / unitValue) + tempUnit);
 		}
 		if (data.ContainsKey("exp"))
 		{
-			temp.Add(((int)data["exp"] * num / unitValue) + tempUnit);
+			profits.Add(((int)data["exp"] * num / unitValue) + tempUnit);
 		}
 		if (data.ContainsKey("itm"))
 		{
-			temp.Add(((int)data["itm"][0]["cnt"] * num) + "");
+			profits.Add(((int)data["itm"][0]["cnt"] * num) + "");
 		}
 
-		return temp.ToArray();
+		return profits.ToArray();
 	}
 
 	//扫荡消耗元宝，计算后的文字内容
@@ -1242,14 +1242,14 @@ public partial class Pad_CopyMap : PadBase
 	private string[] _setSingleNeedItem(Variant lvldata, uint curlvl)
 	{
 
-		List<string> temp = new List<string>();
+		List<string> needItems = new List<string>();
 		Variant curDiffLvl = _lvlData["diff_lvl"][(Variant)_curlvl];
 		if (!curDiffLvl.ContainsKey("cost"))
 		{
 			string needItemStr = SystemManager.database.GetLanguagePark("team_lvl", "need_no");
-			temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
+			needItems.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
 			this.SweepNeedItem.transform.parent.FindChild("AddItemBtn").gameObject.SetActive(false);
-			return temp.ToArray();
+			return needItems.ToArray();
 		}
 		else
 		{
@@ -1271,9 +1271,9 @@ public partial class Pad_CopyMap : PadBase
 				}
 
 				needItemStr = DebugTrace.Printf(needItemStr, itmname, _singleSweepCnt.ToString());
-				temp.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
+				needItems.Add(SystemManager.database.GetLanguagePark("rideskill", "needItm_n") + "  " + needItemStr);
 			}
-			return temp.ToArray();
+			return needItems.ToArray();
 		}
 
 
@@ -2974,20 +2974,20 @@ public partial class Pad_CopyMap : PadBase
 		{
 			uint yb = (uint)(PlayerManager.characterInfo.yb);
 
-			// txt_num is the number of resets already bought (the maximum minus those still
+			// boughtCnt is the number of resets already bought (the maximum minus those still
 			// buyable). It selects the price tier for the next purchase.
-			int txt_num = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_maxcnt() - _can_buy_reset_cnt;
+			int boughtCnt = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_maxcnt() - _can_buy_reset_cnt;
 			if (_can_buy_reset_cnt <= 0)
 			{
 				string warn = SystemManager.database.GetLanguagePark("lan_panel", "copymap19");
 				UIToolTipManager.Instance.ShowDialogTip(warn, null, null, true, "確 定", "取 消");
 				return;
 			}
-			else if (txt_num < 0)
+			else if (boughtCnt < 0)
 			{
 				return;
 			}
-			Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(txt_num);
+			Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(boughtCnt);
 			if (cfg == null)
 			{
 				return;
@@ -3017,20 +3017,20 @@ public partial class Pad_CopyMap : PadBase
 
 	private void _onClkAddCnt()
 	{
-		int txt_num = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_maxcnt() - _can_buy_reset_cnt;
-		if (txt_num < 0)
+		int boughtCnt = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_maxcnt() - _can_buy_reset_cnt;
+		if (boughtCnt < 0)
 		{
 			return;
 		}
-		string _str = SystemManager.database.GetLanguagePark("team_lvl", "resetcnt");
-		Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(txt_num);
+		string tipText = SystemManager.database.GetLanguagePark("team_lvl", "resetcnt");
+		Variant cfg = LoadConfigManager.svrGeneralConfig.Get_buyLvlmis_reset_cnt(boughtCnt);
 		if (cfg == null)
 		{
 			return;
 		}
-		_str = DebugTrace.Printf(_str, cfg["cost_yb"]._str);
+		tipText = DebugTrace.Printf(tipText, cfg["cost_yb"]._str);
 		string tips = SystemManager.database.GetLanguagePark("UIMBCheck", "not_warning_again");
-		UIToolTipManager.Instance.ShowDialogTip(_str, _sendAddResetCnt, null, true, "確 定", "取 消");
+		UIToolTipManager.Instance.ShowDialogTip(tipText, _sendAddResetCnt, null, true, "確 定", "取 消");
 	}
 
 	protected void _sendAddResetCnt()
@@ -3209,20 +3209,20 @@ public partial class Pad_CopyMap : PadBase
 
     private void TeamDataRefresh()
     {
-        string TempStr = SystemManager.database.GetLanguagePark("teampCopy", "teamLab");
+        string labFormat = SystemManager.database.GetLanguagePark("teampCopy", "teamLab");
         int PlayerNum = GameDataManager.teamData.TeamPlayNum();
 
-        string TempColor;
+        string numColor;
         // The member count turns green at 3, the minimum a team run needs.
         if (PlayerNum >= 3)
         {
-            TempColor = "00FF00";
+            numColor = "00FF00";
         }
         else
         {
-            TempColor = "FF0000";
+            numColor = "FF0000";
         }
-        teamLab.text = DebugTrace.Printf(TempStr, TempColor, PlayerNum.ToString());
+        teamLab.text = DebugTrace.Printf(labFormat, numColor, PlayerNum.ToString());
 
     }
     /// <summary>
