@@ -500,14 +500,14 @@ public class TeamScript : PadBase {
         if (teamSize >= minPly) {
             if (GameDataManager.teamData.team_leader == PlayerManager.characterInfo.cid) {
                 teamCreat();
-                string str = string.Empty;
+                string chatText = string.Empty;
                 if (levelState == 1) {
-                    str = DebugTrace.Printf(SystemManager.database.GetLanguagePark("char", "team_jingyan"), PlayerManager.characterInfo.name);
+                    chatText = DebugTrace.Printf(SystemManager.database.GetLanguagePark("char", "team_jingyan"), PlayerManager.characterInfo.name);
                 }
                 else if (levelState == 2) {
-                    str = DebugTrace.Printf(SystemManager.database.GetLanguagePark("char", "team_baoshi"), PlayerManager.characterInfo.name);
+                    chatText = DebugTrace.Printf(SystemManager.database.GetLanguagePark("char", "team_baoshi"), PlayerManager.characterInfo.name);
                 }
-                GameDataManager.chatData.chat_msg(7, str, 0, false, 0, null);
+                GameDataManager.chatData.chat_msg(7, chatText, 0, false, 0, null);
             }
             else {
                 UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "team6"), PopTipMsgType.SYSMSG_TYPE_MIDMSG, 0);
@@ -1041,23 +1041,23 @@ public class TeamScript : PadBase {
         string offlineStr = SystemManager.database.GetLanguagePark("UIMUTeaminfo", "away");
         //计算 推队长和推队员
         for (int i = 0; i < _selfTeamMates.Count; i++) {
-            var temp = _selfTeamMates[i];
-            if (temp.cid == GameDataManager.teamData.team_leader) {
-                leaderName = temp.name;
+            var mate = _selfTeamMates[i];
+            if (mate.cid == GameDataManager.teamData.team_leader) {
+                leaderName = mate.name;
                 //不在离队中就提示【离队中】
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     uint k = pair.Key;
-                    if (pair.Value.cid == temp.cid) {
+                    if (pair.Value.cid == mate.cid) {
                         break;
                     }
                     leaderName += offlineStr;
                 }
             }
             else {
-                memberName = temp.name;
+                memberName = mate.name;
                 foreach (KeyValuePair<uint, RemotePlayerInfo> pair in infos) {
                     RemotePlayerInfo info = pair.Value;
-                    if (info.cid == temp.cid) {
+                    if (info.cid == mate.cid) {
                         memberOfflineStr = string.Empty;
                         break;
                     }
