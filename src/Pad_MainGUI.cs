@@ -2710,38 +2710,38 @@ public class Pad_MainGUI : PadBase
     /// </summary>
     public void FirstIconClick(GameObject go)
     {
-        int t = System.Convert.ToInt32(go.GetComponent<UIEventListener>().parameter);
-        if (t == 1)//寻宝
+        int iconNo = System.Convert.ToInt32(go.GetComponent<UIEventListener>().parameter);
+        if (iconNo == 1)//寻宝
         {
             GUIManager.GetTreasure.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 2)//福利
+        else if (iconNo == 2)//福利
         {
             GUIManager.PadGiftBad.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 3)//活动返利
+        else if (iconNo == 3)//活动返利
         {
             GUIManager.ActivityHallPanel.ShowPad(true, 1);
             titleShow1 = 0;
         }
-        else if (t == 4)//副本
+        else if (iconNo == 4)//副本
         {
             GUIManager.pad_CopyMap.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 5)//市场
+        else if (iconNo == 5)//市场
         {
             GUIManager.PlayerShopPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 6)
+        else if (iconNo == 6)
         {
             GUIManager.FestivalPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 7)
+        else if (iconNo == 7)
         {
             // The new-server panel opens on the merged-server variant when IsCb is set.
             if (Pad_NewServerActive.IsCb)
@@ -2754,25 +2754,25 @@ public class Pad_MainGUI : PadBase
             GUIManager.NewServerActive.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 8)
+        else if (iconNo == 8)
         {
             GUIManager.NewServerActive.SetCurrentType(3, 1);
             GUIManager.NewServerActive.ShowPad(true);
             titleShow1 = 1;
         }
-        else if (t == 9)
+        else if (iconNo == 9)
         {
             GUIManager.PadShop.ShowPad(true);
             titleShow1 = 0;
-        }else if (t == 10)  //抽奖
+        }else if (iconNo == 10)  //抽奖
         {
             GUIManager.LotteryPanel.ShowPad(true);
             titleShow1 = 0;
-        } else if (t == 11)
+        } else if (iconNo == 11)
         {
             GUIManager.SevenDays.ShowPad(true);
             titleShow1 = 1;
-        }else if (t == 12)  //促销
+        }else if (iconNo == 12)  //促销
         {
             GUIManager.CbActPanel.ShowPad(true);
             titleShow1 = 1;
@@ -2781,93 +2781,93 @@ public class Pad_MainGUI : PadBase
     
     public void IconAllClick(GameObject go)
     {
-        int t = System.Convert.ToInt32(go.GetComponent<UIEventListener>().parameter);
-        if (t == 1)//背包
+        int iconNo = System.Convert.ToInt32(go.GetComponent<UIEventListener>().parameter);
+        if (iconNo == 1)//背包
         {
             GUIManager.BagPanel.ShowPad(true, 0);
             titleShow1 = 0;
         }
-        else if (t == 2)//技能
+        else if (iconNo == 2)//技能
         {
             GUIManager.SkillPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 3)//时装(道具系统)
+        else if (iconNo == 3)//时装(道具系统)
         {
             GUIManager.PadCloak.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 4)//锻造
+        else if (iconNo == 4)//锻造
         {
             GUIManager.ForgePanel.ShowPad(true, 0);
             titleShow1 = 0;
         }
-        else if (t == 5)//制造
+        else if (iconNo == 5)//制造
         {
             GUIManager.ComposePanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 6)//武迅(境界)
+        else if (iconNo == 6)//武迅(境界)
         {
             GUIManager.WuxunPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 7)//寻兽
+        else if (iconNo == 7)//寻兽
         {
             GUIManager.padXunshou.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 8)
+        else if (iconNo == 8)
         {
             GUIManager.MarryPanel.ShowPad(true, 1);
             titleShow1 = 0;
         }
-        else if (t == 9)//续费
+        else if (iconNo == 9)//续费
         {
             titleShow1 = 0;
         }
-        else if (t == 10)//门派
+        else if (iconNo == 10)//门派
         {
             GUIManager.ClanPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 11)//邮件
+        else if (iconNo == 11)//邮件
         {
             GUIManager.MailPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 12)//排行
+        else if (iconNo == 12)//排行
         {
             GUIManager.PadRank.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 13)//开光
+        else if (iconNo == 13)//开光
         {
         }
-        else if (t == 14)//兑换
+        else if (iconNo == 14)//兑换
         {
             GUIManager.CloakConvertPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 15)//设置
+        else if (iconNo == 15)//设置
         {
             GUIManager.SystemPanel.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 16)//转职
+        else if (iconNo == 16)//转职
         {
             GUIManager.TranferPad.ShowPad(true);
             titleShow1 = 0;
         }
-        else if (t == 17)//挂机
+        else if (iconNo == 17)//挂机
         {
             GUIManager.BagPanel.ShowPad(true, 5);
             titleShow1 = 0;
         }
-        else if (t == 18)//成就
+        else if (iconNo == 18)//成就
         {
         }
-        else if (t == 19)//facebook分享
+        else if (iconNo == 19)//facebook分享
         {
             PlatformSdkManager.Instance.ShareInterface((string)LoadConfigManager.clientGeneralConfig.GetCommonConf("facebook_url"));
             titleShow1 = 0;
