@@ -108,8 +108,7 @@ public class MatchScriptCtrl : MonoBehaviour {
         }
         OtherInfoLab.text = infoText;
         // The opponent's rank sprite comes from the config entry found for their points.
-        Cross.Variant CrossAwData = LoadConfigManager.clientGeneralConfig.GetCrossWarAchieve(otherData.pt);
-        OtherLvl.spriteName = (string)CrossAwData["lvl"];
+        OtherLvl.spriteName = (string)LoadConfigManager.clientGeneralConfig.GetCrossWarAchieve(otherData.pt)["lvl"];
         OtherScoreLab.text = otherData.pt.ToString();
 
         string winStreak = otherData.cwin.ToString();
