@@ -1645,8 +1645,7 @@ public partial class Pad_CopyMap : PadBase
 		{
 			if (!GameDataManager.teamData.selfHasTeam)
 			{
-				string temp = SystemManager.database.GetLanguagePark("lan_panel", "copymap8");
-				UIToolTipManager.Instance.ShowPopTipMessage(temp, PopTipMsgType.SYSMSG_TYPE_MIDMSG);
+				UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "copymap8"), PopTipMsgType.SYSMSG_TYPE_MIDMSG);
 				OnTeamBtnClick();
 			}
 			else
@@ -1662,15 +1661,13 @@ public partial class Pad_CopyMap : PadBase
 					}
 					else
 					{
-						string temp = SystemManager.database.GetLanguagePark("lan_panel", "copymap9");
-						UIToolTipManager.Instance.ShowPopTipMessage(temp, PopTipMsgType.SYSMSG_TYPE_MIDMSG);
+						UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "copymap9"), PopTipMsgType.SYSMSG_TYPE_MIDMSG);
 
 					}
 				}
 				else
 				{
-					string temp = SystemManager.database.GetLanguagePark("lan_panel", "copymap10");
-					UIToolTipManager.Instance.ShowPopTipMessage(temp, PopTipMsgType.SYSMSG_TYPE_MIDMSG);
+					UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "copymap10"), PopTipMsgType.SYSMSG_TYPE_MIDMSG);
 					OnTeamBtnClick();
 				}
 			}
@@ -1689,8 +1686,7 @@ public partial class Pad_CopyMap : PadBase
         }
         else
         {
-            string temp = SystemManager.database.GetLanguagePark("lan_panel", "copymap11");
-            UIToolTipManager.Instance.ShowPopTipMessage(temp, PopTipMsgType.SYSMSG_TYPE_MIDMSG);
+            UIToolTipManager.Instance.ShowPopTipMessage(SystemManager.database.GetLanguagePark("lan_panel", "copymap11"), PopTipMsgType.SYSMSG_TYPE_MIDMSG);
         }
     }
 
