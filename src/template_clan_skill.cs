@@ -82,48 +82,48 @@ public class template_clan_skill : MonoBehaviour
 			// keys are present the last one checked wins.
 			if (_skillData["cur"]["att"][0].ContainsKey("hp_in_add"))
 			{
-				string text = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "5") + "[-]";
-				state.text = text + color1 + "+" + color2 + _skillData["cur"]["att"][0]["hp_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "5") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["hp_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("atk_rate_in_add"))
 			{
-				string text2 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "6") + "[-]";
-				state.text = text2 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["atk_rate_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "6") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["atk_rate_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("miss_rate_in_add"))
 			{
-				string text3 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "7") + "[-]";
-				state.text = text3 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["miss_rate_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "7") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["miss_rate_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("matk_rate_in_add"))
 			{
-				string text4 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "8") + "[-]";
-				state.text = text4 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["matk_rate_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "8") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["matk_rate_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("mmiss_rate_in_add"))
 			{
-				string text5 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "9") + "[-]";
-				state.text = text5 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["mmiss_rate_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "9") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["mmiss_rate_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("mdef_in_add"))
 			{
-				string text6 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "10") + "[-]";
-				state.text = text6 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["mdef_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "10") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["mdef_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("matk_in_add"))
 			{
-				string text7 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "11") + "[-]";
-				state.text = text7 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["matk_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "11") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["matk_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("def_in_add"))
 			{
-				string text8 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "12") + "[-]";
-				state.text = text8 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["def_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "12") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["def_in_add"]._str + "[-]";
 			}
 			if (_skillData["cur"]["att"][0].ContainsKey("atk_in_add"))
 			{
-				string text9 = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "13") + "[-]";
-				state.text = text9 + color1 + "+" + color2 + _skillData["cur"]["att"][0]["atk_in_add"]._str + "[-]";
+				string statName = "[C7BA9C]" + SystemManager.database.GetLanguagePark("skillName", "13") + "[-]";
+				state.text = statName + color1 + "+" + color2 + _skillData["cur"]["att"][0]["atk_in_add"]._str + "[-]";
 			}
 			// Returns before the guild-level check, which needs nxt.
 			return;
@@ -179,20 +179,20 @@ public class template_clan_skill : MonoBehaviour
 		{
 			cacheatts_sort = LoadConfigManager.clientGeneralConfig.GetCommonConf("att_sort")._str.split(",");
 		}
-		int num;
-		string text = string.Empty;
+		int sortIndex;
+		string valueText = string.Empty;
 		foreach (Cross.Variant item in atts._arr)
 		{
-			string text2 = (string)item;
-			num = Array.IndexOf(cacheatts_sort, text2);
-			if (num == -1)
+			string strKey = (string)item;
+			sortIndex = Array.IndexOf(cacheatts_sort, strKey);
+			if (sortIndex == -1)
 			{
-				num = cacheatts_sort.Length + 1;
+				sortIndex = cacheatts_sort.Length + 1;
 			}
-			text = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(text2, (int)atts[text2]).ToString();
-			text = "[00ff00]" + text + "[-]";
+			valueText = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(strKey, (int)atts[strKey]).ToString();
+			valueText = "[00ff00]" + valueText + "[-]";
 		}
-		return text;
+		return valueText;
 	}
 
 	public void OnClickbtn()
