@@ -457,177 +457,177 @@ public class pad_Wuxun : PadBase
 		}
 		TempNowATTlist.Clear();
 		Variant nobilityData = LoadConfigManager.svrGeneralConfig.GetNobilityData();
-		int num = 0;
+		int rankIndex = 0;
 		// The equipment totals are computed once and reused for every rank row.
 		Dictionary<string, int> whEqpAtt = getwhEqpAtt();
 		// The loop uses <= so it includes index Count. With Count rows keyed 1..Count, this
 		// reaches the last rank, while index 0 produces the empty base row.
 		for (int i = 0; i <= nobilityData.Count; i++)
 		{
-			Dictionary<string, int> dictionary = new Dictionary<string, int>();
-			Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
+			Dictionary<string, int> curAtts = new Dictionary<string, int>();
+			Dictionary<string, int> nextAtts = new Dictionary<string, int>();
 			Nobdata nobdata = new Nobdata();
-			Variant variant = null;
-			Variant variant2 = null;
+			Variant rankConf = null;
+			Variant nextRankConf = null;
 			if (nobilityData.ContainsKey(i))
 			{
-				variant = nobilityData[i];
+				rankConf = nobilityData[i];
 			}
 			// The last rank has no next row, so its nextatts stays null. SetATT uses that null to
 			// blank the "next" column.
 			if (i < nobilityData.Count)
 			{
-				variant2 = nobilityData[i + 1];
+				nextRankConf = nobilityData[i + 1];
 			}
 			// The synthetic rank-0 row is built only when the config has no key 0. If the config
 			// did have key 0, this row would be skipped and every later index would shift by one.
 			if (i == 0)
 			{
-				if (variant != null)
+				if (rankConf != null)
 				{
 					continue;
 				}
-				dictionary.Add("atk_in_add", 0);
-				dictionary.Add("def_in_add", 0);
-				dictionary.Add("hp_in_add", 0);
-				dictionary.Add("mp_add", 0);
-				dictionary.Add("matk_in_add", 0);
-				dictionary.Add("mdef_in_add", 0);
-				dictionary.Add("direct_sub_all_atk", 0);
+				curAtts.Add("atk_in_add", 0);
+				curAtts.Add("def_in_add", 0);
+				curAtts.Add("hp_in_add", 0);
+				curAtts.Add("mp_add", 0);
+				curAtts.Add("matk_in_add", 0);
+				curAtts.Add("mdef_in_add", 0);
+				curAtts.Add("direct_sub_all_atk", 0);
 				using (Dictionary<string, int>.Enumerator enumerator = whEqpAtt.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						string key = enumerator.Current.Key;
-						if (dictionary.ContainsKey(key))
+						if (curAtts.ContainsKey(key))
 						{
-							dictionary[key] += whEqpAtt[key];
+							curAtts[key] += whEqpAtt[key];
 						}
 						else
 						{
-							dictionary.Add(key, whEqpAtt[key]);
+							curAtts.Add(key, whEqpAtt[key]);
 						}
 					}
 				}
-				nobdata.atts = getAtt(dictionary);
-				TempNowATTlist.Add(dictionary);
-				if (variant2 != null)
+				nobdata.atts = getAtt(curAtts);
+				TempNowATTlist.Add(curAtts);
+				if (nextRankConf != null)
 				{
-					Variant variant3 = variant2["att"][0];
+					Variant nextRankAtt = nextRankConf["att"][0];
 					foreach (KeyValuePair<string, int> item in whEqpAtt)
 					{
-						string key4 = item.Key;
+						string key = item.Key;
 						// The current dictionary at rank 0 holds atk_in_add, but the next-rank
 						// dictionary never does, so getNextAtt never produces an atk_in_add
 						// difference.
-						if ("atk_in_add" == key4)
+						if ("atk_in_add" == key)
 						{
 							continue;
 						}
-						if ("atk_max" == key4 || "atk_min" == key4)
+						if ("atk_max" == key || "atk_min" == key)
 						{
 							// atk_in_add is folded into both atk_max and atk_min. For example,
 							// equipment min/max of 100/150 with atk_in_add 20 gives 120/170.
-							dictionary2[key4] = whEqpAtt[key4] + (int)variant3["atk_in_add"];
+							nextAtts[key] = whEqpAtt[key] + (int)nextRankAtt["atk_in_add"];
 						}
-						else if (variant3.ContainsKey(key4))
+						else if (nextRankAtt.ContainsKey(key))
 						{
-							dictionary2[key4] = (int)variant3[key4] + whEqpAtt[key4];
+							nextAtts[key] = (int)nextRankAtt[key] + whEqpAtt[key];
 						}
 						else
 						{
-							dictionary2.Add(key4, whEqpAtt[key4]);
+							nextAtts.Add(key, whEqpAtt[key]);
 						}
 					}
-					nobdata.nextatts = getNextAtt(dictionary, dictionary2);
+					nobdata.nextatts = getNextAtt(curAtts, nextAtts);
 				}
 				_nobilityData.Add(nobdata);
 			}
 			else
 			{
-				int num3;
-				if (variant.ContainsKey("attchk"))
+				int needLvl;
+				if (rankConf.ContainsKey("attchk"))
 				{
-					num3 = variant["attchk"][0]["min"]._int;
+					needLvl = rankConf["attchk"][0]["min"]._int;
 				}
 				else
 				{
-					num3 = 0;
+					needLvl = 0;
 				}
-				nobdata.index = num++;
-				nobdata.needlvl = num3;
-				nobdata.lvl = variant["lvl"]._int;
-				if (variant.ContainsKey("prestige"))
+				nobdata.index = rankIndex++;
+				nobdata.needlvl = needLvl;
+				nobdata.lvl = rankConf["lvl"]._int;
+				if (rankConf.ContainsKey("prestige"))
 				{
-					nobdata.prestige = variant["prestige"]._str;
+					nobdata.prestige = rankConf["prestige"]._str;
 				}
-				nobdata.nobpt = variant["nobpt"]._int;
-				nobdata.star = variant["star"]._int;
+				nobdata.nobpt = rankConf["nobpt"]._int;
+				nobdata.star = rankConf["star"]._int;
 				// A rank row without "att" is left out of both lists entirely. That would desync
 				// the noblv index for every later rank.
-				if (!variant.ContainsKey("att"))
+				if (!rankConf.ContainsKey("att"))
 				{
 					continue;
 				}
-				Variant variant4 = variant["att"][0];
-				foreach (string key5 in whEqpAtt.Keys)
+				Variant rankAtt = rankConf["att"][0];
+				foreach (string key in whEqpAtt.Keys)
 				{
 					// The rank's own atk_in_add is not copied here. It is only added into atk_min
 					// and atk_max below, so the standalone value stays at the equipment total.
-					if (key5 == "atk_in_add")
+					if (key == "atk_in_add")
 					{
-						dictionary[key5] = whEqpAtt[key5];
+						curAtts[key] = whEqpAtt[key];
 					}
-					else if ("atk_max" == key5 || "atk_min" == key5)
+					else if ("atk_max" == key || "atk_min" == key)
 					{
-						if (dictionary.ContainsKey(key5))
+						if (curAtts.ContainsKey(key))
 						{
-							dictionary[key5] = whEqpAtt[key5] + (int)variant4["atk_in_add"];
+							curAtts[key] = whEqpAtt[key] + (int)rankAtt["atk_in_add"];
 						}
 						else
 						{
-							dictionary.Add(key5, whEqpAtt[key5] + (int)variant4["atk_in_add"]);
+							curAtts.Add(key, whEqpAtt[key] + (int)rankAtt["atk_in_add"]);
 						}
 					}
-					else if (variant4.ContainsKey(key5))
+					else if (rankAtt.ContainsKey(key))
 					{
-						dictionary[key5] = whEqpAtt[key5] + (int)variant4[key5];
+						curAtts[key] = whEqpAtt[key] + (int)rankAtt[key];
 					}
-					else if (dictionary.ContainsKey(key5))
+					else if (curAtts.ContainsKey(key))
 					{
-						dictionary[key5] = whEqpAtt[key5];
+						curAtts[key] = whEqpAtt[key];
 					}
 					else
 					{
-						dictionary.Add(key5, whEqpAtt[key5]);
+						curAtts.Add(key, whEqpAtt[key]);
 					}
 				}
-				nobdata.atts = getAtt(dictionary);
-				TempNowATTlist.Add(dictionary);
-				if (variant2 != null)
+				nobdata.atts = getAtt(curAtts);
+				TempNowATTlist.Add(curAtts);
+				if (nextRankConf != null)
 				{
-					Variant variant5 = variant2["att"][0];
-					foreach (KeyValuePair<string, int> item2 in whEqpAtt)
+					Variant nextRankAtt = nextRankConf["att"][0];
+					foreach (KeyValuePair<string, int> item in whEqpAtt)
 					{
-						string key6 = item2.Key;
-						if ("atk_in_add" == key6)
+						string key = item.Key;
+						if ("atk_in_add" == key)
 						{
 							continue;
 						}
-						if ("atk_max" == key6 || "atk_min" == key6)
+						if ("atk_max" == key || "atk_min" == key)
 						{
-							dictionary2[key6] = whEqpAtt[key6] + (int)variant5["atk_in_add"];
+							nextAtts[key] = whEqpAtt[key] + (int)nextRankAtt["atk_in_add"];
 						}
-						else if (variant5.ContainsKey(key6))
+						else if (nextRankAtt.ContainsKey(key))
 						{
-							dictionary2[key6] = (int)variant5[key6] + whEqpAtt[key6];
+							nextAtts[key] = (int)nextRankAtt[key] + whEqpAtt[key];
 						}
 						else
 						{
-							dictionary2.Add(key6, whEqpAtt[key6]);
+							nextAtts.Add(key, whEqpAtt[key]);
 						}
 					}
-					nobdata.nextatts = getNextAtt(dictionary, dictionary2);
+					nobdata.nextatts = getNextAtt(curAtts, nextAtts);
 				}
 				_nobilityData.Add(nobdata);
 			}
