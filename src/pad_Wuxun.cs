@@ -744,9 +744,9 @@ public class pad_Wuxun : PadBase
 			arrTmp = commonConf.split(",");
 		}
 		List<ArrDescr> list = new List<ArrDescr>();
-		int num = 0;
-		string str = string.Empty;
-		int num2 = 0;
+		int sortIndex = 0;
+		string valueText = string.Empty;
+		int atkInAdd = 0;
 		foreach (string key in atts.Keys)
 		{
 			ArrDescr arrDescr = new ArrDescr();
@@ -757,19 +757,18 @@ public class pad_Wuxun : PadBase
 			}
 			if ("atk_max" == key)
 			{
-				num = Array.IndexOf(arrTmp, "atk_in_add");
-				// num2 is not reset between calls, but within one dictionary it is set before its
+				sortIndex = Array.IndexOf(arrTmp, "atk_in_add");
+				// atkInAdd is not reset between calls, but within one dictionary it is set before its
 				// only use.
 				if (atts.ContainsKey("atk_in_add"))
 				{
-					num2 = atts["atk_in_add"];
+					atkInAdd = atts["atk_in_add"];
 				}
-				double num3 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", atts["atk_max"]);
-				double num4 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_min", atts["atk_min"]);
-				int num5 = (int)num3 + num2;
-				string arg = num5.ToString();
-				string arg2 = ((int)num4 + num2).ToString();
-				str = arg2 + "~" + arg;
+				double atkMax = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", atts["atk_max"]);
+				double atkMin = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_min", atts["atk_min"]);
+				string maxText = ((int)atkMax + atkInAdd).ToString();
+				string minText = ((int)atkMin + atkInAdd).ToString();
+				valueText = minText + "~" + maxText;
 				string languagePark = SystemManager.database.GetLanguagePark("wuxun_att_name", "atk_in_add");
 				arrDescr.name = languagePark;
 				// A language string ending in % moves the percent sign from the label to the
@@ -777,34 +776,34 @@ public class pad_Wuxun : PadBase
 				if (languagePark.Substring(languagePark.Length - 1, 1) == "%")
 				{
 					arrDescr.name = languagePark.Substring(0, languagePark.Length - 1);
-					arrDescr.value = str + "%";
+					arrDescr.value = valueText + "%";
 				}
 				else
 				{
-					arrDescr.value = str;
+					arrDescr.value = valueText;
 				}
-				arrDescr.index = num;
+				arrDescr.index = sortIndex;
 				list.Add(arrDescr);
 				continue;
 			}
-			num = Array.IndexOf(arrTmp, key);
-			if (num == -1)
+			sortIndex = Array.IndexOf(arrTmp, key);
+			if (sortIndex == -1)
 			{
-				num = arrTmp.Length + 1;
+				sortIndex = arrTmp.Length + 1;
 			}
-			str = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, atts[key]).ToString();
+			valueText = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, atts[key]).ToString();
 			string languagePark2 = SystemManager.database.GetLanguagePark("wuxun_att_name", key);
 			arrDescr.name = languagePark2;
 			if (languagePark2.EndsWith("%"))
 			{
 				arrDescr.name = languagePark2.Substring(0, languagePark2.Length - 1);
-				arrDescr.value = str + "%";
+				arrDescr.value = valueText + "%";
 			}
 			else
 			{
-				arrDescr.value = str;
+				arrDescr.value = valueText;
 			}
-			arrDescr.index = num;
+			arrDescr.index = sortIndex;
 			list.Add(arrDescr);
 		}
 		list.Sort((ArrDescr small, ArrDescr big) => small.index.CompareTo(big.index));
@@ -823,18 +822,18 @@ public class pad_Wuxun : PadBase
 			arrTmp = commonConf.split(",");
 		}
 		List<ArrDescr> list = new List<ArrDescr>();
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
-		int num = 0;
+		Dictionary<string, int> diffAtts = new Dictionary<string, int>();
+		int sortIndex = 0;
 		foreach (KeyValuePair<string, int> nextatt in nextatts)
 		{
 			if (atts.ContainsKey(nextatt.Key))
 			{
-				dictionary.Add(nextatt.Key, nextatt.Value - atts[nextatt.Key]);
+				diffAtts.Add(nextatt.Key, nextatt.Value - atts[nextatt.Key]);
 			}
 		}
-		string str = string.Empty;
-		int num2 = 0;
-		foreach (string key in dictionary.Keys)
+		string valueText = string.Empty;
+		int atkInAdd = 0;
+		foreach (string key in diffAtts.Keys)
 		{
 			ArrDescr arrDescr = new ArrDescr();
 			if ("atk_in_add" == key || "atk_min" == key)
@@ -843,50 +842,49 @@ public class pad_Wuxun : PadBase
 			}
 			if ("atk_max" == key)
 			{
-				num = Array.IndexOf(arrTmp, "atk_in_add");
-				if (dictionary.ContainsKey("atk_in_add"))
+				sortIndex = Array.IndexOf(arrTmp, "atk_in_add");
+				if (diffAtts.ContainsKey("atk_in_add"))
 				{
-					num2 = dictionary["atk_in_add"];
+					atkInAdd = diffAtts["atk_in_add"];
 				}
-				double num3 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", dictionary["atk_max"]);
-				double num4 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_mix", dictionary["atk_min"]);
-				int num5 = (int)num3 + num2;
-				string arg = num5.ToString();
-				string arg2 = ((int)num4 + num2).ToString();
-				str = arg2 + "~" + arg;
+				double atkMax = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", diffAtts["atk_max"]);
+				double atkMin = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_mix", diffAtts["atk_min"]);
+				string maxText = ((int)atkMax + atkInAdd).ToString();
+				string minText = ((int)atkMin + atkInAdd).ToString();
+				valueText = minText + "~" + maxText;
 				string languagePark = SystemManager.database.GetLanguagePark("wuxun_att_name", "atk_in_add");
 				arrDescr.name = languagePark;
 				if (languagePark.Substring(languagePark.Length - 1, 1) == "%")
 				{
 					arrDescr.name = languagePark.Substring(0, languagePark.Length - 1);
-					arrDescr.value = str + "%";
+					arrDescr.value = valueText + "%";
 				}
 				else
 				{
-					arrDescr.value = str;
+					arrDescr.value = valueText;
 				}
-				arrDescr.index = num;
+				arrDescr.index = sortIndex;
 				list.Add(arrDescr);
 				continue;
 			}
-			num = Array.IndexOf(arrTmp, key);
-			if (num == -1)
+			sortIndex = Array.IndexOf(arrTmp, key);
+			if (sortIndex == -1)
 			{
-				num = arrTmp.Length + 1;
+				sortIndex = arrTmp.Length + 1;
 			}
-			str = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, dictionary[key]).ToString();
+			valueText = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, diffAtts[key]).ToString();
 			string languagePark2 = SystemManager.database.GetLanguagePark("wuxun_att_name", key);
 			arrDescr.name = languagePark2;
 			if (languagePark2.EndsWith("%"))
 			{
 				arrDescr.name = languagePark2.Substring(0, languagePark2.Length - 1);
-				arrDescr.value = str + "%";
+				arrDescr.value = valueText + "%";
 			}
 			else
 			{
-				arrDescr.value = str;
+				arrDescr.value = valueText;
 			}
-			arrDescr.index = num;
+			arrDescr.index = sortIndex;
 			list.Add(arrDescr);
 		}
 		list.Sort((ArrDescr small, ArrDescr big) => small.index.CompareTo(big.index));
