@@ -744,8 +744,8 @@ public class pad_Wuxun : PadBase
 			arrTmp = commonConf.split(",");
 		}
 		List<ArrDescr> list = new List<ArrDescr>();
-		int sortIndex = 0;
-		string valueText = string.Empty;
+		int sortIndex;
+		string valueText;
 		int atkInAdd = 0;
 		foreach (string key in atts.Keys)
 		{
@@ -823,7 +823,7 @@ public class pad_Wuxun : PadBase
 		}
 		List<ArrDescr> list = new List<ArrDescr>();
 		Dictionary<string, int> diffAtts = new Dictionary<string, int>();
-		int sortIndex = 0;
+		int sortIndex;
 		foreach (KeyValuePair<string, int> nextatt in nextatts)
 		{
 			if (atts.ContainsKey(nextatt.Key))
@@ -831,7 +831,7 @@ public class pad_Wuxun : PadBase
 				diffAtts.Add(nextatt.Key, nextatt.Value - atts[nextatt.Key]);
 			}
 		}
-		string valueText = string.Empty;
+		string valueText;
 		int atkInAdd = 0;
 		foreach (string key in diffAtts.Keys)
 		{
