@@ -641,19 +641,19 @@ public class pad_Wuxun : PadBase
 	/// </summary>
 	private Dictionary<string, int> getwhEqpAtt()
 	{
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
-		dictionary.Add("atk_max", 0);
-		dictionary.Add("atk_min", 0);
-		dictionary.Add("def_in_add", 0);
-		dictionary.Add("hp_in_add", 0);
-		dictionary.Add("mp_add", 0);
-		dictionary.Add("matk_in_add", 0);
-		dictionary.Add("mdef_in_add", 0);
-		dictionary.Add("direct_sub_all_atk", 0);
+		Dictionary<string, int> eqpAtts = new Dictionary<string, int>();
+		eqpAtts.Add("atk_max", 0);
+		eqpAtts.Add("atk_min", 0);
+		eqpAtts.Add("def_in_add", 0);
+		eqpAtts.Add("hp_in_add", 0);
+		eqpAtts.Add("mp_add", 0);
+		eqpAtts.Add("matk_in_add", 0);
+		eqpAtts.Add("mdef_in_add", 0);
+		eqpAtts.Add("direct_sub_all_atk", 0);
 		List<EquipInfo> equipArr = PlayerManager.characterInfo.GetEquipArr();
 		if (equipArr == null)
 		{
-			return dictionary;
+			return eqpAtts;
 		}
 		for (int i = 0; i < equipArr.Count; i++)
 		{
@@ -662,74 +662,74 @@ public class pad_Wuxun : PadBase
 			{
 				continue;
 			}
-			Variant variant = item_conf["conf"];
-			if (variant["pos"]._int32 <= 15)
+			Variant conf = item_conf["conf"];
+			if (conf["pos"]._int32 <= 15)
 			{
 				continue;
 			}
-			for (int j = 0; j < variant.StrKeys.Count; j++)
+			for (int j = 0; j < conf.StrKeys.Count; j++)
 			{
-				string text = variant.StrKeys[j];
-				if (text == "normal_att" || text == "unstack_att")
+				string confKey = conf.StrKeys[j];
+				if (confKey == "normal_att" || confKey == "unstack_att")
 				{
-					Variant variant2 = variant[text][0];
-					for (int k = 0; k < variant2.StrKeys.Count; k++)
+					Variant groupAtts = conf[confKey][0];
+					for (int k = 0; k < groupAtts.StrKeys.Count; k++)
 					{
-						string text2 = variant2.StrKeys[k];
-						if (dictionary.ContainsKey(text2))
+						string attKey = groupAtts.StrKeys[k];
+						if (eqpAtts.ContainsKey(attKey))
 						{
 							// Only keys that are already seeded are summed. Any other attribute in
 							// normal_att or unstack_att is ignored.
-							dictionary[text2] += (int)variant2[text2];
+							eqpAtts[attKey] += (int)groupAtts[attKey];
 						}
 					}
 				}
-				else if (dictionary.ContainsKey(text))
+				else if (eqpAtts.ContainsKey(confKey))
 				{
-					dictionary[text] += variant[text]._int;
+					eqpAtts[confKey] += conf[confKey]._int;
 				}
 			}
 			int addAttLvl;
 			int addValue;
-			if (variant.ContainsKey("add_att_grp"))
+			if (conf.ContainsKey("add_att_grp"))
 			{
-				List<Variant> add_attArray = LoadConfigManager.svrItemConfig.get_add_attArray(variant);
-				addAttLvl = LoadConfigManager.svrItemConfig.get_add_att_lvl_by_id(variant["add_att_grp"]._int);
+				List<Variant> add_attArray = LoadConfigManager.svrItemConfig.get_add_attArray(conf);
+				addAttLvl = LoadConfigManager.svrItemConfig.get_add_att_lvl_by_id(conf["add_att_grp"]._int);
 				for (int l = 0; l < add_attArray.Count; l++)
 				{
-					Variant variant3 = add_attArray[l]["att"][0];
+					Variant addAtt = add_attArray[l]["att"][0];
 					// The enhancement value grows linearly with level. For example, add 5, level
 					// 3, base 10 gives 25.
-					addValue = variant3["add"]._int * addAttLvl + variant3["base"]._int;
-					string key4 = variant3["name"]._str;
-					if (dictionary.ContainsKey(key4))
+					addValue = addAtt["add"]._int * addAttLvl + addAtt["base"]._int;
+					string attKey = addAtt["name"]._str;
+					if (eqpAtts.ContainsKey(attKey))
 					{
-						dictionary[key4] += addValue;
+						eqpAtts[attKey] += addValue;
 					}
 					else
 					{
 						// Unlike the base attributes, enhancement attributes can add keys that
 						// were not seeded.
-						dictionary[key4] = addValue;
+						eqpAtts[attKey] = addValue;
 					}
 				}
 			}
-			if (variant.ContainsKey("eqp_fh_grp") && equipArr[i].fh > 0)
+			if (conf.ContainsKey("eqp_fh_grp") && equipArr[i].fh > 0)
 			{
-				List<Cross.Variant> fhSoulAttInfo = LoadConfigManager.svrItemConfig.GetfhSoulAttInfo(variant["pos"]._int, (int)equipArr[i].fh);
+				List<Cross.Variant> fhSoulAttInfo = LoadConfigManager.svrItemConfig.GetfhSoulAttInfo(conf["pos"]._int, (int)equipArr[i].fh);
 				if (fhSoulAttInfo.Count > 0)
 				{
 					for (int m = 0; m < fhSoulAttInfo.Count; m++)
 					{
-						if (dictionary.ContainsKey((string)fhSoulAttInfo[m]["name"]))
+						if (eqpAtts.ContainsKey((string)fhSoulAttInfo[m]["name"]))
 						{
-							dictionary[(string)fhSoulAttInfo[m]["name"]] += fhSoulAttInfo[m]["value"]._int;
+							eqpAtts[(string)fhSoulAttInfo[m]["name"]] += fhSoulAttInfo[m]["value"]._int;
 						}
 					}
 				}
 			}
 		}
-		return dictionary;
+		return eqpAtts;
 	}
 
 	/// <summary>
