@@ -1576,41 +1576,41 @@ public class pad_Wuxun : PadBase
 		}
 		TempNowATTlist.Clear();
 		Variant nobilityData = LoadConfigManager.svrGeneralConfig.GetNobilityData();
-		int num = 0;
+		int rankIndex = 0;
 		for (int i = 0; i <= nobilityData.Count; i++)
 		{
-			Dictionary<string, int> dictionary = new Dictionary<string, int>();
+			Dictionary<string, int> curAtts = new Dictionary<string, int>();
 			Nobdata item = new Nobdata();
-			Variant variant = null;
+			Variant rankConf = null;
 			if (nobilityData.ContainsKey(i))
 			{
-				variant = nobilityData[i];
+				rankConf = nobilityData[i];
 			}
 			if (i == 0)
 			{
-				if (variant == null)
+				if (rankConf == null)
 				{
 					_nobilityData.Add(item);
 				}
 				continue;
 			}
-			int num2;
-			if (variant.ContainsKey("attchk"))
+			int needLvl;
+			if (rankConf.ContainsKey("attchk"))
 			{
-				num2 = variant["attchk"][0]["min"]._int;
+				needLvl = rankConf["attchk"][0]["min"]._int;
 			}
 			else
 			{
-				num2 = 0;
+				needLvl = 0;
 			}
-			item.index = num++;
-			item.needlvl = num2;
-			item.lvl = variant["lvl"]._int;
-			item.nobpt = variant["nobpt"]._int;
-			item.star = variant["star"]._int;
-			if (variant.ContainsKey("att"))
+			item.index = rankIndex++;
+			item.needlvl = needLvl;
+			item.lvl = rankConf["lvl"]._int;
+			item.nobpt = rankConf["nobpt"]._int;
+			item.star = rankConf["star"]._int;
+			if (rankConf.ContainsKey("att"))
 			{
-				TempNowATTlist.Add(dictionary);
+				TempNowATTlist.Add(curAtts);
 				_nobilityData.Add(item);
 			}
 		}
