@@ -368,38 +368,38 @@ public class pad_Wuxun : PadBase
 		{
 			return;
 		}
-		UIDrawCall uIDrawCall = null;
+		UIDrawCall panelDrawCall = null;
 		for (int i = 0; i < UIDrawCall.activeList.size; i++)
 		{
 			if (UIDrawCall.activeList[i].panel.name == "Pad_wuxun")
 			{
-				uIDrawCall = UIDrawCall.activeList[i];
+				panelDrawCall = UIDrawCall.activeList[i];
 			}
 		}
-		if (uIDrawCall == null)
+		if (panelDrawCall == null)
 		{
 			return;
 		}
-		int finalRenderQueue = uIDrawCall.finalRenderQueue;
-		SkinnedMeshRenderer[] componentsInChildren = modelParent.GetComponentsInChildren<SkinnedMeshRenderer>();
-		foreach (SkinnedMeshRenderer skinnedMeshRenderer in componentsInChildren)
+		int finalRenderQueue = panelDrawCall.finalRenderQueue;
+		SkinnedMeshRenderer[] skinnedMeshRenderers = modelParent.GetComponentsInChildren<SkinnedMeshRenderer>();
+		foreach (SkinnedMeshRenderer skinnedMeshRenderer in skinnedMeshRenderers)
 		{
 			// Reading .material creates a per-renderer material instance, so the shared material
 			// is left untouched.
 			skinnedMeshRenderer.material.renderQueue = finalRenderQueue;
 		}
-		MeshRenderer[] componentsInChildren2 = modelParent.GetComponentsInChildren<MeshRenderer>();
-		foreach (MeshRenderer meshRenderer in componentsInChildren2)
+		MeshRenderer[] meshRenderers = modelParent.GetComponentsInChildren<MeshRenderer>();
+		foreach (MeshRenderer meshRenderer in meshRenderers)
 		{
 			meshRenderer.material.renderQueue = finalRenderQueue;
 		}
-		ParticleRenderer[] componentsInChildren3 = modelParent.GetComponentsInChildren<ParticleRenderer>();
-		foreach (ParticleRenderer particleRenderer in componentsInChildren3)
+		ParticleRenderer[] particleRenderers = modelParent.GetComponentsInChildren<ParticleRenderer>();
+		foreach (ParticleRenderer particleRenderer in particleRenderers)
 		{
 			particleRenderer.material.renderQueue = finalRenderQueue;
 		}
-		ParticleSystem[] componentsInChildren4 = modelParent.GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem particleSystem in componentsInChildren4)
+		ParticleSystem[] particleSystems = modelParent.GetComponentsInChildren<ParticleSystem>();
+		foreach (ParticleSystem particleSystem in particleSystems)
 		{
 			particleSystem.GetComponent<Renderer>().material.renderQueue = finalRenderQueue;
 		}
