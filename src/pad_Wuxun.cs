@@ -227,20 +227,20 @@ public class pad_Wuxun : PadBase
 			// without an upSprite are skipped.
 			if (bagItem != null && !(gbisBagItem[i].upSprite == null) && bagItem.baseItemTemp.ContainsKey("tp") && bagItem.baseItemTemp["tp"]._int == 3 && bagItem.baseItemTemp.ContainsKey("conf") && checks.is_attchk_bagPad(bagItem.baseItemTemp["conf"]["attchk"], PlayerManager.characterInfo))
 			{
-				int num = PlayerManager.bagPacks.is_better_equip_BagPad(bagItem.info, PlayerManager.characterInfo, bagItem.baseItemTemp["conf"]);
+				int better = PlayerManager.bagPacks.is_better_equip_BagPad(bagItem.info, PlayerManager.characterInfo, bagItem.baseItemTemp["conf"]);
 				// 1 means better than what is worn (up arrow) and -1 means worse (down arrow). 0
 				// hides the arrow; any other value leaves it as it was.
-				if (num == 1)
+				if (better == 1)
 				{
 					gbisBagItem[i].SetUpSpriteName("向上箭头");
 					gbisBagItem[i].upSprite.gameObject.SetActive(true);
 				}
-				else if (num == -1)
+				else if (better == -1)
 				{
 					gbisBagItem[i].SetUpSpriteName("向下箭头");
 					gbisBagItem[i].upSprite.gameObject.SetActive(true);
 				}
-				else if (num == 0)
+				else if (better == 0)
 				{
 					gbisBagItem[i].upSprite.gameObject.SetActive(false);
 				}
@@ -264,18 +264,18 @@ public class pad_Wuxun : PadBase
 					gbisBagItem[i].ActionOnClick = OnClickItem;
 					if (gbisBagItem[i].upSprite != null && bi.baseItemTemp.ContainsKey("tp") && bi.baseItemTemp["tp"]._int == 3 && bi.baseItemTemp.ContainsKey("conf") && checks.is_attchk_bagPad(bi.baseItemTemp["conf"]["attchk"], PlayerManager.characterInfo))
 					{
-						int num = PlayerManager.bagPacks.is_better_equip_BagPad(bi.info, PlayerManager.characterInfo, bi.baseItemTemp["conf"]);
-						if (num == 1)
+						int better = PlayerManager.bagPacks.is_better_equip_BagPad(bi.info, PlayerManager.characterInfo, bi.baseItemTemp["conf"]);
+						if (better == 1)
 						{
 							gbisBagItem[i].SetUpSpriteName("向上箭头");
 							gbisBagItem[i].upSprite.gameObject.SetActive(true);
 						}
-						else if (num == -1)
+						else if (better == -1)
 						{
 							gbisBagItem[i].SetUpSpriteName("向下箭头");
 							gbisBagItem[i].upSprite.gameObject.SetActive(true);
 						}
-						else if (num == 0)
+						else if (better == 0)
 						{
 							gbisBagItem[i].upSprite.gameObject.SetActive(false);
 						}
