@@ -227,20 +227,20 @@ public class pad_Wuxun : PadBase
 			// without an upSprite are skipped.
 			if (bagItem != null && !(gbisBagItem[i].upSprite == null) && bagItem.baseItemTemp.ContainsKey("tp") && bagItem.baseItemTemp["tp"]._int == 3 && bagItem.baseItemTemp.ContainsKey("conf") && checks.is_attchk_bagPad(bagItem.baseItemTemp["conf"]["attchk"], PlayerManager.characterInfo))
 			{
-				int num = PlayerManager.bagPacks.is_better_equip_BagPad(bagItem.info, PlayerManager.characterInfo, bagItem.baseItemTemp["conf"]);
+				int better = PlayerManager.bagPacks.is_better_equip_BagPad(bagItem.info, PlayerManager.characterInfo, bagItem.baseItemTemp["conf"]);
 				// 1 means better than what is worn (up arrow) and -1 means worse (down arrow). 0
 				// hides the arrow; any other value leaves it as it was.
-				if (num == 1)
+				if (better == 1)
 				{
 					gbisBagItem[i].SetUpSpriteName("向上箭头");
 					gbisBagItem[i].upSprite.gameObject.SetActive(true);
 				}
-				else if (num == -1)
+				else if (better == -1)
 				{
 					gbisBagItem[i].SetUpSpriteName("向下箭头");
 					gbisBagItem[i].upSprite.gameObject.SetActive(true);
 				}
-				else if (num == 0)
+				else if (better == 0)
 				{
 					gbisBagItem[i].upSprite.gameObject.SetActive(false);
 				}
@@ -264,18 +264,18 @@ public class pad_Wuxun : PadBase
 					gbisBagItem[i].ActionOnClick = OnClickItem;
 					if (gbisBagItem[i].upSprite != null && bi.baseItemTemp.ContainsKey("tp") && bi.baseItemTemp["tp"]._int == 3 && bi.baseItemTemp.ContainsKey("conf") && checks.is_attchk_bagPad(bi.baseItemTemp["conf"]["attchk"], PlayerManager.characterInfo))
 					{
-						int num = PlayerManager.bagPacks.is_better_equip_BagPad(bi.info, PlayerManager.characterInfo, bi.baseItemTemp["conf"]);
-						if (num == 1)
+						int better = PlayerManager.bagPacks.is_better_equip_BagPad(bi.info, PlayerManager.characterInfo, bi.baseItemTemp["conf"]);
+						if (better == 1)
 						{
 							gbisBagItem[i].SetUpSpriteName("向上箭头");
 							gbisBagItem[i].upSprite.gameObject.SetActive(true);
 						}
-						else if (num == -1)
+						else if (better == -1)
 						{
 							gbisBagItem[i].SetUpSpriteName("向下箭头");
 							gbisBagItem[i].upSprite.gameObject.SetActive(true);
 						}
-						else if (num == 0)
+						else if (better == 0)
 						{
 							gbisBagItem[i].upSprite.gameObject.SetActive(false);
 						}
@@ -368,38 +368,38 @@ public class pad_Wuxun : PadBase
 		{
 			return;
 		}
-		UIDrawCall uIDrawCall = null;
+		UIDrawCall panelDrawCall = null;
 		for (int i = 0; i < UIDrawCall.activeList.size; i++)
 		{
 			if (UIDrawCall.activeList[i].panel.name == "Pad_wuxun")
 			{
-				uIDrawCall = UIDrawCall.activeList[i];
+				panelDrawCall = UIDrawCall.activeList[i];
 			}
 		}
-		if (uIDrawCall == null)
+		if (panelDrawCall == null)
 		{
 			return;
 		}
-		int finalRenderQueue = uIDrawCall.finalRenderQueue;
-		SkinnedMeshRenderer[] componentsInChildren = modelParent.GetComponentsInChildren<SkinnedMeshRenderer>();
-		foreach (SkinnedMeshRenderer skinnedMeshRenderer in componentsInChildren)
+		int finalRenderQueue = panelDrawCall.finalRenderQueue;
+		SkinnedMeshRenderer[] skinnedMeshRenderers = modelParent.GetComponentsInChildren<SkinnedMeshRenderer>();
+		foreach (SkinnedMeshRenderer skinnedMeshRenderer in skinnedMeshRenderers)
 		{
 			// Reading .material creates a per-renderer material instance, so the shared material
 			// is left untouched.
 			skinnedMeshRenderer.material.renderQueue = finalRenderQueue;
 		}
-		MeshRenderer[] componentsInChildren2 = modelParent.GetComponentsInChildren<MeshRenderer>();
-		foreach (MeshRenderer meshRenderer in componentsInChildren2)
+		MeshRenderer[] meshRenderers = modelParent.GetComponentsInChildren<MeshRenderer>();
+		foreach (MeshRenderer meshRenderer in meshRenderers)
 		{
 			meshRenderer.material.renderQueue = finalRenderQueue;
 		}
-		ParticleRenderer[] componentsInChildren3 = modelParent.GetComponentsInChildren<ParticleRenderer>();
-		foreach (ParticleRenderer particleRenderer in componentsInChildren3)
+		ParticleRenderer[] particleRenderers = modelParent.GetComponentsInChildren<ParticleRenderer>();
+		foreach (ParticleRenderer particleRenderer in particleRenderers)
 		{
 			particleRenderer.material.renderQueue = finalRenderQueue;
 		}
-		ParticleSystem[] componentsInChildren4 = modelParent.GetComponentsInChildren<ParticleSystem>();
-		foreach (ParticleSystem particleSystem in componentsInChildren4)
+		ParticleSystem[] particleSystems = modelParent.GetComponentsInChildren<ParticleSystem>();
+		foreach (ParticleSystem particleSystem in particleSystems)
 		{
 			particleSystem.GetComponent<Renderer>().material.renderQueue = finalRenderQueue;
 		}
@@ -457,177 +457,177 @@ public class pad_Wuxun : PadBase
 		}
 		TempNowATTlist.Clear();
 		Variant nobilityData = LoadConfigManager.svrGeneralConfig.GetNobilityData();
-		int num = 0;
+		int rankIndex = 0;
 		// The equipment totals are computed once and reused for every rank row.
 		Dictionary<string, int> whEqpAtt = getwhEqpAtt();
 		// The loop uses <= so it includes index Count. With Count rows keyed 1..Count, this
 		// reaches the last rank, while index 0 produces the empty base row.
 		for (int i = 0; i <= nobilityData.Count; i++)
 		{
-			Dictionary<string, int> dictionary = new Dictionary<string, int>();
-			Dictionary<string, int> dictionary2 = new Dictionary<string, int>();
+			Dictionary<string, int> curAtts = new Dictionary<string, int>();
+			Dictionary<string, int> nextAtts = new Dictionary<string, int>();
 			Nobdata nobdata = new Nobdata();
-			Variant variant = null;
-			Variant variant2 = null;
+			Variant rankConf = null;
+			Variant nextRankConf = null;
 			if (nobilityData.ContainsKey(i))
 			{
-				variant = nobilityData[i];
+				rankConf = nobilityData[i];
 			}
 			// The last rank has no next row, so its nextatts stays null. SetATT uses that null to
 			// blank the "next" column.
 			if (i < nobilityData.Count)
 			{
-				variant2 = nobilityData[i + 1];
+				nextRankConf = nobilityData[i + 1];
 			}
 			// The synthetic rank-0 row is built only when the config has no key 0. If the config
 			// did have key 0, this row would be skipped and every later index would shift by one.
 			if (i == 0)
 			{
-				if (variant != null)
+				if (rankConf != null)
 				{
 					continue;
 				}
-				dictionary.Add("atk_in_add", 0);
-				dictionary.Add("def_in_add", 0);
-				dictionary.Add("hp_in_add", 0);
-				dictionary.Add("mp_add", 0);
-				dictionary.Add("matk_in_add", 0);
-				dictionary.Add("mdef_in_add", 0);
-				dictionary.Add("direct_sub_all_atk", 0);
+				curAtts.Add("atk_in_add", 0);
+				curAtts.Add("def_in_add", 0);
+				curAtts.Add("hp_in_add", 0);
+				curAtts.Add("mp_add", 0);
+				curAtts.Add("matk_in_add", 0);
+				curAtts.Add("mdef_in_add", 0);
+				curAtts.Add("direct_sub_all_atk", 0);
 				using (Dictionary<string, int>.Enumerator enumerator = whEqpAtt.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
 						string key = enumerator.Current.Key;
-						if (dictionary.ContainsKey(key))
+						if (curAtts.ContainsKey(key))
 						{
-							dictionary[key] += whEqpAtt[key];
+							curAtts[key] += whEqpAtt[key];
 						}
 						else
 						{
-							dictionary.Add(key, whEqpAtt[key]);
+							curAtts.Add(key, whEqpAtt[key]);
 						}
 					}
 				}
-				nobdata.atts = getAtt(dictionary);
-				TempNowATTlist.Add(dictionary);
-				if (variant2 != null)
+				nobdata.atts = getAtt(curAtts);
+				TempNowATTlist.Add(curAtts);
+				if (nextRankConf != null)
 				{
-					Variant variant3 = variant2["att"][0];
+					Variant nextRankAtt = nextRankConf["att"][0];
 					foreach (KeyValuePair<string, int> item in whEqpAtt)
 					{
-						string key4 = item.Key;
+						string key = item.Key;
 						// The current dictionary at rank 0 holds atk_in_add, but the next-rank
 						// dictionary never does, so getNextAtt never produces an atk_in_add
 						// difference.
-						if ("atk_in_add" == key4)
+						if ("atk_in_add" == key)
 						{
 							continue;
 						}
-						if ("atk_max" == key4 || "atk_min" == key4)
+						if ("atk_max" == key || "atk_min" == key)
 						{
 							// atk_in_add is folded into both atk_max and atk_min. For example,
 							// equipment min/max of 100/150 with atk_in_add 20 gives 120/170.
-							dictionary2[key4] = whEqpAtt[key4] + (int)variant3["atk_in_add"];
+							nextAtts[key] = whEqpAtt[key] + (int)nextRankAtt["atk_in_add"];
 						}
-						else if (variant3.ContainsKey(key4))
+						else if (nextRankAtt.ContainsKey(key))
 						{
-							dictionary2[key4] = (int)variant3[key4] + whEqpAtt[key4];
+							nextAtts[key] = (int)nextRankAtt[key] + whEqpAtt[key];
 						}
 						else
 						{
-							dictionary2.Add(key4, whEqpAtt[key4]);
+							nextAtts.Add(key, whEqpAtt[key]);
 						}
 					}
-					nobdata.nextatts = getNextAtt(dictionary, dictionary2);
+					nobdata.nextatts = getNextAtt(curAtts, nextAtts);
 				}
 				_nobilityData.Add(nobdata);
 			}
 			else
 			{
-				int num3;
-				if (variant.ContainsKey("attchk"))
+				int needLvl;
+				if (rankConf.ContainsKey("attchk"))
 				{
-					num3 = variant["attchk"][0]["min"]._int;
+					needLvl = rankConf["attchk"][0]["min"]._int;
 				}
 				else
 				{
-					num3 = 0;
+					needLvl = 0;
 				}
-				nobdata.index = num++;
-				nobdata.needlvl = num3;
-				nobdata.lvl = variant["lvl"]._int;
-				if (variant.ContainsKey("prestige"))
+				nobdata.index = rankIndex++;
+				nobdata.needlvl = needLvl;
+				nobdata.lvl = rankConf["lvl"]._int;
+				if (rankConf.ContainsKey("prestige"))
 				{
-					nobdata.prestige = variant["prestige"]._str;
+					nobdata.prestige = rankConf["prestige"]._str;
 				}
-				nobdata.nobpt = variant["nobpt"]._int;
-				nobdata.star = variant["star"]._int;
+				nobdata.nobpt = rankConf["nobpt"]._int;
+				nobdata.star = rankConf["star"]._int;
 				// A rank row without "att" is left out of both lists entirely. That would desync
 				// the noblv index for every later rank.
-				if (!variant.ContainsKey("att"))
+				if (!rankConf.ContainsKey("att"))
 				{
 					continue;
 				}
-				Variant variant4 = variant["att"][0];
-				foreach (string key5 in whEqpAtt.Keys)
+				Variant rankAtt = rankConf["att"][0];
+				foreach (string key in whEqpAtt.Keys)
 				{
 					// The rank's own atk_in_add is not copied here. It is only added into atk_min
 					// and atk_max below, so the standalone value stays at the equipment total.
-					if (key5 == "atk_in_add")
+					if (key == "atk_in_add")
 					{
-						dictionary[key5] = whEqpAtt[key5];
+						curAtts[key] = whEqpAtt[key];
 					}
-					else if ("atk_max" == key5 || "atk_min" == key5)
+					else if ("atk_max" == key || "atk_min" == key)
 					{
-						if (dictionary.ContainsKey(key5))
+						if (curAtts.ContainsKey(key))
 						{
-							dictionary[key5] = whEqpAtt[key5] + (int)variant4["atk_in_add"];
+							curAtts[key] = whEqpAtt[key] + (int)rankAtt["atk_in_add"];
 						}
 						else
 						{
-							dictionary.Add(key5, whEqpAtt[key5] + (int)variant4["atk_in_add"]);
+							curAtts.Add(key, whEqpAtt[key] + (int)rankAtt["atk_in_add"]);
 						}
 					}
-					else if (variant4.ContainsKey(key5))
+					else if (rankAtt.ContainsKey(key))
 					{
-						dictionary[key5] = whEqpAtt[key5] + (int)variant4[key5];
+						curAtts[key] = whEqpAtt[key] + (int)rankAtt[key];
 					}
-					else if (dictionary.ContainsKey(key5))
+					else if (curAtts.ContainsKey(key))
 					{
-						dictionary[key5] = whEqpAtt[key5];
+						curAtts[key] = whEqpAtt[key];
 					}
 					else
 					{
-						dictionary.Add(key5, whEqpAtt[key5]);
+						curAtts.Add(key, whEqpAtt[key]);
 					}
 				}
-				nobdata.atts = getAtt(dictionary);
-				TempNowATTlist.Add(dictionary);
-				if (variant2 != null)
+				nobdata.atts = getAtt(curAtts);
+				TempNowATTlist.Add(curAtts);
+				if (nextRankConf != null)
 				{
-					Variant variant5 = variant2["att"][0];
-					foreach (KeyValuePair<string, int> item2 in whEqpAtt)
+					Variant nextRankAtt = nextRankConf["att"][0];
+					foreach (KeyValuePair<string, int> item in whEqpAtt)
 					{
-						string key6 = item2.Key;
-						if ("atk_in_add" == key6)
+						string key = item.Key;
+						if ("atk_in_add" == key)
 						{
 							continue;
 						}
-						if ("atk_max" == key6 || "atk_min" == key6)
+						if ("atk_max" == key || "atk_min" == key)
 						{
-							dictionary2[key6] = whEqpAtt[key6] + (int)variant5["atk_in_add"];
+							nextAtts[key] = whEqpAtt[key] + (int)nextRankAtt["atk_in_add"];
 						}
-						else if (variant5.ContainsKey(key6))
+						else if (nextRankAtt.ContainsKey(key))
 						{
-							dictionary2[key6] = (int)variant5[key6] + whEqpAtt[key6];
+							nextAtts[key] = (int)nextRankAtt[key] + whEqpAtt[key];
 						}
 						else
 						{
-							dictionary2.Add(key6, whEqpAtt[key6]);
+							nextAtts.Add(key, whEqpAtt[key]);
 						}
 					}
-					nobdata.nextatts = getNextAtt(dictionary, dictionary2);
+					nobdata.nextatts = getNextAtt(curAtts, nextAtts);
 				}
 				_nobilityData.Add(nobdata);
 			}
@@ -641,19 +641,19 @@ public class pad_Wuxun : PadBase
 	/// </summary>
 	private Dictionary<string, int> getwhEqpAtt()
 	{
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
-		dictionary.Add("atk_max", 0);
-		dictionary.Add("atk_min", 0);
-		dictionary.Add("def_in_add", 0);
-		dictionary.Add("hp_in_add", 0);
-		dictionary.Add("mp_add", 0);
-		dictionary.Add("matk_in_add", 0);
-		dictionary.Add("mdef_in_add", 0);
-		dictionary.Add("direct_sub_all_atk", 0);
+		Dictionary<string, int> eqpAtts = new Dictionary<string, int>();
+		eqpAtts.Add("atk_max", 0);
+		eqpAtts.Add("atk_min", 0);
+		eqpAtts.Add("def_in_add", 0);
+		eqpAtts.Add("hp_in_add", 0);
+		eqpAtts.Add("mp_add", 0);
+		eqpAtts.Add("matk_in_add", 0);
+		eqpAtts.Add("mdef_in_add", 0);
+		eqpAtts.Add("direct_sub_all_atk", 0);
 		List<EquipInfo> equipArr = PlayerManager.characterInfo.GetEquipArr();
 		if (equipArr == null)
 		{
-			return dictionary;
+			return eqpAtts;
 		}
 		for (int i = 0; i < equipArr.Count; i++)
 		{
@@ -662,74 +662,74 @@ public class pad_Wuxun : PadBase
 			{
 				continue;
 			}
-			Variant variant = item_conf["conf"];
-			if (variant["pos"]._int32 <= 15)
+			Variant conf = item_conf["conf"];
+			if (conf["pos"]._int32 <= 15)
 			{
 				continue;
 			}
-			for (int j = 0; j < variant.StrKeys.Count; j++)
+			for (int j = 0; j < conf.StrKeys.Count; j++)
 			{
-				string text = variant.StrKeys[j];
-				if (text == "normal_att" || text == "unstack_att")
+				string confKey = conf.StrKeys[j];
+				if (confKey == "normal_att" || confKey == "unstack_att")
 				{
-					Variant variant2 = variant[text][0];
-					for (int k = 0; k < variant2.StrKeys.Count; k++)
+					Variant groupAtts = conf[confKey][0];
+					for (int k = 0; k < groupAtts.StrKeys.Count; k++)
 					{
-						string text2 = variant2.StrKeys[k];
-						if (dictionary.ContainsKey(text2))
+						string attKey = groupAtts.StrKeys[k];
+						if (eqpAtts.ContainsKey(attKey))
 						{
 							// Only keys that are already seeded are summed. Any other attribute in
 							// normal_att or unstack_att is ignored.
-							dictionary[text2] += (int)variant2[text2];
+							eqpAtts[attKey] += (int)groupAtts[attKey];
 						}
 					}
 				}
-				else if (dictionary.ContainsKey(text))
+				else if (eqpAtts.ContainsKey(confKey))
 				{
-					dictionary[text] += variant[text]._int;
+					eqpAtts[confKey] += conf[confKey]._int;
 				}
 			}
 			int addAttLvl;
 			int addValue;
-			if (variant.ContainsKey("add_att_grp"))
+			if (conf.ContainsKey("add_att_grp"))
 			{
-				List<Variant> add_attArray = LoadConfigManager.svrItemConfig.get_add_attArray(variant);
-				addAttLvl = LoadConfigManager.svrItemConfig.get_add_att_lvl_by_id(variant["add_att_grp"]._int);
+				List<Variant> add_attArray = LoadConfigManager.svrItemConfig.get_add_attArray(conf);
+				addAttLvl = LoadConfigManager.svrItemConfig.get_add_att_lvl_by_id(conf["add_att_grp"]._int);
 				for (int l = 0; l < add_attArray.Count; l++)
 				{
-					Variant variant3 = add_attArray[l]["att"][0];
+					Variant addAtt = add_attArray[l]["att"][0];
 					// The enhancement value grows linearly with level. For example, add 5, level
 					// 3, base 10 gives 25.
-					addValue = variant3["add"]._int * addAttLvl + variant3["base"]._int;
-					string key4 = variant3["name"]._str;
-					if (dictionary.ContainsKey(key4))
+					addValue = addAtt["add"]._int * addAttLvl + addAtt["base"]._int;
+					string attKey = addAtt["name"]._str;
+					if (eqpAtts.ContainsKey(attKey))
 					{
-						dictionary[key4] += addValue;
+						eqpAtts[attKey] += addValue;
 					}
 					else
 					{
 						// Unlike the base attributes, enhancement attributes can add keys that
 						// were not seeded.
-						dictionary[key4] = addValue;
+						eqpAtts[attKey] = addValue;
 					}
 				}
 			}
-			if (variant.ContainsKey("eqp_fh_grp") && equipArr[i].fh > 0)
+			if (conf.ContainsKey("eqp_fh_grp") && equipArr[i].fh > 0)
 			{
-				List<Cross.Variant> fhSoulAttInfo = LoadConfigManager.svrItemConfig.GetfhSoulAttInfo(variant["pos"]._int, (int)equipArr[i].fh);
+				List<Cross.Variant> fhSoulAttInfo = LoadConfigManager.svrItemConfig.GetfhSoulAttInfo(conf["pos"]._int, (int)equipArr[i].fh);
 				if (fhSoulAttInfo.Count > 0)
 				{
 					for (int m = 0; m < fhSoulAttInfo.Count; m++)
 					{
-						if (dictionary.ContainsKey((string)fhSoulAttInfo[m]["name"]))
+						if (eqpAtts.ContainsKey((string)fhSoulAttInfo[m]["name"]))
 						{
-							dictionary[(string)fhSoulAttInfo[m]["name"]] += fhSoulAttInfo[m]["value"]._int;
+							eqpAtts[(string)fhSoulAttInfo[m]["name"]] += fhSoulAttInfo[m]["value"]._int;
 						}
 					}
 				}
 			}
 		}
-		return dictionary;
+		return eqpAtts;
 	}
 
 	/// <summary>
@@ -744,9 +744,9 @@ public class pad_Wuxun : PadBase
 			arrTmp = commonConf.split(",");
 		}
 		List<ArrDescr> list = new List<ArrDescr>();
-		int num = 0;
-		string str = string.Empty;
-		int num2 = 0;
+		int sortIndex;
+		string valueText;
+		int atkInAdd = 0;
 		foreach (string key in atts.Keys)
 		{
 			ArrDescr arrDescr = new ArrDescr();
@@ -757,19 +757,18 @@ public class pad_Wuxun : PadBase
 			}
 			if ("atk_max" == key)
 			{
-				num = Array.IndexOf(arrTmp, "atk_in_add");
-				// num2 is not reset between calls, but within one dictionary it is set before its
+				sortIndex = Array.IndexOf(arrTmp, "atk_in_add");
+				// atkInAdd is not reset between calls, but within one dictionary it is set before its
 				// only use.
 				if (atts.ContainsKey("atk_in_add"))
 				{
-					num2 = atts["atk_in_add"];
+					atkInAdd = atts["atk_in_add"];
 				}
-				double num3 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", atts["atk_max"]);
-				double num4 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_min", atts["atk_min"]);
-				int num5 = (int)num3 + num2;
-				string arg = num5.ToString();
-				string arg2 = ((int)num4 + num2).ToString();
-				str = arg2 + "~" + arg;
+				double atkMax = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", atts["atk_max"]);
+				double atkMin = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_min", atts["atk_min"]);
+				string maxText = ((int)atkMax + atkInAdd).ToString();
+				string minText = ((int)atkMin + atkInAdd).ToString();
+				valueText = minText + "~" + maxText;
 				string languagePark = SystemManager.database.GetLanguagePark("wuxun_att_name", "atk_in_add");
 				arrDescr.name = languagePark;
 				// A language string ending in % moves the percent sign from the label to the
@@ -777,34 +776,34 @@ public class pad_Wuxun : PadBase
 				if (languagePark.Substring(languagePark.Length - 1, 1) == "%")
 				{
 					arrDescr.name = languagePark.Substring(0, languagePark.Length - 1);
-					arrDescr.value = str + "%";
+					arrDescr.value = valueText + "%";
 				}
 				else
 				{
-					arrDescr.value = str;
+					arrDescr.value = valueText;
 				}
-				arrDescr.index = num;
+				arrDescr.index = sortIndex;
 				list.Add(arrDescr);
 				continue;
 			}
-			num = Array.IndexOf(arrTmp, key);
-			if (num == -1)
+			sortIndex = Array.IndexOf(arrTmp, key);
+			if (sortIndex == -1)
 			{
-				num = arrTmp.Length + 1;
+				sortIndex = arrTmp.Length + 1;
 			}
-			str = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, atts[key]).ToString();
+			valueText = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, atts[key]).ToString();
 			string languagePark2 = SystemManager.database.GetLanguagePark("wuxun_att_name", key);
 			arrDescr.name = languagePark2;
 			if (languagePark2.EndsWith("%"))
 			{
 				arrDescr.name = languagePark2.Substring(0, languagePark2.Length - 1);
-				arrDescr.value = str + "%";
+				arrDescr.value = valueText + "%";
 			}
 			else
 			{
-				arrDescr.value = str;
+				arrDescr.value = valueText;
 			}
-			arrDescr.index = num;
+			arrDescr.index = sortIndex;
 			list.Add(arrDescr);
 		}
 		list.Sort((ArrDescr small, ArrDescr big) => small.index.CompareTo(big.index));
@@ -823,18 +822,18 @@ public class pad_Wuxun : PadBase
 			arrTmp = commonConf.split(",");
 		}
 		List<ArrDescr> list = new List<ArrDescr>();
-		Dictionary<string, int> dictionary = new Dictionary<string, int>();
-		int num = 0;
+		Dictionary<string, int> diffAtts = new Dictionary<string, int>();
+		int sortIndex;
 		foreach (KeyValuePair<string, int> nextatt in nextatts)
 		{
 			if (atts.ContainsKey(nextatt.Key))
 			{
-				dictionary.Add(nextatt.Key, nextatt.Value - atts[nextatt.Key]);
+				diffAtts.Add(nextatt.Key, nextatt.Value - atts[nextatt.Key]);
 			}
 		}
-		string str = string.Empty;
-		int num2 = 0;
-		foreach (string key in dictionary.Keys)
+		string valueText;
+		int atkInAdd = 0;
+		foreach (string key in diffAtts.Keys)
 		{
 			ArrDescr arrDescr = new ArrDescr();
 			if ("atk_in_add" == key || "atk_min" == key)
@@ -843,50 +842,49 @@ public class pad_Wuxun : PadBase
 			}
 			if ("atk_max" == key)
 			{
-				num = Array.IndexOf(arrTmp, "atk_in_add");
-				if (dictionary.ContainsKey("atk_in_add"))
+				sortIndex = Array.IndexOf(arrTmp, "atk_in_add");
+				if (diffAtts.ContainsKey("atk_in_add"))
 				{
-					num2 = dictionary["atk_in_add"];
+					atkInAdd = diffAtts["atk_in_add"];
 				}
-				double num3 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", dictionary["atk_max"]);
-				double num4 = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_mix", dictionary["atk_min"]);
-				int num5 = (int)num3 + num2;
-				string arg = num5.ToString();
-				string arg2 = ((int)num4 + num2).ToString();
-				str = arg2 + "~" + arg;
+				double atkMax = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_max", diffAtts["atk_max"]);
+				double atkMin = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred("atk_mix", diffAtts["atk_min"]);
+				string maxText = ((int)atkMax + atkInAdd).ToString();
+				string minText = ((int)atkMin + atkInAdd).ToString();
+				valueText = minText + "~" + maxText;
 				string languagePark = SystemManager.database.GetLanguagePark("wuxun_att_name", "atk_in_add");
 				arrDescr.name = languagePark;
 				if (languagePark.Substring(languagePark.Length - 1, 1) == "%")
 				{
 					arrDescr.name = languagePark.Substring(0, languagePark.Length - 1);
-					arrDescr.value = str + "%";
+					arrDescr.value = valueText + "%";
 				}
 				else
 				{
-					arrDescr.value = str;
+					arrDescr.value = valueText;
 				}
-				arrDescr.index = num;
+				arrDescr.index = sortIndex;
 				list.Add(arrDescr);
 				continue;
 			}
-			num = Array.IndexOf(arrTmp, key);
-			if (num == -1)
+			sortIndex = Array.IndexOf(arrTmp, key);
+			if (sortIndex == -1)
 			{
-				num = arrTmp.Length + 1;
+				sortIndex = arrTmp.Length + 1;
 			}
-			str = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, dictionary[key]).ToString();
+			valueText = LoadConfigManager.clientGeneralConfig.ChangeThousandToHundred(key, diffAtts[key]).ToString();
 			string languagePark2 = SystemManager.database.GetLanguagePark("wuxun_att_name", key);
 			arrDescr.name = languagePark2;
 			if (languagePark2.EndsWith("%"))
 			{
 				arrDescr.name = languagePark2.Substring(0, languagePark2.Length - 1);
-				arrDescr.value = str + "%";
+				arrDescr.value = valueText + "%";
 			}
 			else
 			{
-				arrDescr.value = str;
+				arrDescr.value = valueText;
 			}
-			arrDescr.index = num;
+			arrDescr.index = sortIndex;
 			list.Add(arrDescr);
 		}
 		list.Sort((ArrDescr small, ArrDescr big) => small.index.CompareTo(big.index));
@@ -1578,41 +1576,41 @@ public class pad_Wuxun : PadBase
 		}
 		TempNowATTlist.Clear();
 		Variant nobilityData = LoadConfigManager.svrGeneralConfig.GetNobilityData();
-		int num = 0;
+		int rankIndex = 0;
 		for (int i = 0; i <= nobilityData.Count; i++)
 		{
-			Dictionary<string, int> dictionary = new Dictionary<string, int>();
+			Dictionary<string, int> curAtts = new Dictionary<string, int>();
 			Nobdata item = new Nobdata();
-			Variant variant = null;
+			Variant rankConf = null;
 			if (nobilityData.ContainsKey(i))
 			{
-				variant = nobilityData[i];
+				rankConf = nobilityData[i];
 			}
 			if (i == 0)
 			{
-				if (variant == null)
+				if (rankConf == null)
 				{
 					_nobilityData.Add(item);
 				}
 				continue;
 			}
-			int num2;
-			if (variant.ContainsKey("attchk"))
+			int needLvl;
+			if (rankConf.ContainsKey("attchk"))
 			{
-				num2 = variant["attchk"][0]["min"]._int;
+				needLvl = rankConf["attchk"][0]["min"]._int;
 			}
 			else
 			{
-				num2 = 0;
+				needLvl = 0;
 			}
-			item.index = num++;
-			item.needlvl = num2;
-			item.lvl = variant["lvl"]._int;
-			item.nobpt = variant["nobpt"]._int;
-			item.star = variant["star"]._int;
-			if (variant.ContainsKey("att"))
+			item.index = rankIndex++;
+			item.needlvl = needLvl;
+			item.lvl = rankConf["lvl"]._int;
+			item.nobpt = rankConf["nobpt"]._int;
+			item.star = rankConf["star"]._int;
+			if (rankConf.ContainsKey("att"))
 			{
-				TempNowATTlist.Add(dictionary);
+				TempNowATTlist.Add(curAtts);
 				_nobilityData.Add(item);
 			}
 		}
