@@ -758,7 +758,7 @@ public class pad_Wuxun : PadBase
 			if ("atk_max" == key)
 			{
 				sortIndex = Array.IndexOf(arrTmp, "atk_in_add");
-				// atkInAdd is not reset between calls, but within one dictionary it is set before its
+				// atkInAdd is not reset between keys, but within one dictionary it is set before its
 				// only use.
 				if (atts.ContainsKey("atk_in_add"))
 				{
